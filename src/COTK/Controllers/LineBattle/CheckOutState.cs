@@ -1,0 +1,37 @@
+/*
+ * A battle-manager state whose constructor and enter, update and exit hooks all do nothing, so
+ * entering it changes nothing.
+ */
+using model;
+using COTK.GM;
+using COTK.GUI;
+using COTK.Models;
+using COTK.Tools.Statistics;
+using COTK.Views.GUI;
+using UnityEngine;
+using Radical;
+using OBRONEX.DataCenter;
+using DrasaNia.Framework;
+using CYMEZO.Game;
+
+namespace COTK.Controllers.LineBattle
+{
+	public class CheckOutState : IBattleManagerState
+	{
+		public CheckOutState() 
+		{
+		}
+
+		public void enterState( )
+		{
+		}
+
+		public void Update()
+		{
+		}
+
+		public void exitState()
+		{
+		}
+	}
+}

@@ -1,0 +1,19 @@
+/*
+ * Protobuf charge reward entry with an index, a count and a multiplier factor that defaults to 1.
+ */
+using System;
+using ProtoBuf;
+
+namespace CYMEZO.Game
+{
+    [ProtoContract]
+    public class ChargeReward
+    {
+        [ProtoMember(1)]
+        public Int32 Index;
+        [ProtoMember(2)]
+        public Double Factor = 1;
+        [ProtoMember(3)]
+        public Int32 Number;
+    }
+}

@@ -1,0 +1,18 @@
+/*
+ * Hero entry kinds: playable heroes plus material, exp, special and skill entries, with fixed
+ * values 0 to 5.
+ */
+namespace CYMEZO.Game
+{
+	public enum HeroType
+	{
+		Hero = 0,
+		Material = 1,
+		Exp = 2,
+		Special = 3,
+
+        Skill = 4,
+        PrimeTypeSkill = 5,
+	}
+
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using CYMEZO;
+
+public class ShareSDKIniter : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+/*
+ * Callback for when an animation state is over, given that state.
+ */
+using UnityEngine;
+
+namespace animation{
+	public delegate void OnStateOver(BaseAnimationState state);
+}

@@ -1,0 +1,8 @@
+/*
+ * Parameterless callback run after a rotation.
+ */
+using UnityEngine;
+
+namespace efx{
+	public delegate void AfterRotation();
+}
