@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DrasaNia.Framework;
 using CYMEZO.Game;
-using CYMEZO.UIData;
 
 public class AutoChangeChargeButton : MonoBehaviour
 {

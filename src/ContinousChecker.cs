@@ -3,7 +3,6 @@
  * scene; the scene name stays null until SetSceneName is called.
  */
 using UnityEngine;
-using OBRONEX.IntroSystem;
 using COTK.IntroImpl;
 using model;
 

@@ -23,10 +23,6 @@ using DrasaNia.Framework;
 using CYMEZO.Game;
 using CYMEZO.UIData;
 
-using COTK.Views.HeroSelect;
-using COTK.View;
-using COTK.Views;
-using COTK.Animations;
 
 public class GachaUIManager : NUIManager
 {

@@ -7,7 +7,6 @@ using System;
 using DrasaNia.Framework;
 
 using CYMEZO.Game;
-using CYMEZO.Game.AreaBoss;
 
 
 public static class GuildBossHelper

@@ -12,7 +12,6 @@ using System.Linq;
 using model.hero;
 using ui;
 using CYMEZO.Game;
-using CYMEZO.UIData;
 using COTK.Controllers;
 
 public class HeroBreakThroughListManager : HeroMergeMatListManager

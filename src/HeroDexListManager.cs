@@ -14,7 +14,6 @@ using System.Linq;
 using ui;
 using CYMEZO.UIData;
 using COTK;
-using CYMEZO.Reaction;
 using CYMEZO.Game;
 using model.hero;
 using utils;

@@ -10,23 +10,12 @@
 using UnityEngine;
 using ui;
 using model;
-using model.user;
 using CYMEZO;
 using CYMEZO.Game;
 using CYMEZO.UIData;
 using System.Collections.Generic;
-using model.turnbase;
-using model.dungeon.room;
-using model.dungeon.room.battle;
-using UMGame;
 using System;
-using model.config.local;
-using model.config.local.excel.converter;
 using model.hero;
-using model.matrix;
-using model.matrix.skill;
-using model.effect;
-using model.config.local.excel;
 using System.Linq;
 
 public class HeroFormationListManager:NUIManager

@@ -10,13 +10,10 @@ using System.Linq;
 
 using UnityEngine;
 using COTK.Utils;
-using COTK.Core.Framework.Helper;
-using COTK.Core.Net;
 using model.hero;
 using ui;
 using CYMEZO.Game;
 using OBRONEX.IntroSystem;
-using OBRONEX.GameData;
 
 using DrasaNia.Framework;
 using System.Collections.Generic;

@@ -10,7 +10,6 @@ using System;
 using CYMEZO.Game;
 using System.Collections.Generic;
 using System.Linq;
-using CYMEZO.UIData;
 
 using DrasaNia.Framework;
 

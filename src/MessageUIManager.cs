@@ -6,7 +6,6 @@
  */
 using UnityEngine;
 using model;
-using CYMEZO.UIData;
 
 public class MessageUIManager : NUIManager, IObserver<GameEvent>
 {

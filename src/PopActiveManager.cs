@@ -13,7 +13,6 @@ using COTK;
 using CYMEZO.Game;
 using model;
 using COTK.Controllers;
-using CYMEZO.UIData;
 using DrasaNia.Framework;
 using System.Linq;
 using ui;

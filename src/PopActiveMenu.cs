@@ -10,7 +10,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using ui;
 using CYMEZO.Game;
-using CYMEZO.Plugin;
 public class PopActiveMenu : UIComponent {
     private int index;
     protected OnEvent buttonCloseClick;

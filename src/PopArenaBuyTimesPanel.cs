@@ -8,8 +8,6 @@ using System.Collections.Generic;
 using COTK;
 using UnityEngine;
 using CYMEZO.Game;
-using CYMEZO.UIData;
-using COTK.Global;
 using ui;
 
 public class PopArenaBuyTimesPanel : PopManager

@@ -11,7 +11,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using utils;
 using ui;
-using model.user;
 using model.hero;
 using OBRONEX.IntroSystem;
 

@@ -10,14 +10,12 @@
  */
 using UnityEngine;
 using System.Collections.Generic;
-using UTCDBAccess;
 using CYMEZO.Game;
 using CYMEZO.UIData;
 using ui;
 using COTK;
 using CYMEZO.Scene;
 using model.hero;
-using CYMEZO.Guide;
 using System.Linq;
 using utils;
 

@@ -8,9 +8,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using ui;
-using model.hero;
 using CYMEZO.Game;
-using CYMEZO.UIData;
 
 public class PopBattleDropPanel : PopManager
 {

@@ -10,8 +10,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using ui;
 using CYMEZO.Game;
-using model.hero;
-using CYMEZO.UIData;
 
 
 

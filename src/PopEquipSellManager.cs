@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using CYMEZO.Game;
-using CYMEZO.Engine.Message;
 using DrasaNia.Framework;
 
 public class PopEquipSellManager : PopManager

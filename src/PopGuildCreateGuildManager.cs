@@ -13,8 +13,6 @@ using UnityEngine;
 using view.ui;
 using model;
 using CYMEZO.Game;
-using CYMEZO.Game.Message.Request;
-using CYMEZO.Game.Message.Response;
 
 using COTK;
 using COTK.Controllers;

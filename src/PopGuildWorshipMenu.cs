@@ -5,13 +5,9 @@
  */
 using UnityEngine;
 using CYMEZO.Game;
-using ui.popmenu;
 using utils;
 using model;
-using model.hero;
 using ui;
-using model.equipment;
-using model.town;
 
 public class PopGuildWorshipMenu : UIComponent
 {

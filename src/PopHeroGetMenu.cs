@@ -10,13 +10,10 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using CYMEZO.Game;
-using ui.popmenu;
 using utils;
 using model;
 using model.hero;
 using ui;
-using model.equipment;
-using model.town;
 
 public class PopHeroGetMenu : UIComponent
 {

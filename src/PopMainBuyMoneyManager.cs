@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using utils;
 using CYMEZO.Game;
-using CYMEZO.UIData;
 using COTK;
 using model;
 using ui;

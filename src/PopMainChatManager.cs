@@ -17,14 +17,11 @@ using model;
 using model.hero;
 using CYMEZO.Game;
 using CYMEZO.UIData;
-using Models;
 using utils;
 using DrasaNia.Framework;
 using CYMEZO;
 using COTK.Controllers;
-using bbproto;
 using COTK.Utils;
-using CYMEZO.Game.Chinese;
 
 public class PopMainChatManager : PopManager
 {

@@ -9,7 +9,6 @@ using UnityEngine;
 using UI;
 using System.Collections.Generic;
 using ui;
-using model.gacha;
 using model.hero;
 
 public class PopMainChatSingleMenu : UIComponent

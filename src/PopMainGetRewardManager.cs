@@ -6,23 +6,13 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using coda.update;
-using coda.version.general;
 using UI;
 using ui;
 using utils;
-using utilss;
 using COTK;
 using COTK.Controllers;
 using model;
-using model.guide;
 using CYMEZO.Game;
-using pribeno;
-using pribeno.client;
-using pribeno.util;
-using pribeno.business.util;
-using pribeno.business.controller;
-using pribeno.business.notify;
 
 	public class PopMainGetRewardManager : PopManager
 	{

@@ -9,26 +9,15 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using coda.update;
-using coda.version.general;
 using UI;
 using ui;
 using utils;
-using utilss;
 using COTK;
 using COTK.Controllers;
 using model;
 using model.hero;
-using pribeno;
-using pribeno.client;
-using pribeno.util;
-using pribeno.business.util;
-using pribeno.business.controller;
-using pribeno.db;
-using pribeno.business.notify;
 using CYMEZO.Game;
 using System.Linq;
-using model.guide;
 using CYMEZO.UIData;
 using DrasaNia.Framework;
 	public class PopMainHeroFromListManager : PopManager

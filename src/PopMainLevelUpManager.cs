@@ -9,20 +9,14 @@ using UnityEngine;
 using System.Collections.Generic;
 using UI;
 using ui;
-using utilss;
 using COTK;
 using COTK.Controllers;
 using model;
 using CYMEZO;
-using COTK.PrivateChat.Db;
 using utils;
-using model.battle;
-using model.guide;
 using CYMEZO.Game;
 using DrasaNia.Framework;
 using UnityEngine.Events;
-using CYMEZO.UIData;
-using pribeno.db;
 
 public class PopMainLevelUpManager : PopManager {
 	protected const string UI_PREFAB = "PopMainLevelUpMenu";

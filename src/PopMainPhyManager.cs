@@ -6,7 +6,6 @@
  */
 using System;
 using UnityEngine;
-using CYMEZO.UIData;
 using CYMEZO.Game;
 
 /// <summary>

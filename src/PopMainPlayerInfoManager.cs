@@ -15,7 +15,6 @@ using COTK.Controllers;
 using COTK.Utils;
 using model;
 using model.hero;
-using CYMEZO.UIData;
 using utils;
 using CYMEZO.Game;
 

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using COTK;
 using CYMEZO.Game;
-using CYMEZO.Net;
 using COTK.Controllers;
 using utils;
 

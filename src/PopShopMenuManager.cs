@@ -17,8 +17,6 @@ using model;
 using utils;
 using model.hero;
 using ui;
-using utils.stat;
-using zFramework.Extension;
 using CYMEZO.Game;
 using CYMEZO.UIData;
 using DrasaNia.Framework;

@@ -13,7 +13,6 @@ using UnityEngine;
 using COTK;
 using ui;
 using CYMEZO.Game;
-using CYMEZO.UIData;
 
 public class PopShopRewardManager : PopManager
 {

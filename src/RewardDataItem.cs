@@ -4,7 +4,6 @@
 using System.Linq;
 
 using CYMEZO.Game;
-using CYMEZO.UIData;
 using DrasaNia.Framework;
 
 public struct RewardDataItem {

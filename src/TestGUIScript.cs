@@ -6,7 +6,6 @@ using UnityEngine;
 using model;
 using OBRONEX;
 using ui;
-using ui.loader;
 using DrasaNia.Framework;
 using utils;
 using OBRONEX.BundleManager;

@@ -10,7 +10,6 @@
 using UnityEngine;
 using model;
 using ui;
-using MivoTixClient.active;
 
 public class UIActiveSPMenu : UIWithDynamicComponent
 {

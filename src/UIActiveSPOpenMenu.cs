@@ -8,7 +8,6 @@
 using UnityEngine;
 using model;
 using ui;
-using MivoTixClient.active;
 
 public class UIActiveSPOpenMenu : UIWithDynamicComponent
 {

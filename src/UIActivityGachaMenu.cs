@@ -6,7 +6,6 @@
  * value.
  */
 using UnityEngine;
-using MivoTixClient.active;
 using model;
 
 public class UIActivityGachaMenu : UIComponent {

@@ -16,7 +16,6 @@ using view.ui;
 using model.hero;
 using COTK;
 using utils;
-using item;
 using CYMEZO.Game;
 using COTK.Controllers;
 using CYMEZO.UIData;

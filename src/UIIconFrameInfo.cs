@@ -11,8 +11,6 @@ using CYMEZO.Game;
 using DrasaNia.Framework;
 using ui;
 using model.hero;
-using model.mail;
-using ui.loader;
 
 public class UIIconFrameInfo : MonoBehaviour {
 		public UIPanel panel;

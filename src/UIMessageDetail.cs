@@ -12,13 +12,11 @@ using UnityEngine;
 using model;
 using COTK;
 using COTK.Controllers;
-using COTK.Config;
 using utils;
 
 using DrasaNia.Framework;
 using CYMEZO.Game;
 using DrasaNia;
-using COTK.Static;
 
 using COTK.IntroImpl;
 

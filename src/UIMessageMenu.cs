@@ -14,14 +14,10 @@ using UnityEngine;
 using model;
 using COTK;
 using COTK.Controllers;
-using COTK.Config;
-using COTK.Constant;
 
 using DrasaNia.Framework;
 using CYMEZO.Game;
 using DrasaNia;
-using COTK.Static;
-using UTLib.DataType;
 
 using COTK.IntroImpl;
 

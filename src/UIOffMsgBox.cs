@@ -7,13 +7,10 @@ using UnityEngine;
 using model;
 using COTK;
 using COTK.Controllers;
-using COTK.Config;
-using COTK.Constant;
 
 using DrasaNia.Framework;
 using CYMEZO.Game;
 using DrasaNia;
-using COTK.Static;
 /// <summary>
 /// 所有的消息弹出式的窗口都应该从UIComponent继承，这个基类提供了弹出式窗口的动画，背景打开关闭等，以及一些快速获取基本UI资源的接口
 /// </summary>

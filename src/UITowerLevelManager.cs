@@ -18,7 +18,6 @@ using utils;
 using CYMEZO.Game;
 using CYMEZO.UIData;
 using DrasaNia.Framework;
-using LuaInterface;
 using System.Linq;
 
 public class UITowerLevelManager : NUIManager

@@ -8,7 +8,6 @@
  * icon slot is emptied before each new icon is placed in it.
  */
 using UnityEngine;
-using Obj;
 
 public class UIVillage : UIComponent
 {

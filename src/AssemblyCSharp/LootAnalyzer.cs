@@ -1,7 +1,5 @@
 using CYMEZO.Game;
 using DrasaNia.Framework;
-using DrasaNia.Framework.IO;
-using DrasaNia.Framework.Memory;
 
 namespace AssemblyCSharp
 {

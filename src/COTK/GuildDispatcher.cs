@@ -15,7 +15,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CYMEZO.Game;
 using DrasaNia.Framework;
-using CALDALOR.CSO.RPC;
 
 namespace COTK
 {

@@ -8,7 +8,6 @@ using model;
 using System;
 using CYMEZO.Game;
 using DrasaNia.Framework;
-using CALDALOR.CSO.RPC;
 
 namespace COTK
 {

@@ -10,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using CYMEZO.Game;
 using DrasaNia.Framework;
-using COTK.Plugin;
 
 public static class ShopDispatcher
 {

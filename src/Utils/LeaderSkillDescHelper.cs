@@ -2,7 +2,6 @@
  * Splits leader-skill text stored as a long part, a pipe, then a short part.
  */
 using System;
-using model.hero;
 using UnityEngine;
 
 namespace utils

@@ -4,25 +4,12 @@
  * the origin, so the same instance can be shown again without reloading.
  */
 using UnityEngine;
-using coda.update;
-using coda.version.general;
 using UI;
 using ui;
 using utils;
-using utilss;
 using COTK;
 using COTK.Controllers;
 using model;
-using model.hero;
-using pribeno;
-using pribeno.client;
-using pribeno.business.util;
-using pribeno.business.controller;
-using pribeno.business.request;
-using pribeno.business.response;
-using pribeno.core;
-using pribeno.db;
-using pribeno.business.notify;
 
 
 namespace UI{

@@ -1,11 +1,6 @@
-using Data;
-using GameMusic;
-using CYMEZO.IO.UI;
-using CYMEZO.IO.UI.Component;
 using CYMEZO.UIData;
 using CYMEZO.Utils;
 using UnityEngine;
-using DrasaNia.Home;
 using model;
 
 namespace COTK.Game

@@ -1,6 +1,5 @@
 using UnityEngine;
 using model;
-using CYMEZO.IO;
 using CYMEZO.Game;
 
 namespace COTK.Helpers

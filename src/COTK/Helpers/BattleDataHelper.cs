@@ -8,7 +8,6 @@
 using UnityEngine;
 using System;
 using COTK.Models;
-using model.hero;
 
 using model;
 using CYMEZO.Game;

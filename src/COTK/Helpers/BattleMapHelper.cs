@@ -3,7 +3,6 @@
  * each cell holds at most one unit and empty cells have no entry.
  */
 using UnityEngine;
-using COTK.Models.Gameplay;
 using COTK.Models;
 
 using model;

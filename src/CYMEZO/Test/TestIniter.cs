@@ -4,10 +4,7 @@
  * this again on later frames.
  */
 using UnityEngine;
-using COTK.Shop;
 using model;
-using model.item;
-using model.hero;
 using CYMEZO.Game;
 using OBRONEX;
 using OBRONEX.IntroSystem;

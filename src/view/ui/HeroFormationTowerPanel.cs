@@ -9,7 +9,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 
-using com.nucleus;
 
 using model.hero;
 using COTK;

@@ -16,7 +16,6 @@ using model;
 using model.hero;
 using modelFactory;
 using CYMEZO.Game;
-using CYMEZO.Game.Controllers.Scenario;
 using CYMEZO.UIData;
 using ui;
 using UnityEngine;

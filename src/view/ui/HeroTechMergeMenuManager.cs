@@ -15,9 +15,7 @@ using COTK;
 using modelFactory;
 using model;
 using model.hero;
-using model.player;
 using COTK.Controllers;
-using COTK.ViewModels;
 using COTK.Helpers;
 using utils;
 using CYMEZO.UIData;
@@ -25,7 +23,6 @@ using CYMEZO.Game;
 using DrasaNia.Framework;
 using System.Linq;
 using ui;
-using component;
 
 namespace view.ui
 {

@@ -7,11 +7,9 @@
  */
 using System;
 using System.Collections.Generic;
-using model.item;
 using model.hero;
 using UnityEngine;
 using System.Collections;
-using Models;
 using CYMEZO.Game;
 using DrasaNia.Framework;
 

@@ -9,14 +9,9 @@ using OBRONEX.BattleModel;
 using OBRONEX.IntroSystem;
 using CYMEZO.Data;
 using CYMEZO.Game;
-using CYMEZO.UIData;
-using CYMEZO.Utility;
 using DrasaNia.Framework;
-using model.battle;
-using model.config;
 using model.hero;
 using model;
-using view.battle;
 
 namespace COTK.Controllers.IntroImpl
 {

@@ -3,7 +3,6 @@
  * then reports itself finished to the introduction manager.
  */
 using UnityEngine;
-using OBRONEX.BattleModel;
 using OBRONEX.IntroSystem;
 using model;
 

@@ -4,10 +4,7 @@
  */
 using OBRONEX.IntroSystem;
 using COTK.IntroImpl;
-using model.battle;
-using model.config;
 using model;
-using model.hero;
 
 namespace COTK.Controllers.IntroImpl
 {
