@@ -10,7 +10,6 @@ using model;
 using OBRONEX;
 using OBRONEX.BundleManager;
 
-public delegate GameObject CacheSelector(object obj, Queue<GameObject>[] caches, out int cacheIdx);
 
 public class TestRecycleList : MonoBehaviour {
 	private bool inited = false;
