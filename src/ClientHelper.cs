@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.Linq;
 using COTK;
 using COTK.Helpers;
-using COTK.NetHelpers;
 using UnityEngine;
 using OBRONEX.BundleManager;
 using CYMEZO.Client;

@@ -74,7 +74,7 @@ public class ClientModule : MonoBehaviour {
                 // Reconnect(null), which counts one attempt. No passes null, so the dialog just
                 // closes.
                 MessageBoxManager.getInstance().Choose(TxtConstants.TXT_ATTENTION, TxtConstants.TXT_CONNECTTIMEOUT, TxtConstants.TXT_YES, TxtConstants.TXT_NO,
-                                                       (string[] data) =>
+                                                       (object[] data) =>
                                                        {
                                                            client.ShowReconnectingDialog = false;
                                                            client.RefreshTimeoutTime();

@@ -25,6 +25,8 @@ public enum HeroSortType {
 public enum MessageBoxType {
     SINGLE_CONFIRM = 0,
     CONFIRM_CANCLE = 1,
+    MB_OK = SINGLE_CONFIRM,
+    MB_YESNO = CONFIRM_CANCLE,
 }
 
 /// <summary>

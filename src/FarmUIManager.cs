@@ -1381,7 +1381,7 @@ public class FarmUIManager : NUIManager
     /// opens the full-roster popup. That popup offers buying slots, fusion, selling and the hero
     /// list, and windowBG is passed to it as its last argument.
     /// </summary>
-    public bool checkHaveEnoughHeroRoom(int needRoom, GameObject windowBG)
+    public bool checkHaveEnoughHeroRoom(int needRoom, GameObject windowBG = null)
     {
         if (LocalCache.Gamer.HeroList.Count + 1 > LocalCache.Gamer.MaxHeroSlotNumber)
         {

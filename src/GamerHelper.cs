@@ -525,7 +525,7 @@ public static class GamerHelper
 	public static DeblockSource checkLevelUpUnlock()
 	{
 		List<DeblockSource> list = SourceCache<DeblockSource>.GetSourceList().ToList();
-		list.Sort(new Utils.SortComparator<DeblockSource, int>((DeblockSource q) => q.DeblockID));
+		list.Sort(new COTK.Utils.SortComparator<DeblockSource, int>((DeblockSource q) => q.DeblockID));
 		return list.FirstOrDefault((DeblockSource d) => d.RequireGamerLevel == LocalCache.Gamer.Level);
 	}
 

@@ -88,6 +88,7 @@ public class LoginMenuBehavior: MonoBehaviour
 		SDKloginRoot.SetActive(true);
 		FastloginRoot.SetActive(false);
 		SDKloginBtn2Root.SetActive(false);
+		initUserList();
 	}
 
     /*USER*/

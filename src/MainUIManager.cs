@@ -69,7 +69,7 @@ public class MainUIManager {
 	/// Returns null when the anchor object cannot be found or the same path is already on top. The
 	/// previous top menu is only hidden, not destroyed.
 	/// </summary>
-	public NUIManager pushWindows(string uiname, object arg){
+	public NUIManager pushWindows(string uiname, object arg = null){
 		if(parent == null){
 			parent = GameObject.Find(ANCHOR);
 		}
@@ -95,6 +95,14 @@ public class MainUIManager {
 		MenuInfo mInfo = new MenuInfo(uiname, mgr);
 		menuList.Push(mInfo);
 		return mgr;
+	}
+
+	/// <summary>
+	/// Packs the arguments into the object[] that the pushed menu's open reads:
+	/// { onResult, arg, option, type, onBack }.
+	/// </summary>
+	public NUIManager pushWindows(string uiname, OnEvent onResult, object arg, bool option, int type, OnEvent onBack){
+		return pushWindows(uiname, new object[] { onResult, arg, option, type, onBack });
 	}
 
 	/// <summary>
@@ -179,7 +187,7 @@ public class MainUIManager {
 	/// null is returned; closePopWindows shows it later. With an empty queue, the request becomes
 	/// the head and is shown now.
 	/// </summary>
-	public PopManager createPopWindows(string uiname, object arg, bool isInQueue = false, bool ignoreSame = false){
+	public PopManager createPopWindows(string uiname, object arg = null, bool isInQueue = false, bool ignoreSame = false){
 		if(parent == null){
 			parent = GameObject.Find(ANCHOR);
 		}

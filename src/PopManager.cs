@@ -25,7 +25,7 @@ using UnityEngine;
         /// 关闭界面
         /// </summary>
         /// <param name="arg">参数</param>
-        public virtual void close(object arg)
+        public virtual void close(object arg = null)
         {
             // With no uiname set, close does nothing.
             if (this.uiname != null)
@@ -36,7 +36,7 @@ using UnityEngine;
         /// 打开界面
         /// </summary>
         /// <param name="arg">参数</param>
-        public virtual void open(object arg)
+        public virtual void open(object arg = null)
         {
             // Subclasses must override open to load anything; the base version only warns.
             Debug.LogWarning("open do nothing");
@@ -45,7 +45,7 @@ using UnityEngine;
         /// 重新打开界面
         /// </summary>
         /// <param name="arg">参数</param>
-        public virtual void reopen(object arg)
+        public virtual void reopen(object arg = null)
         {
             Debug.LogWarning("reopen do nothing");
         }
@@ -53,7 +53,7 @@ using UnityEngine;
         /// 销毁界面
         /// </summary>
         /// <param name="arg">参数</param>
-        public virtual void destory(object arg)
+        public virtual void destory(object arg = null)
         {
             Debug.LogWarning("destory do nothing");
         }
@@ -61,7 +61,7 @@ using UnityEngine;
         /// 隐藏界面
         /// </summary>
         /// <param name="arg">参数</param>
-        public virtual void hide(object arg)
+        public virtual void hide(object arg = null)
         {
             Debug.LogWarning("hide do nothing");
         }

@@ -16,7 +16,7 @@ namespace COTK
         {
             var heroIDList = SerializationHelper.Deserialize<List<int> >(msg.Obj.Get(0));
             var localGamer = LocalCache.Gamer;
-            HeroHelper.RenewWiki(localGamer.HeroWikiList, heroIDList, WikiStatus.Grey);
+            CYMEZO.Game.HeroHelper.RenewWiki(localGamer.HeroWikiList, heroIDList, WikiStatus.Grey);
 
             ClientNotifier.Instance().NotifyAll(NotifyType.BattleCommited);
         }

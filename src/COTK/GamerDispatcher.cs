@@ -111,7 +111,7 @@ namespace COTK
 
 			// Items are tidied by ItemHelper.CleanUp before the gamer is published in the cache,
 			// so readers of LocalCache.Gamer see the cleaned list.
-			ItemHelper.CleanUp(gamer.ItemList);
+			CYMEZO.Game.ItemHelper.CleanUp(gamer.ItemList);
 			LocalCache.Gamer = gamer;
 
 

@@ -13,7 +13,6 @@ using System;
 using System.Collections.Generic;
 using CYMEZO.Game;
 using DrasaNia.Framework;
-using CALDALOR.CSO.RPC;
 
 namespace COTK
 {

@@ -136,7 +136,7 @@ namespace utils
 			return breakLevel;
 		}
 
-		public static HeroContainer convertToHeroContainer(int heroID, int heroExp, int roomID, CYMEZO.Game.Hero hero = null, int itemID = 0) {
+		public static HeroContainer convertToHeroContainer(int heroID, int heroExp = 0, int roomID = 0, CYMEZO.Game.Hero hero = null, int itemID = 0) {
 			HeroUnitModel newData = createHeroData(heroID, heroExp, GameSide.defencer);
 			HeroContainer container = new HeroContainer(newData, roomID);
 			// Without a server hero, a fresh rank 1, level 1 hero with an empty skill list is

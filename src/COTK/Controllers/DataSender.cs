@@ -11,23 +11,15 @@ using System.Collections.Generic;
 using System.Linq;
 using COTK.Helpers;
 using UnityEngine;
-using OBRONEX.Client;
-using OBRONEX.Server;
-using OBRONEX.Utility;
 using CYMEZO.Client;
-using CYMEZO.Data;
 using CYMEZO.Game;
-using CYMEZO.Utility;
 using DrasaNia.Config.Network;
 using DrasaNia.Framework;
-using UTRPC.Utilities;
 using chameleon;
 using model;
-using model.evolution;
 using model.hero;
 using utils;
 using GameManager = model.GameManager;
-using COTK.Data;
 
 namespace COTK.Controllers
 {
@@ -313,7 +305,7 @@ namespace COTK.Controllers
             ClientHelper.SendRequest((int)ServiceID.ForgeItem, item.ItemID);
         }
 
-        public static void UseItem(Item item, int useNumber, string targetID)
+        public static void UseItem(Item item, int useNumber, string targetID = "")
         {
             // Sends SlotKey, count and the target ID string in that order.
             ClientHelper.SendRequest((int)ServiceID.UseItem, item.SlotKey, useNumber, targetID);

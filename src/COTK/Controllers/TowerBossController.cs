@@ -30,7 +30,7 @@ namespace COTK.Controllers
         {
             // Every event reaches the model's listeners first, whatever its name.
             heroModel.NotifyAll(evt);
-            string eventName = evt.getName();
+            EventConstants eventName = evt.getName();
             switch (eventName)
             {
                 case EventConstants.EVT_AURA:

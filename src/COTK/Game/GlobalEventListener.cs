@@ -22,7 +22,23 @@ namespace COTK.Game
             return INSTANCE;
         }
 
-        [Observer(model.NotifyType.ShopUpdate)]
+        /// <summary>
+        /// MainUIManager turns the listener off while pop-ups are open and on again when the last
+        /// one closes: it is bound to the client notifier only while enabled.
+        /// </summary>
+        public void setEnable(bool enable)
+        {
+            if (enable)
+            {
+                ClientNotifier.Instance().Bind(this);
+            }
+            else
+            {
+                ClientNotifier.Instance().Unbind(this);
+            }
+        }
+
+        [Observer(COTK.NotifyType.ShopUpdate)]
         public void OnShopUpdate(model.GameEvent evt)
         {
             int shopActiveType = (int)evt.getArgs()[0];

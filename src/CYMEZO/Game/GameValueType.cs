@@ -23,5 +23,6 @@ namespace CYMEZO.Game
 		TowerToken,
 
         GachaPoint_SA,
+		NULL = Unknown,
 	}
 }

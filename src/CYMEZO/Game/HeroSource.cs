@@ -17,7 +17,7 @@ using DrasaNia.Framework;
 namespace CYMEZO.Game
 {
     [ProtoContract]
-    public class HeroSource : ILanguage
+    public class HeroSource : ILanguage, ISource
     {
         /// <summary>
         /// Every list and the curve start non-null, so a hero built here can be filled by the

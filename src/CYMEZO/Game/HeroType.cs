@@ -13,6 +13,10 @@ namespace CYMEZO.Game
 
         Skill = 4,
         PrimeTypeSkill = 5,
+        Rookie = 6,
+        Heroes = 7,
+        Works = 8,
+        Legend = 9,
 	}
 
 }

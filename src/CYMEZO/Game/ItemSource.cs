@@ -15,7 +15,7 @@ using ProtoBuf;
 namespace CYMEZO.Game
 {
     [ProtoContract]
-    public class ItemSource : ICommonRequirement
+    public class ItemSource : ICommonRequirement, ILanguage, ISource
     {
         /// <summary>
         /// MaxStackNumber defaults to 99, so IsStackable is true unless the data sets it to 1 or

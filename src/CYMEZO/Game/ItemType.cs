@@ -15,5 +15,7 @@ namespace CYMEZO.Game
 		ScrollFragment = 6,
 
 		Token = 7,
+		Hero = 8,
+		Hero00 = 9,
 	}
 }

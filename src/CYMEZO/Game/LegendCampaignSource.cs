@@ -13,7 +13,7 @@ using ProtoBuf;
 namespace CYMEZO.Game
 {
     [ProtoContract]
-    public class LegendCampaignSource : ILanguage
+    public class LegendCampaignSource : ILanguage, ISource
     {
         /// <summary>
         /// All lists and Cost start non-null, so the editor and loaders can fill them without null

@@ -13,7 +13,7 @@ using ProtoBuf;
 namespace CYMEZO.Game
 {
     [ProtoContract]
-    public class LegendSource : ICommonRequirement
+    public class LegendSource : ICommonRequirement, ILanguage, ISource
     {
         /// <summary>
         /// Lists start empty, never null, on a new instance.

@@ -30,6 +30,7 @@ namespace CYMEZO.Game
 		Tower = 17,
 
 		GuildBoss = 18,
+		Default = None,
 	}
 
 }

@@ -50,8 +50,9 @@ namespace CYMEZO.Utils
 		private bool isLoaded = false;
         private List<GameServerStatus> serverStatusList = new List<GameServerStatus>();
         private static readonly string INTRO_CONFIG = "introconfig";
-        private static readonly string url = "http://203.0.113.10/";
-        private static readonly string SERVERLIST_ADDR = "http://203.0.113.10/AndroidServerlist/serverlist.zip";
+        private static readonly string CONTENT_HOST = Environment.GetEnvironmentVariable("GAME_CONTENT_HOST") ?? "203.0.113.10";
+        private static readonly string url = "http://" + CONTENT_HOST + "/";
+        private static readonly string SERVERLIST_ADDR = "http://" + CONTENT_HOST + "/AndroidServerlist/serverlist.zip";
         private static readonly string platformPath = "Android" + OBRONEX.BundleManager.Version.VERSION_CODE + "/";
         public GameObject loginRoot;
         public GameObject SDKloginRoot;

@@ -1,0 +1,6 @@
+/*
+ * Namespace that LocalCache and LanguageCache import; it holds no type.
+ */
+namespace COTK.Model
+{
+}

@@ -1,0 +1,25 @@
+/*
+ * Game rules on item lists shared by client and server (the screens' helper is the global
+ * ItemHelper): tidying a bag and turning item rewards into items.
+ */
+using System.Collections.Generic;
+using System.Linq;
+
+namespace CYMEZO.Game
+{
+    public static class ItemHelper
+    {
+        /// <summary>
+        /// Drops used-up stacks and items that the static data no longer knows.
+        /// </summary>
+        public static void CleanUp(List<Item> itemList)
+        {
+            itemList.RemoveAll(i => i.Number <= 0 || i.Data == null);
+        }
+
+        public static List<Item> ToItemList(this List<ItemReward> rewardList)
+        {
+            return rewardList.Select(r => new Item(r.ItemID, r.Number) { IsTradable = r.IsTradable }).ToList();
+        }
+    }
+}

@@ -1,0 +1,68 @@
+using UnityEngine;
+
+namespace CYMEZO.Scene
+{
+    /// <summary>
+    /// Switches scenes behind the loading overlay: a UISceneSwitcher shows progress while the
+    /// level loads, and closes itself when the level is in.
+    /// </summary>
+    public class SceneManager
+    {
+        private static SceneManager instance;
+
+        public static SceneManager getInstence()
+        {
+            if (instance == null)
+                instance = new SceneManager();
+            return instance;
+        }
+
+        public void loadScene(SceneType scene)
+        {
+            GameObject go = new GameObject("UISceneSwitcher");
+            UISceneSwitcher switcher = go.AddComponent<UISceneSwitcher>();
+            switcher.addProgress(new LevelLoader((int)scene));
+        }
+
+        private class LevelLoader : ISceneLoader
+        {
+            private readonly int level;
+            private bool started;
+
+            public LevelLoader(int level)
+            {
+                this.level = level;
+            }
+
+            public void Start()
+            {
+                started = true;
+                Application.LoadLevel(level);
+            }
+
+            public void Update()
+            {
+            }
+
+            public int currentProgress()
+            {
+                return isDone() ? 1 : 0;
+            }
+
+            public int totalProgress()
+            {
+                return 1;
+            }
+
+            public bool isDone()
+            {
+                return started && Application.loadedLevel == level;
+            }
+
+            public bool isStart()
+            {
+                return started;
+            }
+        }
+    }
+}
