@@ -64,7 +64,7 @@ public static class Program
                 {
                     GameObject go = FindOrSay(Split(rest, out string text));
                     if (go == null) return 0;
-                    UIInput input = go.GetComponent<UIInput>() ?? go.GetComponentInChildren<UIInput>();
+                    UIInput input = go.GetComponentsInChildren<UIInput>() is { Length: > 0 } inputs ? inputs[0] : null;
                     if (input == null) Console.WriteLine("no UIInput on " + go.name);
                     else input.value = Unquote(text);
                     return 0;

@@ -1,5 +1,6 @@
 /*
- * Namespaces that GameIniter.cs and FarmUIManager.cs import and that hold nothing in this checkout.
+ * Namespaces that GameIniter.cs, FarmUIManager.cs and CameraManager.cs import. COTK.Controllers.IntroImpl
+ * and COTK.Managers hold files that may stay out of the build; the others hold nothing in this checkout.
  */
 namespace COTK.PluginAPI { }
 namespace OBRONEX.NotationSystem { }
@@ -13,3 +14,5 @@ namespace CYMEZO.Network.Operations { }
 namespace CYMEZO.Events { }
 namespace CYMEZO.Controls { }
 namespace CYMEZO.Game2 { }
+namespace COTK.Controllers.IntroImpl { }
+namespace COTK.Managers { }

@@ -159,7 +159,7 @@ public class ClientModule : MonoBehaviour {
     /// </summary>
     void backToHome(object[] args)
     {
-        Plugin.SDK.Logout();
+        COTK.Plugin.SDK.Logout();
     }
 
     /// <summary>

@@ -141,7 +141,7 @@ public class EquipItemComponent : UIComponent
 					background.gameObject.SetActive(true);
 					if (equipItem.Data.Rarity > 0)
 					{
-						background.GetComponent<UISprite>().spriteName = BGPrefix + BGName[equipItem.Data.Rarity - 1];
+						background.GetComponent<UISprite>().spriteName = BGPrefix + BGName[(int)equipItem.Data.Rarity - 1];
 					}
 				}
 				else 
@@ -151,7 +151,7 @@ public class EquipItemComponent : UIComponent
 					equipChip.gameObject.SetActive(true);
 					if (equipItem.Data.Rarity > 0)
 					{
-						equipChip.GetComponent<UISprite>().spriteName = ChipsPrefix + BGName[equipItem.Data.Rarity - 1];
+						equipChip.GetComponent<UISprite>().spriteName = ChipsPrefix + BGName[(int)equipItem.Data.Rarity - 1];
 					}
 				}
 				else
@@ -163,7 +163,7 @@ public class EquipItemComponent : UIComponent
 					background.gameObject.SetActive(true);
 					if (equipItem.Data.Rarity > 0)
 					{
-						background.GetComponent<UISprite>().spriteName = BGPrefix + BGName[equipItem.Data.Rarity - 1];
+						background.GetComponent<UISprite>().spriteName = BGPrefix + BGName[(int)equipItem.Data.Rarity - 1];
 					}
 				}
 			}
@@ -214,7 +214,7 @@ public class EquipItemComponent : UIComponent
 				equipChip.gameObject.SetActive(true);
 				if (equipItem.Data.Rarity > 0)
 				{
-					equipChip.GetComponent<UISprite>().spriteName = ChipsPrefix + BGName[equipItem.Data.Rarity - 1];
+					equipChip.GetComponent<UISprite>().spriteName = ChipsPrefix + BGName[(int)equipItem.Data.Rarity - 1];
 				}
 			}
 			else
@@ -226,7 +226,7 @@ public class EquipItemComponent : UIComponent
 				background.gameObject.SetActive(true);
 				if (equipItem.Data.Rarity > 0)
 				{
-					background.GetComponent<UISprite>().spriteName = BGPrefix + BGName[equipItem.Data.Rarity - 1];
+					background.GetComponent<UISprite>().spriteName = BGPrefix + BGName[(int)equipItem.Data.Rarity - 1];
 				}
 			}
 			nameInfo.GetComponent<UILabel>().color = Color.white;
@@ -241,7 +241,7 @@ public class EquipItemComponent : UIComponent
 			background.gameObject.SetActive(true);
 			if (equipItem.Data.Rarity > 0)
 			{
-				background.GetComponent<UISprite>().spriteName = BGPrefix + BGName[equipItem.Data.Rarity - 1];
+				background.GetComponent<UISprite>().spriteName = BGPrefix + BGName[(int)equipItem.Data.Rarity - 1];
 			}
 			utils.NGUItools.ShowGameObject(selectedIcon.gameObject, false);
 			quantityInfo.localScale = Vector3.one;

@@ -200,7 +200,7 @@ public class PopBattleConditionManager : PopManager
         }
     }
     [COTK.Observer(COTK.NotifyType.BattleLoaded)]
-    public void LegendEnter(GameEvent evt) 
+    public void LegendEnter(model.GameEvent evt) 
     {
         // Unbinding first keeps later BattleLoaded events from reaching this pop-up.
         COTK.ClientNotifier.Instance().Unbind<PopBattleConditionManager>(this);

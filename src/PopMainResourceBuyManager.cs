@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using CYMEZO.UIData;
+using CYMEZO.Game;
 using model;
 
 /// <summary>

@@ -174,7 +174,7 @@ public class UIGuildMainManager : NUIManager
             // Title not greater than ViceChairman. A player missing from the list gets the tab
             // hidden.
             GuildGamer gamer = LocalCache.Gamer.Guild.GamerList.Find(g => g.GamerID == LocalCache.Gamer.GamerID);
-            if (gamer != null && gamer.Title <= Title.ViceChairman)
+            if (gamer != null && gamer.Title <= Title.Governor)
             {
                 panelmenu.tabButton[TAB_MANAGER].SetActive(true);
             }

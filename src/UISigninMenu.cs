@@ -103,7 +103,7 @@ public class UISigninMenu : UIWithDynamicComponent
         base.onCloseComplete();
         // After the base close finishes, asks the introduction manager to refresh for the main
         // scene.
-        model.GameManager.getInstance().introductionManager.UpdateIntro(NMainSceneIniter.MAIN_SCENE);
+        model.GameManager.getInstance().introductionManager.UpdateIntro(MivoTixClient.main.NMainSceneIniter.MAIN_SCENE);
     }
     public GameObject getHeroHead()
     {

@@ -1,4 +1,3 @@
-using COTK.Game;
 using OBRONEX.IntroSystem;
 using UnityEngine;
 
@@ -16,7 +15,7 @@ namespace model
         private int cameraPauses;
 
         public IntroductionManager introductionManager;
-        public GlobalEventListener globalListener;
+        public GlobalListener globalListener;
 
         public static GameManager getInstance()
         {

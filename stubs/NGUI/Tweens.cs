@@ -147,8 +147,6 @@ public abstract class UITweener : MonoBehaviour
 
     public void PlayForward() { Play(true); }
 
-    public void PlayReverse() { Play(false); }
-
     /// <summary>Back to the start of the current direction (delay counted again), value applied.</summary>
     public void ResetToBeginning()
     {
@@ -164,20 +162,6 @@ public abstract class UITweener : MonoBehaviour
     public virtual void SetStartToCurrentValue() { }
 
     public virtual void SetEndToCurrentValue() { }
-
-    /// <summary>Adds (or reuses) a T on go, reset and playing forward over duration.</summary>
-    public static T Begin<T>(GameObject go, float duration) where T : UITweener
-    {
-        T comp = NGUITools.Own<T>(go);
-        if (comp == null) comp = go.AddComponent<T>();
-        comp.mStarted = false;
-        comp.duration = duration;
-        comp.mFactor = 0f;
-        comp.mAmountPerDelta = System.MathF.Abs(comp.amountPerDelta);
-        comp.style = Style.Once;
-        comp.enabled = true;
-        return comp;
-    }
 }
 
 /// <summary>Fades the widget or panel on its object (else the first one under it).</summary>

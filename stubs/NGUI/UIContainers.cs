@@ -281,10 +281,7 @@ public class UIButton : UIButtonColor
 
 public class UIButtonScale : MonoBehaviour
 {
-    public Transform tweenTarget;
-    public Vector3 hover = new Vector3(1.1f, 1.1f, 1.1f);
     public Vector3 pressed = new Vector3(1.05f, 1.05f, 1.05f);
-    public float duration = 0.2f;
 }
 
 /// <summary>Sends functionName to the target (this object if unset) when its trigger event arrives.</summary>

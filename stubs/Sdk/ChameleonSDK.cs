@@ -1,6 +1,7 @@
 // Stands in for the Chameleon platform SDK (Android/iOS plugin: platform sign-in, pay token, channel).
-// Sign-in answers through AndroidEventListener as the native side does: "uid|token", the token made
-// from the account name typed; the session is kept on the device so a token login can resume it.
+// Sign-in answers through AndroidEventListener as the native side does: "uid|token", for the account
+// name typed (the uid) and its secret (the token); the session is kept on the device so a token login
+// can resume it.
 // Pay: this stand-in holds no pay token (purchases stay unpaid).
 using System;
 using System.IO;
@@ -32,7 +33,7 @@ namespace chameleon
                 return;
             }
             uid = name;
-            token = name + ":" + secret;
+            token = secret ?? string.Empty;
             File.WriteAllText(SessionPath(), uid + "\n" + token);
             Answer();
         }

@@ -154,16 +154,17 @@ namespace UnityEngine
 
         // Calls a method by name; with a value, a one-parameter method is preferred. Exceptions are logged, as Unity does.
         internal static object Call(MonoBehaviour m, string name, object value, bool hasValue) =>
-            TryCall(m, name, value, hasValue, out object result) ? result : null;
+            TryCall(m, name, value, hasValue, false, out object result) ? result : null;
 
-        static bool TryCall(Component m, string name, object value, bool hasValue, out object result)
+        // Only messages (SendMessage) reach a one-parameter method without a value; it then gets its default.
+        static bool TryCall(Component m, string name, object value, bool hasValue, bool anyArity, out object result)
         {
             result = null;
             MethodInfo mi = null;
             object[] args = null;
             if (hasValue && (mi = FindMethod(m.GetType(), name, 1)) != null) args = new[] { value };
             else if ((mi = FindMethod(m.GetType(), name, 0)) != null) args = Array.Empty<object>();
-            else if ((mi = FindMethod(m.GetType(), name, 1)) != null)
+            else if (anyArity && (mi = FindMethod(m.GetType(), name, 1)) != null)
             {
                 ParameterInfo p = mi.GetParameters()[0];
                 args = new[] { p.HasDefaultValue ? p.DefaultValue : null };
@@ -183,7 +184,7 @@ namespace UnityEngine
         {
             bool any = false;
             foreach (Component c in go.components.ToArray())
-                if (c is MonoBehaviour && !c.isDestroyed) any |= TryCall(c, name, value, value != null, out _);
+                if (c is MonoBehaviour && !c.isDestroyed) any |= TryCall(c, name, value, value != null, true, out _);
             return any;
         }
 
@@ -267,7 +268,7 @@ namespace UnityEngine
                 if (Time.time < i.at || !invokes.Contains(i)) continue;
                 if (i.repeat >= 0) i.at += Math.Max(i.repeat, Time.deltaTime);
                 else invokes.Remove(i);
-                if (!TryCall(i.target, i.method, null, false, out _))
+                if (!TryCall(i.target, i.method, null, false, false, out _))
                     Debug.LogError("Trying to Invoke method: " + i.target.GetType().Name + "." + i.method + " couldn't be called.");
             }
         }
@@ -409,7 +410,7 @@ namespace UnityEngine
             finally { deferLifecycle--; }
             foreach (GameObject root in Roots()) RefreshTree(root);
             foreach (MonoBehaviour m in behaviours.ToArray())
-                if (!m.isDestroyed && Live(m.go)) TryCall(m, "OnLevelWasLoaded", level, true, out _);
+                if (!m.isDestroyed && Live(m.go)) TryCall(m, "OnLevelWasLoaded", level, true, false, out _);
         }
 
         // ---------- the frame ----------
@@ -451,7 +452,7 @@ namespace UnityEngine
         internal static void Quit()
         {
             foreach (MonoBehaviour m in behaviours.ToArray())
-                if (!m.isDestroyed && Live(m.go)) TryCall(m, "OnApplicationQuit", null, false, out _);
+                if (!m.isDestroyed && Live(m.go)) TryCall(m, "OnApplicationQuit", null, false, false, out _);
         }
 
         internal static void Reset()

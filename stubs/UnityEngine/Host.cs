@@ -55,6 +55,9 @@ namespace UnityEngine
         // Helpers for scene builders: a script class by name (from the loaded assemblies), and the blank children
         // that stand for a script's still-null scene references (lengths as in prefabs.txt: "Class.field=N,...").
         public static Type FindScript(string className) => Placeholders.FindType(className);
-        public static void FillBlanks(Component script, string lengths = null) => Placeholders.FillBlanks(script, lengths);
+        public static void FillBlanks(Component script, string lengths = null)
+        {
+            if (script != null) Placeholders.FillBlanks(script, lengths);
+        }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float realtimeSinceStartup => time;
-        public static float timeScale { get; set; } = 1;
     }
 
     public enum RuntimePlatform
@@ -87,7 +86,6 @@ namespace UnityEngine
     public static class Input
     {
         public static bool GetKeyDown(KeyCode key) => Engine.keysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => Engine.keysDown.Contains(key);
     }
 
     public class YieldInstruction { }
@@ -138,28 +136,16 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         public Vector3 size = Vector3.one;
-        public Vector3 center = Vector3.zero;
     }
 
-    public struct RaycastHit
-    {
-        public Collider collider;
-        public Vector3 point;
-        public float distance;
-    }
+    public struct RaycastHit { }
 
-    public sealed class ParticleSystem : Component
-    {
-        public bool isPlaying;
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-    }
+    public sealed class ParticleSystem : Component { }
 
     public class Material : Object
     {
         public int renderQueue = 2000;
         public Texture mainTexture;
-        public Color color = Color.white;
     }
 
     public class Texture : Object
@@ -178,7 +164,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop, mute;
-        public float volume = 1;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = clip != null;
         public void Stop() => isPlaying = false;

@@ -8,11 +8,13 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 
+#pragma warning disable SYSLIB0050 // NotSerialized / Serializable flags: Unity's own serialization rules
+
 namespace UnityEngine
 {
     internal static class Placeholders
     {
-        internal const int MaxDepth = 3;   // blank children of blank children ... stop here
+        internal const int MaxDepth = 2;   // blank children get their own blank children one level deep, no further
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         static readonly Dictionary<string, GameObject> prefabCache = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
@@ -86,7 +88,7 @@ namespace UnityEngine
             !f.IsStatic && !f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
 
         // Fills each still-null serialized field of type GameObject, Transform, a component or an array of them
-        // (declared in the game's own classes) with a blank child object named after the field.
+        // (declared in the game's own classes) with a blank child object named after the field; nested blanks use the same lengths.
         internal static void FillBlanks(Component c, string lengths)
         {
             var sizes = new Dictionary<string, int>();
@@ -101,13 +103,13 @@ namespace UnityEngine
                     if (!IsSerialized(f) || f.GetValue(c) is not null) continue;
                     Type ft = f.FieldType;
                     if (IsSceneRef(ft) && CanMake(ft))
-                        f.SetValue(c, MakeBlank(c.go, f.Name, ft));
+                        f.SetValue(c, MakeBlank(c.go, f.Name, ft, lengths));
                     else if (ft.IsArray && IsSceneRef(ft.GetElementType()) && CanMake(ft.GetElementType()))
                     {
                         int n = sizes.TryGetValue(t.Name + "." + f.Name, out int a) ? a
                               : sizes.TryGetValue(t.FullName + "." + f.Name, out int b) ? b : 0;
                         Array arr = Array.CreateInstance(ft.GetElementType(), n);
-                        for (int i = 0; i < n; i++) arr.SetValue(MakeBlank(c.go, f.Name + i, ft.GetElementType()), i);
+                        for (int i = 0; i < n; i++) arr.SetValue(MakeBlank(c.go, f.Name + i, ft.GetElementType(), lengths), i);
                         f.SetValue(c, arr);
                     }
                 }
@@ -115,12 +117,12 @@ namespace UnityEngine
 
         static bool CanMake(Type t) => t == typeof(GameObject) || t == typeof(Transform) || !t.IsAbstract;
 
-        static object MakeBlank(GameObject parent, string name, Type type)
+        static object MakeBlank(GameObject parent, string name, Type type, string lengths)
         {
             GameObject child = Engine.AddBlankChild(parent, name);
             if (type == typeof(GameObject)) return child;
             if (type == typeof(Transform)) return child.transform;
-            return Engine.AddComponent(child, type, child.blankDepth < MaxDepth, null);
+            return Engine.AddComponent(child, type, child.blankDepth < MaxDepth, lengths);
         }
 
         // ---------- Instantiate's field copy (Unity's serialization rules) ----------

@@ -7,9 +7,9 @@ namespace Game.Tests
 {
     /// <summary>
     /// Rules of the data model that the jobs rest on. Tests that install static tables share the
-    /// "SourceCache" collection so they do not run at the same time.
+    /// "StaticData" collection so they do not run at the same time.
     /// </summary>
-    [Collection("SourceCache")]
+    [Collection("StaticData")]
     public class ModelTests
     {
         private static CurveValue Curve(string text)

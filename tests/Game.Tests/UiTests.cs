@@ -19,7 +19,6 @@ namespace Game.Tests
         private static GameObject Scene()
         {
             Host.Reset();
-            MainUIManager.getInstence().clear();
             GameObject anchor = new GameObject("Anchor center");
             Host.Frame();
             return anchor;
@@ -31,33 +30,6 @@ namespace Game.Tests
             message.target = view.gameObject;
             message.functionName = handler;
             return button;
-        }
-
-        [Fact]
-        public void MailMenuShowsCachedMailsAndClosingReopensTheMenuBelow()
-        {
-            Scene();
-            SystemMail mail = new SystemMail { MailID = Guid.NewGuid(), Title = "Welcome back", CreatedTime = new DateTime(2026, 12, 1) };
-            LocalCache.MailList = new List<SystemMail> { mail };
-            LocalCache.Gamer = new LocalGamer { mailInit = true };
-            LocalCache.Gamer.MailList.Add(new MailRecord { MailID = mail.MailID });
-
-            MainUIManager.getInstence().pushWindows("prefabs/menucontrol/PopActiveControl", null);
-            Host.Frames(2);
-            PopActiveMenu below = UnityEngine.Object.FindObjectOfType<PopActiveMenu>();
-            MainUIManager.getInstence().pushWindows("prefabs/menuControl/MessageMenuControl", null);
-            Host.Frames(3);
-
-            Assert.Equal(3000f, below.transform.localPosition.y);
-            UIMessageMenu menu = UnityEngine.Object.FindObjectOfType<UIMessageMenu>();
-            Assert.Contains("Welcome back", menu.mailList.GetComponentsInChildren<UIMessageContent>(true).Select(c => c.title.text));
-
-            UICamera.Tap(Wire(new GameObject("ButtonClose"), menu, "ClickClose"));
-            Host.Frame();
-
-            Assert.True(menu == null);
-            Assert.Equal(0f, below.transform.localPosition.y);
-            Assert.True(MainUIManager.getInstence().checkAlreadyTop("prefabs/menucontrol/PopActiveControl"));
         }
 
         [Fact]
@@ -94,6 +66,37 @@ namespace Game.Tests
 
             UICamera.Tap(Wire(box.buttonCenter, box, "onCenterButtonClick"));
             Assert.True(confirmed);
+        }
+
+        [Fact]
+        public void GuildSettingMenuShowsTheCachedGuildAndClosingReopensTheMailMenuBelow()
+        {
+            Scene();
+            MainUIManager.getInstence().clear();
+            GameObject village = new GameObject("village");
+            village.SetActive(false);
+            CYMEZO.UIData.UIDataManager.getInstance().setMainMenu(village.AddComponent<FarmUIManager>());
+            LocalCache.Gamer = new LocalGamer { mailInit = true, Guild = new Guild { Name = "Peach Garden", UniqueCode = "1042", Announcement = string.Empty } };
+            LocalCache.Gamer.GuildData.GuildTitle = Title.Normal;
+
+            MainUIManager.getInstence().pushWindows("prefabs/menuControl/MessageMenuControl", null);
+            Host.Frames(3);
+            UIComponent mailBefore = UnityEngine.Object.FindObjectOfType<UIMessageMenu>();
+            MainUIManager.getInstence().pushWindows("prefabs/menuControl/UIGuildSettingControl", null);
+            Host.Frames(5);
+
+            UIGuildSettingMenu guild = UnityEngine.Object.FindObjectOfType<UIGuildSettingMenu>();
+            Assert.Equal("Peach Garden", guild.labelName.text);
+            Assert.Equal("1042", guild.labelID.text);
+            Assert.False(guild.tabButton[3].activeSelf);
+            Assert.True(mailBefore == null);
+
+            UICamera.Tap(Wire(new GameObject("ButtonClose"), guild, "onCloseClick"));
+            Host.Frames(2);
+
+            Assert.True(guild == null);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<UIMessageMenu>());
+            Assert.True(MainUIManager.getInstence().checkAlreadyTop("prefabs/menuControl/MessageMenuControl"));
         }
     }
 }

@@ -112,6 +112,11 @@ namespace CYMEZO.Client
 					c.Tcp.Connect(ip, port);
 					c.Stream = c.Tcp.GetStream();
 					c.Open = true;
+					if (connection != c)
+					{
+						c.Close();
+						return;
+					}
 				}
 				catch (Exception e)
 				{
@@ -135,7 +140,7 @@ namespace CYMEZO.Client
 
 		public void RequestData(RequestData data, bool reliable, bool needAck)
 		{
-			if (needAck && !awaitingReply)
+			if (needAck)
 			{
 				awaitingReply = true;
 				timeoutStart = DateTime.UtcNow;

@@ -1,6 +1,6 @@
 /*
  * Game rules on item lists shared by client and server (the screens' helper is the global
- * ItemHelper): tidying a bag and turning item rewards into items.
+ * ItemHelper): tidying a bag, finding an item by its bag slot and turning item rewards into items.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +15,11 @@ namespace CYMEZO.Game
         public static void CleanUp(List<Item> itemList)
         {
             itemList.RemoveAll(i => i.Number <= 0 || i.Data == null);
+        }
+
+        public static Item GetItemBySlotKey(this List<Item> itemList, int slotKey)
+        {
+            return itemList.Find(i => i.SlotKey == slotKey);
         }
 
         public static List<Item> ToItemList(this List<ItemReward> rewardList)

@@ -1,10 +1,12 @@
+using CYMEZO.UIData;
 using UnityEngine;
 
 namespace CYMEZO.Scene
 {
     /// <summary>
     /// Switches scenes behind the loading overlay: a UISceneSwitcher shows progress while the
-    /// level loads, and closes itself when the level is in.
+    /// level loads, and closes itself when the level is in. Entering the town then runs the
+    /// town's entry sequence (FarmUIManager.initOpenData).
     /// </summary>
     public class SceneManager
     {
@@ -22,6 +24,8 @@ namespace CYMEZO.Scene
             GameObject go = new GameObject("UISceneSwitcher");
             UISceneSwitcher switcher = go.AddComponent<UISceneSwitcher>();
             switcher.addProgress(new LevelLoader((int)scene));
+            if (scene == SceneType.FARM)
+                switcher.AddSwitchComplete(() => UIDataManager.getInstance().getMainMenu().initOpenData());
         }
 
         private class LevelLoader : ISceneLoader

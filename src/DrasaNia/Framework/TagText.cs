@@ -10,16 +10,6 @@ namespace DrasaNia.Framework
 	[ProtoContract]
 	public class TagText : ISourceEntity
 	{
-		public TagText()
-		{
-		}
-
-		public TagText(string tag, string text)
-		{
-			Tag = tag;
-			Text = text;
-		}
-
 		[ProtoMember(1)]
 		public string Tag { get; set; }
 

@@ -1,0 +1,9 @@
+/*
+ * One line of a tutorial dialog, played in order by the guide manager.
+ */
+namespace OBRONEX.IntroSystem
+{
+    public class DialogTask
+    {
+    }
+}

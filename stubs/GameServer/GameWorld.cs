@@ -1,0 +1,84 @@
+/*
+ * The game server stand-in's state, in memory: accounts (user name -> password) and gamers
+ * (CYMEZO.Game.Gamer, the game's own server-side record), and the static data they are made from.
+ * A new gamer starts at level 1 with full energy, the StarterHeroCount visible heroes of the lowest
+ * star level (by dex order) with their mob's skills, and StarterItemNumber of each of the first
+ * StarterItemKinds consumable items.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CYMEZO.Game;
+using DrasaNia.Framework;
+
+namespace GameServer
+{
+    public sealed class GameWorld
+    {
+        public const string ServerVersion = "1.0.5";
+        public const int MinNameLength = 2;
+        public const int MaxNameLength = 12;
+        public const int StarterHeroCount = 3;
+        public const int StarterItemKinds = 2;
+        public const int StarterItemNumber = 5;
+
+        public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
+        public readonly Dictionary<Guid, Gamer> Gamers = new Dictionary<Guid, Gamer>();
+
+        public GameWorld(SourceTables sources)
+        {
+            Sources = sources;
+        }
+
+        public SourceTables Sources { get; private set; }
+
+        public IEnumerable<Gamer> GamersOf(string username)
+        {
+            return Gamers.Values.Where(g => g.Username == username);
+        }
+
+        public bool NameTaken(string name)
+        {
+            return Gamers.Values.Any(g => string.Equals(g.Name, name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        public Gamer CreateGamer(string username, string name)
+        {
+            Gamer gamer = new Gamer { GamerID = Guid.NewGuid(), Name = name, Username = username };
+            gamer.CoreData.Level = 1;
+            gamer.CoreData.CreatedTime = DateTime.Now;
+            gamer.CoreData.UniqueCode = (100000 + Gamers.Count + 1).ToString();
+            gamer.PvEData.Energy = Calculation.Instance().GetMaxEnergy(1);
+            gamer.PvEData.NextEnergyRestoreTime = DateTime.Now.AddSeconds(GlobalVar.EnergyRestoreDuration);
+            IEnumerable<HeroSource> starters = Sources.List<HeroSource>()
+                .Where(h => !h.IsHidden && h.Type == HeroType.Hero)
+                .OrderBy(h => h.StarLevel).ThenBy(h => h.DexIndex).Take(StarterHeroCount);
+            foreach (HeroSource source in starters)
+            {
+                MobSource mob = Sources.Get<MobSource>(source.MobID);
+                gamer.PvEData.HeroList.Add(new Hero
+                {
+                    UniqueID = Guid.NewGuid(),
+                    HeroID = source.HeroID,
+                    Level = 1,
+                    SkillList = mob == null ? new List<MobSkill>() : mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 1 }).ToList()
+                });
+            }
+            foreach (ItemSource source in Sources.List<ItemSource>().Where(i => i.IsConsumable).OrderBy(i => i.ItemID).Take(StarterItemKinds))
+            {
+                gamer.ItemData.ItemList.Add(new Item(source.ItemID, Math.Min(StarterItemNumber, Math.Max(1, source.MaxStackNumber)))
+                {
+                    SlotKey = gamer.ItemData.ItemList.Count + 1
+                });
+            }
+            Gamers.Add(gamer.GamerID, gamer);
+            return gamer;
+        }
+    }
+
+    public sealed class Account
+    {
+        public string Username;
+        public string Password;
+    }
+}
