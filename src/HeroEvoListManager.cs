@@ -10,7 +10,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using model.hero;
 using model;
-using model.hero.component;
 using utils;
 using model.hero.Consts;
 

@@ -12,7 +12,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using com.nucleus;
 using CYMEZO.Game;
 using model;
 using model.hero;

@@ -811,7 +811,7 @@ public class PopBattleChapterListManager : PopManager
             return;
         }
 
-        List<Hero> heroInFormation = HeroHelper.GetFormationHeroList(LocalCache.Gamer, 1);
+        List<FormationHero> heroInFormation = HeroHelper.GetFormationHeroList(LocalCache.Gamer, 1);
         if (heroInFormation.Count <= 0)
         {
             MessageBoxManager.getInstance().Choose(model.TxtConstants.TXT_ATTENTION, model.TxtConstants.TXT_FORMATION_INVALID, model.TxtConstants.TXT_YES, model.TxtConstants.TXT_NO, null, null, null, (int)MessageChooseType.CHOOSE_REGET);

@@ -11,6 +11,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using ui;
 using model;
+using CYMEZO.Game;
 
 public class PopFormationMenu : UIComponent
 {

@@ -12,6 +12,7 @@ using UnityEngine;
 using COTK;
 using CYMEZO.Game;
 using DrasaNia.Framework;
+using Controllers = COTK.Controllers;
 
 public class PopGuildBossRewardManager : PopManager {
 	protected const string PANEL_PREFAB = "PopGuildRewardMenu"; 

@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using efx;
-using Models;
 using CYMEZO.Game;
 
     public class PopGuildBuyWorshipManager : PopManager

@@ -13,7 +13,6 @@ using CYMEZO.Game;
 using COTK;
 using model;
 using ui;
-using Models;
 using DrasaNia.Framework;
 using efx;
 

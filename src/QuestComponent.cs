@@ -12,7 +12,6 @@ using CYMEZO.Game;
 using System.Collections.Generic;
 using model.hero;
 using utils;
-using OBRONEX.UPORPG;
 using OBRONEX.IntroSystem;
 using model;
 using System;

@@ -11,11 +11,8 @@ using System.Linq;
 using UnityEngine;
 using DrasaNia.Framework;
 using CYMEZO.Game;
-using CYMEZO.Net;
-using COTK.Core;
 using COTK.Controllers;
 using COTK.Utils;
-using COTK.Net;
 
 public class UIAnnouncementManager : MonoBehaviour {
 	private float lastTime;

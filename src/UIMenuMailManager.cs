@@ -11,7 +11,6 @@ using OBRONEX.BundleManager;
 using model;
 using model.mail;
 using utils;
-using ui.loader;
 public class UIMenuMailManager : MonoBehaviour, model.IObserver<model.GameEvent>
 {
 	public bool itemClickAllow = false;

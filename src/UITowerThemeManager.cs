@@ -14,7 +14,6 @@ using COTK;
 using CYMEZO.Game;
 using DrasaNia.Framework;
 using System.Linq;
-using COTK.Common;
 using CYMEZO.UIData;
 using ui;
 using utils;

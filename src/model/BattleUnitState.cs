@@ -1,5 +1,5 @@
 /*
- * Battle unit states, numbered 0 to 12 in declared order.
+ * Battle unit states, numbered 0 to 14 in declared order.
  */
 using UnityEngine;
 
@@ -20,7 +20,10 @@ namespace model{
 
 		RELEASE_AURA,
 
-		PREPARESKILL_WITHOUTEFX
+		PREPARESKILL_WITHOUTEFX,
+
+		SKILL_SHOW,
+		RUNAWAY
 
 	}
 }

@@ -1,11 +1,16 @@
+using COTK.GM;
+using efx;
+using model.mail;
+using model.skill;
 using OBRONEX.IntroSystem;
 using UnityEngine;
 
 namespace model
 {
     /// <summary>
-    /// Holds the game-wide parts that outlive scenes: the configuration, the tutorial manager and
-    /// the main-camera pause used by full-screen menus.
+    /// Holds the game-wide parts that outlive scenes: the configuration, the tutorial manager, the
+    /// battle and its effect, skill and material managers, the mail box and the main-camera pause
+    /// used by full-screen menus.
     /// </summary>
     public class GameManager
     {
@@ -13,9 +18,17 @@ namespace model
 
         private Configuration config;
         private int cameraPauses;
+        private readonly EfxManager efxManager = new EfxManager();
+        private readonly SkillManager skillManager = new SkillManager();
+        private readonly MaterialManager materialManager = new MaterialManager();
+        private readonly MailBox mailBox = new MailBox();
 
         public IntroductionManager introductionManager;
         public GlobalListener globalListener;
+        /// <summary>
+        /// The battle being fought (set by the battle scene).
+        /// </summary>
+        public BattleManager battleManager;
 
         public static GameManager getInstance()
         {
@@ -36,6 +49,26 @@ namespace model
         public Configuration getConfig()
         {
             return config;
+        }
+
+        public EfxManager getEfxManager()
+        {
+            return efxManager;
+        }
+
+        public SkillManager getSkillManager()
+        {
+            return skillManager;
+        }
+
+        public MaterialManager getMaterialManager()
+        {
+            return materialManager;
+        }
+
+        public MailBox getMailBox()
+        {
+            return mailBox;
         }
 
         /// <summary>

@@ -69,26 +69,26 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GuildSettingMenuShowsTheCachedGuildAndClosingReopensTheMailMenuBelow()
+        public void GuildMenuShowsTheCachedGuildAndClosingReopensTheMailMenuBelow()
         {
             Scene();
             MainUIManager.getInstence().clear();
             GameObject village = new GameObject("village");
             village.SetActive(false);
             CYMEZO.UIData.UIDataManager.getInstance().setMainMenu(village.AddComponent<FarmUIManager>());
-            LocalCache.Gamer = new LocalGamer { mailInit = true, Guild = new Guild { Name = "Peach Garden", UniqueCode = "1042", Announcement = string.Empty } };
-            LocalCache.Gamer.GuildData.GuildTitle = Title.Normal;
+            LocalCache.Gamer = new LocalGamer { GamerID = Guid.NewGuid(), mailInit = true, Guild = new Guild { Name = "Peach Garden", UniqueCode = "1042", Announcement = string.Empty } };
+            LocalCache.Gamer.Guild.GamerList.Add(new GuildGamer { GamerID = LocalCache.Gamer.GamerID, Title = Title.Governor });
 
             MainUIManager.getInstence().pushWindows("prefabs/menuControl/MessageMenuControl", null);
             Host.Frames(3);
             UIComponent mailBefore = UnityEngine.Object.FindObjectOfType<UIMessageMenu>();
-            MainUIManager.getInstence().pushWindows("prefabs/menuControl/UIGuildSettingControl", null);
+            MainUIManager.getInstence().pushWindows("prefabs/menuControl/UIGuildMainControl", null);
             Host.Frames(5);
 
-            UIGuildSettingMenu guild = UnityEngine.Object.FindObjectOfType<UIGuildSettingMenu>();
+            UIGuildMainMenu guild = UnityEngine.Object.FindObjectOfType<UIGuildMainMenu>();
             Assert.Equal("Peach Garden", guild.labelName.text);
             Assert.Equal("1042", guild.labelID.text);
-            Assert.False(guild.tabButton[3].activeSelf);
+            Assert.True(guild.tabButton[2].activeSelf);
             Assert.True(mailBefore == null);
 
             UICamera.Tap(Wire(new GameObject("ButtonClose"), guild, "onCloseClick"));

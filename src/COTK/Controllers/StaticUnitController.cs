@@ -27,7 +27,7 @@ namespace COTK.Controllers
 			active = true;
 
 			states [(int)BattleUnitState.IDLE] = new StaticAttackState(this, BattleUnitState.IDLE);
-            states[(int)BattleUnitState.BE_ATTACKED] = new BeAttackedState(this);
+            states[(int)BattleUnitState.BEATTACK] = new BeAttackedState(this);
             states[(int)BattleUnitState.ATTACK] = new PatrolState(this, BattleUnitState.ATTACK);
             states[(int)BattleUnitState.DIE] = new DieState(this);
 			states [(int)BattleUnitState.SKILL_SHOW] = new SkillShowState (this);

@@ -16,7 +16,7 @@ namespace COTK.Controllers
             // These assignments overwrite the table the base constructor filled; only READY and
             // CHEER get behaviour of their own.
             this.states[(int)BattleUnitState.IDLE] = new IdleState(this);
-            this.states[(int)BattleUnitState.BE_ATTACKED] = new IdleState(this);
+            this.states[(int)BattleUnitState.BEATTACK] = new IdleState(this);
             this.states[(int)BattleUnitState.ATTACK] = new IdleState(this);
             this.states[(int)BattleUnitState.DIE] = new IdleState(this);
             this.states[(int)BattleUnitState.SKILL_SHOW] = new IdleState(this);

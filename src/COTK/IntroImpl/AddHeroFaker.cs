@@ -9,7 +9,6 @@ using COTK.Models;
 using UnityEngine;
 using OBRONEX.BattleModel;
 using OBRONEX.IntroSystem;
-using CYMEZO.Data;
 using CYMEZO.Game;
 using DrasaNia.Framework;
 using model;

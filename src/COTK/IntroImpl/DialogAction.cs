@@ -3,10 +3,8 @@
  * finished to its own IntroductionManager only when the dialog's completion callback runs.
  */
 using System.Collections.Generic;
-using Kopio.Async;
 using OBRONEX.IntroSystem;
 using COTK.Models;
-using COTK.UI;
 
 namespace COTK.IntroImpl
 {

@@ -10,7 +10,6 @@ using COTK.Game;
 using System.Collections.Generic;
 using UnityEngine;
 using utils;
-using Models;
 using efx;
 
 namespace COTK.Managers

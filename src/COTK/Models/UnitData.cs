@@ -23,6 +23,10 @@ namespace COTK.Models
         public bool isHero;
         public List<MobSkill> skills = new List<MobSkill>();
         public List<Item> equips = new List<Item>();
+        /// <summary>
+        /// Loot this unit drops when beaten.
+        /// </summary>
+        public List<Item> loots = new List<Item>();
         public bool isLeader;
 
         public UnitData(int id)

@@ -17,6 +17,7 @@ namespace OBRONEX.IntroSystem
         private Action touchDisable;
         private Action touchEnable;
         private IntroAssistant record = new IntroAssistant();
+        private bool touchLocked;
 
         public bool IsEnable;
         public int mainStep;
@@ -46,6 +47,18 @@ namespace OBRONEX.IntroSystem
         public void SetIntroRecord(IntroAssistant record)
         {
             this.record = record;
+        }
+
+        /// <summary>
+        /// A step's action has run to its end: the touch lock of the step, if one is on, comes off.
+        /// </summary>
+        public void OnActionFinished(IAction action)
+        {
+            if (touchLocked && touchEnable != null)
+            {
+                touchLocked = false;
+                touchEnable();
+            }
         }
 
         /// <summary>

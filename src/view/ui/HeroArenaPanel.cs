@@ -223,8 +223,8 @@ namespace view.ui
         {
             if (menu != null) menu.gameObject.SetActive(false);
             if (bgmenu != null) bgmenu.setBGAtlas(0);
-            if (popFreePanel != null) popFreePanel.hide();
-            if (popRivalPanel != null) popRivalPanel.hide();
+            if (popFreePanel != null) popFreePanel.hide(null);
+            if (popRivalPanel != null) popRivalPanel.hide(null);
         }
 
         /// <summary>
@@ -234,8 +234,8 @@ namespace view.ui
         {
             if (menu != null) menu.gameObject.SetActive(true);
             if (bgmenu != null) bgmenu.setBGAtlas(1);
-            if (popFreePanel != null) popFreePanel.reopen();
-            if (popRivalPanel != null) popRivalPanel.reopen();
+            if (popFreePanel != null) popFreePanel.reopen(null);
+            if (popRivalPanel != null) popRivalPanel.reopen(null);
             UIDataManager.getInstance().getMainMenu().setOtherBarVisiable(false);
             UIDataManager.getInstance().getMainMenu().setHeadBarVisiable(false);
         }
@@ -785,7 +785,7 @@ namespace view.ui
         /// </summary>
         private void onConfirmChallengeDone(object arg)
         {
-            List<HeroContainer> temp = HeroHelper.GetFormationHeroList(LocalCache.Gamer, 1);
+            List<FormationHero> temp = HeroHelper.GetFormationHeroList(LocalCache.Gamer, 1);
             if (temp.Count <= 0)
             {
                 MessageBoxManager.getInstance().Choose(TxtConstants.TXT_ATTENTION,

@@ -16,7 +16,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using CYMEZO.CommonData;
 using CYMEZO.Definitions;
 using CYMEZO.Game;
 using CYMEZO.UIData;

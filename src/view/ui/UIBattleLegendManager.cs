@@ -23,6 +23,7 @@ using DrasaNia.Framework;
 using CYMEZO.Game;
 using CYMEZO.Net;
 using COTK.Net;
+using COTK.Controllers;
 using utils;
 using global::ui;
 using COTK.Utils;
