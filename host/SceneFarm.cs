@@ -10,14 +10,15 @@ public static partial class Scenes
         GameObject anchor = UIRootWithAnchor();
 
         GameObject villageGo = Child(anchor, "Village");
-        Component village = AddScript(villageGo, "UIVillage", "UIVillage.sliders=5,UIVillage.menuList=6");
+        Component village = Script(villageGo, "UIVillage");
+        Fill(village, "UIVillage.sliders=5,UIVillage.menuList=6");
 
         GameObject farmGo = Child(anchor, "FarmUIManager", false);
-        Component farm = AddScript(farmGo, "FarmUIManager");
+        Component farm = Script(farmGo, "FarmUIManager");
         Set(farm, "village", village);
         Set(farm, "uiCenter", anchor.transform);
         Set(farm, "anchor", anchor.transform);
-        Host.FillBlanks(farm);
+        Fill(farm);
         farmGo.SetActive(true);
     }
 }

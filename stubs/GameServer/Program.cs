@@ -26,10 +26,10 @@ namespace GameServer
                 }
             }
             GameServerHost game = GameServerHost.Start(gamePort);
+            Console.WriteLine("game server 127.0.0.1:" + game.Port);
             ContentServer content = new ContentServer(SourcePacker.AssetsPath, contentPort) { GamePort = game.Port };
             content.Start();
             Console.WriteLine("content server http://127.0.0.1:" + content.Port + "/");
-            Console.WriteLine("game server 127.0.0.1:" + game.Port);
             Thread.Sleep(Timeout.Infinite);
         }
     }

@@ -28,8 +28,9 @@ namespace Game.Tests
 
         public NetTests()
         {
-            // The static data the client loads from the content bundle before logging in.
+            // What GameIniter sets up before the login: the static data and the configuration.
             SourcePacker.InstallSourceCache(GameClient.Instance().SourceVersion);
+            model.GameManager.getInstance().initConfiguration(false);
             Host.Reset();
             MainUIManager.getInstence().clear();
             new GameObject("Anchor center");
@@ -74,6 +75,7 @@ namespace Game.Tests
             Gamer made = server.World.GamersOf(user).Single();
             DataSender.Login(Ip, server.Port, user, made.GamerID, password);
             Pump(() => raised.Contains(NotifyType.GamerLogin));
+            raised.Clear();
             return made;
         }
 
@@ -98,7 +100,7 @@ namespace Game.Tests
         {
             LogIn("liubei", "pw1");
             DataSender.RegisteNewUser(Ip, server.Port, "zhangfei", "pw2");
-            Pump(() => raised.Count(t => t == NotifyType.RegistSuccess) == 2);
+            Pump(() => raised.Contains(NotifyType.RegistSuccess));
 
             DataSender.Create("zhangfei", "pw2", "LiuBei");
             Pump(() => UnityEngine.Object.FindObjectOfType<UIGeneralMsgBox>() != null);

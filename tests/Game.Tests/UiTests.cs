@@ -69,34 +69,73 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GuildMenuShowsTheCachedGuildAndClosingReopensTheMailMenuBelow()
+        public void GuildManageTabStacksTheSettingsMenuAndClosingItReopensTheGuildHome()
         {
             Scene();
             MainUIManager.getInstence().clear();
             GameObject village = new GameObject("village");
             village.SetActive(false);
             CYMEZO.UIData.UIDataManager.getInstance().setMainMenu(village.AddComponent<FarmUIManager>());
-            LocalCache.Gamer = new LocalGamer { GamerID = Guid.NewGuid(), mailInit = true, Guild = new Guild { Name = "Peach Garden", UniqueCode = "1042", Announcement = string.Empty } };
+            LocalCache.Gamer = new LocalGamer { GamerID = Guid.NewGuid(), Guild = new Guild { Name = "Peach Garden", UniqueCode = "1042", Announcement = string.Empty } };
             LocalCache.Gamer.Guild.GamerList.Add(new GuildGamer { GamerID = LocalCache.Gamer.GamerID, Title = Title.Governor });
+            LocalCache.Gamer.GuildData.GuildTitle = Title.Governor;
 
-            MainUIManager.getInstence().pushWindows("prefabs/menuControl/MessageMenuControl", null);
-            Host.Frames(3);
-            UIComponent mailBefore = UnityEngine.Object.FindObjectOfType<UIMessageMenu>();
             MainUIManager.getInstence().pushWindows("prefabs/menuControl/UIGuildMainControl", null);
             Host.Frames(5);
+            UIGuildMainMenu home = UnityEngine.Object.FindObjectOfType<UIGuildMainMenu>();
+            Assert.Equal("Peach Garden", home.labelName.text);
+            Assert.True(home.tabButton[2].activeSelf);
 
-            UIGuildMainMenu guild = UnityEngine.Object.FindObjectOfType<UIGuildMainMenu>();
-            Assert.Equal("Peach Garden", guild.labelName.text);
-            Assert.Equal("1042", guild.labelID.text);
-            Assert.True(guild.tabButton[2].activeSelf);
-            Assert.True(mailBefore == null);
+            GameObject manageTab = new GameObject("TabManage");
+            UIButtonMessageWithArg tab = manageTab.AddComponent<UIButtonMessageWithArg>();
+            tab.target = home.gameObject;
+            tab.functionName = "onTabClick";
+            tab.args = "2";
+            UICamera.Tap(manageTab);
+            Host.Frames(5);
 
-            UICamera.Tap(Wire(new GameObject("ButtonClose"), guild, "onCloseClick"));
+            UIGuildSettingMenu settings = UnityEngine.Object.FindObjectOfType<UIGuildSettingMenu>();
+            Assert.Equal("1042", settings.labelID.text);
+            Assert.False(settings.tabButton[3].activeSelf);
+            Assert.True(home == null);
+
+            UICamera.Tap(Wire(new GameObject("ButtonClose"), settings, "onCloseClick"));
+            Host.Frames(5);
+
+            Assert.True(settings == null);
+            Assert.Equal("Peach Garden", UnityEngine.Object.FindObjectOfType<UIGuildMainMenu>().labelName.text);
+            Assert.True(MainUIManager.getInstence().checkAlreadyTop("prefabs/menuControl/UIGuildMainControl"));
+        }
+
+        [Fact]
+        public void FormationArrowsSkipFormationsAboveTheGamersLevelAndGoSavesTheChoice()
+        {
+            Scene();
+            MainUIManager.getInstence().clear();
+            GameObject village = new GameObject("village");
+            village.SetActive(false);
+            CYMEZO.UIData.UIDataManager.getInstance().setMainMenu(village.AddComponent<FarmUIManager>());
+            DrasaNia.Framework.SourceCache<FormationSource>.InitializeSourceTable(new Dictionary<int, FormationSource>
+            {
+                { 1, new FormationSource { FormationID = 1, Name = "Line", RequireLevel = 1, SlotList = new List<int> { 3, 4, 5 } } },
+                { 2, new FormationSource { FormationID = 2, Name = "Wedge", RequireLevel = 10, SlotList = new List<int> { 1, 4, 7 } } },
+                { 3, new FormationSource { FormationID = 3, Name = "Arrow", RequireLevel = 1, SlotList = new List<int> { 0, 4, 8 } } },
+            }, 1);
+            LocalCache.Gamer = new LocalGamer { GamerID = Guid.NewGuid(), Level = 5 };
+            LocalCache.Gamer.FormationGroupList.Add(new FormationGroup { Group = 1, FormationID = 1 });
+
+            MainUIManager.getInstence().pushWindows("prefabs/menuControl/formationMenuControl", new object[] { null, null, true, 1, null });
+            Host.Frames(6);
+            UIFormationMenu menu = UnityEngine.Object.FindObjectOfType<UIFormationMenu>();
+            Assert.Equal("Line", menu.formationName.text);
+
+            UICamera.Tap(Wire(new GameObject("ButtonRight"), menu, "onRightClick"));
+            Assert.Equal("Arrow", menu.formationName.text);
+            UICamera.Tap(Wire(new GameObject("ButtonGo"), menu, "onGoClick"));
             Host.Frames(2);
 
-            Assert.True(guild == null);
-            Assert.NotNull(UnityEngine.Object.FindObjectOfType<UIMessageMenu>());
-            Assert.True(MainUIManager.getInstence().checkAlreadyTop("prefabs/menuControl/MessageMenuControl"));
+            Assert.Equal(3, LocalCache.Gamer.GetFormationID(1));
+            Assert.True(menu == null);
         }
     }
 }
