@@ -23,7 +23,6 @@ using utils;
 using CYMEZO.UIData;
 using System;
 using System.Text.RegularExpressions;
-using CYMEZO.Game2;
 using model.hero;
 
 /// <summary>

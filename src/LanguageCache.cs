@@ -5,8 +5,6 @@
  */
 using System.Collections.Generic;
 using System.Linq;
-using COTK.Library;
-using COTK.Model;
 using CYMEZO.Game;
 using DrasaNia.Framework;
 using UnityEngine;

@@ -4,8 +4,6 @@
  * Every field is shared by any code that touches it, and the lists start empty rather than null.
  */
 using System.Collections.Generic;
-using COTK.Library;
-using COTK.Model;
 using CYMEZO.Game;
 
 

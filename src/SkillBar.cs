@@ -10,11 +10,9 @@
  */
 using System;
 using System.Collections.Generic;
-using COTK.Controllers.Cards;
 using COTK.Game;
 using COTK.Helpers;
 using COTK.Models;
-using COTK.Views.GUI;
 using efx;
 using UnityEngine;
 using utils;
@@ -23,8 +21,6 @@ using model;
 using model.hero;
 using model.fury;
 using COTK.Utils;
-using COTK.Database;
-using COTK.Services;
 
 
 /// <summary>

@@ -55,7 +55,8 @@ namespace GameServer
             r.Fail(GameExceptionType.PassportRegisterSuccess);
         }
 
-        /// <summary>The account of (user name, password), made first for an SDK login; null after answering InvalidPassport.</summary>
+        /// <summary>The account of (user name, password), made first for an SDK login; null after answering InvalidPassport.
+        /// The password is the one registered or, as the client keeps it after registering, its MD5 text.</summary>
         private static Account Authorize(Request r, bool sdk)
         {
             string username = r.Arg(0);
@@ -65,7 +66,7 @@ namespace GameServer
                 account = new Account { Username = username, Password = r.Arg(1) };
                 r.World.Accounts.Add(username, account);
             }
-            if (account == null || account.Password != r.Arg(1))
+            if (account == null || (account.Password != r.Arg(1) && utils.EncryptHelper.MD5Text(account.Password, true) != r.Arg(1)))
             {
                 r.Fail(GameExceptionType.InvalidPassport);
                 return null;

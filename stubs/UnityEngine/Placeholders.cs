@@ -19,6 +19,7 @@ namespace UnityEngine
 
         static readonly Dictionary<string, GameObject> prefabCache = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
         static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
+        static readonly Dictionary<string, string> lengthsByRoot = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         internal static void ClearCache() => prefabCache.Clear();
 
@@ -69,6 +70,7 @@ namespace UnityEngine
             var root = new GameObject(LastSegment(path), true) { blankDepth = 0 };
             var scripts = new List<Component>();
             string lengths = parts.Length > 2 ? parts[2] : "";
+            lengthsByRoot[root.name] = lengths;
             if (parts.Length > 1)
                 foreach (string script in parts[1].Split(',').Select(s => s.Trim()).Where(s => s.Length > 0))
                 {
@@ -88,9 +90,10 @@ namespace UnityEngine
             !f.IsStatic && !f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
 
         // Fills each still-null serialized field of type GameObject, Transform, a component or an array of them
-        // (declared in the game's own classes) with a blank child object named after the field; nested blanks use the same lengths.
+        // (declared in the game's own classes) with a blank child object named after the field; nested blanks, and scripts added to them later, use the same lengths.
         internal static void FillBlanks(Component c, string lengths)
         {
+            if (string.IsNullOrEmpty(lengths) && c.go.isBlank) lengths = RootLengths(c.go);
             var sizes = new Dictionary<string, int>();
             foreach (string item in (lengths ?? "").Split(','))
             {
@@ -113,6 +116,17 @@ namespace UnityEngine
                         f.SetValue(c, arr);
                     }
                 }
+        }
+
+        // A script added later to a blank (GetComponent on a placeholder) takes the lengths of the line
+        // that built the blank's placeholder root (a copy's root is named after it, or it plus "(Clone)").
+        static string RootLengths(GameObject go)
+        {
+            Transform t = go.transform;
+            while (t.parent != null && t.parent.gameObject.isBlank) t = t.parent;
+            string name = t.gameObject.name;
+            while (name.EndsWith("(Clone)")) name = name.Substring(0, name.Length - "(Clone)".Length);
+            return lengthsByRoot.TryGetValue(name, out string found) ? found : null;
         }
 
         static bool CanMake(Type t) => t == typeof(GameObject) || t == typeof(Transform) || !t.IsAbstract;

@@ -69,42 +69,34 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GuildManageTabStacksTheSettingsMenuAndClosingItReopensTheGuildHome()
+        public void GuildMenuShowsTheCachedGuildAndClosingReopensTheMailMenuBelow()
         {
             Scene();
             MainUIManager.getInstence().clear();
             GameObject village = new GameObject("village");
             village.SetActive(false);
             CYMEZO.UIData.UIDataManager.getInstance().setMainMenu(village.AddComponent<FarmUIManager>());
-            LocalCache.Gamer = new LocalGamer { GamerID = Guid.NewGuid(), Guild = new Guild { Name = "Peach Garden", UniqueCode = "1042", Announcement = string.Empty } };
+            LocalCache.Gamer = new LocalGamer { GamerID = Guid.NewGuid(), mailInit = true, Guild = new Guild { Name = "Peach Garden", UniqueCode = "1042", Announcement = string.Empty } };
             LocalCache.Gamer.Guild.GamerList.Add(new GuildGamer { GamerID = LocalCache.Gamer.GamerID, Title = Title.Governor });
-            LocalCache.Gamer.GuildData.GuildTitle = Title.Governor;
 
+            MainUIManager.getInstence().pushWindows("prefabs/menuControl/MessageMenuControl", null);
+            Host.Frames(3);
+            UIComponent mailBefore = UnityEngine.Object.FindObjectOfType<UIMessageMenu>();
             MainUIManager.getInstence().pushWindows("prefabs/menuControl/UIGuildMainControl", null);
             Host.Frames(5);
-            UIGuildMainMenu home = UnityEngine.Object.FindObjectOfType<UIGuildMainMenu>();
-            Assert.Equal("Peach Garden", home.labelName.text);
-            Assert.True(home.tabButton[2].activeSelf);
 
-            GameObject manageTab = new GameObject("TabManage");
-            UIButtonMessageWithArg tab = manageTab.AddComponent<UIButtonMessageWithArg>();
-            tab.target = home.gameObject;
-            tab.functionName = "onTabClick";
-            tab.args = "2";
-            UICamera.Tap(manageTab);
-            Host.Frames(5);
+            UIGuildMainMenu guild = UnityEngine.Object.FindObjectOfType<UIGuildMainMenu>();
+            Assert.Equal("Peach Garden", guild.labelName.text);
+            Assert.Equal("1042", guild.labelID.text);
+            Assert.True(guild.tabButton[2].activeSelf);
+            Assert.True(mailBefore == null);
 
-            UIGuildSettingMenu settings = UnityEngine.Object.FindObjectOfType<UIGuildSettingMenu>();
-            Assert.Equal("1042", settings.labelID.text);
-            Assert.False(settings.tabButton[3].activeSelf);
-            Assert.True(home == null);
+            UICamera.Tap(Wire(new GameObject("ButtonClose"), guild, "onCloseClick"));
+            Host.Frames(2);
 
-            UICamera.Tap(Wire(new GameObject("ButtonClose"), settings, "onCloseClick"));
-            Host.Frames(5);
-
-            Assert.True(settings == null);
-            Assert.Equal("Peach Garden", UnityEngine.Object.FindObjectOfType<UIGuildMainMenu>().labelName.text);
-            Assert.True(MainUIManager.getInstence().checkAlreadyTop("prefabs/menuControl/UIGuildMainControl"));
+            Assert.True(guild == null);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<UIMessageMenu>());
+            Assert.True(MainUIManager.getInstence().checkAlreadyTop("prefabs/menuControl/MessageMenuControl"));
         }
 
         [Fact]

@@ -9,7 +9,6 @@ using COTK.Models;
 using efx;
 using model;
 using OBRONEX.BattleModel;
-using CYMEZO.Utility;
 
 namespace COTK.Controllers
 {

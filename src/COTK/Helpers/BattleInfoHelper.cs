@@ -12,7 +12,6 @@ using System.Collections;
 using COTK.Models;
 using CYMEZO.Game;
 using System;
-using COTK.Models.Gameplay;
 using model.hero;
 using System.Linq;
 

@@ -7,7 +7,6 @@ using utils;
 using model;
 using COTK.Models;
 using COTK.Controllers;
-using COTK.Debuggers;
 using Math = System.Math;
 using System;
 

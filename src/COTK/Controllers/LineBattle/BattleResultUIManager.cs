@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using model;
 using COTK.GM;
 using COTK.Models;
-using COTK.Views.GUI;
 using UnityEngine;
 using CYMEZO.Game;
 

@@ -4,13 +4,8 @@
  */
 using model;
 using COTK.GM;
-using COTK.GUI;
 using COTK.Models;
-using COTK.Tools.Statistics;
-using COTK.Views.GUI;
 using UnityEngine;
-using Radical;
-using OBRONEX.DataCenter;
 using DrasaNia.Framework;
 using CYMEZO.Game;
 

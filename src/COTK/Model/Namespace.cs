@@ -1,6 +1,0 @@
-/*
- * Namespace that LocalCache and LanguageCache import; it holds no type.
- */
-namespace COTK.Model
-{
-}
