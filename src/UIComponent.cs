@@ -3,7 +3,8 @@
  * reports onOpenComplete, which marks it opened and runs the caller's OnOpenComplete. close runs
  * onCloseComplete, which runs the AddOnCloseComplete listeners and destroys the view. Clicks are
  * ignored by the views while isOpenedUI is false (before opening ends and once closing starts).
- * A view that was never opened (one placed in a scene) is left alone by close.
+ * close also ends a view that was never opened (the update and loading panels are instantiated and
+ * closed without open); a second close does nothing.
  */
 using System;
 using System.Collections.Generic;
@@ -61,7 +62,7 @@ public class UIComponent : MonoBehaviour
 
     public void close()
     {
-        if (uiState != UIState.OPENING && uiState != UIState.OPENED)
+        if (uiState == UIState.CLOSING || uiState == UIState.CLOSED)
         {
             return;
         }

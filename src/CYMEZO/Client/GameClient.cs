@@ -145,8 +145,10 @@ namespace CYMEZO.Client
 				awaitingReply = true;
 				timeoutStart = DateTime.UtcNow;
 			}
+			// While reconnecting, a reliable request waits for Reconnect(): the new connection is not
+			// yet the gamer's until the server has confirmed it.
 			Connection c = connection;
-			if (c != null && c.Open && c.Send(data))
+			if (c != null && c.Open && !(reliable && IsReconnecting) && c.Send(data))
 			{
 				return;
 			}
