@@ -128,6 +128,7 @@ namespace Game.Tests
             foreach (string bundle in new[] { "Source", "zh-CN", "introconfig", "uiconfig" })
                 Assert.True(File.Exists(Path.Combine(dataPath, bundle + ".assetbundle")), bundle);
             Assert.Equal("Local " + Game.Port, Label("ServerName"));
+            Assert.Null(Host.Find("updatingPrefab(Clone)"));
             string addr; int port; string serverName;
             GameManager.getInstance().getConfig().GetServerList().GetServer(LocalCache.serverID, out addr, out port, out serverName);
             Assert.Equal(Game.Port, port);
@@ -142,6 +143,9 @@ namespace Game.Tests
             Assert.Equal(Scenes.FARM, Application.loadedLevel);
             Assert.NotNull(LocalCache.Gamer);
             Assert.Equal(LocalCache.Gamer.Name, Label("labelUserName"));
+            Pump(() => Label("IconPos/atlasPrefab0(Clone)/nameInfo") != string.Empty, "the leader's head");
+            Assert.Equal(LocalCache.Gamer.GetHeroListLeader().Hero.Data.Name, Label("IconPos/atlasPrefab0(Clone)/nameInfo"));
+            Pump(() => Host.Find("loadingPrefab(Clone)") == null, "the loading panel to close");
         }
 
         [Fact]
