@@ -1,5 +1,5 @@
 // Stand-in for Unity's serialized prefabs and scenes: a prefab is a blank placeholder described by one line of
-// assets/prefabs.txt ("path | Script1,Script2 | Class.field=N,..."), its still-null scene-reference fields filled with
+// assets/prefabs.txt ("path | Script1,Script2 | Class.field=N,... | child=Method,..."), its still-null scene-reference fields filled with
 // blank children; also the field copy that Instantiate uses (Unity's serialization rules, references remapped).
 using System;
 using System.Collections;
@@ -12,6 +12,15 @@ using System.Reflection;
 
 namespace UnityEngine
 {
+    /// <summary>A tap wired in a prefab: the tap on this object calls method on target.</summary>
+    public class TapRelay : MonoBehaviour
+    {
+        public GameObject target;
+        public string method;
+
+        void OnClick() => target.SendMessage(method);
+    }
+
     internal static class Placeholders
     {
         internal const int MaxDepth = 2;   // blank children get their own blank children one level deep, no further
@@ -80,6 +89,16 @@ namespace UnityEngine
                     if (c != null) scripts.Add(c);
                 }
             foreach (Component c in scripts) FillBlanks(c, lengths);
+            // Taps wired in the prefab: child=Method, the child's tap calls Method on the root's scripts.
+            if (parts.Length > 3)
+                foreach (string item in parts[3].Split(','))
+                {
+                    string[] kv = item.Split('=');
+                    if (kv.Length != 2) continue;
+                    var relay = (TapRelay)Engine.AddComponent(root.transform.Find(kv[0].Trim()).gameObject, typeof(TapRelay), false, null);
+                    relay.target = root;
+                    relay.method = kv[1].Trim();
+                }
             return prefabCache[line] = root;
         }
 

@@ -9,9 +9,9 @@ namespace Game.Tests
 {
     /// <summary>
     /// The UI framework as the game joins it: menus stacked by MainUIManager load their views
-    /// through ui.UIManager, and the message box answers through MessageBoxManager. Buttons are
-    /// wired to their view's handler as the prefabs wire them (a UIButtonMessage) and tapped
-    /// through the NGUI stand-in.
+    /// through ui.UIManager, and the message box answers through MessageBoxManager, its buttons
+    /// wired by its prefab line. Other buttons are wired to their view's handler as the prefabs
+    /// wire them (a UIButtonMessage). Taps go through the NGUI stand-in.
     /// </summary>
     [Collection("Engine")]
     public class UiTests
@@ -44,7 +44,7 @@ namespace Game.Tests
             Assert.Equal("Sell this hero?", box.stringDesc.GetComponent<UILabel>().text);
             Assert.Equal("No", box.buttonRight.GetComponent<UILabel>().text);
 
-            UICamera.Tap(Wire(box.buttonLeft, box, "onLeftButtonClick"));
+            UICamera.Tap(box.buttonLeft);
             Host.Frame();
 
             Assert.Equal(new object[] { 7 }, confirmed);
@@ -64,7 +64,7 @@ namespace Game.Tests
             Assert.Equal(0f, box.buttonCenter.transform.localPosition.z);
             Assert.NotEqual("Retry", box.buttonLeft.GetComponent<UILabel>().text);
 
-            UICamera.Tap(Wire(box.buttonCenter, box, "onCenterButtonClick"));
+            UICamera.Tap(box.buttonCenter);
             Assert.True(confirmed);
         }
 
