@@ -67,6 +67,19 @@ namespace GameServer
         private void RegisterAreas()
         {
             LoginService.Register(this);
+            PlayerService.Register(this);
+            ShopService.Register(this);
+            GachaService.Register(this);
+            HeroService.Register(this);
+            ItemService.Register(this);
+            FormationService.Register(this);
+            BattleService.Register(this);
+            LegendTowerService.Register(this);
+            ArenaService.Register(this);
+            GuildService.Register(this);
+            ChatMailService.Register(this);
+            QuestService.Register(this);
+            ActivityService.Register(this);
         }
 
         public void Register(ServiceID service, Action<Request> handler, bool authenticated = true)

@@ -1,9 +1,10 @@
 /*
  * The game server stand-in's state, in memory: accounts (user name -> password) and gamers
  * (CYMEZO.Game.Gamer, the game's own server-side record), and the static data they are made from.
- * A new gamer starts at level 1 with full energy, the StarterHeroCount visible heroes of the lowest
- * star level (by dex order) with their mob's skills, and StarterItemNumber of each of the first
- * StarterItemKinds consumable items.
+ * A new gamer starts at level 1 with the Start options: StartMoney money, StartGems gems (RMB),
+ * StartEnergy energy (-1: full), the StartHeroes visible heroes of the lowest star level (by dex
+ * order) with their mob's skills, and StarterItemNumber of each of the first StarterItemKinds
+ * consumable items. The sources name no starting values; the server's options set them.
  */
 using System;
 using System.Collections.Generic;
@@ -18,7 +19,6 @@ namespace GameServer
         public const string ServerVersion = "1.0.5";
         public const int MinNameLength = 2;
         public const int MaxNameLength = 12;
-        public const int StarterHeroCount = 3;
         public const int StarterItemKinds = 2;
         public const int StarterItemNumber = 5;
 
@@ -31,6 +31,11 @@ namespace GameServer
         }
 
         public SourceTables Sources { get; private set; }
+
+        public int StartMoney;
+        public int StartGems;
+        public int StartEnergy = -1;
+        public int StartHeroes = 3;
 
         public IEnumerable<Gamer> GamersOf(string username)
         {
@@ -48,11 +53,13 @@ namespace GameServer
             gamer.CoreData.Level = 1;
             gamer.CoreData.CreatedTime = DateTime.Now;
             gamer.CoreData.UniqueCode = (100000 + Gamers.Count + 1).ToString();
-            gamer.PvEData.Energy = Calculation.Instance().GetMaxEnergy(1);
+            gamer.PvEData.Energy = StartEnergy < 0 ? Calculation.Instance().GetMaxEnergy(1) : StartEnergy;
+            gamer.ValueList.Change(GameValueType.Money, StartMoney);
+            gamer.ValueList.Change(GameValueType.RMB, StartGems);  // the stand-in keeps money and gems in ValueList only, as the client reads them
             gamer.PvEData.NextEnergyRestoreTime = DateTime.Now.AddSeconds(GlobalVar.EnergyRestoreDuration);
             IEnumerable<HeroSource> starters = Sources.List<HeroSource>()
                 .Where(h => !h.IsHidden && h.Type == HeroType.Hero)
-                .OrderBy(h => h.StarLevel).ThenBy(h => h.DexIndex).Take(StarterHeroCount);
+                .OrderBy(h => h.StarLevel).ThenBy(h => h.DexIndex).Take(StartHeroes);
             foreach (HeroSource source in starters)
             {
                 MobSource mob = Sources.Get<MobSource>(source.MobID);

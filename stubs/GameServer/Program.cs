@@ -1,9 +1,12 @@
 /*
  * The servers the client talks to, in one console program on 127.0.0.1: the content (update)
- * server and the game server. Usage: GameServer [--content-port N] [--game-port N]
- * (defaults 8080 and 9000; 0 picks a free port). The chosen ports are printed.
+ * server and the game server. Usage: GameServer [--content-port N] [--game-port N] [--start-money N]
+ * [--start-gems N] [--start-energy N] [--start-heroes N] (ports default to 8080 and 9000, 0 picks a
+ * free port; a new gamer's money and gems default to 0, energy to full, heroes to 3). The chosen
+ * ports are printed.
  */
 using System;
+using System.Collections.Generic;
 using System.Threading;
 
 namespace GameServer
@@ -12,20 +15,24 @@ namespace GameServer
     {
         public static void Main(string[] args)
         {
-            int contentPort = 8080;
-            int gamePort = 9000;
+            Dictionary<string, int> options = new Dictionary<string, int>
+            {
+                { "--content-port", 8080 }, { "--game-port", 9000 }, { "--start-money", 0 }, { "--start-gems", 0 },
+                { "--start-energy", -1 }, { "--start-heroes", 3 }
+            };
             for (int i = 0; i + 1 < args.Length; i++)
             {
-                if (args[i] == "--content-port")
+                if (options.ContainsKey(args[i]))
                 {
-                    contentPort = int.Parse(args[++i]);
-                }
-                else if (args[i] == "--game-port")
-                {
-                    gamePort = int.Parse(args[++i]);
+                    options[args[i]] = int.Parse(args[++i]);
                 }
             }
-            GameServerHost game = GameServerHost.Start(gamePort);
+            int contentPort = options["--content-port"];
+            GameServerHost game = GameServerHost.Start(options["--game-port"]);
+            game.World.StartMoney = options["--start-money"];
+            game.World.StartGems = options["--start-gems"];
+            game.World.StartEnergy = options["--start-energy"];
+            game.World.StartHeroes = options["--start-heroes"];
             Console.WriteLine("game server 127.0.0.1:" + game.Port);
             ContentServer content = new ContentServer(SourcePacker.AssetsPath, contentPort) { GamePort = game.Port };
             content.Start();

@@ -20,113 +20,15 @@ namespace Game.Tests
     /// (its own data folder) unless it starts the program twice.
     /// </summary>
     [Collection("Engine")]
-    public class BootTests : IDisposable
+    public class BootTests : Play
     {
-        private static readonly GameServerHost Game;
-        private static readonly ContentServer Content;
-
-        private readonly string dataPath = Path.Combine(Path.GetTempPath(), "boot-tests-" + Guid.NewGuid().ToString("N"));
-
-        static BootTests()
-        {
-            Game = GameServerHost.Start();
-            Content = new ContentServer(null, 0) { GamePort = Game.Port };
-            Content.Start();
-            Environment.SetEnvironmentVariable("GAME_CONTENT_HOST", "127.0.0.1:" + Content.Port);
-        }
-
-        public BootTests()
-        {
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
-        }
-
-        public void Dispose()
-        {
-            GameClient.Instance().Disconnect();
-            Host.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
-            if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
-        }
-
-        // A program start up to the login screen with the server list filled in.
-        private void StartProgram()
-        {
-            Host.Reset();
-            MainUIManager.getInstence().clear();
-            GameIniter.SDKInited = false;
-            VarHolder.Logined = false;
-            VarHolder.UserToken = null;
-            Scenes.RegisterAll();
-            Application.LoadLevel(Scenes.PREPARE);
-            Pump(() => Label("ServerName") != string.Empty, "server list");
-        }
-
-        private void Pump(Func<bool> done, string what)
-        {
-            DateTime end = DateTime.UtcNow.AddSeconds(20);
-            while (!done())
-            {
-                Assert.True(DateTime.UtcNow < end, "waited in vain for " + what);
-                Thread.Sleep(2);
-                Host.Frame();
-            }
-        }
-
-        private static void Tap(string name)
-        {
-            GameObject go = Host.Find(name);
-            Assert.True(go != null, "no active " + name);
-            UICamera.Tap(go);
-            Host.Frame();
-        }
-
-        private static void Type(string name, string text)
-        {
-            Host.Find(name).GetComponent<UIInput>().value = text;
-        }
-
-        private static string Label(string name)
-        {
-            GameObject go = Host.Find(name);
-            return go == null ? string.Empty : go.GetComponent<UILabel>().text ?? string.Empty;
-        }
-
-        private static bool Shown(string text)
-        {
-            return !string.IsNullOrEmpty(text) && Host.AllRoots.SelectMany(r => r.GetComponentsInChildren<UILabel>())
-                .Any(l => l.gameObject.activeInHierarchy && l.text == text);
-        }
-
-        private void Register(string name, string password, string repeat)
-        {
-            Tap("RegisterButton");
-            Type("InputName", name);
-            Type("InputPsw", password);
-            Type("InputPswRe", repeat);
-            Tap("ConfirmButton");
-        }
-
-        // Register, sign in, log in, take the (new) role: the town.
-        private void RegisterAndEnterTown(string name)
-        {
-            Register(name, "secret1", "secret1");
-            Pump(() => Host.Find("IdInput") != null, "the account panel after registering");
-            Assert.Equal(name, Label("IdTextField"));
-            Tap("LoginButton");
-            Pump(() => VarHolder.Logined, "platform sign-in");
-            Tap("LoginButton");
-            Pump(() => Host.Find("listItem(Clone)") != null, "role list");
-            Tap("listItem(Clone)");
-            Pump(() => Application.loadedLevel == Scenes.FARM && Label("labelUserName") != string.Empty, "the town");
-        }
-
         [Fact]
         public void UpdateCheckDownloadsTheBundlesAndListsThisMachinesServer()
         {
             StartProgram();
 
             foreach (string bundle in new[] { "Source", "zh-CN", "introconfig", "uiconfig" })
-                Assert.True(File.Exists(Path.Combine(dataPath, bundle + ".assetbundle")), bundle);
+                Assert.True(File.Exists(Path.Combine(DataPath, bundle + ".assetbundle")), bundle);
             Assert.Equal("Local " + Game.Port, Label("ServerName"));
             Assert.Null(Host.Find("updatingPrefab(Clone)"));
             string addr; int port; string serverName;
@@ -168,7 +70,7 @@ namespace Game.Tests
             Assert.Equal(gamer.Level.ToString(), Label("labelPlayerLv"));
             Assert.Equal(gamer.PvEData.Energy + "/" + CYMEZO.Game.Calculation.Instance().GetMaxEnergy(gamer.Level), Label("labelPhysicalPower"));
             Assert.Equal((money == null ? 0 : money.Value).ToString(), Label("labelSilver"));
-            Assert.Equal(gamer.RMB.ToString(), Label("labelGem"));
+            Assert.Equal(CYMEZO.Game.GameValueHelper.Get(gamer.ValueList, CYMEZO.Game.GameValueType.RMB).ToString(), Label("labelGem"));
         }
 
         [Fact]

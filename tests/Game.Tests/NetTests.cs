@@ -88,7 +88,7 @@ namespace Game.Tests
             Assert.Equal(made.GamerID, gamer.GamerID);
             Assert.Equal("liubei", gamer.Name);
             Assert.Equal(1, gamer.Level);
-            Assert.Equal(GameWorld.StarterHeroCount, gamer.HeroList.Count);
+            Assert.Equal(server.World.StartHeroes, gamer.HeroList.Count);
             Assert.Equal(made.PvEData.HeroList.Select(h => h.HeroID), gamer.HeroList.Select(c => c.Hero.HeroID));
             Assert.Equal(made.ItemData.ItemList.Select(i => i.ItemID + "x" + i.Number), gamer.ItemList.Select(i => i.ItemID + "x" + i.Number));
             Assert.NotEmpty(gamer.ItemList);

@@ -1,0 +1,19 @@
+/*
+ * Game server stand-in, gacha area.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CYMEZO.Game;
+using DrasaNia.Config.Network;
+using DrasaNia.Framework;
+
+namespace GameServer
+{
+    public static class GachaService
+    {
+        public static void Register(GameServerHost host)
+        {
+        }
+    }
+}
