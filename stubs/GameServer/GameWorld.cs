@@ -5,6 +5,8 @@
  * StartEnergy energy (-1: full), the StartHeroes visible heroes of the lowest star level (by dex
  * order) with their mob's skills, and StarterItemNumber of each of the first StarterItemKinds
  * consumable items. The sources name no starting values; the server's options set them.
+ * Its formation group 1 (the current one) is the first formation open at level 1 with the starting
+ * heroes on its slots, as many as Calculation.GetFormationHeroMaxNumber allows; the first leads.
  */
 using System;
 using System.Collections.Generic;
@@ -71,6 +73,18 @@ namespace GameServer
                     SkillList = mob == null ? new List<MobSkill>() : mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 1 }).ToList()
                 });
             }
+            FormationSource formation = Sources.List<FormationSource>().Where(f => f.RequireLevel <= 1).OrderBy(f => f.FormationID).FirstOrDefault();
+            if (formation != null)
+            {
+                List<Hero> heroes = gamer.PvEData.HeroList;
+                FormationGroup group = new FormationGroup { Group = 1, FormationID = formation.FormationID };
+                for (int i = 0; i < Math.Min(Math.Min(heroes.Count, formation.SlotList.Count), Calculation.Instance().GetFormationHeroMaxNumber(1)); i++)
+                {
+                    group.HeroList.Add(new FormationHero(formation.SlotList[i]) { HeroUniqueID = heroes[i].UniqueID, IsLeader = i == 0 });
+                }
+                gamer.PvEData.FormationGroupList.Add(group);
+            }
+            gamer.PvEData.GroupID = 1;
             foreach (ItemSource source in Sources.List<ItemSource>().Where(i => i.IsConsumable).OrderBy(i => i.ItemID).Take(StarterItemKinds))
             {
                 gamer.ItemData.ItemList.Add(new Item(source.ItemID, Math.Min(StarterItemNumber, Math.Max(1, source.MaxStackNumber)))

@@ -1,5 +1,5 @@
 // Stand-in for Unity's serialized prefabs and scenes: a prefab is a blank placeholder described by one line of
-// assets/prefabs.txt ("path | Script1,Script2 | Class.field=N,... | child=Method,..."), its still-null scene-reference fields filled with
+// assets/prefabs.txt ("path | Script1,Script2 | Class.field=N,... | child=Method[:arg],..."), its still-null scene-reference fields filled with
 // blank children; also the field copy that Instantiate uses (Unity's serialization rules, references remapped).
 using System;
 using System.Collections;
@@ -12,13 +12,14 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    /// <summary>A tap wired in a prefab: the tap on this object calls method on target.</summary>
+    /// <summary>A tap wired in a prefab: the tap on this object calls method on target (with arg, if any).</summary>
     public class TapRelay : MonoBehaviour
     {
         public GameObject target;
         public string method;
+        public string arg;
 
-        void OnClick() => target.SendMessage(method);
+        void OnClick() => target.SendMessage(method, arg);
     }
 
     internal static class Placeholders
@@ -89,15 +90,20 @@ namespace UnityEngine
                     if (c != null) scripts.Add(c);
                 }
             foreach (Component c in scripts) FillBlanks(c, lengths);
-            // Taps wired in the prefab: child=Method, the child's tap calls Method on the root's scripts.
+            // Taps wired in the prefab: child=Method[:arg], the child's tap calls Method (with the text arg) on the
+            // root's scripts; a child that no field names is a blank button child of the root.
             if (parts.Length > 3)
                 foreach (string item in parts[3].Split(','))
                 {
                     string[] kv = item.Split('=');
                     if (kv.Length != 2) continue;
-                    var relay = (TapRelay)Engine.AddComponent(root.transform.Find(kv[0].Trim()).gameObject, typeof(TapRelay), false, null);
+                    Transform child = root.transform.Find(kv[0].Trim());
+                    GameObject button = child != null ? child.gameObject : Engine.AddBlankChild(root, kv[0].Trim());
+                    var relay = (TapRelay)Engine.AddComponent(button, typeof(TapRelay), false, null);
+                    string[] call = kv[1].Split(':');
                     relay.target = root;
-                    relay.method = kv[1].Trim();
+                    relay.method = call[0].Trim();
+                    relay.arg = call.Length > 1 ? call[1].Trim() : null;
                 }
             return prefabCache[line] = root;
         }

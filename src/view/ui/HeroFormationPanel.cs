@@ -3,10 +3,13 @@
  * a background to borrow (or null), a flag, the formation group and the back callback (the 6-argument
  * MainUIManager.pushWindows packs the same five). It edits a working copy (newFormation) of the
  * group's saved line-up (oldFormation): each hero head sits in a drag item over its slot (groupIDs maps
- * the hero to the slot index, line * 3 + column); drags, auto fill, the formation arrows, removing a
- * hero and the hero list window (heroFormationListControl, which edits newFormation in place) all
- * change the copy, and go saves it with DataSender.SaveFormation, then hands the result callback
- * [newFormation, group] or, without one, closes. Back and close run the back callback after closing.
+ * the hero to the slot index, line * 3 + column); drags, auto fill, the formation arrows and the
+ * formation list (PopFormationControl), the slot actions of a placed hero (PopHeroSetControl: lead,
+ * remove, change) and the hero list window (heroFormationListControl, which edits newFormation in
+ * place) all change the copy, and go saves it with DataSender.SaveFormation, then hands the result
+ * callback [newFormation, group] or, without one, closes. Back and close run the back callback after
+ * closing. The texts: the formation's name and description, the leader's leader skill, the
+ * triggered chains (a chain's description while its button is held) and the heroes placed / capacity.
  */
 using System;
 using System.Collections.Generic;
@@ -39,6 +42,7 @@ namespace view.ui
 		protected int group = 1;
 		protected int formationID;
 		protected HeroContainer selectHero;
+		protected List<BuffSource> chains = new List<BuffSource>();
 		private bool menuLoaded;
 		private bool headLoaded;
 
@@ -102,7 +106,9 @@ namespace view.ui
 			menu.registEmptyClick(onEmptyClick);
 			menu.registAutoClick(onAutoClick);
 			menu.registCancelClick(o => onCancelHeroClick(selectHero));
-			menu.registFormationClick(o => onChangeHeroClick(selectHero));
+			menu.registFormationClick(onFormationListClick);
+			menu.registChainInfoClick(o => menu.setChainBuffer(chains[int.Parse((string)o)].Description));
+			menu.registChainInfoRelease(o => menu.setChainBuffer(string.Empty));
 			menu.registLeftClick(o => switchFormation(-1));
 			menu.registRightClick(o => switchFormation(1));
 			menuLoaded = true;
@@ -136,6 +142,7 @@ namespace view.ui
 			groupIDs.Clear();
 			List<HeroContainer> heroes = new List<HeroContainer>();
 			int leader = -1;
+			HeroContainer leaderHero = null;
 			foreach (FormationHero fh in newFormation)
 			{
 				HeroContainer hero = HeroHelper.GetHero(LocalCache.Gamer, fh.HeroUniqueID);
@@ -144,7 +151,10 @@ namespace view.ui
 				int slot = HeroUtils.getFormTotalIndex(fh.LineIndex, fh.Column);
 				groupIDs[fh.HeroUniqueID] = slot;
 				if (fh.IsLeader)
+				{
 					leader = slot;
+					leaderHero = hero;
+				}
 				heroes.Add(hero);
 				heroTable.Add(initHeroTableItem(hero, false));
 			}
@@ -154,10 +164,16 @@ namespace view.ui
 			if (source != null)
 			{
 				menu.setFormationName(source.Name);
+				menu.setFormationBuffer(source.Description);
 				menu.updateGridLock(source.SlotList);
 			}
+			menu.setFormationGrid(heroes.Count + "/" + LocalCache.Gamer.GetFormationCapacity());
 			menu.setFormationPower(utils.Calculator.calculatorFormationPower(heroes));
-			menu.updateChainList(COTK.Helpers.ChainHelper.GetTriggeredChain(heroes.Select(h => h.Hero.HeroID).ToList()));
+			MobSkill skill = leaderHero == null ? null : COTK.Helpers.BattleInfoHelper.GetLeaderSkill(leaderHero.Hero.SkillList);
+			menu.setTechName(skill == null ? string.Empty : skill.Data.Name);
+			menu.setTechDesc(skill == null ? string.Empty : utils.LeaderSkillDescHelper.getLongDesc(skill.Data.Description));
+			chains = COTK.Helpers.ChainHelper.GetTriggeredChain(heroes.Select(h => h.Hero.HeroID).ToList());
+			menu.updateChainList(chains);
 		}
 
 		protected virtual GameObject initHeroTableItem(HeroContainer hcon, bool needShow)
@@ -185,9 +201,23 @@ namespace view.ui
 			refreshTable();
 		}
 
+		/// <summary>
+		/// A placed hero's actions pop up at its slot: set (lead), cancel (remove) and change.
+		/// </summary>
 		protected void onHeroClick(object arg)
 		{
 			selectHero = (HeroContainer)arg;
+			GameObject pos = menu.getPopPos(groupIDs[selectHero.Hero.UniqueID]);
+			object[] args = new object[] { (OnEvent)onSetLeaderClick, (OnEvent)onCancelHeroClick, (OnEvent)onChangeHeroClick,
+				pos == null ? Vector3.zero : pos.transform.position, selectHero };
+			MainUIManager.getInstence().createPopWindows("prefabs/menucontrol/PopHeroSetControl", args);
+		}
+
+		void onSetLeaderClick(object arg)
+		{
+			foreach (FormationHero fh in newFormation)
+				fh.IsLeader = fh.HeroUniqueID == ((HeroContainer)arg).Hero.UniqueID;
+			refreshTable();
 		}
 
 		protected void openHeroList(int slot)
@@ -195,18 +225,24 @@ namespace view.ui
 			UIFullBGMenu bg = windowBG.GetComponent<UIFullBGMenu>();
 			bg.registBackClick(null);
 			bg.registCloseClick(null);
-			object[] args = new object[] { HeroUtils.getFormWayType(slot), HeroUtils.getFormIndex(slot), newFormation, windowBG };
+			int[] pos = COTK.utils.FormationHelper.GetFormationPos(slot);
+			object[] args = new object[] { pos[0], pos[1], newFormation, windowBG };
 			MainUIManager.getInstence().pushWindows("prefabs/menuControl/heroFormationListControl", args);
 		}
 
 		/// <summary>
-		/// arg is the slot index as a string.
+		/// arg is the slot index as a string; a slot that holds a hero acts as a click on that hero.
 		/// </summary>
 		protected virtual void onEmptyClick(object arg)
 		{
 			if (oldFormation == null)
 				return;
-			openHeroList(int.Parse((string)arg));
+			int slot = int.Parse((string)arg);
+			HeroContainer hero = groupIDs.ContainsValue(slot) ? HeroHelper.GetHero(LocalCache.Gamer, groupIDs.First(p => p.Value == slot).Key) : null;
+			if (hero != null)
+				onHeroClick(hero);
+			else
+				openHeroList(slot);
 		}
 
 		protected virtual void onChangeHeroClick(object arg)
@@ -264,7 +300,33 @@ namespace view.ui
 			if (sources.Count == 0)
 				return;
 			int index = sources.FindIndex(f => f.FormationID == formationID);
-			FormationSource next = sources[(index + step + sources.Count) % sources.Count];
+			setFormation(sources[(index + step + sources.Count) % sources.Count]);
+		}
+
+		void onFormationListClick(object arg)
+		{
+			MainUIManager.getInstence().createPopWindows("prefabs/menucontrol/PopFormationControl", new List<object> { (OnEvent)onFormationSet, null });
+		}
+
+		/// <summary>
+		/// arg is the name of the formation picked in the list; one above the gamer's level only
+		/// tells the level it opens at.
+		/// </summary>
+		void onFormationSet(object arg)
+		{
+			FormationSource next = UIDataManager.getInstance().getFormationSourceList().Find(f => f.Name == (string)arg);
+			if (next == null)
+				return;
+			if (next.RequireLevel > LocalCache.Gamer.Level)
+			{
+				TipsManager.GetInstance().ShowTips(string.Format(TxtConstants.TXT_GAMERLEVELUNLOCK, next.RequireLevel));
+				return;
+			}
+			setFormation(next);
+		}
+
+		void setFormation(FormationSource next)
+		{
 			formationID = next.FormationID;
 			for (int i = 0; i < newFormation.Count && i < next.SlotList.Count; i++)
 			{
