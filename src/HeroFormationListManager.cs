@@ -187,8 +187,8 @@ public class HeroFormationListManager:NUIManager
     }
 
     protected virtual void openMain() {
-        string[] prefab = {UI_PREFAB,PANEL_PREFAB};
-        OnInstantiateOver[] callbacks = {onInstantiated,onPanelInstantiated};
+        string[] prefab = {PANEL_PREFAB,UI_PREFAB};
+        OnInstantiateOver[] callbacks = {onPanelInstantiated,onInstantiated};
         // Both prefabs open together; each callback is matched to its prefab by position in the
         // arrays.
         UIManager.getInstance().openUI(prefab,onOpenCompleted, callbacks, anchor, true);
