@@ -44,8 +44,11 @@ namespace UnityEngine
         }
 
         // Active object by name, or by path "a/b/c" (each segment a child of the one before; "/a/..." starts at a root).
+        // "NAME#N" (1-based) takes the N-th active match, e.g. the second of a list's rows.
         internal static GameObject FindActive(string nameOrPath)
         {
+            int nth = 1, hash = nameOrPath.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(nameOrPath.Substring(hash + 1), out nth)) nameOrPath = nameOrPath.Substring(0, hash);
             bool rooted = nameOrPath.StartsWith("/");
             string[] parts = nameOrPath.Trim('/').Split('/');
             foreach (GameObject go in SceneObjects())
@@ -58,7 +61,7 @@ namespace UnityEngine
                     t = t.parentTransform;
                     ok = t != null && t.go.name == parts[i];
                 }
-                if (ok && (!rooted || t.parentTransform == null)) return go;
+                if (ok && (!rooted || t.parentTransform == null) && --nth <= 0) return go;
             }
             return null;
         }
@@ -363,7 +366,7 @@ namespace UnityEngine
         {
             var go = new GameObject(src.name, false)
             {
-                tag = src.tag, layer = src.layer, activeFlag = src.activeFlag, blankDepth = src.blankDepth
+                tag = src.tag, layer = src.layer, activeFlag = src.activeFlag, blankDepth = src.blankDepth, blankLengths = src.blankLengths
             };
             map[src] = go;
             map[src.transform] = go.transform;

@@ -13,6 +13,7 @@ namespace UnityEngine
         internal bool activeFlag = true;
         internal bool isAsset;           // a prefab asset: not in the scene, runs no lifecycle
         internal int blankDepth = -1;    // >= 0: a blank placeholder (GetComponent/Find add what is asked)
+        internal string blankLengths;    // the prefab line's third column, for scripts added later to blanks under it
         internal bool keepOnLoad;        // DontDestroyOnLoad
 
         public string tag { get; set; } = "Untagged";

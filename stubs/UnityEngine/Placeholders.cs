@@ -1,6 +1,9 @@
 // Stand-in for Unity's serialized prefabs and scenes: a prefab is a blank placeholder described by one line of
-// assets/prefabs.txt ("path | Script1,Script2 | Class.field=N,... | child=Method,..."), its still-null scene-reference fields filled with
+// assets/prefabs.txt ("path | Script1,Script2 | Class.field=VALUE,... | child=Method,..."), its still-null scene-reference fields filled with
 // blank children; also the field copy that Instantiate uses (Unity's serialization rules, references remapped).
+// VALUE is an array length or a number field's value (N), a row template built from another line and placed as the field's child (@path: its own
+// scripts, values and templates, so nested at any depth; for an array, @a @b gives one item each), the top object of the
+// prefab (^), or a text for a string field.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -28,7 +31,6 @@ namespace UnityEngine
 
         static readonly Dictionary<string, GameObject> prefabCache = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
         static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
-        static readonly Dictionary<string, string> lengthsByRoot = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         internal static void ClearCache() => prefabCache.Clear();
 
@@ -58,13 +60,18 @@ namespace UnityEngine
         // ---------- prefab lines ----------
         internal static GameObject LoadPrefab(string path)
         {
+            string line = FindLine(path);
+            return line == null ? null : FromLine(line);
+        }
+
+        static string FindLine(string path)
+        {
             string file = Path.Combine(Host.AssetsPath, "prefabs.txt");
             if (!File.Exists(file)) return null;
             var lines = File.ReadAllLines(file).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")).ToArray();
             string Key(string l) => l.Split('|')[0].Trim();
-            string line = lines.FirstOrDefault(l => Key(l) == path)
+            return lines.FirstOrDefault(l => Key(l) == path)
                 ?? lines.FirstOrDefault(l => string.Equals(LastSegment(Key(l)), LastSegment(path), StringComparison.OrdinalIgnoreCase));
-            return line == null ? null : FromLine(line);
         }
 
         internal static string LastSegment(string path) => path.Substring(path.LastIndexOf('/') + 1);
@@ -74,32 +81,38 @@ namespace UnityEngine
         {
             line = line.Trim();
             if (prefabCache.TryGetValue(line, out GameObject cached) && !cached.isDestroyed) return cached;
+            var root = new GameObject(LastSegment(line.Split('|')[0].Trim()), true) { blankDepth = 0 };
+            Build(root, line);
+            return prefabCache[line] = root;
+        }
+
+        // Puts a line's scripts on go, fills their fields and wires the line's taps.
+        static void Build(GameObject go, string line)
+        {
             string[] parts = line.Split('|');
             string path = parts[0].Trim();
-            var root = new GameObject(LastSegment(path), true) { blankDepth = 0 };
             var scripts = new List<Component>();
             string lengths = parts.Length > 2 ? parts[2] : "";
-            lengthsByRoot[root.name] = lengths;
+            go.blankLengths = lengths;
             if (parts.Length > 1)
                 foreach (string script in parts[1].Split(',').Select(s => s.Trim()).Where(s => s.Length > 0))
                 {
                     Type t = FindType(script);
                     if (t == null) { Debug.LogWarning("prefab " + path + ": no script class " + script + " is loaded"); continue; }
-                    Component c = Engine.AddComponent(root, t, false, null);
+                    Component c = Engine.AddComponent(go, t, false, null);
                     if (c != null) scripts.Add(c);
                 }
             foreach (Component c in scripts) FillBlanks(c, lengths);
-            // Taps wired in the prefab: child=Method, the child's tap calls Method on the root's scripts.
+            // Taps wired in the prefab: child=Method, the child's tap calls Method on the line's scripts.
             if (parts.Length > 3)
                 foreach (string item in parts[3].Split(','))
                 {
                     string[] kv = item.Split('=');
                     if (kv.Length != 2) continue;
-                    var relay = (TapRelay)Engine.AddComponent(root.transform.Find(kv[0].Trim()).gameObject, typeof(TapRelay), false, null);
-                    relay.target = root;
+                    var relay = (TapRelay)Engine.AddComponent(go.transform.Find(kv[0].Trim()).gameObject, typeof(TapRelay), false, null);
+                    relay.target = go;
                     relay.method = kv[1].Trim();
                 }
-            return prefabCache[line] = root;
         }
 
         // ---------- blank scene references ----------
@@ -109,27 +122,51 @@ namespace UnityEngine
             !f.IsStatic && !f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
 
         // Fills each still-null serialized field of type GameObject, Transform, a component or an array of them
-        // (declared in the game's own classes) with a blank child object named after the field; nested blanks, and scripts added to them later, use the same lengths.
+        // (declared in the game's own classes) with a blank child object named after the field; nested blanks, and scripts
+        // added to them later, use the same lengths. A field the lengths give a template, ^ or a text gets that instead.
         internal static void FillBlanks(Component c, string lengths)
         {
             if (string.IsNullOrEmpty(lengths) && c.go.isBlank) lengths = RootLengths(c.go);
-            var sizes = new Dictionary<string, int>();
+            else if (c.go.blankLengths == null) c.go.blankLengths = lengths;
+            var values = new Dictionary<string, string>();
             foreach (string item in (lengths ?? "").Split(','))
             {
-                string[] kv = item.Split('=');
-                if (kv.Length == 2 && int.TryParse(kv[1].Trim(), out int n)) sizes[kv[0].Trim()] = n;
+                int eq = item.IndexOf('=');
+                if (eq > 0) values[item.Substring(0, eq).Trim()] = item.Substring(eq + 1).Trim();
             }
-            for (Type t = c.GetType(); t != null && !IsStandIn(t.Assembly); t = t.BaseType)
+            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
-                    if (!IsSerialized(f) || f.GetValue(c) is not null) continue;
+                    if (!IsSerialized(f)) continue;
                     Type ft = f.FieldType;
+                    string given = values.TryGetValue(c.GetType().Name + "." + f.Name, out string v0) ? v0
+                                 : values.TryGetValue(t.Name + "." + f.Name, out string v1) ? v1
+                                 : values.TryGetValue(t.FullName + "." + f.Name, out string v2) ? v2 : null;
+                    if (given != null && (ft == typeof(int) || ft == typeof(float)))
+                    {
+                        f.SetValue(c, Convert.ChangeType(float.Parse(given, System.Globalization.CultureInfo.InvariantCulture), ft));
+                        continue;
+                    }
+                    if (given != null && !int.TryParse(given, out _))
+                    {
+                        if (given == "^") f.SetValue(c, Ref(c.transform.root.gameObject, ft));
+                        else if (given.StartsWith("@") && IsSceneRef(ft)) f.SetValue(c, Template(c.go, f.Name, given.Substring(1), ft));
+                        else if (given.StartsWith("@") && ft.IsArray && IsSceneRef(ft.GetElementType()))
+                        {
+                            string[] paths = given.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                            Array arr = Array.CreateInstance(ft.GetElementType(), paths.Length);
+                            for (int i = 0; i < paths.Length; i++) arr.SetValue(Template(c.go, f.Name + i, paths[i].Substring(1), ft.GetElementType()), i);
+                            f.SetValue(c, arr);
+                        }
+                        else if (ft == typeof(string)) f.SetValue(c, given);
+                        continue;
+                    }
+                    if (IsStandIn(t.Assembly) || f.GetValue(c) is not null) continue;
                     if (IsSceneRef(ft) && CanMake(ft))
                         f.SetValue(c, MakeBlank(c.go, f.Name, ft, lengths));
                     else if (ft.IsArray && IsSceneRef(ft.GetElementType()) && CanMake(ft.GetElementType()))
                     {
-                        int n = sizes.TryGetValue(t.Name + "." + f.Name, out int a) ? a
-                              : sizes.TryGetValue(t.FullName + "." + f.Name, out int b) ? b : 0;
+                        int n = given != null ? int.Parse(given) : 0;
                         Array arr = Array.CreateInstance(ft.GetElementType(), n);
                         for (int i = 0; i < n; i++) arr.SetValue(MakeBlank(c.go, f.Name + i, ft.GetElementType(), lengths), i);
                         f.SetValue(c, arr);
@@ -137,15 +174,33 @@ namespace UnityEngine
                 }
         }
 
-        // A script added later to a blank (GetComponent on a placeholder) takes the lengths of the line
-        // that built the blank's placeholder root (a copy's root is named after it, or it plus "(Clone)").
+        // A row template: a blank child named after the field, built from the line of path as a prefab of its own.
+        static object Template(GameObject parent, string name, string path, Type type)
+        {
+            string line = FindLine(path);
+            GameObject child = Engine.AddBlankChild(parent, name);
+            child.blankDepth = 0;
+            if (line == null) Debug.LogWarning("prefab template " + path + ": no line");
+            else Build(child, line);
+            return Ref(child, type);
+        }
+
+        static object Ref(GameObject go, Type type)
+        {
+            if (type == typeof(GameObject)) return go;
+            if (type == typeof(Transform)) return go.transform;
+            return go.GetComponent(type) ?? Engine.AddComponent(go, type, false, null);
+        }
+
+        // A script added later to a blank (GetComponent on a placeholder) takes the lengths of the nearest line above it.
         static string RootLengths(GameObject go)
         {
-            Transform t = go.transform;
-            while (t.parent != null && t.parent.gameObject.isBlank) t = t.parent;
-            string name = t.gameObject.name;
-            while (name.EndsWith("(Clone)")) name = name.Substring(0, name.Length - "(Clone)".Length);
-            return lengthsByRoot.TryGetValue(name, out string found) ? found : null;
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                if (t.gameObject.blankLengths != null) return t.gameObject.blankLengths;
+                if (!t.gameObject.isBlank) break;
+            }
+            return null;
         }
 
         static bool CanMake(Type t) => t == typeof(GameObject) || t == typeof(Transform) || !t.IsAbstract;
