@@ -66,5 +66,96 @@ namespace Game.Tests
             Pump(() => ServerGroup.HeroList.Count == 1, "a valid line-up kept");
             Assert.Equal(1, ServerGroup.HeroList[0].LineIndex);
         }
+
+        [Fact]
+        public void HeroListPutsThePickedHeroIntoAnEmptySlot()
+        {
+            EnterTown();
+            OpenFormation();
+            Guid third = ServerGroup.HeroList.Find(h => h.Column == 2).HeroUniqueID;
+            Tap("containers2");
+            Pump(() => Host.Find("cancelButton") != null, "the slot's actions");
+            Tap("cancelButton");
+            Pump(() => Label("labelFormationGrid") == "2/3", "the hero taken out");
+
+            Tap("containers4");
+            Pump(() => Host.Find("grid/2") != null, "the hero list");
+            Assert.Equal(TxtConstants.TXT_HEROWORKING, Label("grid/0/descInfo"));
+            Assert.Equal(HeroHelper.GetHero(LocalCache.Gamer, third).Hero.Data.Name, Label("grid/2/nameInfo"));
+            Tap("grid/2");
+            Pump(() => Label("labelFormationGrid") == "3/3", "the line-up with the picked hero");
+            Tap("goButton");
+
+            Pump(() => ServerGroup.HeroList.Exists(h => h.HeroUniqueID == third && h.LineIndex == 1 && h.Column == 1), "the hero saved in slot 4");
+        }
+
+        [Fact]
+        public void HeroListAddsNoHeroBeyondTheCapacity()
+        {
+            EnterTown();
+            HeroSource other = DrasaNia.Framework.SourceCache<HeroSource>.GetSourceList().First(h => h.Type == HeroType.Hero
+                && !LocalCache.Gamer.HeroList.Exists(o => o.Hero.Data.Name == h.Name));
+            LocalCache.Gamer.AddHero(new Hero { UniqueID = Guid.NewGuid(), HeroID = other.HeroID, Level = 1 });
+            OpenFormation();
+            Tap("containers4");
+            Pump(() => Host.Find("grid/3") != null, "the hero list");
+
+            Tap("grid/3");
+            Settle();
+            Assert.NotNull(Host.Find("grid/3"));
+            Assert.Equal(3, LocalCache.Gamer.GetFormationHeroList().Count);
+        }
+
+        [Fact]
+        public void FormationListSwitchesTheLineUpToAnotherFormation()
+        {
+            EnterTown();
+            LocalCache.Gamer.Level = 10;
+            ServerGamer.CoreData.Level = 10;
+            OpenFormation();
+            Tap("formationButton");
+            Pump(() => Host.Find("listItem(Clone)#2") != null, "the formation list");
+            Assert.True(Shown("Wedge"));
+
+            Tap("listItem(Clone)#2");
+            Pump(() => Label("formationName") == "Wedge", "the new formation");
+            Tap("goButton");
+
+            Pump(() => ServerGroup.FormationID == 2, "the saved formation");
+            Assert.Equal(new[] { 1, 3, 4 }, ServerGroup.HeroList.Select(h => h.LineIndex * 3 + h.Column).OrderBy(i => i));
+        }
+
+        [Fact]
+        public void FormationAboveTheGamersLevelOnlyTellsTheLevelItOpensAt()
+        {
+            EnterTown();
+            OpenFormation();
+            Tap("formationButton");
+            Pump(() => Host.Find("listItem(Clone)#2") != null, "the formation list");
+
+            Tap("listItem(Clone)#2");
+            Pump(() => Shown(string.Format(TxtConstants.TXT_GAMERLEVELUNLOCK, 10)), "the level tip");
+            Assert.Equal("Line", Label("formationName"));
+        }
+
+        [Fact]
+        public void TowerLineUpShowsDeadHeroesAndAutoLeavesThemOut()
+        {
+            EnterTown();
+            Guid dead = ServerGroup.HeroList[0].HeroUniqueID;
+            LocalCache.Gamer.TowerData.BattleHeroList.Add(new TowerHero { HeroID = dead, HP = 0 });
+            bool saved = false;
+            MainUIManager.getInstence().pushWindows("prefabs/menuControl/formationTowerMenuControl", o => saved = true, null, false, 1, null);
+            Pump(() => Label("labelFormationGrid") == "3/3", "the tower line-up");
+            Assert.True(Shown(TxtConstants.TXT_HERODEAD));
+
+            Tap("autoButton");
+            Pump(() => Label("labelFormationGrid") == "2/3", "the living heroes");
+            Tap("goButton");
+
+            Pump(() => ServerGroup.HeroList.Count == 2, "the saved tower line-up");
+            Assert.True(saved);
+            Assert.DoesNotContain(ServerGroup.HeroList, h => h.HeroUniqueID == dead);
+        }
     }
 }
