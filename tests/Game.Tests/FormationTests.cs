@@ -90,6 +90,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ChangedHeroCompletesAChainAndAsLeaderShowsItsLeaderSkill()
+        {
+            EnterTown();
+            Hero hero = new Hero { UniqueID = Guid.NewGuid(), HeroID = 102, Level = 1, SkillList = new List<MobSkill> { new MobSkill { SkillID = 3, Level = 1 } } };
+            ServerGamer.PvEData.HeroList.Add(hero);
+            LocalCache.Gamer.AddHero(hero);
+            OpenFormation();
+            Assert.Equal(string.Empty, Label("techName"));
+            Tap("containers1");
+            Pump(() => Host.Find("changeButton") != null, "the slot's actions");
+            Tap("changeButton");
+            Pump(() => Host.Find("grid/3") != null, "the hero list");
+            Tap("grid/3");
+            Pump(() => Shown("Brave"), "the chain of the two heroes");
+
+            Tap("containers1");
+            Pump(() => Host.Find("setButton") != null, "the slot's actions");
+            Tap("setButton");
+            Pump(() => Label("techName") == "Rally", "the leader's leader skill");
+            Tap("goButton");
+            Pump(() => ServerGroup.HeroList.Find(h => h.IsLeader).HeroUniqueID == hero.UniqueID, "the saved line-up");
+        }
+
+        [Fact]
         public void HeroListAddsNoHeroBeyondTheCapacity()
         {
             EnterTown();
