@@ -8,7 +8,7 @@
  * remove, change) and the hero list window (heroFormationListControl, which edits newFormation in
  * place) all change the copy, and go saves it with DataSender.SaveFormation, then hands the result
  * callback [newFormation, group] or, without one, closes. Back and close run the back callback after
- * closing. The texts: the formation's name and description, the leader's leader skill, the
+ * closing. The texts: the group, the formation's name and description, the leader's leader skill, the
  * triggered chains (a chain's description while its button is held) and the heroes placed / capacity.
  */
 using System;
@@ -168,6 +168,7 @@ namespace view.ui
 				menu.updateGridLock(source.SlotList);
 			}
 			menu.setFormationGrid(heroes.Count + "/" + LocalCache.Gamer.GetFormationCapacity());
+			menu.setGroupName(group > 0 ? TxtConstants.TXT_FORMATIONTEAM + group : TxtConstants.TXT_FORMATIONARENATEAM);
 			menu.setFormationPower(utils.Calculator.calculatorFormationPower(heroes));
 			MobSkill skill = leaderHero == null ? null : COTK.Helpers.BattleInfoHelper.GetLeaderSkill(leaderHero.Hero.SkillList);
 			menu.setTechName(skill == null ? string.Empty : skill.Data.Name);
@@ -337,8 +338,13 @@ namespace view.ui
 			refreshTable();
 		}
 
+		/// <summary>
+		/// An empty line-up is not saved.
+		/// </summary>
 		void onGoClick(object arg)
 		{
+			if (newFormation.Count == 0)
+				return;
 			DataSender.SaveFormation(formationID, newFormation, group);
 			if (onResult != null)
 			{
