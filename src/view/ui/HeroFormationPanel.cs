@@ -338,13 +338,8 @@ namespace view.ui
 			refreshTable();
 		}
 
-		/// <summary>
-		/// An empty line-up is not saved.
-		/// </summary>
 		void onGoClick(object arg)
 		{
-			if (newFormation.Count == 0)
-				return;
 			DataSender.SaveFormation(formationID, newFormation, group);
 			if (onResult != null)
 			{
