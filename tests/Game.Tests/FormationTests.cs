@@ -54,12 +54,12 @@ namespace Game.Tests
             List<FormationHero> kept = ServerGroup.HeroList;
             Guid hero = kept[0].HeroUniqueID;
 
+            Func<int> unsyncBoxes = () => Host.AllRoots.SelectMany(r => r.GetComponentsInChildren<UILabel>())
+                .Count(l => l.gameObject.activeInHierarchy && l.text == TxtConstants.TXT_DATAUNSYNC);
             DataSender.SaveFormation(1, new List<FormationHero> { new FormationHero(8) { HeroUniqueID = hero, IsLeader = true } });
-            Pump(() => Shown("数据不同步，请重新登录"), "the unsync box for a slot the formation keeps shut");
             DataSender.SaveFormation(2, new List<FormationHero> { new FormationHero(1) { HeroUniqueID = hero, IsLeader = true } });
-            Settle();
             DataSender.SaveFormation(1, new List<FormationHero> { new FormationHero(0) { HeroUniqueID = hero }, new FormationHero(1) { HeroUniqueID = hero } });
-            Settle();
+            Pump(() => unsyncBoxes() == 3, "an unsync box for a shut slot, a locked formation and a hero twice");
             Assert.Same(kept, ServerGroup.HeroList);
 
             DataSender.SaveFormation(1, new List<FormationHero> { new FormationHero(4) { HeroUniqueID = hero, IsLeader = true } });
