@@ -1,6 +1,7 @@
 // Scene 2 (FARM) of the start example: what the Unity town scene held. The UI root, its camera
 // (tag "UICAM") and "Anchor center" (where MainUIManager opens menus); under it the UIVillage view
-// (its labels, bars and buttons) and the FarmUIManager that drives it.
+// (its labels, bars and buttons: one a handler) and the FarmUIManager that drives it.
+using System;
 using UnityEngine;
 
 public static partial class Scenes
@@ -12,6 +13,18 @@ public static partial class Scenes
         GameObject villageGo = Child(anchor, "Village");
         Component village = Script(villageGo, "UIVillage");
         Fill(village, "UIVillage.sliders=5,UIVillage.menuList=6");
+        // The town's buttons, each a UIButtonMessage to UIVillage's handler, named after it: onChatClick -> ChatButton.
+        foreach (string handler in (
+            "onGuildClick onItemFusionClick onChatClick onActiveGachaClick onTowerClick onActiveSPOpenClick " +
+            "onFusionClick onHeroChipsClick onDailyQuestClick onRewardClick onLegendClick onChallengeClick " +
+            "onPopUpClick onArenaRankClick onActiveSPClick onActiveClick onGetRewardClick onPhySliderClick " +
+            "onHomeClick onHeroClick onItemClick onFormationClick onGachaClick onArenaClick onBlackShopClick " +
+            "onBuyMoneyClick onEnergyPlus onPlayerInfoClick onClanClick onGiftClick onRankClick onQuestClick " +
+            "onBuyGemClick onConfigClick onMessageClick onBattleClick onShopClick ").Split(' ', StringSplitOptions.RemoveEmptyEntries))
+        {
+            string name = handler.Substring(2).Replace("Click", string.Empty) + "Button";
+            Button(villageGo, name, villageGo, handler);
+        }
 
         GameObject farmGo = Child(anchor, "FarmUIManager", false);
         Component farm = Script(farmGo, "FarmUIManager");
