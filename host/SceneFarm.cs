@@ -12,6 +12,12 @@ public static partial class Scenes
         GameObject villageGo = Child(anchor, "Village");
         Component village = Script(villageGo, "UIVillage");
         Fill(village, "UIVillage.sliders=5,UIVillage.menuList=6");
+        // issue 10: the village's resource bars and player buttons
+        Button(villageGo, "PhySliderButton", villageGo, "onPhySliderClick");
+        Button(villageGo, "EnergyPlusButton", villageGo, "onEnergyPlus");
+        Button(villageGo, "BuyMoneyButton", villageGo, "onBuyMoneyClick");
+        Button(villageGo, "PlayerInfoButton", villageGo, "onPlayerInfoClick");
+        Button(villageGo, "ConfigButton", villageGo, "onConfigClick");
 
         GameObject farmGo = Child(anchor, "FarmUIManager", false);
         Component farm = Script(farmGo, "FarmUIManager");

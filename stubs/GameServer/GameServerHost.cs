@@ -7,6 +7,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -61,6 +62,18 @@ namespace GameServer
                     session.Close();
                 }
                 sessions.Clear();
+            }
+        }
+
+        /// <summary>Sends a message to the connections the gamer is logged in on (a push).</summary>
+        public void Push(Gamer gamer, Message msg)
+        {
+            lock (sessions)
+            {
+                foreach (Session session in sessions.Where(s => s.Gamer == gamer))
+                {
+                    session.Send(msg);
+                }
             }
         }
 

@@ -133,6 +133,7 @@ namespace GameServer
             gamer.LastTickTime = DateTime.Now;
             r.Session.Gamer = gamer;
             gamer.Passport = new Passport { RandomID = NewKey() };
+            PlayerService.RestoreEnergy(gamer);
             r.Reply(GamerInfo(gamer));
             r.Reply(ConnectionInfo(gamer));
         }
@@ -162,7 +163,7 @@ namespace GameServer
             r.Reply(new Message { Type = (int)GameLogType.Logout });
         }
 
-        /// <summary>Counts the seconds since the last tick (or login) as online time.</summary>
+        /// <summary>Counts the seconds since the last tick (or login) as online time; pushes the energy restored since.</summary>
         private static void Tick(Request r)
         {
             Gamer gamer = r.Gamer;
@@ -170,6 +171,10 @@ namespace GameServer
             gamer.LastTickTime = DateTime.Now;
             gamer.CoreData.TodayOnlineTime += seconds;
             gamer.CoreData.TotalOnlineTime += seconds;
+            if (PlayerService.RestoreEnergy(gamer))
+            {
+                r.Reply(PlayerService.EnergyRestore(gamer));
+            }
         }
 
         /// <summary>Args: log type, unique ID.</summary>
