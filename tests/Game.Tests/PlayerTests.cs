@@ -91,5 +91,40 @@ namespace Game.Tests
             Assert.NotNull(Host.Find("PopMainBuyEnergy/buttonVip"));
             lock (Game.World) Assert.Equal(61, ServerGamer.PvEData.Energy);
         }
+
+        [Fact]
+        public void BuyingMoneyOnceThenInAChainUsesTodaysPurchases()
+        {
+            EnterTown();
+            Tap("BuyMoneyButton");
+            Pump(() => Host.Find("PopMainBuyMoney") != null, "the money purchase");
+            Assert.Equal("10", Label("PopMainBuyMoney/LabelCost"));
+            Tap("PopMainBuyMoney/buttonUse");
+            Pump(() => Label("labelSilver") == (StartMoney + 10500).ToString(), "the money bought");
+            Assert.Equal((StartGems - 10).ToString(), Label("labelGem"));
+            Assert.Equal("9", Label("PopMainBuyMoney/LabelTodayNum"));
+
+            Tap("PopMainBuyMoney/buttonChain");
+            Pump(() => Label("labelSilver") == (StartMoney + 10 * 10500).ToString(), "the chain bought");
+            Assert.Equal((StartGems - 325).ToString(), Label("labelGem"));
+            Assert.Equal(StartGems - 325, ServerGems);
+            Assert.Equal("0", Label("PopMainBuyMoney/LabelTodayNum"));
+            Assert.True(Shown(TxtConstants.TXT_GET + LanguageCache.Get("Money") + " [f1e405]+10500[-]"));
+        }
+
+        [Fact]
+        public void AChainTheGemsDoNotCoverBuysNothing()
+        {
+            EnterTown();
+            OnServer(g => g.ValueList.Change(GameValueType.RMB, 100 - StartGems));
+            Tap("BuyMoneyButton");
+            Pump(() => Host.Find("PopMainBuyMoney") != null, "the money purchase");
+            Tap("PopMainBuyMoney/buttonChain");
+            Settle();
+
+            Assert.True(Shown(LanguageCache.Get("RMB") + TxtConstants.TXT_NOT_ENGOUGH_RESOURCE));
+            lock (Game.World) Assert.Equal(StartMoney, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money));
+            Assert.Equal(0, LocalCache.Gamer.DailyBuyMoneyTimes);
+        }
     }
 }
