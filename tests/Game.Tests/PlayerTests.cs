@@ -30,6 +30,29 @@ namespace Game.Tests
             Settle(5);
         }
 
+        /// <summary>Taps a button of the message box that shows text.</summary>
+        private static void TapInBox(string text, string button)
+        {
+            UIGeneralMsgBox box = Host.AllRoots.SelectMany(r => r.GetComponentsInChildren<UIGeneralMsgBox>())
+                .Last(b => b.gameObject.activeInHierarchy && b.GetComponentsInChildren<UILabel>().Any(l => l.text == text));
+            UICamera.Tap(box.transform.Find(button).gameObject);
+            Host.Frame();
+        }
+
+        private static void OpenProfile()
+        {
+            Tap("PlayerInfoButton");
+            Pump(() => Host.Find("PopMainPlayerInfoMenu") != null, "the profile");
+        }
+
+        private static void Rename(string name)
+        {
+            Tap("PopMainPlayerInfoMenu/buttonNickName");
+            Pump(() => Host.Find("PopMainNickNameMenu") != null, "the rename");
+            Type("PopMainNickNameMenu/InputName", name);
+            Tap("PopMainNickNameMenu/buttonConfirm");
+        }
+
         private static int ServerGems
         {
             get { lock (Game.World) return PlayerService.Gems(ServerGamer); }
@@ -125,6 +148,144 @@ namespace Game.Tests
             Assert.True(Shown(LanguageCache.Get("RMB") + TxtConstants.TXT_NOT_ENGOUGH_RESOURCE));
             lock (Game.World) Assert.Equal(StartMoney, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money));
             Assert.Equal(0, LocalCache.Gamer.DailyBuyMoneyTimes);
+        }
+
+        [Fact]
+        public void ABagFullOfHeroesOffersRoomForGems()
+        {
+            EnterTown();
+            OnServer(g => g.PvEData.MaxHeroSlotNumber = g.PvEData.HeroList.Count);
+            Assert.False(CYMEZO.UIData.UIDataManager.getInstance().getMainMenu().checkHaveEnoughHeroRoom(0));
+            Pump(() => Host.Find("PopMainHeroFullMenu") != null, "the full bag");
+            Assert.Equal("0", Label("PopMainHeroFullMenu/labelKeyNum"));
+            Tap("PopMainHeroFullMenu/buttonBuyRoom");
+            Pump(() => Host.Find("PopMainResourceBuy") != null, "the price of the room");
+            Assert.Equal("50", Label("PopMainResourceBuy/LabelCost"));
+            Tap("PopMainResourceBuy/buttonUse");
+
+            Pump(() => Label("labelGem") == (StartGems - 50).ToString(), "the gems paid");
+            Assert.Equal(3 + PlayerService.HeroSlotsBought, LocalCache.Gamer.MaxHeroSlotNumber);
+            lock (Game.World) Assert.Equal(3 + PlayerService.HeroSlotsBought, ServerGamer.PvEData.MaxHeroSlotNumber);
+            Assert.True(CYMEZO.UIData.UIDataManager.getInstance().getMainMenu().checkHaveEnoughHeroRoom(0));
+        }
+
+        [Fact]
+        public void RoomIsNotBoughtPastTheVipCapNorWithoutGems()
+        {
+            EnterTown();
+            OnServer(g =>
+            {
+                while (g.PvEData.HeroList.Count < 50)
+                    g.PvEData.HeroList.Add(new Hero { UniqueID = Guid.NewGuid(), HeroID = g.PvEData.HeroList[0].HeroID, Level = 1 });
+                g.PvEData.MaxHeroSlotNumber = 50;
+            });
+            CYMEZO.UIData.UIDataManager.getInstance().getMainMenu().checkHaveEnoughHeroRoom(0);
+            Pump(() => Host.Find("PopMainHeroFullMenu") != null, "the full bag");
+            Tap("PopMainHeroFullMenu/buttonBuyRoom");
+            Settle();
+            Assert.True(Shown(TxtConstants.TXT_SLOTVIPMAX));
+            Assert.Null(Host.Find("PopMainResourceBuy"));
+
+            OnServer(g => { g.PvEData.MaxHeroSlotNumber = 45; g.ValueList.Change(GameValueType.RMB, 49 - StartGems); });
+            UnityEngine.Object.FindObjectOfType<FarmUIManager>().onBuyHeroRoomClick(null);
+            Pump(() => Host.Find("PopMainResourceBuy") != null, "the price of the room");
+            Tap("PopMainResourceBuy/buttonUse");
+            Settle();
+            Assert.True(Shown(LanguageCache.Get("RMB") + TxtConstants.TXT_NOT_ENGOUGH_RESOURCE));
+            lock (Game.World) Assert.Equal(45, ServerGamer.PvEData.MaxHeroSlotNumber);
+        }
+
+        [Fact]
+        public void ProfileShowsTheGamersNameCodeLevelAndGuild()
+        {
+            EnterTown();
+            OpenProfile();
+
+            Assert.Equal(LocalCache.Gamer.Name, Label("PopMainPlayerInfoMenu/LabelNickName"));
+            Assert.Equal(LocalCache.Gamer.Code, Label("PopMainPlayerInfoMenu/LabelID"));
+            Assert.Equal("1", Label("PopMainPlayerInfoMenu/LabelLv"));
+            Assert.Equal("0/100", Label("PopMainPlayerInfoMenu/LabelExp"));
+            Assert.Equal(TxtConstants.TXT_NULL, Label("PopMainPlayerInfoMenu/LabelGuild"));
+            Assert.Null(Host.Find("PopMainPlayerInfoMenu/btnQuitGuild"));
+        }
+
+        [Fact]
+        public void LeavingTheGuildFromTheProfileClearsIt()
+        {
+            EnterTown();
+            OnServer(g => g.GuildData = new GamerGuildData { GuildID = Guid.NewGuid(), GuildName = "Guild1", GuildTitle = Title.Normal });
+            OpenProfile();
+            Assert.Equal("Guild1", Label("PopMainPlayerInfoMenu/LabelGuild"));
+            Tap("PopMainPlayerInfoMenu/btnQuitGuild");
+            TapInBox(LanguageCache.Get("TXT_GUILD_WARNING_QUIT"), "buttonLeft");
+
+            Pump(() => Label("PopMainPlayerInfoMenu/LabelGuild") == TxtConstants.TXT_NULL, "the guild left");
+            Assert.Null(Host.Find("PopMainPlayerInfoMenu/btnQuitGuild"));
+            lock (Game.World) Assert.False(ServerGamer.GuildData.HasGuild);
+        }
+
+        [Fact]
+        public void TheGuildLeaderCannotLeave()
+        {
+            EnterTown();
+            Guid guild = Guid.NewGuid();
+            OnServer(g => g.GuildData = new GamerGuildData { GuildID = guild, GuildName = "Guild1", GuildTitle = Title.Leader });
+            OpenProfile();
+            Tap("PopMainPlayerInfoMenu/btnQuitGuild");
+            TapInBox(LanguageCache.Get("TXT_GUILD_WARNING_QUIT"), "buttonLeft");
+            Pump(() => Shown(LanguageCache.Get("Exception_GuildGamerIsLeader")), "the refusal");
+
+            Assert.Equal("Guild1", Label("PopMainPlayerInfoMenu/LabelGuild"));
+            lock (Game.World) Assert.Equal(guild, ServerGamer.GuildData.GuildID);
+        }
+
+        [Fact]
+        public void RenamingIsFreeOnceThenAsksForItsGems()
+        {
+            EnterTown();
+            OpenProfile();
+            Tap("PopMainPlayerInfoMenu/buttonNickName");
+            Pump(() => Host.Find("PopMainNickNameMenu") != null, "the rename");
+            string random = Host.Find("PopMainNickNameMenu/InputName").GetComponent<UIInput>().value;
+            Assert.Contains(utils.FirstNameConstants.FIRSTNAME, f => random.StartsWith(f));
+            Tap("PopMainNickNameMenu/buttonClose");
+
+            string first = "n" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Rename(first);
+            Pump(() => Label("labelUserName") == first, "the new name");
+            Assert.Equal(first, Label("PopMainPlayerInfoMenu/LabelNickName"));
+            Assert.Equal(StartGems.ToString(), Label("labelGem"));
+
+            string second = "m" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Rename(second);
+            Pump(() => Host.Find("PopMainResourceBuy") != null, "the price of the name");
+            Assert.Equal(GlobalVar.CostGamerChangeName.ToString(), Label("PopMainResourceBuy/LabelCost"));
+            Tap("PopMainResourceBuy/buttonUse");
+            Pump(() => Label("labelUserName") == second, "the paid name");
+            Assert.Equal((StartGems - GlobalVar.CostGamerChangeName).ToString(), Label("labelGem"));
+            lock (Game.World) Assert.Equal(second, ServerGamer.Name);
+        }
+
+        [Fact]
+        public void ANameThatIsWrongOrTakenIsRefused()
+        {
+            EnterTown();
+            string before = Label("labelUserName");
+            StartProgram();
+            RegisterAndEnterTown("q" + Guid.NewGuid().ToString("N").Substring(0, 9));
+            string mine = Label("labelUserName");
+            OpenProfile();
+
+            Rename("a b!");
+            Settle();
+            Assert.True(Shown(LanguageCache.Get("TXT_ERROR_NAMESENSITIVEH")));
+            Rename("a");
+            Settle();
+            Assert.True(Shown(LanguageCache.Get("TXT_ERROR_NAMELENGTH")));
+            Rename(before);
+            Pump(() => Shown(LanguageCache.Get("Exception_CreateGamerGamerNameExists")), "the taken name");
+            Assert.Equal(mine, Label("labelUserName"));
+            lock (Game.World) Assert.Equal(0, ServerGamer.ExtraData.ModifyNameTimes);
         }
     }
 }
