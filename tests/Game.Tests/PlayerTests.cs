@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using COTK.Controllers;
+using DrasaNia.Framework;
 using CYMEZO.Game;
 using GameServer;
 using model;
@@ -51,6 +52,17 @@ namespace Game.Tests
             Pump(() => Host.Find("PopMainNickNameMenu") != null, "the rename");
             Type("PopMainNickNameMenu/InputName", name);
             Tap("PopMainNickNameMenu/buttonConfirm");
+        }
+
+        /// <summary>The server gives the gamer exp (VIP exp when vip) and pushes the news.</summary>
+        private static void Gain(int exp, bool vip = false)
+        {
+            lock (Game.World)
+            {
+                Gamer g = ServerGamer;
+                foreach (Message msg in vip ? new[] { PlayerService.GainVIPExp(g, exp) } : PlayerService.GainExp(g, exp).ToArray())
+                    Game.Push(g, msg);
+            }
         }
 
         private static int ServerGems
@@ -286,6 +298,54 @@ namespace Game.Tests
             Pump(() => Shown(LanguageCache.Get("Exception_CreateGamerGamerNameExists")), "the taken name");
             Assert.Equal(mine, Label("labelUserName"));
             lock (Game.World) Assert.Equal(0, ServerGamer.ExtraData.ModifyNameTimes);
+        }
+
+        [Fact]
+        public void LevelUpNoticeShowsBeforeAndAfterAndTheUnlockQueuesBehindIt()
+        {
+            EnterTown();
+            Gain(1000);
+            Pump(() => Host.Find("PopMainLevelUpMenu") != null, "the level-up notice");
+
+            Assert.Equal("5", Label("labelPlayerLv"));
+            Assert.Equal("1->[00ff00]5[-]", Label("PopMainLevelUpMenu/LabelLv"));
+            Assert.Equal("61->[00ff00]" + (61 + 62 + 63 + 64 + 65) + "[-]", Label("PopMainLevelUpMenu/LabelEnergy"));
+            Assert.Equal("61->[00ff00]65[-]", Label("PopMainLevelUpMenu/LabelMaxEnergy"));
+            Assert.Null(Host.Find("PopMainLevelUpUnlockMenu"));
+            Settle(60);
+            Tap("PopMainLevelUpMenu/buttonClose");
+            Pump(() => Host.Find("PopMainLevelUpUnlockMenu") != null, "the unlock after the notice");
+            Assert.Equal(SourceCache<DeblockSource>.GetSource(2).Name, Label("PopMainLevelUpUnlockMenu/labelDesc"));
+        }
+
+        [Fact]
+        public void UnlockNoticeLeadsToTheFeatureUnlocked()
+        {
+            EnterTown();
+            Gain(4500);
+            Pump(() => Host.Find("PopMainLevelUpMenu") != null, "the level-up notice");
+            Settle(60);
+            Tap("PopMainLevelUpMenu/buttonClose");
+            Pump(() => Host.Find("PopMainLevelUpUnlockMenu/btnForward") != null, "the arena unlock");
+            Settle(60);
+            Tap("PopMainLevelUpUnlockMenu/btnForward");
+
+            Pump(() => Host.Find("arenaMenuControl(Clone)") != null, "the arena");
+            Assert.Null(Host.Find("PopMainLevelUpUnlockMenu"));
+        }
+
+        [Fact]
+        public void VipLevelUpNoticeLeadsToTheVipPage()
+        {
+            EnterTown();
+            Gain(60, true);
+            Pump(() => Host.Find("PopMainVipUpMenu") != null, "the VIP notice");
+
+            Assert.Equal("1", Label("PopMainVipUpMenu/LabelLv"));
+            Pump(() => Label("VipLevel") == "VIP1", "the village's VIP level");
+            Settle(90);
+            Tap("PopMainVipUpMenu/btnForward");
+            Pump(() => Host.Find("PopShopChargeControl(Clone)") != null, "the VIP page");
         }
     }
 }
