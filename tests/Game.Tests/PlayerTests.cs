@@ -347,5 +347,92 @@ namespace Game.Tests
             Tap("PopMainVipUpMenu/btnForward");
             Pump(() => Host.Find("PopShopChargeControl(Clone)") != null, "the VIP page");
         }
+
+        private static void OpenSettings()
+        {
+            Tap("ConfigButton");
+            Pump(() => Host.Find("PopMainSettingMenu") != null, "the settings");
+        }
+
+        [Fact]
+        public void SoundAndMusicSwitchOffAndStayOffOnTheNextStart()
+        {
+            EnterTown();
+            OpenSettings();
+            Assert.Equal(Vector3.zero, Host.Find("PopMainSettingMenu/objButtonSoundOff").transform.localPosition);
+            Tap("PopMainSettingMenu/objButtonSoundOff");
+            Tap("PopMainSettingMenu/objButtonMusicOff");
+
+            Assert.True(utils.AudioManager.getInstance().isMute(true));
+            Assert.True(utils.AudioManager.getInstance().isMute(false));
+            Assert.Equal(Vector3.zero, Host.Find("PopMainSettingMenu/objButtonSoundOn").transform.localPosition);
+            Assert.Equal("off", utils.PersistFileUtils.loadFile(MenuData.SOUNDON));
+            StartProgram();
+            Assert.True(utils.AudioManager.getInstance().isMute(true));
+            Assert.True(utils.AudioManager.getInstance().isMute(false));
+            OpenSettingsAfterLogin();
+            Tap("PopMainSettingMenu/objButtonSoundOn");
+            Assert.False(utils.AudioManager.getInstance().isMute(true));
+            Assert.Equal("true", utils.PersistFileUtils.loadFile(MenuData.SOUNDON));
+        }
+
+        private static void OpenSettingsAfterLogin()
+        {
+            Tap("LoginButton");
+            Pump(() => Host.Find("listItem(Clone)") != null, "role list");
+            Tap("listItem(Clone)");
+            Pump(() => Application.loadedLevel == Scenes.FARM && Label("labelUserName") != string.Empty, "the town");
+            OpenSettings();
+        }
+
+        [Fact]
+        public void LoggingOutLeadsBackToTheLoginAndInAgain()
+        {
+            EnterTown();
+            string name = Label("labelUserName");
+            OpenSettings();
+            Assert.Equal(TxtConstants.TXT_LOGOUT, Label("PopMainSettingMenu/objButtonLogout"));
+            Tap("PopMainSettingMenu/objButtonLogout");
+            Pump(() => Application.loadedLevel == Scenes.LOGIN && Host.Find("LoginButton") != null, "the login screen");
+            Assert.True(MainUIManager.getInstence().isNothingOpened());
+
+            OpenSettingsAfterLogin();
+            Assert.Equal(name, Label("labelUserName"));
+        }
+
+        [Fact]
+        public void FaqListsItsQuestionsAndTheLinksOpenTheirPages()
+        {
+            EnterTown();
+            OpenSettings();
+            Tap("PopMainSettingMenu/buttonFAQ");
+            Pump(() => Host.Find("PopMainFaqMenu/listRoot/listItem(Clone)") != null, "the questions");
+            int total = int.Parse(LanguageCache.Get("FAQ_TOTAL"));
+            Assert.Equal(total, Host.Find("PopMainFaqMenu/listRoot").transform.childCount);
+            for (int i = 1; i <= total; i++)
+            {
+                Assert.True(Shown(LanguageCache.Get("FAQ_TITLE_" + i)));
+                Assert.True(Shown(LanguageCache.Get("FAQ_CONTENT_" + i)));
+            }
+            Tap("PopMainFaqMenu/buttonClose");
+            Tap("PopMainSettingMenu/buttonAbout");
+            Pump(() => Host.Find("PopMainAboutMenu") != null, "the about page");
+            Tap("PopMainAboutMenu/buttonClose");
+            Pump(() => Host.Find("PopMainAboutMenu") == null, "the about page to close");
+
+            var log = new System.IO.StringWriter();
+            var stderr = Console.Error;
+            Console.SetError(log);
+            try
+            {
+                Tap("PopMainSettingMenu/buttonWeb");
+                Tap("PopMainSettingMenu/buttonForum");
+            }
+            finally
+            {
+                Console.SetError(stderr);
+            }
+            Assert.Equal(2, log.ToString().Split('\n').Count(l => l.StartsWith("OpenURL: http")));
+        }
     }
 }
