@@ -104,7 +104,10 @@ namespace GameServer
             {
                 return;
             }
-            RestoreEnergy(g);
+            if (RestoreEnergy(g))
+            {
+                r.Reply(EnergyRestore(g));
+            }
             g.PvEData.DailyBuyEnergyTimes = times + 1;
             g.PvEData.Energy += GlobalVar.BuyRestoreEnergy;
             Message bought = new Message { Type = (int)GameLogType.GamerBuyEnergy };
