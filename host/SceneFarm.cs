@@ -13,6 +13,7 @@ public static partial class Scenes
         Component village = Script(villageGo, "UIVillage");
         Fill(village, "UIVillage.sliders=5,UIVillage.menuList=6");
         Button(villageGo, "GachaButton", villageGo, "onGachaClick");
+        Button(villageGo.transform.Find("MenuLimitGacha").gameObject, "LimitGachaButton", villageGo, "onActiveGachaClick");
 
         GameObject farmGo = Child(anchor, "FarmUIManager", false);
         Component farm = Script(farmGo, "FarmUIManager");

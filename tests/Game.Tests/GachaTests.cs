@@ -9,7 +9,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// Recruiting heroes from the village: the draw screen (G1), the gacha-point box (G2), the draw
-    /// result with its reveal (G3), and the draws refused for a cost the gamer cannot pay or a full
+    /// result with its reveal (G3), the limited recruit screen (G4), and the draws refused for a cost the gamer cannot pay or a full
     /// hero bag.
     /// </summary>
     [Collection("Engine")]
@@ -167,6 +167,24 @@ namespace Game.Tests
             Assert.Equal(heroes, ServerHeroes);
             Assert.Equal(heroes, ClientHeroes);
             Assert.True(ServerGamer.ExtraData.GachaList.Single(g => g.GachaID == 2).NextFreeTime <= System.DateTime.Now);
+        }
+
+        [Fact]
+        public void LimitedGachaFreeDrawAddsAHeroAndTheLimitedScore()
+        {
+            EnterTown();
+            Tap("LimitGachaButton");
+            Pump(() => Label("UIActivityGachaMenu/labelGemOnce") != string.Empty, "the limited recruit screen");
+            Assert.Equal(TxtConstants.TXT_FREETOGACHA, Label("UIActivityGachaMenu/labelGemOnce"));
+            int heroes = ServerHeroes;
+
+            Draw("btnLimitGem", 1);
+
+            Assert.Equal(heroes + 1, ServerHeroes);
+            Assert.Equal(StartGems, ServerValue(GameValueType.RMB));
+            Assert.Equal(10, ServerValue(GameValueType.GachaPoint_SA));
+            Assert.Equal("10", Label("UIActivityGachaMenu/labelRewardHint"));
+            Assert.Equal("300", Label("UIActivityGachaMenu/labelGemOnce"));
         }
     }
 }
