@@ -105,9 +105,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FullPointBoxGivesItsHeroWithTheReveal()
+        public void PointBoxPreviewsItsRewardsUntilFullThenGivesItsHeroWithTheReveal()
         {
             OpenGacha();
+            int heroes = ServerHeroes;
+            Tap("BtnGachaBox");
+            Pump(() => Shown("x100"), "the box's rewards");
+            Assert.Equal("Hero 5", Label("rootGrid1/listItem0(Clone)/objs1/atlasPrefab0(Clone)/nameInfo"));
+            Assert.Equal(heroes, ServerHeroes);
+            Settle();
+
             SetValue(GameValueType.GachaPoint, 100);
 
             Tap("BtnGachaBox");
@@ -173,7 +180,7 @@ namespace Game.Tests
         public void LimitedGachaFreeDrawAddsAHeroAndTheLimitedScore()
         {
             EnterTown();
-            Tap("LimitGachaButton");
+            Tap("ActiveGachaButton");
             Pump(() => Label("UIActivityGachaMenu/labelGemOnce") != string.Empty, "the limited recruit screen");
             Assert.Equal(TxtConstants.TXT_FREETOGACHA, Label("UIActivityGachaMenu/labelGemOnce"));
             int heroes = ServerHeroes;
