@@ -2,10 +2,10 @@
  * Game server stand-in, gacha area: the gamer's gacha list (one record per GachaSource row) and a
  * draw. A draw is free when the gacha has a free interval and its free time has come (the next one
  * is then the interval later), else it takes one ticket item when the gacha names one and the gamer
- * holds it, else the cost in the gacha's currency. It needs room for a hero in the bag, the VIP
- * level and the daily limit the source names. Each of DropLoopNumber loops draws from the item drop
- * group (the first-draw group on the first draw, the VIP group at its VIP level) by chance weight;
- * hero items become heroes, other items join the bag. The gacha's reward points are added.
+ * holds it, else the cost in the gacha's currency. It needs room for a hero in the bag and the VIP
+ * level the source names. Each of DropLoopNumber loops draws from the item drop group (the
+ * first-draw group on the first draw, the VIP group at its VIP level) by chance weight; hero items
+ * become heroes, other items join the bag. The gacha's reward points are added.
  */
 using System;
 using System.Collections.Generic;
@@ -66,7 +66,7 @@ namespace GameServer
                 r.Fail(GameExceptionType.HeroIsFull);
                 return;
             }
-            if (gamer.VIPData.Level < source.RequireVIPLevel || (source.MaxDailyNumber > 0 && gacha.DailyTimes >= source.MaxDailyNumber))
+            if (gamer.VIPData.Level < source.RequireVIPLevel)
             {
                 r.Fail(GameExceptionType.Unknown, "gacha " + source.GachaID + " is not open");
                 return;
@@ -158,9 +158,12 @@ namespace GameServer
                     bagChanges.Add(new Item(held.ItemID, held.Number) { SlotKey = held.SlotKey });
                 }
             }
-            if (source.RewardValue > 0 || bagChanges.Count > 0)
+            if (source.RewardValue > 0)
             {
                 gamer.ValueList.Change(source.RewardValueType, source.RewardValue);
+            }
+            if (source.RewardValue > 0 || bagChanges.Count > 0)
+            {
                 Message gain = new Message { Type = (int)GameLogType.DepositGain };
                 gain.Int.AddRange(new[] { 0, 0, source.RewardValue > 0 ? (int)source.RewardValueType : (int)GameValueType.NULL, source.RewardValue });
                 gain.Obj.Add(SerializationHelper.Serialize(bagChanges));
