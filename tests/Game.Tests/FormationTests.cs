@@ -104,6 +104,8 @@ namespace Game.Tests
             Pump(() => Host.Find("grid/3") != null, "the hero list");
             Tap("grid/3");
             Pump(() => Shown("Brave"), "the chain of the two heroes");
+            Tap("rootChain/btnChainInfo(Clone)");
+            Assert.Equal("勇气：提高攻击。", Label("lBufferDesc"));
 
             Tap("containers1");
             Pump(() => Host.Find("setButton") != null, "the slot's actions");
