@@ -7,6 +7,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -37,6 +38,7 @@ namespace GameServer
         public static GameServerHost Start(int gamePort = 0, string assetsDir = null)
         {
             GameServerHost host = new GameServerHost(new GameWorld(SourcePacker.LoadTables(assetsDir)));
+            host.World.LoadGlobalMails(System.IO.Path.Combine(AppContext.BaseDirectory, "mails.txt"));
             host.listener = new TcpListener(IPAddress.Loopback, gamePort);
             host.listener.Start();
             host.Port = ((IPEndPoint)host.listener.LocalEndpoint).Port;
@@ -61,6 +63,26 @@ namespace GameServer
                     session.Close();
                 }
                 sessions.Clear();
+            }
+        }
+
+        /// <summary>Sends a message to every connection whose gamer the filter takes.</summary>
+        public void Push(Func<Gamer, bool> to, Message msg)
+        {
+            lock (sessions)
+            {
+                foreach (Session session in sessions.Where(s => s.Gamer != null && to(s.Gamer)))
+                {
+                    session.Send(msg);
+                }
+            }
+        }
+
+        public bool IsOnline(Gamer gamer)
+        {
+            lock (sessions)
+            {
+                return sessions.Any(s => s.Gamer == gamer);
             }
         }
 

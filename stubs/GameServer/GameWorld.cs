@@ -24,10 +24,40 @@ namespace GameServer
 
         public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
         public readonly Dictionary<Guid, Gamer> Gamers = new Dictionary<Guid, Gamer>();
+        public readonly Dictionary<string, List<ChatMessage>> ChatChannels = new Dictionary<string, List<ChatMessage>>();
+        public readonly Dictionary<Guid, List<ChatMessage>> Whispers = new Dictionary<Guid, List<ChatMessage>>();
+        public readonly Dictionary<Guid, SystemMail> Mails = new Dictionary<Guid, SystemMail>();
 
         public GameWorld(SourceTables sources)
         {
             Sources = sources;
+        }
+
+        /// <summary>
+        /// The operator's mails that every new gamer gets, one a line of mails.txt beside the server:
+        /// title | content | gems | money | itemID:number ... (a mail with gems, money or items carries them as its attachment).
+        /// </summary>
+        public void LoadGlobalMails(string file)
+        {
+            foreach (string line in System.IO.File.ReadAllLines(file).Where(l => l.Trim().Length > 0 && !l.StartsWith("#")))
+            {
+                string[] parts = line.Split('|').Select(p => p.Trim()).ToArray();
+                Reward reward = new Reward();
+                reward.RewardValueList.Add(new GameValue { Type = GameValueType.RMB, Value = int.Parse(parts[2]) });
+                reward.RewardValueList.Add(new GameValue { Type = GameValueType.Money, Value = int.Parse(parts[3]) });
+                reward.RewardValueList.RemoveAll(v => v.Value == 0);
+                foreach (string item in parts[4].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    reward.RewardItemList.Add(new Item(int.Parse(item.Split(':')[0]), int.Parse(item.Split(':')[1])));
+                }
+                bool attached = reward.RewardValueList.Count > 0 || reward.RewardItemList.Count > 0;
+                SystemMail mail = new SystemMail
+                {
+                    MailID = Guid.NewGuid(), Title = parts[0], Content = parts[1], CreatedTime = DateTime.Now, IsGlobal = true,
+                    Type = attached ? MailType.Attachment : MailType.Normal, Reward = attached ? reward : null
+                };
+                Mails.Add(mail.MailID, mail);
+            }
         }
 
         public SourceTables Sources { get; private set; }
@@ -77,6 +107,10 @@ namespace GameServer
                 {
                     SlotKey = gamer.ItemData.ItemList.Count + 1
                 });
+            }
+            foreach (SystemMail mail in Mails.Values.Where(m => m.IsGlobal))
+            {
+                gamer.ExtraData.MailList.AddMailRecord(mail);
             }
             Gamers.Add(gamer.GamerID, gamer);
             return gamer;

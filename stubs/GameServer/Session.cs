@@ -29,6 +29,8 @@ namespace GameServer
 
         public Gamer Gamer { get; set; }
 
+        public GameServerHost Host { get { return host; } }
+
         internal void Start()
         {
             new Thread(ReadLoop) { IsBackground = true, Name = "GameServer session" }.Start();
