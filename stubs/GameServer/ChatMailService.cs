@@ -144,8 +144,7 @@ namespace GameServer
                 ChatHelper.AddMessage(Whispers(r.World, side.Owner.GamerID), side.Message, GlobalVar.MaxChatWhisperQueueLength);
                 Message msg = new Message { Type = (int)GameLogType.ChatWhisper };
                 msg.Obj.Add(SerializationHelper.Serialize(side.Message));
-                Gamer owner = side.Owner;
-                r.Session.Host.Push(g => g == owner, msg);
+                r.Session.Host.Push(side.Owner, msg);
             }
         }
 

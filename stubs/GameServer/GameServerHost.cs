@@ -66,6 +66,12 @@ namespace GameServer
             }
         }
 
+        /// <summary>Sends a message to the connections the gamer is logged in on (a push).</summary>
+        public void Push(Gamer gamer, Message msg)
+        {
+            Push(g => g == gamer, msg);
+        }
+
         /// <summary>Sends a message to every connection whose gamer the filter takes.</summary>
         public void Push(Func<Gamer, bool> to, Message msg)
         {
