@@ -3,7 +3,7 @@
  * guild ("Guild_{id}") keep their last MaxChatMessageQueueLength messages, each gamer his last
  * MaxChatWhisperQueueLength whispers; a message goes to every gamer online in its channel. Each
  * day GetMaxDailyChatTimes(VIP) world/guild messages are free, each one after costs
- * SendMessagePrice gems. A whisper needs a gamer who is online. Mail: the world's mails
+ * SendMessagePrice gems. A whisper needs a gamer who is online and has not blocked the sender. Mail: the world's mails
  * (World.SendMail, used by the areas that mail rewards, and the global mails every gamer gets at
  * login) are recorded per gamer; claiming an attachment gives its reward as a DepositGain.
  */
@@ -124,12 +124,13 @@ namespace GameServer
             host.Push(g => channel == GlobalVar.ChannelWorld || (g.GuildData.HasGuild && channel == string.Format(GlobalVar.ChannelGuild, g.GuildData.GuildID)), msg);
         }
 
-        /// <summary>Args: target gamer ID, text. Both sides keep the whisper; the target must be online.</summary>
+        /// <summary>Args: target gamer ID, text. Both sides keep the whisper; the target must be online and not block the sender.</summary>
         private static void ChatToFriend(Request r)
         {
             Gamer target;
             string text = r.Arg(1);
-            if (!r.World.Gamers.TryGetValue(r.GuidArg(0), out target) || target == r.Gamer || text.Length == 0)
+            if (!r.World.Gamers.TryGetValue(r.GuidArg(0), out target) || target == r.Gamer || text.Length == 0
+                || target.SocialData.BlackList.Contains(r.Gamer.GamerID))
             {
                 r.Fail(GameExceptionType.ChatInvalidTarget);
                 return;

@@ -141,9 +141,9 @@ namespace Game.Tests
             Settle();
             Tap("ConfigButton");
             Settle();
-            Tap("BlackListButton");
+            Tap("buttonBlackList");
             Pump(() => RowTexts("itemPrefabs0", 0).Contains(offline.Name), "the blacklist");
-            Tap("objs4");
+            Tap("grid/0/objs4");
             Settle();
             Assert.Empty(ServerGamer.SocialData.BlackList);
             Assert.Empty(LocalCache.Gamer.BlackList);
@@ -151,23 +151,35 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WhisperToAGamerWhoIsOfflineIsRefused()
+        public void WhisperIsRefusedToAnOfflineGamerAndToOneWhoBlockedTheSender()
         {
             EnterTown();
-            TcpClient connection;
-            Gamer offline = OtherGamer(false, out connection);
+            TcpClient none, connection;
+            Gamer offline = OtherGamer(false, out none);
+            Gamer blocking = OtherGamer(true, out connection);
+            blocking.SocialData.BlackList.Add(LocalCache.Gamer.GamerID);
             Game.World.ChatChannels.Clear();
             ChatMailService.Say(Game, offline, GlobalVar.ChannelWorld, "bye");
+            ChatMailService.Say(Game, blocking, GlobalVar.ChannelWorld, "go away");
             OpenChat();
-            Tap("chatListPanel/grid/0");
-            Pump(() => Label("LabelName") == offline.Name, "the sender's card");
-            Tap("LabelLeft");
-            Host.Frames((int)((GlobalVar.ChatMessageInterval + 1) / Time.deltaTime) + 1);
-            Type("inputPrivate", "anyone?");
-            Tap("LabelPrivateSend");
-            Settle();
+            foreach (var target in new[] { new { Row = "chatListPanel/grid/1", Gamer = offline, Box = model.TxtConstants.TXT_CHAT_WARINING_OFFLINE },
+                                           new { Row = "chatListPanel/grid/0", Gamer = blocking, Box = LanguageCache.Get("TXT_ERROR_INBLACKLIST") } })
+            {
+                Tap("rootTab0");
+                Settle();
+                Tap(target.Row);
+                Pump(() => Label("LabelName") == target.Gamer.Name, "the sender's card");
+                Tap("LabelLeft");
+                Host.Frames((int)((GlobalVar.ChatMessageInterval + 1) / Time.deltaTime) + 1);
+                Type("inputPrivate", "anyone?");
+                Tap("LabelPrivateSend");
+                Settle();
 
-            Assert.False(Game.World.Whispers.ContainsKey(offline.GamerID));
+                Assert.True(Shown(target.Box), target.Box);
+                Assert.False(Game.World.Whispers.ContainsKey(target.Gamer.GamerID));
+                Tap("buttonCenter");
+            }
+            connection.Close();
         }
 
         [Fact]
