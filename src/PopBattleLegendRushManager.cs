@@ -15,6 +15,7 @@ using CYMEZO.UIData;
 using model.hero;
 using model;
 using TxtConstants = model.TxtConstants;
+using COTK.Utils;
 
 
 public class PopBattleLegendRushManager : PopManager

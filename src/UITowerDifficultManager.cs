@@ -1,7 +1,7 @@
 /*
  * Drives the tower difficulty screen (control prefab UITowerDifficultControl). Like the floor screen
  * it first gets a full-screen background, borrowed from the caller or opened here, then the panel.
- * The panel lists one row per difficulty source with the one in the centre chosen; enter sends that
+ * The panel lists one row per TowerDifficulty with the one in the centre chosen; enter sends that
  * difficulty to the server, and the TowerEnter reply replaces this screen with the theme spin,
  * passing on a borrowed background.
  */
@@ -23,7 +23,7 @@ public class UITowerDifficultManager : NUIManager
 
 	protected GameObject windowBG = null;
 	protected UITowerDifficultMenu panelmenu = null;
-	private List<TowerDifficultySource> difficulties = new List<TowerDifficultySource>();
+	private List<TowerDifficulty> difficulties = new List<TowerDifficulty>();
 
 	public override void open(object arg)
 	{
@@ -73,11 +73,12 @@ public class UITowerDifficultManager : NUIManager
 		panelmenu.setRemainTimes(maxTimes - LocalCache.Gamer.TowerData.DailyResetTimes + string.Empty);
 		panelmenu.setHint(string.Empty);
 
-		difficulties = SourceCache<TowerDifficultySource>.GetSourceList().OrderBy(d => d.DifficultyID).ToList();
-		foreach (TowerDifficultySource source in difficulties)
+		// The difficulties are the TowerDifficulty values (Unknown aside), named as the floor screen names them.
+		difficulties = System.Enum.GetValues(typeof(TowerDifficulty)).Cast<TowerDifficulty>().Where(d => d != TowerDifficulty.Unknown).ToList();
+		foreach (TowerDifficulty difficulty in difficulties)
 		{
 			GameObject item = NGUITools.AddChild(panelmenu.gridRoot.gameObject, panelmenu.listItem);
-			item.GetComponent<UIRefrence>().objs[1].GetComponent<UILabel>().text = source.Name;
+			item.GetComponent<UIRefrence>().objs[1].GetComponent<UILabel>().text = LanguageCache.Get("TXT_TOWER_difficulty_" + (int)difficulty + "_name");
 		}
 		panelmenu.gridRoot.Reposition();
 		panelmenu.centerRoot.CenterObjectByIndex(0);
@@ -90,7 +91,7 @@ public class UITowerDifficultManager : NUIManager
 		int index = Mathf.Clamp(panelmenu.centerRoot.getCenterIndex(), 0, difficulties.Count - 1);
 		ClientNotifier.Instance().Bind<UITowerDifficultManager>(this);
 		WaitingManager.getInstance().StartConnecting();
-		DataSender.EnterTower(difficulties[index].DifficultyID);
+		DataSender.EnterTower((int)difficulties[index]);
 	}
 
 	[Observer(NotifyType.TowerEnter)]

@@ -9,6 +9,7 @@
  *       introconfig  assets/introconfig.xml
  *       uiconfig     assets/uiconfig.xml; every bundle its <ui assetName="X"/> names, and the ones the
  *                    client preloads, holds the prefabs.txt lines whose path ends in X (entry X.prefab)
+ *                    or starts with X/ (X/Y: entry Y.prefab)
  *   AndroidServerlist/serverlist.zip        first entry: <Servers><Server Name Addr Port Busy/></Servers>
  *                                           listing this machine's game server (127.0.0.1:GamePort)
  * A bundle is a ZIP archive (entry name without extension = asset name), as the Unity stand-in reads it.
@@ -91,6 +92,8 @@ namespace GameServer
                     string path = line.Split('|')[0].Trim();
                     if (path.Split('/').Last().Equals(name, StringComparison.OrdinalIgnoreCase))
                         entries[name + ".prefab"] = Encoding.UTF8.GetBytes(line.Trim());
+                    else if (path.StartsWith(name + "/", StringComparison.OrdinalIgnoreCase))   // a prefab inside the bundle: name/asset
+                        entries[path.Substring(name.Length + 1) + ".prefab"] = Encoding.UTF8.GetBytes(line.Trim());
                 }
                 bundles[name] = Zip(entries);
             }

@@ -70,12 +70,12 @@ namespace Game.Tests
             LegendHistory history = new LegendHistory { LegendID = 1 };
             history.CampaignHistoryList.Add(new LegendCampaignHistory { LegendCampaignID = 11 });
 
-            GameValue cost = LegendHelper.GetAutoLegendCost(history, 1);
+            GameValue cost = COTK.Utils.LegendHelper.GetAutoLegendCost(history, 1);
 
-            Assert.Equal(2, LegendHelper.GetLeftCampaignCount(history, 1));
+            Assert.Equal(2, COTK.Utils.LegendHelper.GetLeftCampaignCount(history, 1));
             Assert.Equal(GameValueType.Energy, cost.Type);
             Assert.Equal(35, cost.Value);
-            Assert.Equal(2 * GlobalVar.AutoCampaignRMBCost, LegendHelper.GetAutoLegendRMBCost(history, 1));
+            Assert.Equal(2 * GlobalVar.AutoCampaignRMBCost, COTK.Utils.LegendHelper.GetAutoLegendRMBCost(history, 1));
         }
     }
 }

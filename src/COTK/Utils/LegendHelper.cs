@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CYMEZO.Game;
 using DrasaNia.Framework;
 
@@ -60,6 +61,37 @@ namespace COTK.Utils
             }
 
             return items;
+        }
+
+        // Auto-clearing a legend: the campaigns still to clear are the legend's campaigns without a
+        // record in its LegendHistory; together they cost the sum of their Cost values in the first
+        // one's currency, or GlobalVar.AutoCampaignRMBCost gems each.
+        private static List<LegendCampaignSource> GetLeftCampaigns(LegendHistory history, Int32 legendID)
+        {
+            return SourceCache<LegendCampaignSource>.GetSourceList().Where(c => c.LegendID == legendID
+                && !history.CampaignHistoryList.Exists(h => h.LegendCampaignID == c.LegendCampaignID)).ToList();
+        }
+
+        public static Int32 GetLeftCampaignCount(LegendHistory history, Int32 legendID)
+        {
+            return GetLeftCampaigns(history, legendID).Count;
+        }
+
+        public static GameValue GetAutoLegendCost(LegendHistory history, Int32 legendID)
+        {
+            List<LegendCampaignSource> left = GetLeftCampaigns(history, legendID).FindAll(c => c.Cost != null);
+            GameValue cost = new GameValue();
+            if (left.Count > 0)
+            {
+                cost.Type = left[0].Cost.Type;
+                cost.Value = left.Where(c => c.Cost.Type == cost.Type).Sum(c => c.Cost.Value);
+            }
+            return cost;
+        }
+
+        public static Int32 GetAutoLegendRMBCost(LegendHistory history, Int32 legendID)
+        {
+            return GetLeftCampaignCount(history, legendID) * GlobalVar.AutoCampaignRMBCost;
         }
 
     }

@@ -57,5 +57,10 @@ namespace DrasaNia.Framework
 		GuildBossIsDead = 63,
 		GuildBossIsLocked = 64,
 		GuildBossIsNotDead = 65,
+
+		LegendIsLocked = 70,
+		NotEnoughValue = 71,
+		TimesIsMax = 72,
+		TowerIsNotReady = 73,
 	}
 }
