@@ -19,6 +19,10 @@ public static class GamerHelper
 {
 	public static int GetGameValue(this LocalGamer gamer, GameValueType valueType)
 	{
+		if (valueType == GameValueType.Energy)
+		{
+			return gamer.Energy;
+		}
 		return GameValueHelper.Get(gamer.ValueList, valueType);
 	}
 

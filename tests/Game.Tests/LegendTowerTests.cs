@@ -17,14 +17,14 @@ namespace Game.Tests
     {
         const string Map = "legend1(Clone)";
 
-        /// <summary>A won legend battle as FinishBattle leaves it: the campaigns cleared (chests shut) and the full clears.</summary>
-        static void Cleared(int finishedCount, params int[] campaigns)
+        /// <summary>Won legend battles as FinishBattle leaves them: the campaigns cleared and the full clears; chests opened or shut.</summary>
+        static void Cleared(int finishedCount, bool chestsOpen, params int[] campaigns)
         {
             foreach (var list in new[] { ServerGamer.PvEData.LegendHistoryList, LocalCache.Gamer.LegendHistoryList })
             {
                 list.RemoveAll(h => h.LegendID == 1);
                 LegendHistory history = new LegendHistory { LegendID = 1, FinishedCount = finishedCount };
-                history.CampaignHistoryList.AddRange(campaigns.Select(id => new LegendCampaignHistory { LegendCampaignID = id }));
+                history.CampaignHistoryList.AddRange(campaigns.Select(id => new LegendCampaignHistory { LegendCampaignID = id, HasRewarded = chestsOpen }));
                 list.Add(history);
             }
         }
@@ -37,9 +37,9 @@ namespace Game.Tests
             Pump(() => Label(Map + "/legendTitle/Label") != string.Empty, "the legend map");
         }
 
-        static int Money(Gamer gamer, GameValueType type = GameValueType.Money)
+        static int Money(System.Collections.Generic.List<GameValue> values, GameValueType type = GameValueType.Money)
         {
-            return gamer.ValueList.Where(v => v.Type == type).Sum(v => v.Value);
+            return values.Where(v => v.Type == type).Sum(v => v.Value);
         }
 
         [Fact]
@@ -108,6 +108,73 @@ namespace Game.Tests
             Settle();
             Assert.Null(ServerGamer.CurrentBattleInfo);
             Assert.Equal(50, ServerGamer.PvEData.Energy);
+        }
+            [Fact]
+        public void ClearedCampaignsChestOpensOnceWithItsRewards()
+        {
+            EnterTown();
+            Cleared(0, false, 11);
+            int money = Money(ServerGamer.ValueList);
+            OpenLegendMap();
+            Pump(() => LocalCache.Gamer.LegendHistoryList[0].CampaignHistoryList[0].HasRewarded, "the chest");
+            Pump(() => Host.Find("UIRewardBox") != null, "the reward box");
+
+            Assert.Equal(money + 200, Money(ServerGamer.ValueList));
+            Assert.Equal(money + 200, Money(LocalCache.Gamer.ValueList));
+            Assert.Contains(ServerGamer.ItemData.ItemList, i => i.ItemID == 421);
+            Assert.Equal(ServerGamer.ItemData.ItemList.Single(i => i.ItemID == 421).Number, LocalCache.Gamer.ItemList.Find(i => i.ItemID == 421).Number);
+
+            DataSender.OpenLegendCampaignChest(11);
+            Settle();
+            Assert.Equal(money + 200, Money(ServerGamer.ValueList));
+        }
+            [Fact]
+        public void ResetClearsTheCampaignsWithinTheDailyResets()
+        {
+            EnterTown();
+            Cleared(1, true, 11, 12);
+            OpenLegendMap();
+            Tap(Map + "/Bottom/restartBtn");
+            Tap("buttonCenter");
+            Pump(() => Label(Map + "/Bottom/background/Label").EndsWith("0"), "the reset map");
+
+            LegendHistory history = ServerGamer.PvEData.LegendHistoryList.Single();
+            Assert.Empty(history.CampaignHistoryList);
+            Assert.Empty(LocalCache.Gamer.LegendHistoryList.Single().CampaignHistoryList);
+            Assert.Equal(1, history.DailyResetTimes);
+            Assert.True(Host.Find(Map).GetComponentsInChildren<LegendEntrance>().Single(e => e.EntranceID == 1).IsEnable());
+
+            Tap(Map + "/Bottom/restartBtn");  // none left: a tip, no request
+            Tap("buttonCenter");
+            DataSender.ResetLegend(1);
+            Settle();
+            Assert.Equal(1, history.DailyResetTimes);
+        }
+
+        [Fact]
+        public void AutoClearPaysGemsFromItsVipLevelAndRewardsTheCampaignsLeft()
+        {
+            EnterTown();
+            Cleared(1, true, 11);
+            int money = Money(ServerGamer.ValueList), gems = Money(ServerGamer.ValueList, GameValueType.RMB);
+            DataSender.AutoLegend(1);  // below the VIP level
+            Settle();
+            Assert.Equal(gems, Money(ServerGamer.ValueList, GameValueType.RMB));
+
+            ServerGamer.VIPData.Level = LocalCache.Gamer.VIPData.Level = GlobalVar.AutoLegendRequireVipLevel;
+            OpenLegendMap();
+            Tap(Map + "/Bottom/RushBtn");
+            Pump(() => Host.Find("buttonUse") != null, "the auto-clear price");
+            Tap("buttonUse");  // no coupons: the gem price
+            Assert.Equal("1", Label("LabelChainCost"));
+            Tap("buttonUse");
+            Pump(() => LocalCache.Gamer.LegendHistoryList.Single().CampaignHistoryList.Count == 2, "the auto-clear");
+            Pump(() => Host.Find("UIRewardBox") != null, "the reward box");
+
+            Assert.Equal(gems - GlobalVar.AutoCampaignRMBCost, Money(ServerGamer.ValueList, GameValueType.RMB));
+            Assert.Equal(money + 300, Money(ServerGamer.ValueList));
+            Assert.Equal(money + 300, Money(LocalCache.Gamer.ValueList));
+            Assert.True(ServerGamer.PvEData.LegendHistoryList.Single().CampaignHistoryList.Exists(c => c.LegendCampaignID == 12 && c.HasRewarded));
         }
     }
 }
