@@ -304,7 +304,7 @@ public class UITowerLevelManager : NUIManager
 					heroInfo = gamer.HeroInfoList[0];
 				if(heroInfo!=null)
 				{
-					model.hero.HeroContainer heroCtn = utils.HeroUtils.convertToHeroContainer(heroInfo.MobID, 0, 0);
+					model.hero.HeroContainer heroCtn = utils.HeroUtils.convertToHeroContainer(HeroHelper.GetHeroByMobID(heroInfo.MobID).HeroID, 0, 0);
                     heroCtn.mobID = heroInfo.MobID;
                     HeroHeadComponent head = ComponentCache.GetInstance().Take<HeroHeadComponent>(refencer.objs[1]);
                     head.transform.localPosition = Vector3.zero;

@@ -9,8 +9,8 @@
  * GlobalVar.AutoLegendRequireVipLevel, as PopBattleLegendRushManager prices it; gives each one's
  * drops, RewardList and chest).
  * Tower: entering a difficulty picks one of the towers (TowerSource) that has it; its floors are
- * the entries of that difficulty's TowerFloorData lists and each floor's opponent is the tower
- * battle's spawns. A floor is fought when the chest below it is opened; a floor's chest gives its
+ * the entries of that difficulty's TowerFloorData lists and their opponents are the other gamers
+ * (the gamer itself when alone), by level, with their formation (or first heroes). A floor is fought when the chest below it is opened; a floor's chest gives its
  * MoneyList money, TokenList tower tokens and a roll of its ItemDropGroupList group. Reset starts
  * over, Calculation.GetMaxTowerResetTimes(VIP) times a day.
  * FinishBattle applies a legend or tower battle's result (for the battle area's InformResult).
@@ -207,19 +207,19 @@ namespace GameServer
             }
             TowerSource tower = towers[random.Next(towers.Count)];
             GamerTowerData data = new GamerTowerData { TowerID = tower.TowerID, Difficulty = difficulty, DailyResetTimes = r.Gamer.TowerData.DailyResetTimes };
-            BattleSource battle = r.World.Sources.Get<BattleSource>(tower.BattleID);
+            List<Gamer> rivals = r.World.Gamers.Values.Where(g => g != r.Gamer).OrderBy(g => g.CoreData.Level).ToList();
+            if (rivals.Count == 0)
+            {
+                rivals.Add(r.Gamer);
+            }
             for (int floor = 0; floor < Floors(Floor(tower, difficulty)); floor++)
             {
-                BattleGamer opponent = new BattleGamer { Name = tower.Name + " " + (floor + 1) };
-                if (battle != null)
+                Gamer rival = rivals[floor % rivals.Count];
+                data.BattleGamerList.Add(new BattleGamer
                 {
-                    opponent.HeroInfoList = battle.SpawnList.Where(s => s.Group > 0).Select(s => new BattleHeroInfo
-                    {
-                        MobID = s.MobID, Level = s.Level, LineIndex = s.LaneIndex, Column = s.Group - 1, HP = -1
-                    }).ToList();
-                    opponent.Level = opponent.HeroInfoList.Select(h => h.Level).DefaultIfEmpty(1).Max();
-                }
-                data.BattleGamerList.Add(opponent);
+                    GamerID = rival.GamerID, Name = rival.Name, Level = rival.CoreData.Level, Avatar = rival.Avatar,
+                    FormationID = rival.PvEData.GroupID, HeroInfoList = Formation(r.World, rival, rival.PvEData.GroupID, true).HeroInfoList
+                });
             }
             r.Gamer.TowerData = data;
             Message msg = new Message { Type = (int)GameLogType.TowerEnter };
@@ -357,28 +357,34 @@ namespace GameServer
         private static BattleInfo NewBattle(Request r, BattleType type, int battleID, int group)
         {
             BattleInfo info = new BattleInfo { UniqueID = Guid.NewGuid(), BattleID = battleID, Type = type };
-            BattleGroupInfo attacker = new BattleGroupInfo { Group = 1, GamerName = r.Gamer.Name };
-            FormationGroup formation = r.Gamer.PvEData.FormationGroupList.Find(f => f.Group == group);
-            if (formation != null)
-            {
-                attacker.UsingFormationID = formation.FormationID;
-                foreach (FormationHero slot in formation.HeroList)
-                {
-                    Hero hero = r.Gamer.PvEData.HeroList.Find(h => h.UniqueID == slot.HeroUniqueID);
-                    HeroSource source = hero == null ? null : r.World.Sources.Get<HeroSource>(hero.HeroID);
-                    if (source != null)
-                    {
-                        attacker.HeroInfoList.Add(new BattleHeroInfo
-                        {
-                            MobID = source.MobID, Level = hero.Level, Rank = hero.Rank, LineIndex = slot.LineIndex, Column = slot.Column,
-                            IsLeader = slot.IsLeader, EquipList = hero.EquipList, SkillList = hero.SkillList, HP = -1
-                        });
-                    }
-                }
-            }
+            BattleGroupInfo attacker = Formation(r.World, r.Gamer, group, false);
             info.GroupList.Add(attacker);
             r.Gamer.CurrentBattleInfo = info;
             return info;
+        }
+
+        /// <summary>A gamer's side (group 1): the heroes of its formation group; without one, none or (a tower rival) its first heroes.</summary>
+        private static BattleGroupInfo Formation(GameWorld world, Gamer gamer, int group, bool firstHeroes)
+        {
+            BattleGroupInfo side = new BattleGroupInfo { Group = 1, GamerName = gamer.Name };
+            FormationGroup formation = gamer.PvEData.FormationGroupList.Find(f => f.Group == group);
+            List<FormationHero> slots = formation != null ? formation.HeroList : !firstHeroes ? new List<FormationHero>()
+                : gamer.PvEData.HeroList.Take(9).Select((h, i) => new FormationHero { HeroUniqueID = h.UniqueID, LineIndex = i % 3, Column = i / 3, IsLeader = i == 0 }).ToList();
+            side.UsingFormationID = formation == null ? 0 : formation.FormationID;
+            foreach (FormationHero slot in slots)
+            {
+                Hero hero = gamer.PvEData.HeroList.Find(h => h.UniqueID == slot.HeroUniqueID);
+                HeroSource source = hero == null ? null : world.Sources.Get<HeroSource>(hero.HeroID);
+                if (source != null)
+                {
+                    side.HeroInfoList.Add(new BattleHeroInfo
+                    {
+                        MobID = source.MobID, Level = hero.Level, Rank = hero.Rank, LineIndex = slot.LineIndex, Column = slot.Column,
+                        IsLeader = slot.IsLeader, EquipList = hero.EquipList, SkillList = hero.SkillList, HP = -1
+                    });
+                }
+            }
+            return side;
         }
 
         private static List<Item> Roll(GameWorld world, List<ItemDrop> drops)
