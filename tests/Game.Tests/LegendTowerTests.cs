@@ -176,5 +176,145 @@ namespace Game.Tests
             Assert.Equal(money + 300, Money(LocalCache.Gamer.ValueList));
             Assert.True(ServerGamer.PvEData.LegendHistoryList.Single().CampaignHistoryList.Exists(c => c.LegendCampaignID == 12 && c.HasRewarded));
         }
+            /// <summary>From the village: difficulty (the first) and the theme screen, closed.</summary>
+        static void StartTowerRun()
+        {
+            Tap("TowerButton");
+            Pump(() => Host.Find("UITowerDifficultMenu/gridRoot/listItem(Clone)") != null, "the difficulties");
+            Tap("enterButton");
+            Pump(() => Host.Find("UITowerThemeMenu") != null, "the tower theme");
+            Tap("closeButton");
+        }
+
+        /// <summary>The floors, from the village.</summary>
+        static void OpenFloors()
+        {
+            Tap("TowerButton");
+            Pump(() => Host.Find("UITowerLevelMenu") != null && Floors().childCount == 3
+                && Floor(2).GetComponent<UIRefrence>().objs[2].GetComponent<UILabel>().text == "3", "the floors");
+        }
+
+        /// <summary>A won floor as FinishBattle leaves it, on the server and in the cache.</summary>
+        static void Climbed(int floors)
+        {
+            ServerGamer.TowerData.CurrentFloor = LocalCache.Gamer.TowerData.CurrentFloor = floors;
+        }
+
+        static Transform Floors()
+        {
+            return Host.Find("UITowerLevelMenu").GetComponent<UITowerLevelMenu>().gridRoot.transform;
+        }
+
+        static Transform Floor(int i)
+        {
+            return Floors().GetChild(i);
+        }
+
+        [Fact]
+        public void TowerDifficultyStartsARunOnATowerOfThatDifficulty()
+        {
+            EnterTown();
+            Tap("TowerButton");
+            Pump(() => Host.Find("UITowerDifficultMenu/gridRoot/listItem(Clone)") != null, "the difficulties");
+            Assert.Equal("简单", Label("UITowerDifficultMenu/gridRoot/listItem(Clone)/objs1"));
+            Assert.Equal("1", Label("labelResetNum"));
+            Tap("enterButton");
+            Pump(() => Host.Find("UITowerThemeMenu") != null, "the tower theme");
+
+            GamerTowerData data = ServerGamer.TowerData;
+            Assert.Equal(TowerDifficulty.Easy, data.Difficulty);
+            Assert.Equal(data.TowerID, LocalCache.Gamer.TowerData.TowerID);
+            Assert.Equal(3, LocalCache.Gamer.TowerData.BattleGamerList.Count);
+            Assert.Contains(Host.Find("UITowerThemeMenu/gridRoot").GetComponentsInChildren<UILabel>(), l => l.text == "Floor " + data.TowerID);
+
+            DataSender.EnterTower((int)TowerDifficulty.Hard);  // a run is on
+            Settle();
+            Assert.Equal(TowerDifficulty.Easy, ServerGamer.TowerData.Difficulty);
+        }
+
+        [Fact]
+        public void TowerFloorsShowTheRivalsAndOfferTheCurrentFloorOnly()
+        {
+            EnterTown();
+            StartTowerRun();
+            OpenFloors();
+
+            Assert.Equal("简单", Label("labelDifficulty"));
+            Assert.Equal("1", Floor(0).GetComponent<UIRefrence>().objs[2].GetComponent<UILabel>().text);
+            Assert.Equal("3", Floor(2).GetComponent<UIRefrence>().objs[2].GetComponent<UILabel>().text);
+            Assert.True(Floor(0).GetComponent<UIRefrence>().objs[1].collider.enabled);
+            Assert.False(Floor(1).GetComponent<UIRefrence>().objs[1].collider.enabled);
+            Assert.False(Floor(0).GetComponent<UIRefrence>().objs[0].collider.enabled);
+        }
+
+        [Fact]
+        public void TowerFightEntersTheCurrentFloorsBattleOnceItsChestBelowIsOpen()
+        {
+            EnterTown();
+            StartTowerRun();
+            OpenFloors();
+            Climbed(1);
+            DataSender.EnterTowerBattle(LocalCache.Gamer.CurrentFormationID);  // floor 1's chest is still shut
+            Settle();
+            Assert.Null(ServerGamer.CurrentBattleInfo);
+            Climbed(0);
+
+            UICamera.Tap(Floor(0).GetComponent<UIRefrence>().objs[1]);
+            Pump(() => Label("PopTowerBriefMenu/LabelName") != string.Empty, "the floor brief");
+            Tap("goButton");
+            Pump(() => Application.loadedLevel == Scenes.ARENA, "the battle scene");
+
+            BattleInfo battle = ServerGamer.CurrentBattleInfo;
+            Assert.Equal(BattleType.Tower, battle.Type);
+            Assert.Equal(ServerGamer.TowerData.BattleGamerList[0].Name, battle.GroupList.Single(g => g.Group == 2).GamerName);
+            Assert.Equal(battle.UniqueID, LocalCache.battleData.battleResult.BattleID);
+        }
+
+        [Fact]
+        public void TowerChestOfAClearedFloorOpensOnceWithItsRewards()
+        {
+            EnterTown();
+            StartTowerRun();
+            Climbed(1);
+            int money = Money(ServerGamer.ValueList);
+            OpenFloors();
+            Assert.True(Floor(0).GetComponent<UIRefrence>().objs[0].collider.enabled);
+            UICamera.Tap(Floor(0).GetComponent<UIRefrence>().objs[0]);
+            Pump(() => LocalCache.Gamer.TowerData.CurrentRewardFloor == 1, "the chest's rewards");
+
+            TowerFloorData floor = LocalCache.Gamer.TowerData.Data.TowerDataList.Find(d => d.Difficulty == TowerDifficulty.Easy);
+            money += floor.MoneyList[0];
+            Assert.Equal(money, Money(ServerGamer.ValueList));
+            Assert.Equal(money, Money(LocalCache.Gamer.ValueList));
+            Assert.Equal(floor.TokenList[0], Money(ServerGamer.ValueList, GameValueType.TowerToken));
+            Assert.Contains(ServerGamer.ItemData.ItemList, i => i.ItemID == 401);
+
+            DataSender.OpenTowerChest();
+            Settle();
+            Assert.Equal(money, Money(ServerGamer.ValueList));
+            Assert.Equal(1, ServerGamer.TowerData.CurrentRewardFloor);
+        }
+
+        [Fact]
+        public void TowerResetEndsTheRunWithinTheDailyResets()
+        {
+            EnterTown();
+            StartTowerRun();
+            OpenFloors();
+            Tap("resetButton");
+            Tap("buttonCenter");  // the run is not finished: confirm
+            Pump(() => Host.Find("UITowerDifficultMenu") != null, "the difficulties again");
+
+            Assert.False(ServerGamer.TowerData.HasInit);
+            Assert.False(LocalCache.Gamer.TowerData.HasInit);
+            Assert.Equal(1, ServerGamer.TowerData.DailyResetTimes);
+            Assert.Equal("0", Label("labelResetNum"));
+
+            Tap("enterButton");
+            Pump(() => ServerGamer.TowerData.HasInit, "a new run");
+            DataSender.ResetTower();  // none left
+            Settle();
+            Assert.True(ServerGamer.TowerData.HasInit);
+        }
     }
 }
