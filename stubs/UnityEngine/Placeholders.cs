@@ -3,7 +3,8 @@
 // blank children; also the field copy that Instantiate uses (Unity's serialization rules, references remapped).
 // VALUE is an array length or a number field's value (N), a row template built from another line and placed as the field's child (@path: its own
 // scripts, values and templates, so nested at any depth; for an array, @a @b gives one item each), the top object of the
-// prefab (^), or a text for a string field.
+// prefab (^), an object at a path under the top object (>path, made as a blank where missing), an enum field's value by name,
+// or a text for a string field.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -134,6 +135,7 @@ namespace UnityEngine
                 int eq = item.IndexOf('=');
                 if (eq > 0) values[item.Substring(0, eq).Trim()] = item.Substring(eq + 1).Trim();
             }
+            var later = new List<Action>();   // >path: the object at that path under the top object, once the other fields are made
             for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
@@ -142,6 +144,11 @@ namespace UnityEngine
                     string given = values.TryGetValue(c.GetType().Name + "." + f.Name, out string v0) ? v0
                                  : values.TryGetValue(t.Name + "." + f.Name, out string v1) ? v1
                                  : values.TryGetValue(t.FullName + "." + f.Name, out string v2) ? v2 : null;
+                    if (given != null && ft.IsEnum)
+                    {
+                        f.SetValue(c, Enum.Parse(ft, given));
+                        continue;
+                    }
                     if (given != null && (ft == typeof(int) || ft == typeof(float)))
                     {
                         f.SetValue(c, Convert.ChangeType(float.Parse(given, System.Globalization.CultureInfo.InvariantCulture), ft));
@@ -150,6 +157,7 @@ namespace UnityEngine
                     if (given != null && !int.TryParse(given, out _))
                     {
                         if (given == "^") f.SetValue(c, Ref(c.transform.root.gameObject, ft));
+                        else if (given.StartsWith(">")) later.Add(() => f.SetValue(c, Ref(c.transform.root.Find(given.Substring(1)).gameObject, ft)));
                         else if (given.StartsWith("@") && IsSceneRef(ft)) f.SetValue(c, Template(c.go, f.Name, given.Substring(1), ft));
                         else if (given.StartsWith("@") && ft.IsArray && IsSceneRef(ft.GetElementType()))
                         {
@@ -172,6 +180,7 @@ namespace UnityEngine
                         f.SetValue(c, arr);
                     }
                 }
+            foreach (Action set in later) set();
         }
 
         // A row template: a blank child named after the field, built from the line of path as a prefab of its own.

@@ -225,11 +225,26 @@ namespace Game.Tests
             Assert.Equal(TowerDifficulty.Easy, data.Difficulty);
             Assert.Equal(data.TowerID, LocalCache.Gamer.TowerData.TowerID);
             Assert.Equal(3, LocalCache.Gamer.TowerData.BattleGamerList.Count);
-            Assert.Contains(Host.Find("UITowerThemeMenu/gridRoot").GetComponentsInChildren<UILabel>(), l => l.text == "Floor " + data.TowerID);
 
             DataSender.EnterTower((int)TowerDifficulty.Hard);  // a run is on
             Settle();
             Assert.Equal(TowerDifficulty.Easy, ServerGamer.TowerData.Difficulty);
+        }
+
+        [Fact]
+        public void TowerThemeSpinStopsOnTheRunsTowerAndGoesToItsFloors()
+        {
+            EnterTown();
+            Tap("TowerButton");
+            Pump(() => Host.Find("UITowerDifficultMenu/gridRoot/listItem(Clone)") != null, "the difficulties");
+            Tap("enterButton");
+            Pump(() => Host.Find("btnGo") != null, "the end of the spin", 60);
+
+            GameObject centered = Host.Find("UITowerThemeMenu").GetComponent<UITowerThemeMenu>().centerRoot.centeredObject;
+            Assert.Equal(LocalCache.Gamer.TowerData.Data.Name, centered.GetComponent<UIRefrence>().objs[1].GetComponent<UILabel>().text);
+            Tap("btnGo");
+            Pump(() => Label("labelDifficulty") == "简单", "the floors");
+            Assert.Equal(LocalCache.Gamer.TowerData.Data.Name, Label("ThemeItem/objs1"));
         }
 
         [Fact]
