@@ -1,6 +1,7 @@
 using System.Linq;
 using COTK.Controllers;
 using CYMEZO.Game;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -176,7 +177,29 @@ namespace Game.Tests
             Assert.Equal(money + 300, Money(LocalCache.Gamer.ValueList));
             Assert.True(ServerGamer.PvEData.LegendHistoryList.Single().CampaignHistoryList.Exists(c => c.LegendCampaignID == 12 && c.HasRewarded));
         }
-            /// <summary>From the village: difficulty (the first) and the theme screen, closed.</summary>
+            [Fact]
+        public void AutoClearWithCouponsPaysACouponAndTheCostOfEachCampaignLeft()
+        {
+            EnterTown();
+            Cleared(1, true, 11);
+            ServerGamer.ItemData.ItemList.Add(new Item(LegendTowerService.RushCouponID, 2) { SlotKey = 99 });
+            LocalCache.Gamer.ItemList.Add(new Item(LegendTowerService.RushCouponID, 2) { SlotKey = 99 });
+            int energy = ServerGamer.PvEData.Energy, gems = Money(ServerGamer.ValueList, GameValueType.RMB);
+            OpenLegendMap();
+            Tap(Map + "/Bottom/RushBtn");
+            Pump(() => Host.Find("buttonUse") != null, "the auto-clear price");
+            Assert.Equal("10", Label("LabelCost"));
+            Assert.Equal("1", Label("LabelNum"));
+            Tap("buttonUse");
+            Pump(() => LocalCache.Gamer.LegendHistoryList.Single().CampaignHistoryList.Count == 2, "the auto-clear");
+
+            Assert.Equal(energy - 10, ServerGamer.PvEData.Energy);
+            Assert.Equal(1, ServerGamer.ItemData.ItemList.Single(i => i.SlotKey == 99).Number);
+            Assert.Equal(1, LocalCache.Gamer.ItemList.Find(i => i.SlotKey == 99).Number);
+            Assert.Equal(gems, Money(ServerGamer.ValueList, GameValueType.RMB));
+        }
+
+        /// <summary>From the village: difficulty (the first) and the theme screen, closed.</summary>
         static void StartTowerRun()
         {
             Tap("TowerButton");
