@@ -28,6 +28,7 @@ namespace GameServer
                 }
             }
             int contentPort = options["--content-port"];
+            SourcePacker.InstallSourceCache();   // the game's own getters that the rules use (Hero.Data, Hero.Mob) read SourceCache
             GameServerHost game = GameServerHost.Start(options["--game-port"]);
             game.World.StartMoney = options["--start-money"];
             game.World.StartGems = options["--start-gems"];

@@ -142,6 +142,11 @@ namespace UnityEngine
                     string given = values.TryGetValue(c.GetType().Name + "." + f.Name, out string v0) ? v0
                                  : values.TryGetValue(t.Name + "." + f.Name, out string v1) ? v1
                                  : values.TryGetValue(t.FullName + "." + f.Name, out string v2) ? v2 : null;
+                    if (given != null && ft == typeof(string) && given != "^" && !given.StartsWith("@"))
+                    {
+                        f.SetValue(c, given);   // a text, digits included (a tab button's argument)
+                        continue;
+                    }
                     if (given != null && (ft == typeof(int) || ft == typeof(float)))
                     {
                         f.SetValue(c, Convert.ChangeType(float.Parse(given, System.Globalization.CultureInfo.InvariantCulture), ft));
