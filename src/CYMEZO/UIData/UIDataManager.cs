@@ -79,15 +79,12 @@ namespace CYMEZO.UIData
         }
 
         /// <summary>
-        /// The first list given after a reset is kept and returned until ResetArenaList, so the
-        /// rivals on show stay the same when the arena screen is reopened.
+        /// The rivals on show: the opponent list the server last sent (a run's new rivals replace
+        /// the last run's; ResetArenaList drops them when a refresh is asked for).
         /// </summary>
         public List<ArenaGamerDisplay> getRivalList(List<ArenaGamerDisplay> list)
         {
-            if (rivalList == null)
-            {
-                rivalList = list;
-            }
+            rivalList = list;
             return rivalList;
         }
 
