@@ -58,20 +58,27 @@ namespace Game.Tests
         public void UsedFreeAttemptsAreBoughtUntilTheDailyLimit()
         {
             EnterTown();
-            lock (Game.World) ServerGamer.ArenaData.DailyChallengeTimes = Calculation.Instance().GetArenaFreeChallengeTimes(0);
+            lock (Game.World)
+            {
+                ServerGamer.ArenaData.DailyChallengeTimes = Calculation.Instance().GetArenaFreeChallengeTimes(0);
+                ServerGamer.ArenaData.DailyBuyTimes = Calculation.Instance().GetArenaDailyBuyTimes(0);
+            }
+            // The day's purchases used up: the pop-up offers VIP instead of a purchase.
             OpenArena();
+            Tap("buttonStart");
+            Pump(() => Host.Find("PopArenaBuyTimes") != null, "the buy pop-up");
+            Assert.Null(Host.Find("PopArenaBuyTimes/buttonUse"));
+            Assert.NotNull(Host.Find("PopArenaBuyTimes/buttonVip"));
+            Tap("PopArenaBuyTimes/buttonBack");
+            Pump(() => Host.Find("PopArenaBuyTimes") == null, "the pop-up closed");
+
+            lock (Game.World) ServerGamer.ArenaData.DailyBuyTimes = 0;
+            LocalCache.Gamer.ArenaDailyBuyTime = 0;
             Tap("buttonStart");
             Pump(() => Host.Find("PopArenaBuyTimes") != null, "the buy pop-up");
             Tap("buttonUse");
             Pump(() => Rival(0) != string.Empty, "the bought run");
             Assert.Equal(StartGems - Calculation.Instance().GetArenaBuyCost(0), Gems());
-            Assert.Equal(1, ServerGamer.ArenaData.DailyBuyTimes);
-
-            // The day's purchases used up: the limit box, and nothing is sent.
-            LocalCache.Gamer.ArenaDailyBuyTime = Calculation.Instance().GetArenaDailyBuyTimes(0);
-            Host.Find("arenaMenuControl(Clone)").SendMessage("onUseBuyTimesClick", "use");
-            Settle();
-            Assert.True(Shown(LanguageCache.Get("TXT_FULLTIMES")));
             Assert.Equal(1, ServerGamer.ArenaData.DailyBuyTimes);
         }
 
@@ -150,19 +157,21 @@ namespace Game.Tests
         {
             EnterTown();
             StartRun();
-            LocalCache.Gamer.FormationGroupList.Add(new FormationGroup { Group = 1, FormationID = 1 });
+            LocalCache.Gamer.ArenaNextChallengeTime = LocalCache.Server.ServerTime.AddMinutes(5);
             Tap("GridRival/objs0");
             Pump(() => Host.Find("buttonChallenge") != null, "the rival pop-up");
+            Tap("buttonChallenge");
+            Assert.True(Shown(LanguageCache.Get("TXT_ARENACDNOTENTER")));
+            Assert.Null(Host.Find("UIFormationMenu"));
+
+            LocalCache.Gamer.ArenaNextChallengeTime = DateTime.MinValue;
+            LocalCache.Gamer.FormationGroupList.Add(new FormationGroup { Group = 1, FormationID = 1 });
             Tap("buttonChallenge");
             Pump(() => Host.Find("UIFormationMenu") != null, "the formation window");
             Host.Find("UIFormationMenu").SendMessage("onGoClick");
             Settle();
             Assert.True(Shown(model.TxtConstants.TXT_FORMATION_INVALID));
             Assert.Null(ServerGamer.CurrentBattleInfo);
-
-            LocalCache.Gamer.ArenaNextChallengeTime = LocalCache.Server.ServerTime.AddMinutes(5);
-            Host.Find("arenaMenuControl(Clone)").SendMessage("onConfirmChallenge", LocalCache.Gamer.ArenaOpponentList[0]);
-            Assert.True(Shown(LanguageCache.Get("TXT_ARENACDNOTENTER")));
         }
 
         [Fact]
