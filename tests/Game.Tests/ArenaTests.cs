@@ -127,9 +127,6 @@ namespace Game.Tests
         {
             EnterTown();
             StartRun();
-            Hero hero = ServerGamer.PvEData.HeroList[0];
-            lock (Game.World) ServerGamer.PvEData.FormationGroupList.Add(new FormationGroup { Group = 1, FormationID = 1, HeroList = { new FormationHero(0) { HeroUniqueID = hero.UniqueID, IsLeader = true } } });
-            LocalCache.Gamer.FormationGroupList.Add(new FormationGroup { Group = 1, FormationID = 1, HeroList = { new FormationHero(0) { HeroUniqueID = hero.UniqueID, IsLeader = true } } });
             Guid rivalID = ServerGamer.ArenaData.OpponentList[0].TargetID;
             int rivalRank = ArenaService.Entry(Game.World, Game.World.Gamers[rivalID]).Rank;
 
@@ -165,7 +162,7 @@ namespace Game.Tests
             Assert.Null(Host.Find("UIFormationMenu"));
 
             LocalCache.Gamer.ArenaNextChallengeTime = DateTime.MinValue;
-            LocalCache.Gamer.FormationGroupList.Add(new FormationGroup { Group = 1, FormationID = 1 });
+            LocalCache.Gamer.FormationGroupList.Find(g => g.Group == 1).HeroList.Clear();
             Tap("buttonChallenge");
             Pump(() => Host.Find("UIFormationMenu") != null, "the formation window");
             Host.Find("UIFormationMenu").SendMessage("onGoClick");
@@ -228,6 +225,7 @@ namespace Game.Tests
             Tap("buttonTab1");
             Pump(() => LocalCache.StrengthLadderList != null && LocalCache.StrengthLadderList.Count > 0, "the power ladder");
             Assert.Equal(LocalCache.StrengthLadderList.Select(l => l.CompareValue).OrderByDescending(v => v), LocalCache.StrengthLadderList.Select(l => l.CompareValue));
+            lock (Game.World) ServerGamer.CoreData.Level = Game.World.Gamers.Values.Max(g => g.Level) + 1;   // on the top LadderLength among the other tests' gamers
             Tap("buttonTab0");
             Pump(() => LocalCache.LevelLadderList != null && LocalCache.LevelLadderList.Any(l => l.Display.GamerName == LocalCache.Gamer.Name), "the level ladder");
         }
