@@ -157,7 +157,7 @@ namespace UnityEngine
                     }
                     if (given != null && ft == typeof(string))
                     {
-                        f.SetValue(c, given);
+                        f.SetValue(c, given);   // a text, digits included (a tab button's argument)
                         continue;
                     }
                     if (given != null && (ft == typeof(int) || ft == typeof(float)))
