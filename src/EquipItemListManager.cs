@@ -209,14 +209,14 @@ public class EquipItemListManager :NUIManager {
 		
 	
 	/// <summary>
-	/// The callbacks are matched to the prefab names by index: onInstantiated to UI_PREFAB and
-	/// onPanelInstantiated to PANEL_PREFAB.
+	/// The callbacks are matched to the prefab names by index: onPanelInstantiated to PANEL_PREFAB and
+	/// onInstantiated to UI_PREFAB; the panel comes first, as the list's first refresh uses it.
 	/// </summary>
 	private void openMain()
 	{
-		ui.UIManager.getInstance().openUI(new string[]{UI_PREFAB ,PANEL_PREFAB},
+		ui.UIManager.getInstance().openUI(new string[]{PANEL_PREFAB ,UI_PREFAB},
 		                                  new ui.OnOpenComplete(onOpenCompleted),
-		                                  new ui.OnInstantiateOver[]{new ui.OnInstantiateOver(onInstantiated), new ui.OnInstantiateOver(onPanelInstantiated)},
+		                                  new ui.OnInstantiateOver[]{new ui.OnInstantiateOver(onPanelInstantiated), new ui.OnInstantiateOver(onInstantiated)},
 		                                  anchor,
 		                                  true);
 	}
