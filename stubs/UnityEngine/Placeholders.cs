@@ -15,13 +15,14 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    /// <summary>A tap wired in a prefab: the tap on this object calls method on target.</summary>
+    /// <summary>A tap wired in a prefab: the tap on this object calls method on target (with arg, when the line gives one).</summary>
     public class TapRelay : MonoBehaviour
     {
         public GameObject target;
         public string method;
+        public string arg;
 
-        void OnClick() => target.SendMessage(method);
+        void OnClick() => target.SendMessage(method, arg);
     }
 
     internal static class Placeholders
@@ -111,7 +112,9 @@ namespace UnityEngine
                     if (kv.Length != 2) continue;
                     var relay = (TapRelay)Engine.AddComponent(go.transform.Find(kv[0].Trim()).gameObject, typeof(TapRelay), false, null);
                     relay.target = go;
-                    relay.method = kv[1].Trim();
+                    string[] call = kv[1].Split(':');
+                    relay.method = call[0].Trim();
+                    if (call.Length > 1) relay.arg = call[1].Trim();
                 }
         }
 
