@@ -648,8 +648,8 @@ public class EquipItemListManager :NUIManager {
 	}
 	
 	/// <summary>
-	/// arg must be a numeric string or int.Parse throws. Every row is detached before refresh so
-	/// that none keeps a stale item or listener.
+	/// arg must be a numeric string or int.Parse throws. Every row is detached before the list is
+	/// rebuilt with the chosen class, so that none keeps a stale item or listener.
 	/// </summary>
 	private void onEquipClassSelected( object arg )
 	{
@@ -666,7 +666,7 @@ public class EquipItemListManager :NUIManager {
 			}
 			listEquipBtn.Clear();
 			
-			refresh( );
+			onItemClick(index);
 		}
 	}
 	
