@@ -174,6 +174,8 @@ namespace UnityEngine
                         for (int i = 0; i < n; i++) arr.SetValue(MakeBlank(c.go, f.Name + i, ft.GetElementType(), lengths), i);
                         f.SetValue(c, arr);
                     }
+                    else if (ft == typeof(string[]) && given != null)
+                        f.SetValue(c, Enumerable.Repeat(string.Empty, int.Parse(given)).ToArray());
                 }
         }
 

@@ -180,6 +180,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FusingARecipeTakesItsMaterialsAndCostForItsItem()
+        {
+            EnterTown();
+            Give(Reagent, 2);
+            Give(EquipFragment, 5);
+            Tap("ItemFusionButton");
+            Pump(() => Host.Find("PopItemFusionMenu/grid/0") != null, "the recipe list");
+            Tap("PopItemFusionMenu/grid/0");
+            Pump(() => Label("labelCosts") == "500", "the weapon recipe's slots");
+            Tap("buttonFusionGO");
+            Tap("buttonLeft");
+            Pump(() => LocalCache.Gamer.ItemList.Any(i => i.ItemID == Weapon), "the fused weapon");
+
+            Assert.Equal(StartMoney - 500, Money());
+            Assert.Equal(0, ServerCount(Reagent) + ServerCount(EquipFragment));
+            Assert.Equal(1, ServerCount(Weapon));
+            Assert.DoesNotContain(LocalCache.Gamer.ItemList, i => i.ItemID == Reagent || i.ItemID == EquipFragment);
+        }
+
+        [Fact]
         public void EquippingPutsTheItemInTheHerosSlotOnce()
         {
             EnterTown();
