@@ -64,9 +64,10 @@ public class EquipItemGaleryListManager : NUIManager
 
             this.listEquipBtn = new List<GameObject> ();
             List<Item> eqlist = new List<Item> ();
-            // Keeps equipment whose required level is under the player's level plus ten; at level
-            // 20, items requiring up to level 29 are shown.
-            List<ItemSource> itemSources = SourceCache<ItemSource>.GetSourceList ().FindAll (it => it.IsEquip == true && it.RequireLevel < LocalCache.Gamer.Level + 10);
+            // Keeps equipment whose required level is under the player's level plus ten (at level
+            // 20, items requiring up to level 29 are shown) of the chosen class (0 or above 6: all).
+            List<ItemSource> itemSources = SourceCache<ItemSource>.GetSourceList ().FindAll (it => it.IsEquip == true && it.RequireLevel < LocalCache.Gamer.Level + 10
+                && (classIndex == 0 || classIndex > 6 || (int)it.SlotType == classIndex));
             foreach (var source in itemSources) {
                 // Each source becomes a one-count item, so every slot shows a single piece.
                 Item item = ItemHelper.createItem (source.ItemID, 1);
@@ -248,7 +249,7 @@ public class EquipItemGaleryListManager : NUIManager
     protected void equipClassClick (object arg)
     {
         // The class popup reports its choice to onEquipClassSelected.
-        EquipClassMgr = (PopEquipClassManager)MainUIManager.getInstence ().createPopWindows ("prefabs/menucontrol/equipClassMenuControl", onEquipClassSelected, false, false);
+        EquipClassMgr = (PopEquipClassManager)MainUIManager.getInstence ().createPopWindows ("prefabs/menucontrol/equipClassMenuControl", new OnEvent(onEquipClassSelected), false, false);
     }
     
     private void onItemClick(object arg) {

@@ -100,6 +100,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EquipmentGalleryFiltersByClassAndOpensTheMergePopup()
+        {
+            EnterTown();
+            // The gallery has no opener in the village (HeroDexListManager.OnEquipGalleryClick has no caller).
+            MainUIManager.getInstence().pushWindows("prefabs/menuControl/equipGalleryListMenuControl", null);
+            Pump(() => Host.Find("equipList/grid/0") != null && Host.Find("buttonClass") != null, "the gallery");
+            Assert.Equal(new[] { 301, 302, 303, 304, 305, 306 }, RowIDs());
+
+            Tap("buttonClass");
+            Pump(() => Host.Find("class1") != null, "the class picker");
+            Tap("class1");
+            Pump(() => RowIDs().SequenceEqual(new[] { Weapon }), "the weapons");
+
+            UICamera.Tap(Rows()[0].gameObject);
+            Pump(() => Label("labelMergeCost") == "500", "the merge popup for the weapon");
+            Assert.Equal("0", Label("labelEquipNum"));
+        }
+
+        [Fact]
         public void SellingPaysThePriceAndTakesTheItems()
         {
             EnterTown();
