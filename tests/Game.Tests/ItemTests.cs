@@ -244,6 +244,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CapacityCouponsAddHeroSlotsUpToTheVipLimit()
+        {
+            EnterTown();
+            Give(ItemService.CapacityCouponID, 5);
+            Item coupons = LocalCache.Gamer.ItemList.First(i => i.ItemID == ItemService.CapacityCouponID);
+            DataSender.UseItem(coupons, 5);   // 30 + 25 slots is past the 50 of VIP 0
+            Pump(() => Object.FindObjectOfType<UIGeneralMsgBox>() != null, "the refusal");
+            Assert.Equal(5, ServerCount(ItemService.CapacityCouponID));
+
+            DataSender.UseItem(coupons, 4);
+            Pump(() => LocalCache.Gamer.MaxHeroSlotNumber == 50, "the new hero slots");
+            Settle(5);
+            Assert.Equal(1, LocalCache.Gamer.ItemList.First(i => i.ItemID == ItemService.CapacityCouponID).Number);
+            Assert.Equal(1, ServerCount(ItemService.CapacityCouponID));
+        }
+
+        [Fact]
         public void ServerRefusesWhatTheBagOrPurseCannotCover()
         {
             EnterTown();
