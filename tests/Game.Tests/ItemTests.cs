@@ -261,6 +261,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ForgingAHeroItemNeedsARoomyHeroBag()
+        {
+            EnterTown();
+            Give(421, 30);
+            int heroes = LocalCache.Gamer.HeroList.Count;
+            lock (Game.World)
+            {
+                ServerGamer.PvEData.MaxHeroSlotNumber = heroes;
+            }
+            DataSender.ForgeItem(new Item(1101));
+            Pump(() => Object.FindObjectOfType<UIGeneralMsgBox>() != null, "the full hero bag");
+            Assert.Equal(30, ServerCount(421));
+
+            lock (Game.World)
+            {
+                ServerGamer.PvEData.MaxHeroSlotNumber = heroes + 1;
+            }
+            DataSender.ForgeItem(new Item(1101));
+            Pump(() => LocalCache.Gamer.HeroList.Count == heroes + 1, "the forged hero");
+            Assert.Equal(101, LocalCache.Gamer.HeroList.Last().Hero.HeroID);
+            Assert.Equal(0, ServerCount(421));
+            Assert.Equal(StartMoney - 1000, Money());
+        }
+
+        [Fact]
         public void ServerRefusesWhatTheBagOrPurseCannotCover()
         {
             EnterTown();
