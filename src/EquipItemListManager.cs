@@ -209,14 +209,14 @@ public class EquipItemListManager :NUIManager {
 		
 	
 	/// <summary>
-	/// The callbacks are matched to the prefab names by index: onInstantiated to UI_PREFAB and
-	/// onPanelInstantiated to PANEL_PREFAB.
+	/// The callbacks are matched to the prefab names by index: onPanelInstantiated to PANEL_PREFAB and
+	/// onInstantiated to UI_PREFAB; the panel comes first, as the list's first refresh uses it.
 	/// </summary>
 	private void openMain()
 	{
-		ui.UIManager.getInstance().openUI(new string[]{UI_PREFAB ,PANEL_PREFAB},
+		ui.UIManager.getInstance().openUI(new string[]{PANEL_PREFAB ,UI_PREFAB},
 		                                  new ui.OnOpenComplete(onOpenCompleted),
-		                                  new ui.OnInstantiateOver[]{new ui.OnInstantiateOver(onInstantiated), new ui.OnInstantiateOver(onPanelInstantiated)},
+		                                  new ui.OnInstantiateOver[]{new ui.OnInstantiateOver(onPanelInstantiated), new ui.OnInstantiateOver(onInstantiated)},
 		                                  anchor,
 		                                  true);
 	}
@@ -648,8 +648,8 @@ public class EquipItemListManager :NUIManager {
 	}
 	
 	/// <summary>
-	/// arg must be a numeric string or int.Parse throws. Every row is detached before refresh so
-	/// that none keeps a stale item or listener.
+	/// arg must be a numeric string or int.Parse throws. Every row is detached before the list is
+	/// rebuilt with the chosen class, so that none keeps a stale item or listener.
 	/// </summary>
 	private void onEquipClassSelected( object arg )
 	{
@@ -666,7 +666,7 @@ public class EquipItemListManager :NUIManager {
 			}
 			listEquipBtn.Clear();
 			
-			refresh( );
+			onItemClick(index);
 		}
 	}
 	
