@@ -29,6 +29,7 @@ namespace GameServer
         public readonly Dictionary<string, List<ChatMessage>> ChatChannels = new Dictionary<string, List<ChatMessage>>();
         public readonly Dictionary<Guid, List<ChatMessage>> Whispers = new Dictionary<Guid, List<ChatMessage>>();
         public readonly Dictionary<Guid, SystemMail> Mails = new Dictionary<Guid, SystemMail>();
+        public readonly Dictionary<Guid, List<DailyGachaData>> DailyGachas = new Dictionary<Guid, List<DailyGachaData>>();
 
         public GameWorld(SourceTables sources)
         {
