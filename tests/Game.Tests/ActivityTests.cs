@@ -1,0 +1,78 @@
+using System.Linq;
+using COTK.Controllers;
+using CYMEZO.Game;
+using DrasaNia.Framework;
+using model;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The event screen from the village: the login reward (AC1) and the daily lucky draw (AC2),
+    /// and the claims the server refuses (a day claimed twice, another day, a second draw the same
+    /// day, a claim with no draw).
+    /// </summary>
+    [Collection("Engine")]
+    public class ActivityTests : Play
+    {
+        private const int LoginActivity = 7;
+        private const int DrawActivity = 8;
+
+        private void OpenEvents()
+        {
+            EnterTown();
+            Tap("ActiveSPButton");
+            Pump(() => Label("LabelTitle") == "Login Gift", "the login reward tab");
+        }
+
+        private static int ServerMoney { get { return GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money); } }
+
+        private static int ServerItems { get { return ServerGamer.ItemData.ItemList.Sum(i => i.Number); } }
+
+        [Fact]
+        public void LoginRewardOfTheDayIsClaimedOnceAndShown()
+        {
+            OpenEvents();
+            Assert.Equal("Login Day 1", Label("loginItem(Clone)/objs1"));
+            int money = ServerMoney;
+
+            Tap("loginItem(Clone)/objs2");
+            Pump(() => Host.Find("UIRewardBox") != null, "the reward box");
+            Pump(() => Label("loginItem(Clone)/objs2/objs0") == TxtConstants.TXT_REWARDALREADYGET, "the claimed day");
+            Assert.Equal(money + 1000, ServerMoney);
+            Assert.Equal("101000", Label("labelSilver"));
+
+            DataSender.GetContinuousLoginReward(LoginActivity, 0);
+            DataSender.GetContinuousLoginReward(LoginActivity, 1);
+            Settle(60);
+            Assert.Equal(money + 1000, ServerMoney);
+        }
+
+        [Fact]
+        public void LuckyDrawGivesOneItemOnceADay()
+        {
+            OpenEvents();
+            Tap("tabButton1");
+            Pump(() => Label("LabelTitle") == "Lucky Draw", "the lucky draw tab");
+            int items = ServerItems;
+
+            Tap("btnGacha");
+            Pump(() => Host.Find("PopDailyGachaRewardMenu") != null, "the draw pop-up");
+            Settle(60);
+            Tap("pos");
+            Pump(() => Host.Find("PopDailyGachaRewardMenu") == null, "the draw pop-up closed");
+            Settle(60);
+            Tap("btnGachaGet");
+            Pump(() => Host.Find("UIRewardBox") != null, "the reward box");
+            Pump(() => ServerItems > items, "the drawn item in the bag");
+            int drawn = ServerItems - items;
+            Assert.Contains(drawn, new[] { 1, 2, 3 });
+
+            DataSender.DailyGacha(DrawActivity);
+            DataSender.GetDailyGachaReward(DrawActivity);
+            Settle(60);
+            Assert.Equal(items + drawn, ServerItems);
+        }
+    }
+}
