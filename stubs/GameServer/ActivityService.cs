@@ -5,6 +5,7 @@
  * counted in the gamer's RewardHistoryList. The login activity gives the group of the gamer's
  * ContinuousLoginDay; a progress activity gives a group once its objective is reached. The daily
  * draw picks one item of the activity's first reward, once a day, claimed later by the gamer.
+ * Announcements: the operator's lines of announcements.txt, sent to each gamer at login.
  */
 using System;
 using System.Collections.Generic;
@@ -29,6 +30,27 @@ namespace GameServer
             host.Register(ServiceID.QueryActivityGacha, QueryActivityGacha);
             host.Register(ServiceID.DailyGacha, DailyGacha);
             host.Register(ServiceID.GetDailyGachaReward, GetDailyGachaReward);
+        }
+
+        public static void LoadAnnouncements(GameWorld world, string file)
+        {
+            foreach (string line in System.IO.File.ReadAllLines(file).Where(l => l.Trim().Length > 0 && !l.StartsWith("#")))
+            {
+                string[] parts = line.Split(new[] { '|' }, 3).Select(p => p.Trim()).ToArray();
+                world.Announcements.Add(new Announcement
+                {
+                    Index = world.Announcements.Count + 1, Type = (AnnouncementType)int.Parse(parts[0]), Period = int.Parse(parts[1]), Content = parts[2],
+                    EndTime = DateTime.MaxValue, LastUpdateTime = DateTime.Now, UniqueID = Guid.NewGuid()
+                });
+            }
+        }
+
+        /// <summary>ChatAnnouncementQuery: O0 [Announcement].</summary>
+        public static Message AnnouncementList(GameWorld world)
+        {
+            Message msg = new Message { Type = (int)GameLogType.ChatAnnouncementQuery };
+            msg.Obj.Add(SerializationHelper.Serialize(world.Announcements));
+            return msg;
         }
 
         private static SpecialActivity Activity(SpecialActivitySource source)

@@ -39,6 +39,7 @@ namespace GameServer
         {
             GameServerHost host = new GameServerHost(new GameWorld(SourcePacker.LoadTables(assetsDir)));
             host.World.LoadGlobalMails(System.IO.Path.Combine(AppContext.BaseDirectory, "mails.txt"));
+            ActivityService.LoadAnnouncements(host.World, System.IO.Path.Combine(AppContext.BaseDirectory, "announcements.txt"));
             host.listener = new TcpListener(IPAddress.Loopback, gamePort);
             host.listener.Start();
             host.Port = ((IPEndPoint)host.listener.LocalEndpoint).Port;

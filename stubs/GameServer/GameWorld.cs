@@ -30,6 +30,7 @@ namespace GameServer
         public readonly Dictionary<Guid, List<ChatMessage>> Whispers = new Dictionary<Guid, List<ChatMessage>>();
         public readonly Dictionary<Guid, SystemMail> Mails = new Dictionary<Guid, SystemMail>();
         public readonly Dictionary<Guid, List<DailyGachaData>> DailyGachas = new Dictionary<Guid, List<DailyGachaData>>();
+        public readonly List<Announcement> Announcements = new List<Announcement>();
 
         public GameWorld(SourceTables sources)
         {

@@ -136,6 +136,7 @@ namespace GameServer
             PlayerService.RestoreEnergy(gamer);
             r.Reply(GamerInfo(gamer));
             r.Reply(ConnectionInfo(gamer));
+            r.Reply(ActivityService.AnnouncementList(r.World));
         }
 
         /// <summary>VarTable: gamer ID, requireMsg; ObjectTable[0]: the passport holding the reconnect key.</summary>

@@ -74,5 +74,20 @@ namespace Game.Tests
             Settle(60);
             Assert.Equal(items + drawn, ServerItems);
         }
+
+        [Fact]
+        public void AnnouncementsShowOnTheBoardAtEntryAndAgainFromTheGiftButtonAndTheTickerRunsTheOthers()
+        {
+            CYMEZO.UIData.UIDataManager.getInstance().setNeedReport(true);
+            EnterTown();
+            Pump(() => Label("listItem(Clone)/objs1") == "Welcome", "the announcement board");
+            Assert.StartsWith("Welcome, my lord.\n", Label("listItem(Clone)/objs0"));
+            Pump(() => Label("LabelAnnouncement").StartsWith("The daily lucky draw"), "the news ticker");
+
+            Tap("buttonClose");
+            Pump(() => Host.Find("PopMainReportMenu") == null, "the board closed");
+            Tap("GiftButton");
+            Pump(() => Label("listItem(Clone)/objs1") == "Welcome", "the board again");
+        }
     }
 }
