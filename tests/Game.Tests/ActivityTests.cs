@@ -18,6 +18,7 @@ namespace Game.Tests
     {
         private const int LoginActivity = 7;
         private const int DrawActivity = 8;
+        private const int ChargeActivity = 10;
 
         private void OpenEvents()
         {
@@ -73,6 +74,45 @@ namespace Game.Tests
             DataSender.GetDailyGachaReward(DrawActivity);
             Settle(60);
             Assert.Equal(items + drawn, ServerItems);
+        }
+
+        [Fact]
+        public void TopUpGiftsListTheirStepsAndGiveOnlyTheReachedOnesOnce()
+        {
+            OpenEvents();
+            Tap("tabButton2");
+            Pump(() => Label("LabelTitle") == "Top-up Gifts", "the top-up tab");
+            Assert.Equal("100", Label("chargeItem(Clone)/objs1"));
+            Assert.True(Shown("500"));
+            Assert.Equal("0", Label("LabelChargeNum"));
+            int money = ServerMoney;
+            DataSender.GetSpecialActivityReward(ChargeActivity, -1);
+            Settle(60);
+            Assert.Equal(money, ServerMoney);
+
+            lock (Game.World)
+            {
+                SpecialActivityProgress progress = new SpecialActivityProgress { SourceID = ChargeActivity, Group = 1 };
+                progress.ObjectiveList.Add(new ProgressObjective { Status = 100, MaxStatus = 100 });
+                ServerGamer.SpecialActivityData.ProgressList.Add(progress);
+            }
+            DataSender.GetSpecialActivityReward(ChargeActivity, -1);
+            Pump(() => ServerMoney == money + 5000, "the first step's reward");
+            DataSender.GetSpecialActivityReward(ChargeActivity, 1);
+            Settle(60);
+            Assert.Equal(money + 5000, ServerMoney);
+            Tap("closeButton");
+            Pump(() => Host.Find("UIActiveSPMenu") == null, "the events screen closed");
+        }
+
+        [Fact]
+        public void TopUpRankingTabOpensTheRankings()
+        {
+            OpenEvents();
+            Tap("tabButton3");
+            Pump(() => Label("LabelTitle") == "Top-up Ranking", "the ranking tab");
+            Tap("rankButton");
+            Pump(() => Host.Find("PopArenaRankList") != null, "the rankings");
         }
 
         [Fact]
