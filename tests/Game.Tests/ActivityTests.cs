@@ -116,6 +116,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LaunchEventsShowTheirTabsAndRows()
+        {
+            EnterTown();
+            Tap("ActiveSPOpenButton");
+            Pump(() => Label("LabelTitle") == "Top-up Return", "the launch events");
+            Tap("tabButton1");
+            Pump(() => Label("LabelTitle") == "Daily Top-up" && Label("chargeItem(Clone)/objs1") == "60", "the daily top-up step");
+            Tap("tabButton2");
+            Pump(() => Label("LabelTitle") == "Launch Login" && Label("loginItem(Clone)/objs1") == "Launch Day 1", "the launch login days");
+            Tap("closeButton");
+            Pump(() => Host.Find("UIActiveOpenMenu") == null, "the launch events closed");
+        }
+
+        [Fact]
         public void AnnouncementsShowOnTheBoardAtEntryAndAgainFromTheGiftButtonAndTheTickerRunsTheOthers()
         {
             CYMEZO.UIData.UIDataManager.getInstance().setNeedReport(true);
