@@ -12,6 +12,8 @@ public static partial class Scenes
         GameObject villageGo = Child(anchor, "Village");
         Component village = Script(villageGo, "UIVillage");
         Fill(village, "UIVillage.sliders=5,UIVillage.menuList=6");
+        Button(villageGo, "BattleButton", villageGo, "onBattleClick");
+        Button(villageGo, "ChallengeButton", villageGo, "onChallengeClick");
 
         GameObject farmGo = Child(anchor, "FarmUIManager", false);
         Component farm = Script(farmGo, "FarmUIManager");

@@ -71,6 +71,15 @@ namespace GameServer
                     SkillList = mob == null ? new List<MobSkill>() : mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 1 }).ToList()
                 });
             }
+            // Line-up 1 (formation 1's slots, the first hero leading) so that the first fight has one; the formation area may replace it.
+            FormationSource line = Sources.Get<FormationSource>(1);
+            FormationGroup group = new FormationGroup { Group = 1, FormationID = 1 };
+            for (int i = 0; line != null && i < gamer.PvEData.HeroList.Count && i < line.SlotList.Count; i++)
+            {
+                group.HeroList.Add(new FormationHero(line.SlotList[i]) { HeroUniqueID = gamer.PvEData.HeroList[i].UniqueID, IsLeader = i == 0 });
+            }
+            gamer.PvEData.FormationGroupList.Add(group);
+            gamer.PvEData.GroupID = 1;
             foreach (ItemSource source in Sources.List<ItemSource>().Where(i => i.IsConsumable).OrderBy(i => i.ItemID).Take(StarterItemKinds))
             {
                 gamer.ItemData.ItemList.Add(new Item(source.ItemID, Math.Min(StarterItemNumber, Math.Max(1, source.MaxStackNumber)))

@@ -1,7 +1,9 @@
 /*
  * The battle being fought, as GameManager.battleManager: its environment (pause and the battle's
  * random source), the units in play, the loot picked up so far, the map (scene) in play and each
- * side's fury.
+ * side's fury. It places the units of the battle data, runs the fight each frame, reports the
+ * result (DataSender.InformResult) and, once the server took it, returns to the village. The
+ * ARENA scene's BattleScene object starts and ticks it.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -9,18 +11,43 @@ using COTK.Models;
 using CYMEZO.Game;
 using model;
 using model.fury;
+using COTK.Controllers;
+using COTK.Controllers.LineBattle;
+using COTK.Helpers;
+using CYMEZO.Scene;
+using DrasaNia.Framework;
+using model.skill;
+using OBRONEX.BattleModel;
 using UnityEngine;
 
 namespace COTK.GM
 {
     /// <summary>
     /// The battle scene's environment object: whether the battle is paused, and the battle's own
-    /// random source (seeded by SetSeed, else from the clock).
+    /// random source (seeded by SetSeed, else from the clock). It is the ARENA scene's battle
+    /// root: it builds the battle of LocalCache.battleData when the scene starts (result dialogs
+    /// from prefabs under center) and runs it each frame unless paused.
     /// </summary>
     public class BattleEnvironment : MonoBehaviour
     {
+        public UIPrefabs prefabs;
+        public UIAnchor center;
         private System.Random random = new System.Random();
         private bool paused;
+
+        void Start()
+        {
+            BattleManager manager = new BattleManager(LocalCache.battleData, this);
+            GameManager.getInstance().battleManager = manager;
+            manager.Begin(transform, prefabs, center);
+        }
+
+        void Update()
+        {
+            BattleManager manager = GameManager.getInstance().battleManager;
+            if (manager != null && !paused)
+                manager.Update();
+        }
 
         public void SetSeed(int seed)
         {
@@ -58,12 +85,17 @@ namespace COTK.GM
         public int CurrentScene;
         public readonly List<HeroUnitModel> battleUnits = new List<HeroUnitModel>();
         private readonly Dictionary<GameSide, FuryRecorder> furyRecorders = new Dictionary<GameSide, FuryRecorder>();
+        private readonly Dictionary<HeroUnitModel, float> nextAttackTime = new Dictionary<HeroUnitModel, float>();
+        private readonly BattleData data;
+        private BattleResultUIManager resultUI;
+        private bool over;
 
         /// <summary>
         /// Fury for both sides starts at the battle's initial fury.
         /// </summary>
         public BattleManager(BattleData data, BattleEnvironment environment)
         {
+            this.data = data;
             battleEnvironment = environment;
             furyRecorders[GameSide.attacker] = new FuryRecorder(data.InitFury, data.MaxFury);
             furyRecorders[GameSide.defencer] = new FuryRecorder(data.InitFury, data.MaxFury);
@@ -78,6 +110,223 @@ namespace COTK.GM
         {
             FuryRecorder recorder;
             return furyRecorders.TryGetValue(side, out recorder) ? recorder : null;
+        }
+
+        /// <summary>
+        /// Places the attackers and the first defender scene under root; result dialogs open
+        /// from prefabs under center.
+        /// </summary>
+        public void Begin(Transform root, UIPrefabs prefabs, UIAnchor center)
+        {
+            resultUI = new BattleResultUIManager(prefabs, center);
+            ClientNotifier.Instance().Bind<BattleManager>(this);
+            if (data.attackerWaveList != null)
+                foreach (UnitData unit in data.attackerWaveList.GetAllUnitData())
+                    AddUnit(unit, GameSide.attacker, root);
+            LoadScene(0, root);
+        }
+
+        private int SceneCount
+        {
+            get { return data.battleMaps != null ? data.battleMaps.Length : data.defencerWaveList != null ? data.defencerWaveList.Length : 0; }
+        }
+
+        private IEnumerable<UnitData> SceneUnits(int scene)
+        {
+            if (data.battleMaps != null)
+                return data.battleMaps[scene].mapUnits.OrderBy(p => p.Key).Select(p => p.Value);
+            return data.defencerWaveList[scene].GetAllUnitData();
+        }
+
+        private void LoadScene(int scene, Transform root)
+        {
+            CurrentScene = scene;
+            if (scene < SceneCount)
+                foreach (UnitData unit in SceneUnits(scene))
+                    AddUnit(unit, GameSide.defencer, root);
+        }
+
+        /// <summary>
+        /// A unit of the unit data's mob at its level: full HP (or its initHP), its skills and loot.
+        /// </summary>
+        private void AddUnit(UnitData unit, GameSide side, Transform root)
+        {
+            MobSource mob = unit == null ? null : SourceCache<MobSource>.GetSource(unit.ID);
+            if (mob == null)
+                return;
+            GameObject go = new GameObject(side + "_" + battleUnits.Count + "_" + mob.Name);
+            go.transform.parent = root;
+            HeroUnitModel model = new HeroUnitModel(unit.ID, mob.ModelID, unit.level, unit.Rank, go.transform);
+            model.Data.skills.AddRange(unit.skills);
+            model.Data.loots.AddRange(unit.loots);
+            model.Data.isHero = unit.isHero;
+            model.Data.unitType = unit.unitType;
+            model.setGameSide(side);
+            model.setTotalHP(mob.GetHP(unit.level));
+            model.setHP(unit.initHP > 0 ? unit.initHP : model.getTotalHP());
+            model.setMainSkill(0);
+            new StaticUnitController(model);
+            model.setState(BattleUnitState.READY);
+            battleUnits.Add(model);
+            nextAttackTime[model] = Time.time + Mathf.Max(0.1f, mob.CastDuration);
+        }
+
+        /// <summary>
+        /// One frame of the fight: each active unit acts; a side left without active units ends
+        /// the scene (the next defender scene comes in) or the battle.
+        /// </summary>
+        public void Update()
+        {
+            if (over)
+                return;
+            foreach (HeroUnitModel unit in GetActiveBattleUnit().ToList())
+            {
+                unit.getController().act();
+                if (unit.isActive() && Time.time >= nextAttackTime[unit])
+                    Attack(unit);
+            }
+            if (!GetActiveBattleUnit().Any(u => u.getGameSide() == GameSide.attacker))
+                Finish(false);
+            else if (!GetActiveBattleUnit().Any(u => u.getGameSide() == GameSide.defencer))
+            {
+                if (CurrentScene + 1 < SceneCount)
+                    LoadScene(CurrentScene + 1, battleEnvironment.transform);
+                else
+                    Finish(true);
+            }
+        }
+
+        /// <summary>
+        /// The unit hits the first active enemy in its lane order: with its Normal skill when that
+        /// is off cooldown (the skill's effect value is the percent of the attack), else a plain
+        /// attack. Hit and dodge, critical chance and damage come from the mobs' attribute tables
+        /// (out of 10000); the target's physical or spell defense is taken off.
+        /// </summary>
+        private void Attack(HeroUnitModel unit)
+        {
+            HeroUnitModel target = GetActiveBattleUnit().FirstOrDefault(u => u.getGameSide() != unit.getGameSide());
+            if (target == null)
+                return;
+            MobSource mob = SourceCache<MobSource>.GetSource(unit.getID());
+            MobSource targetMob = SourceCache<MobSource>.GetSource(target.getID());
+            nextAttackTime[unit] = Time.time + Mathf.Max(0.1f, mob.CastDuration);
+            Skill skill = unit.getMainSkill();
+            int percent = 100;
+            if (skill != null && skill.canAffect() && unit.GetRestCDTime() == 0)
+            {
+                SkillLevel level = skill.mobSkill.Data.SkillLevelList.Find(l => l.Level == skill.mobSkill.Level) ?? skill.mobSkill.Data.SkillLevelList.FirstOrDefault();
+                SkillEffect effect = level == null ? null : level.EffectList.FirstOrDefault();
+                if (effect != null)
+                    int.TryParse(effect.GetValueList().FirstOrDefault(), out percent);
+                unit.setState(BattleUnitState.SKILL);
+            }
+            int hit = Value(mob, AttributeType.HitChance) - Value(targetMob, AttributeType.DodgeChance);
+            if (battleEnvironment.RandNextDouble() * 10000 >= hit)
+                return;
+            bool spell = mob.PrimeType == PrimeType.Intelligence;
+            int attack = spell ? mob.GetSpellDamage(unit.Data.level) : mob.GetPhysicalDamage(unit.Data.level);
+            attack = unit.character.GetAttribute((spell ? AttributeType.SpellAttack : AttributeType.PhysicalAttack).GetAttributeIndex(), attack);
+            int damage = attack * percent / 100;
+            if (battleEnvironment.RandNextDouble() * 10000 < Value(mob, AttributeType.CriticalChance))
+                damage = damage * Value(mob, AttributeType.CriticalDamage) / 10000;
+            damage = Mathf.Max(1, damage - Value(targetMob, spell ? AttributeType.SpellDefense : AttributeType.PhysicalDefense));
+            target.onDamage(new Damage(spell ? DamageType.SPELL : DamageType.PHYSICAL, damage), unit);
+            if (target.getHP() <= 0)
+                Kill(target);
+            else
+                target.setState(BattleUnitState.BEATTACK);
+        }
+
+        private static int Value(MobSource mob, AttributeType type)
+        {
+            return AttributeHelper.GetValue(mob.AttributeTable, type).Value;
+        }
+
+        private void Kill(HeroUnitModel unit)
+        {
+            unit.setHP(0);
+            unit.setState(BattleUnitState.DIE);
+            unit.getRoot().gameObject.SetActive(false);
+            currentLoots.AddRange(unit.Data.loots);
+        }
+
+        /// <summary>
+        /// Stars: three with no hero lost, one less for each hero lost, at least one.
+        /// </summary>
+        public int GetStars()
+        {
+            int lost = battleUnits.Count(u => u.getGameSide() == GameSide.attacker && !u.isActive());
+            return Mathf.Max(1, 3 - lost);
+        }
+
+        /// <summary>
+        /// A win is reported at once; a loss first offers the revives that are left.
+        /// </summary>
+        private void Finish(bool win)
+        {
+            over = true;
+            if (win)
+                Report(true);
+            else
+                resultUI.OpenReviveDialog(() => Revive(false), () => Revive(true), () => Report(false));
+        }
+
+        /// <summary>
+        /// Every fallen attacker stands again at full HP; a paid revive needs the gems for it.
+        /// </summary>
+        private void Revive(bool paid)
+        {
+            if (paid && LocalCache.Gamer.RMB < BattleConstants.REVIVE_COST * (data.rmbReviveTimes + 1))
+            {
+                TipsManager.GetInstance().ShowTips(LanguageCache.Get("TXT_NOTENOUGHRMB"));
+                Finish(false);
+                return;
+            }
+            if (paid)
+                data.rmbReviveTimes++;
+            else
+                data.couponReviveTimes++;
+            foreach (HeroUnitModel unit in battleUnits.Where(u => u.getGameSide() == GameSide.attacker))
+            {
+                unit.getRoot().gameObject.SetActive(true);
+                unit.getController().setActive(true);
+                unit.setHP(unit.getTotalHP());
+                unit.setState(BattleUnitState.READY);
+            }
+            over = false;
+        }
+
+        private void Report(bool win)
+        {
+            BattleResult result = data.battleResult;
+            result.ResultStatus = win ? BattleResultStatus.Win : default(BattleResultStatus);
+            result.StarLevel = win ? GetStars() : 0;
+            result.ReviveTimes = data.couponReviveTimes;
+            result.RMBReviveTimes = data.rmbReviveTimes;
+            WaitingManager.getInstance().StartConnecting();
+            DataSender.InformResult(result);
+        }
+
+        /// <summary>
+        /// The server took the result: a win shows its stars, money, exp and loot, then (as a
+        /// loss does at once) the battle goes back to the village.
+        /// </summary>
+        [Observer(NotifyType.BattleCommited)]
+        public void OnBattleCommited(GameEvent evt)
+        {
+            WaitingManager.getInstance().StopConnecting();
+            ClientNotifier.Instance().Unbind<BattleManager>(this);
+            if (data.battleResult.HasWin)
+                resultUI.OpenWinDialog(Leave, null, currentLoots, data.GetMoney(), data.GetExp(), data.battleResult.StarLevel);
+            else
+                Leave();
+        }
+
+        private void Leave()
+        {
+            LocalCache.battleData = null;
+            GameManager.getInstance().battleManager = null;
+            SceneManager.getInstence().loadScene(SceneType.FARM);
         }
     }
 }

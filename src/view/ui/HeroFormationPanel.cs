@@ -6,7 +6,7 @@
  * the hero to the slot index, line * 3 + column); drags, auto fill, the formation arrows, removing a
  * hero and the hero list window (heroFormationListControl, which edits newFormation in place) all
  * change the copy, and go saves it with DataSender.SaveFormation, then hands the result callback
- * [newFormation, group] or, without one, closes. Back and close run the back callback after closing.
+ * [the background, group] (what the campaign's BattleFieldEnter and the arena read) or, without one, closes. Back and close run the back callback after closing.
  */
 using System;
 using System.Collections.Generic;
@@ -280,7 +280,7 @@ namespace view.ui
 			DataSender.SaveFormation(formationID, newFormation, group);
 			if (onResult != null)
 			{
-				onResult(new List<object> { newFormation, group });
+				onResult(new List<object> { windowBG, group });
 			}
 			else
 			{
