@@ -1,5 +1,5 @@
 // Scene 3 (ARENA) of the start example: what the Unity battle scene held. The UI root, its camera
-// and "Anchor center" (where the end-of-battle dialogs open), the HUD (UIArena), the dialog prefabs
+// and "Anchor center" (where the end-of-battle dialogs open), the HUD (UIArena with its boss HP bar), the dialog prefabs
 // (UIPrefabs, inactive templates with their buttons) and the battle root "Battle"
 // (COTK.GM.BattleEnvironment) that builds and runs the fight of LocalCache.battleData.
 using UnityEngine;
@@ -10,7 +10,16 @@ public static partial class Scenes
     {
         GameObject anchor = UIRootWithAnchor();
         UIAnchor center = anchor.AddComponent<UIAnchor>();
-        Fill(Script(Child(anchor, "UIArena"), "UIArena"));
+        GameObject hudGo = Child(anchor, "UIArena");
+        Component hud = Script(hudGo, "UIArena");
+        GameObject bossGo = Child(hudGo, "bossBar");
+        Component bossBar = Script(bossGo, "UIBOSSBar");
+        Component hpBar = Script(Child(bossGo, "heroBar"), "UIBOSSHPBar");
+        Fill(hpBar, "UIBOSSHPBar.bossBars=6");
+        Set(bossBar, "heroBar", hpBar);
+        Fill(bossBar);
+        Set(hud, "bossBar", bossBar);
+        Fill(hud);
 
         GameObject templates = Child(anchor, "UIPrefabs", false);
         Component prefabs = Script(templates, "UIPrefabs");

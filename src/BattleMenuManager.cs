@@ -149,9 +149,13 @@ public class BattleMenuManager : NUIManager
         refreshRows();
     }
 
-    public override void destory(object arg)
+    void OnDestroy()
     {
         ClientNotifier.Instance().Unbind<BattleMenuManager>(this);
+    }
+
+    public override void destory(object arg)
+    {
         if (windowBG != null)
             windowBG.GetComponent<UIFullBGMenu>().close();
         Destroy(gameObject);

@@ -28,12 +28,13 @@ namespace CYMEZO.Game
         }
 
         /// <summary>
-        /// The gamer's furthest Normal stage (highest CampaignID), null before the first one.
+        /// The gamer's furthest Normal stage (highest CampaignID); before the first one, an empty
+        /// history (CampaignID 0).
         /// </summary>
         public static CampaignHistory GetCampaignLast(LocalGamer gamer)
         {
             return gamer.CampaignHistoryList.Where(h => h.Data != null && h.Data.Type == CampaignType.Normal)
-                .OrderBy(h => h.CampaignID).LastOrDefault();
+                .OrderBy(h => h.CampaignID).LastOrDefault() ?? new CampaignHistory();
         }
 
         public static CampaignSource GetCampaignSourceByBattleID(LocalGamer gamer, int battleID)

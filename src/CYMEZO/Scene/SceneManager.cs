@@ -1,4 +1,6 @@
+using CYMEZO.Game;
 using CYMEZO.UIData;
+using ui;
 using UnityEngine;
 
 namespace CYMEZO.Scene
@@ -6,7 +8,8 @@ namespace CYMEZO.Scene
     /// <summary>
     /// Switches scenes behind the loading overlay: a UISceneSwitcher shows progress while the
     /// level loads, and closes itself when the level is in. Entering the town then runs the
-    /// town's entry sequence (FarmUIManager.initOpenData).
+    /// town's entry sequence (FarmUIManager.initOpenData) and goes back to the screen a battle
+    /// was entered from (UIDataManager's last position), if any.
     /// </summary>
     public class SceneManager
     {
@@ -25,7 +28,13 @@ namespace CYMEZO.Scene
             UISceneSwitcher switcher = go.AddComponent<UISceneSwitcher>();
             switcher.addProgress(new LevelLoader((int)scene));
             if (scene == SceneType.FARM)
-                switcher.AddSwitchComplete(() => UIDataManager.getInstance().getMainMenu().initOpenData());
+                switcher.AddSwitchComplete(() =>
+                {
+                    UIDataManager.getInstance().getMainMenu().initOpenData();
+                    Redirection back = UIDataManager.getInstance().getLastPos();
+                    UIDataManager.getInstance().setLastPos(null);
+                    RedirectionManager.UIRedirection(back);
+                });
         }
 
         private class LevelLoader : ISceneLoader

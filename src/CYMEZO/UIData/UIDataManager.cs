@@ -117,6 +117,14 @@ namespace CYMEZO.UIData
             lastPos = pos;
         }
 
+        /// <summary>
+        /// The screen to go back to after a battle (set when it was entered), null for none.
+        /// </summary>
+        public Redirection getLastPos()
+        {
+            return lastPos;
+        }
+
         public DateTime getDaliyGachaTime()
         {
             return daliyGachaTime;

@@ -1,0 +1,71 @@
+using System.Linq;
+using CYMEZO.Game;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Campaign: chapter map, stages, the fight in the ARENA scene and its end, sweeps, resets, the star box, time-limited stages.</summary>
+    [Collection("Engine")]
+    public class BattleTests : Play
+    {
+        /// <summary>Village, chapter map, stage 1-1-1, line-up, the fight; through the win dialog back to the village.</summary>
+        void FightStage(string stage = "1-1-1")
+        {
+            Tap("BattleButton");
+            Pump(() => Host.Find("chapter1-1") != null, "the chapter map");
+            Tap("chapter1-1");
+            Pump(() => Host.Find(stage + "/objs7") != null, "the stage list");
+            Tap(stage + "/objs7");
+            Pump(() => Host.Find("GoButton") != null, "the line-up");
+            Tap("GoButton");
+            Pump(() => Application.loadedLevel == Scenes.ARENA, "the battle scene");
+        }
+
+        [Fact]
+        public void CampaignFightIsWonPaidAndLeadsBackToTheStages()
+        {
+            EnterTown();
+            int money = GameValueHelper.Get(LocalCache.Gamer.ValueList, GameValueType.Money);
+            int energy = LocalCache.Gamer.Energy;
+            FightStage();
+            Pump(() => Host.Find("winDialog(Clone)") != null, "the win", 60);
+            Assert.Equal("100", Label("moneyLabel"));
+            Assert.Equal("10", Label("expLabel"));
+            Tap("OKButton");
+            // Back in the village, the stage list opens again with the next stage reached.
+            Pump(() => Application.loadedLevel == Scenes.FARM && Host.Find("1-1-2") != null, "the stage list after the fight", 40);
+            Assert.Equal(money + 100, GameValueHelper.Get(LocalCache.Gamer.ValueList, GameValueType.Money));
+            Assert.Equal(energy - 6, LocalCache.Gamer.Energy);
+            CampaignHistory history = LocalCache.Gamer.CampaignHistoryList.Single(h => h.CampaignID == 1);
+            Assert.Equal(3, history.StarLevel);
+            Assert.Equal(1, ServerGamer.PvEData.CampaignHistoryList.Single(h => h.CampaignID == 1).WinTimes);
+        }
+
+        [Fact]
+        public void ALostFightOffersAPaidReviveWhileGemsLastThenCountsTheAttempt()
+        {
+            EnterTown();
+            // Heroes that cannot fight (not rookie-backed): the line-up is empty in the battle, which is lost at once.
+            foreach (Hero hero in ServerGamer.PvEData.HeroList) hero.HeroID = 201;
+            FightStage();
+            Pump(() => Host.Find("loseDialog(Clone)/rmbButton") != null, "the revive choice", 60);
+            Assert.Null(Host.Find("loseDialog(Clone)/couponButton"));
+            int gems = LocalCache.Gamer.RMB;
+            LocalCache.Gamer.ValueList.Change(GameValueType.RMB, 10 - gems);
+            Tap("rmbButton");
+            Pump(() => Host.Find("loseDialog(Clone)/rmbButton") != null, "the revive choice again");  // not enough gems
+            LocalCache.Gamer.ValueList.Change(GameValueType.RMB, gems - 10);
+            Tap("rmbButton");
+            // Revived, lost again; the day's paid revive is used: no more choice.
+            Pump(() => Host.Find("finalLoseDialog(Clone)") != null, "the final loss", 60);
+            Tap("OKButton");
+            Pump(() => Application.loadedLevel == Scenes.FARM && Host.Find("1-1-1") != null, "back at the stages");
+            Assert.Equal(gems - 50, LocalCache.Gamer.RMB);
+            CampaignHistory history = ServerGamer.PvEData.CampaignHistoryList.Single(h => h.CampaignID == 1);
+            Assert.Equal(1, history.TotalTimes);
+            Assert.Equal(0, history.WinTimes);
+            Assert.Equal(1, ServerGamer.PvEData.DailyReviveTimes);
+        }
+    }
+}
