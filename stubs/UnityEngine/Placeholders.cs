@@ -15,13 +15,14 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    /// <summary>A tap wired in a prefab: the tap on this object calls method on target.</summary>
+    /// <summary>A tap wired in a prefab: the tap on this object calls method on target (with arg, the button's argument, when set).</summary>
     public class TapRelay : MonoBehaviour
     {
         public GameObject target;
         public string method;
+        public string arg;
 
-        void OnClick() => target.SendMessage(method);
+        void OnClick() { if (arg == null) target.SendMessage(method); else target.SendMessage(method, arg); }
     }
 
     internal static class Placeholders
@@ -103,7 +104,8 @@ namespace UnityEngine
                     if (c != null) scripts.Add(c);
                 }
             foreach (Component c in scripts) FillBlanks(c, lengths);
-            // Taps wired in the prefab: child=Method, the child's tap calls Method on the line's scripts.
+            // Taps wired in the prefab: child=Method, the child's tap calls Method on the line's scripts;
+            // child=Method(text) passes text, as a button with an argument did.
             if (parts.Length > 3)
                 foreach (string item in parts[3].Split(','))
                 {
@@ -111,7 +113,9 @@ namespace UnityEngine
                     if (kv.Length != 2) continue;
                     var relay = (TapRelay)Engine.AddComponent(go.transform.Find(kv[0].Trim()).gameObject, typeof(TapRelay), false, null);
                     relay.target = go;
-                    relay.method = kv[1].Trim();
+                    string[] call = kv[1].Trim().TrimEnd(')').Split('(');
+                    relay.method = call[0];
+                    relay.arg = call.Length > 1 ? call[1] : null;
                 }
         }
 

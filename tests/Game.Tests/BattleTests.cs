@@ -67,5 +67,79 @@ namespace Game.Tests
             Assert.Equal(0, history.WinTimes);
             Assert.Equal(1, ServerGamer.PvEData.DailyReviveTimes);
         }
+
+        /// <summary>Wins stage 1-1-1 (three stars) and waits for the stage list again.</summary>
+        void WinFirstStage()
+        {
+            FightStage();
+            Pump(() => Host.Find("winDialog(Clone)") != null, "the win", 60);
+            Tap("OKButton");
+            Pump(() => Application.loadedLevel == Scenes.FARM && Host.Find("1-1-2") != null, "the stage list after the fight", 40);
+        }
+
+        [Fact]
+        public void TheDropListShowsWhatAStageCanDrop()
+        {
+            EnterTown();
+            Tap("BattleButton");
+            Tap("chapter1-1");
+            Pump(() => Host.Find("1-1-1/objs6") != null, "the stage list");
+            Tap("1-1-1/objs6");
+            Pump(() => Shown("Hero 3"), "the drops");
+            Tap("PopBattleDropMenu/buttonCenter");
+            Settle();
+            Assert.Null(Host.Find("PopBattleDropMenu"));
+        }
+
+        [Fact]
+        public void ThreeStarsInAChapterOpenItsStarBox()
+        {
+            EnterTown();
+            Tap("BattleButton");
+            Tap("chapter1-1");
+            Pump(() => Host.Find("btnBox") != null, "the stage list");
+            Tap("btnBox");  // nothing won yet: the box's contents are shown
+            Pump(() => Host.Find("rewardBoxControl(Clone)") != null, "the box preview");
+            Assert.Empty(LocalCache.Gamer.RewardList);
+            WinFirstStage();
+            Pump(() => LocalCache.Gamer.RewardList.Any(r => r.RewardID == 51), "the star box reward");
+            int money = GameValueHelper.Get(LocalCache.Gamer.ValueList, GameValueType.Money);
+            Tap("btnBox");
+            Pump(() => !LocalCache.Gamer.RewardList.Any(), "the box opened");
+            Assert.Equal(money + 500, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money));
+            Assert.Contains(ServerGamer.ActivityData.RewardHistoryList, h => h.RewardID == 51);
+        }
+
+        [Fact]
+        public void ASweepOfAThreeStarStageUsesCouponsAndGivesTheRewards()
+        {
+            EnterTown();
+            Tap("BattleButton");
+            Tap("chapter1-1");
+            Pump(() => Host.Find("1-1-1/objs7") != null, "the stage list");
+            Tap("1-1-1/objs5");  // not won yet: no sweep
+            Assert.Null(Host.Find("PopBattleRushMenu"));
+            Tap("CloseButton");
+            Pump(() => Host.Find("chapter1-1") != null && Host.Find("1-1-1") == null, "the chapter map");
+            ServerGamer.ItemData.ItemList.Add(new Item(551, 3) { SlotKey = 90 });
+            LocalCache.Gamer.ItemList.Add(new Item(551, 3) { SlotKey = 90 });
+            Tap("chapter1-1");
+            Pump(() => Host.Find("1-1-1/objs7") != null, "the stage list");
+            Tap("1-1-1/objs7");
+            Pump(() => Host.Find("GoButton") != null, "the line-up");
+            Tap("GoButton");
+            Pump(() => Host.Find("winDialog(Clone)") != null, "the win", 60);
+            Tap("OKButton");
+            Pump(() => Application.loadedLevel == Scenes.FARM && Host.Find("1-1-1/objs5") != null, "the sweep button", 40);
+            int energy = LocalCache.Gamer.Energy;
+            Tap("1-1-1/objs5");
+            Pump(() => Host.Find("PopBattleRushMenu") != null, "the sweep panel");
+            Tap("RushOnce");
+            Pump(() => Label("PopBattleRushResultMenu/expLabel") == "10", "the sweep result");
+            Assert.Equal(energy - 6, LocalCache.Gamer.Energy);
+            Assert.Equal(2, ServerGamer.ItemData.ItemList.Single(i => i.ItemID == 551).Number);
+            Assert.Equal(2, LocalCache.Gamer.ItemList.Single(i => i.ItemID == 551).Number);
+            Assert.Equal(2, ServerGamer.PvEData.CampaignHistoryList.Single(h => h.CampaignID == 1).TotalTimes);
+        }
     }
 }
