@@ -141,5 +141,43 @@ namespace Game.Tests
             Assert.Equal(2, LocalCache.Gamer.ItemList.Single(i => i.ItemID == 551).Number);
             Assert.Equal(2, ServerGamer.PvEData.CampaignHistoryList.Single(h => h.CampaignID == 1).TotalTimes);
         }
+
+        [Fact]
+        public void AnEliteStageUsedUpIsResetForGemsWhileTheVipLevelAllows()
+        {
+            EnterTown();
+            // Level 5, VIP 1 (one reset a day), stages 1-3 won, the Elite stage 2-1-1 (3 a day) used up; on both sides.
+            LocalCache.Gamer.Level = 5;
+            LocalCache.Gamer.VIPData.Level = 1;
+            ServerGamer.CoreData.Level = 5;
+            ServerGamer.VIPData.Level = 1;
+            foreach (int id in new[] { 1, 2, 3, 11 })
+            {
+                int daily = id == 11 ? 3 : 0;
+                ServerGamer.PvEData.CampaignHistoryList.Add(new CampaignHistory { CampaignID = id, WinTimes = 1, StarLevel = 3, DailyTimes = daily });
+                LocalCache.Gamer.CampaignHistoryList.Add(new CampaignHistory { CampaignID = id, WinTimes = 1, StarLevel = 3, DailyTimes = daily });
+            }
+            int gems = LocalCache.Gamer.RMB;
+            Tap("BattleButton");
+            Pump(() => Host.Find("chapterElite2") != null, "the Elite chapter");
+            Tap("chapterElite2");
+            Pump(() => Host.Find("2-1-1/objs20") != null, "the reset button");
+            Assert.Equal("0", Label("2-1-1/objs3"));
+            Tap("2-1-1/objs20");
+            Pump(() => Host.Find("UseButton") != null, "the price");
+            Tap("UseButton");
+            Pump(() => Label("2-1-1/objs3") == "3", "the attempts back");
+            Assert.Equal(gems - 50, LocalCache.Gamer.RMB);
+            Assert.Equal(1, ServerGamer.PvEData.CampaignHistoryList.Single(h => h.CampaignID == 11).DailyResetTimes);
+            // The day's reset is used: a second one is refused.
+            ServerGamer.PvEData.CampaignHistoryList.Single(h => h.CampaignID == 11).DailyTimes = 3;
+            LocalCache.Gamer.CampaignHistoryList.Single(h => h.CampaignID == 11).DailyTimes = 3;
+            Tap("CloseButton");
+            Tap("chapterElite2");
+            Pump(() => Host.Find("2-1-1/objs20") != null, "the reset button");
+            Tap("2-1-1/objs20");
+            Pump(() => Shown(model.TxtConstants.TXT_RESETMAX), "the limit reached");
+            Assert.Equal(gems - 50, LocalCache.Gamer.RMB);
+        }
     }
 }
