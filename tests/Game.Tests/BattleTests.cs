@@ -179,5 +179,27 @@ namespace Game.Tests
             Pump(() => Shown(model.TxtConstants.TXT_RESETMAX), "the limit reached");
             Assert.Equal(gems - 50, LocalCache.Gamer.RMB);
         }
+
+        [Fact]
+        public void ATimeLimitedStageOpenTodayIsFoughtUntilItsDailyAttemptsAreUsed()
+        {
+            EnterTown();
+            // The weekend stage opens on Saturdays and Sundays only, the daily one every day.
+            bool weekend = System.DateTime.Today.DayOfWeek == System.DayOfWeek.Saturday || System.DateTime.Today.DayOfWeek == System.DayOfWeek.Sunday;
+            string daily = weekend ? "btnCampaign1" : "btnCampaign0";
+            Tap("ChallengeButton");
+            Pump(() => Label("labelName") == (weekend ? "Weekend Stage" : "Daily Stage"), "today's time-limited stages");
+            Assert.Equal(weekend, Host.Find("btnCampaign1") != null);
+            Tap(daily);
+            Pump(() => Host.Find("GoButton") != null, "the line-up");
+            Tap("GoButton");
+            Pump(() => Host.Find("winDialog(Clone)") != null, "the win", 60);
+            Tap("OKButton");
+            Pump(() => Application.loadedLevel == Scenes.FARM && Host.Find(daily) != null, "back at the time-limited stages", 40);
+            Assert.Equal(1, ServerGamer.PvEData.CampaignHistoryList.Single(h => h.CampaignID == 22).DailyTimes);
+            Tap(daily);
+            Pump(() => Shown(model.TxtConstants.TXT_NOTENOUGHBATTLETIMES), "no attempts left");
+            Assert.Null(Host.Find("GoButton"));
+        }
     }
 }
