@@ -201,5 +201,31 @@ namespace Game.Tests
             Pump(() => Shown(model.TxtConstants.TXT_NOTENOUGHBATTLETIMES), "no attempts left");
             Assert.Null(Host.Find("GoButton"));
         }
+
+        [Fact]
+        public void ABattleCutShortIsResumedAtTheNextStart()
+        {
+            EnterTown();
+            FightStage();
+            Pump(() => model.GameManager.getInstance().battleManager != null, "the fight");
+            // The program ends mid-fight; the next start on this device goes back into the battle.
+            CYMEZO.Client.GameClient.Instance().Disconnect();
+            StartProgram();
+            Tap("LoginButton");
+            Pump(() => Host.Find("listItem(Clone)") != null, "the role list");
+            Tap("listItem(Clone)");
+            Pump(() => Application.loadedLevel == Scenes.ARENA, "the battle again");
+            Pump(() => Host.Find("winDialog(Clone)") != null, "the win", 60);
+            Tap("OKButton");
+            Pump(() => Application.loadedLevel == Scenes.FARM, "the village");
+            Assert.Equal(1, ServerGamer.PvEData.CampaignHistoryList.Single(h => h.CampaignID == 1).WinTimes);
+            // Taken by the server: the next start goes to the village.
+            CYMEZO.Client.GameClient.Instance().Disconnect();
+            StartProgram();
+            Tap("LoginButton");
+            Pump(() => Host.Find("listItem(Clone)") != null, "the role list");
+            Tap("listItem(Clone)");
+            Pump(() => Application.loadedLevel == Scenes.FARM && Label("labelUserName") != string.Empty, "the village");
+        }
     }
 }

@@ -35,18 +35,28 @@ namespace COTK.GM
         private System.Random random = new System.Random();
         private bool paused;
 
+        private BattleManager manager;
+
         void Start()
         {
-            BattleManager manager = new BattleManager(LocalCache.battleData, this);
+            manager = new BattleManager(LocalCache.battleData, this);
             GameManager.getInstance().battleManager = manager;
             manager.Begin(transform, prefabs, center);
         }
 
         void Update()
         {
-            BattleManager manager = GameManager.getInstance().battleManager;
             if (manager != null && !paused)
                 manager.Update();
+        }
+
+        /// <summary>
+        /// A battle whose scene is gone hears no more replies.
+        /// </summary>
+        void OnDestroy()
+        {
+            if (manager != null)
+                ClientNotifier.Instance().Unbind<BattleManager>(manager);
         }
 
         public void SetSeed(int seed)
@@ -113,11 +123,13 @@ namespace COTK.GM
         }
 
         /// <summary>
-        /// Places the attackers and the first defender scene under root; result dialogs open
+        /// Keeps the battle on the device until its result is taken (a restart resumes it), and
+        /// places the attackers and the first defender scene under root; result dialogs open
         /// from prefabs under center.
         /// </summary>
         public void Begin(Transform root, UIPrefabs prefabs, UIAnchor center)
         {
+            data.Save();
             resultUI = new BattleResultUIManager(prefabs, center);
             ClientNotifier.Instance().Bind<BattleManager>(this);
             if (data.attackerWaveList != null)
@@ -316,6 +328,7 @@ namespace COTK.GM
         {
             WaitingManager.getInstance().StopConnecting();
             ClientNotifier.Instance().Unbind<BattleManager>(this);
+            data.ClearArchive();
             if (data.battleResult.HasWin)
                 resultUI.OpenWinDialog(Leave, null, currentLoots, data.GetMoney(), data.GetExp(), data.battleResult.StarLevel);
             else

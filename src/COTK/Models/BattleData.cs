@@ -8,38 +8,40 @@
 using System;
 using System.Collections.Generic;
 using CYMEZO.Game;
+using ProtoBuf;
 
 namespace COTK.Models
 {
+    [ProtoContract]
     public class BattleData
     {
-        public int battleID;
-        public int CampaignID;
-        public Guid playerID;
-        public bool IsTutorial;
-        public bool autoEnable;
-        public string sceneName;
+        [ProtoMember(1)] public int battleID;
+        [ProtoMember(2)] public int CampaignID;
+        [ProtoMember(3)] public Guid playerID;
+        [ProtoMember(4)] public bool IsTutorial;
+        [ProtoMember(5)] public bool autoEnable;
+        [ProtoMember(6)] public string sceneName;
 
-        public int HeroCount;
-        public int InitFury;
-        public int MaxFury;
-        public float FuryIncreSpeed;
+        [ProtoMember(7)] public int HeroCount;
+        [ProtoMember(8)] public int InitFury;
+        [ProtoMember(9)] public int MaxFury;
+        [ProtoMember(10)] public float FuryIncreSpeed;
 
-        public BattleMode battleType;
-        public WaveList attackerWaveList;
-        public WaveList[] defencerWaveList;
-        public BattleMap[] battleMaps;
-        public UnitData finalBoss;
+        [ProtoMember(11)] public BattleMode battleType;
+        [ProtoMember(12)] public WaveList attackerWaveList;
+        [ProtoMember(13)] public WaveList[] defencerWaveList;
+        [ProtoMember(14)] public BattleMap[] battleMaps;
+        [ProtoMember(15)] public UnitData finalBoss;
 
-        public int DailyReviveTimes;
-        public int rmbReviveTimes;
-        public int couponReviveTimes;
+        [ProtoMember(16)] public int DailyReviveTimes;
+        [ProtoMember(17)] public int rmbReviveTimes;
+        [ProtoMember(18)] public int couponReviveTimes;
 
-        public CampaignHistory history;
-        public List<Item> loots = new List<Item>();
-        public List<GameValue> resourceLoot = new List<GameValue>();
-        public List<BattleHeroInfo> enemyHeroes = new List<BattleHeroInfo>();
-        public List<TowerHero> towerHeroes = new List<TowerHero>();
-        public BattleResult battleResult = new BattleResult();
+        [ProtoMember(19)] public CampaignHistory history;
+        [ProtoMember(20)] public List<Item> loots = new List<Item>();
+        [ProtoMember(21)] public List<GameValue> resourceLoot = new List<GameValue>();
+        [ProtoMember(22)] public List<BattleHeroInfo> enemyHeroes = new List<BattleHeroInfo>();
+        [ProtoMember(23)] public List<TowerHero> towerHeroes = new List<TowerHero>();
+        [ProtoMember(24)] public BattleResult battleResult = new BattleResult();
     }
 }

@@ -3,14 +3,20 @@
  * (BattleMapHelper reads and writes it).
  */
 using System.Collections.Generic;
+using ProtoBuf;
 
 namespace COTK.Models
 {
+    [ProtoContract]
     public class BattleMap
     {
-        public int width;
-        public int height;
-        public Dictionary<int, UnitData> mapUnits = new Dictionary<int, UnitData>();
+        [ProtoMember(1)] public int width;
+        [ProtoMember(2)] public int height;
+        [ProtoMember(3)] public Dictionary<int, UnitData> mapUnits = new Dictionary<int, UnitData>();
+
+        private BattleMap()
+        {
+        }
 
         public BattleMap(int width, int height)
         {

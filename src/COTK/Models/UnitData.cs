@@ -5,29 +5,35 @@
 using System.Collections.Generic;
 using CYMEZO.Game;
 using model;
+using ProtoBuf;
 
 namespace COTK.Models
 {
+    [ProtoContract]
     public class UnitData
     {
-        public int ID;
-        public int level = 1;
-        public int Rank;
+        [ProtoMember(1)] public int ID;
+        [ProtoMember(2)] public int level = 1;
+        [ProtoMember(3)] public int Rank;
         /// <summary>
         /// HP the unit starts with; 0 leaves it at full health.
         /// </summary>
-        public int initHP;
-        public int SceneID;
-        public GameSide side;
-        public Enumerations.BattleUnitType unitType;
-        public bool isHero;
-        public List<MobSkill> skills = new List<MobSkill>();
-        public List<Item> equips = new List<Item>();
+        [ProtoMember(4)] public int initHP;
+        [ProtoMember(5)] public int SceneID;
+        [ProtoMember(6)] public GameSide side;
+        [ProtoMember(7)] public Enumerations.BattleUnitType unitType;
+        [ProtoMember(8)] public bool isHero;
+        [ProtoMember(10)] public List<MobSkill> skills = new List<MobSkill>();
+        [ProtoMember(11)] public List<Item> equips = new List<Item>();
         /// <summary>
         /// Loot this unit drops when beaten.
         /// </summary>
-        public List<Item> loots = new List<Item>();
-        public bool isLeader;
+        [ProtoMember(12)] public List<Item> loots = new List<Item>();
+        [ProtoMember(9)] public bool isLeader;
+
+        private UnitData()
+        {
+        }
 
         public UnitData(int id)
         {

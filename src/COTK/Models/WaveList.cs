@@ -1,23 +1,58 @@
 /*
  * One side's units in waves: each wave is one slot per line (null where the line is empty) and
  * comes with a delay (BattleUnitGroupHelper gives column * 30). formationID is the formation the
- * side uses.
+ * side uses. As a protobuf record the waves are kept as their filled slots (wave, line, unit).
  */
 using System.Collections.Generic;
 using System.Linq;
+using ProtoBuf;
 
 namespace COTK.Models
 {
+    [ProtoContract]
     public class WaveList
     {
-        public int formationID;
-        private readonly int lineCount;
+        [ProtoMember(1)] public int formationID;
+        [ProtoMember(2)] private int lineCount;
         private readonly List<UnitData[]> waves = new List<UnitData[]>();
-        private readonly List<int> delays = new List<int>();
+        [ProtoMember(3)] private List<int> delays = new List<int>();
+        [ProtoMember(4)] private List<WaveSlot> slots = new List<WaveSlot>();
+
+        private WaveList()
+        {
+        }
 
         public WaveList(int lineCount)
         {
             this.lineCount = lineCount;
+        }
+
+        [ProtoBeforeSerialization]
+        private void ToSlots()
+        {
+            slots = new List<WaveSlot>();
+            for (int w = 0; w < waves.Count; w++)
+                for (int line = 0; waves[w] != null && line < waves[w].Length; line++)
+                    if (waves[w][line] != null)
+                        slots.Add(new WaveSlot { wave = w, line = line, unit = waves[w][line] });
+        }
+
+        [ProtoAfterDeserialization]
+        private void FromSlots()
+        {
+            waves.Clear();
+            foreach (int delay in delays)
+                waves.Add(new UnitData[lineCount]);
+            foreach (WaveSlot slot in slots)
+                waves[slot.wave][slot.line] = slot.unit;
+        }
+
+        [ProtoContract]
+        private class WaveSlot
+        {
+            [ProtoMember(1)] public int wave;
+            [ProtoMember(2)] public int line;
+            [ProtoMember(3)] public UnitData unit;
         }
 
         public void addWave(UnitData[] wave, int delay)
