@@ -304,7 +304,7 @@ public class MainUIManager {
 	/// pop-ups.
 	/// </summary>
 	public void clear(){
-		foreach(var temp in popList){
+		foreach(var temp in popList.ToArray()){
 			temp.destory(null);
 		}
 

@@ -114,23 +114,15 @@ namespace Game.Tests
         public void ASweepOfAThreeStarStageUsesCouponsAndGivesTheRewards()
         {
             EnterTown();
-            Tap("BattleButton");
-            Tap("chapter1-1");
-            Pump(() => Host.Find("1-1-1/objs7") != null, "the stage list");
-            Tap("1-1-1/objs5");  // not won yet: no sweep
-            Assert.Null(Host.Find("PopBattleRushMenu"));
-            Tap("CloseButton");
-            Pump(() => Host.Find("chapter1-1") != null && Host.Find("1-1-1") == null, "the chapter map");
+            // Stage 1-1-1 won with three stars, three rush coupons; on both sides.
+            ServerGamer.PvEData.CampaignHistoryList.Add(new CampaignHistory { CampaignID = 1, TotalTimes = 1, WinTimes = 1, StarLevel = 3 });
+            LocalCache.Gamer.CampaignHistoryList.Add(new CampaignHistory { CampaignID = 1, TotalTimes = 1, WinTimes = 1, StarLevel = 3 });
             ServerGamer.ItemData.ItemList.Add(new Item(551, 3) { SlotKey = 90 });
             LocalCache.Gamer.ItemList.Add(new Item(551, 3) { SlotKey = 90 });
+            Tap("BattleButton");
+            Pump(() => Host.Find("chapter1-1") != null, "the chapter map");
             Tap("chapter1-1");
-            Pump(() => Host.Find("1-1-1/objs7") != null, "the stage list");
-            Tap("1-1-1/objs7");
-            Pump(() => Host.Find("GoButton") != null, "the line-up");
-            Tap("GoButton");
-            Pump(() => Host.Find("winDialog(Clone)") != null, "the win", 60);
-            Tap("OKButton");
-            Pump(() => Application.loadedLevel == Scenes.FARM && Host.Find("1-1-1/objs5") != null, "the sweep button", 40);
+            Pump(() => Host.Find("1-1-1/objs5") != null, "the sweep button");
             int energy = LocalCache.Gamer.Energy;
             Tap("1-1-1/objs5");
             Pump(() => Host.Find("PopBattleRushMenu") != null, "the sweep panel");

@@ -6,7 +6,8 @@ using UnityEngine;
 namespace CYMEZO.Scene
 {
     /// <summary>
-    /// Switches scenes behind the loading overlay: a UISceneSwitcher shows progress while the
+    /// Switches scenes behind the loading overlay (the open menus and pop-ups close first, as the
+    /// scene they stand in goes): a UISceneSwitcher shows progress while the
     /// level loads, and closes itself when the level is in. Entering the town then runs the
     /// town's entry sequence (FarmUIManager.initOpenData) and goes back to the screen a battle
     /// was entered from (UIDataManager's last position), if any.
@@ -24,6 +25,7 @@ namespace CYMEZO.Scene
 
         public void loadScene(SceneType scene)
         {
+            MainUIManager.getInstence().clear();
             GameObject go = new GameObject("UISceneSwitcher");
             UISceneSwitcher switcher = go.AddComponent<UISceneSwitcher>();
             switcher.addProgress(new LevelLoader((int)scene));
