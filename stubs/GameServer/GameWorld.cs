@@ -5,6 +5,8 @@
  * StartEnergy energy (-1: full), the StartHeroes visible heroes of the lowest star level (by dex
  * order) with their mob's skills, and StarterItemNumber of each of the first StarterItemKinds
  * consumable items. The sources name no starting values; the server's options set them.
+ * Its formation group 1 (the current one) is the first formation open at level 1 with the starting
+ * heroes on its slots, as many as Calculation.GetFormationHeroMaxNumber allows; the first leads.
  */
 using System;
 using System.Collections.Generic;
@@ -24,10 +26,40 @@ namespace GameServer
 
         public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
         public readonly Dictionary<Guid, Gamer> Gamers = new Dictionary<Guid, Gamer>();
+        public readonly Dictionary<string, List<ChatMessage>> ChatChannels = new Dictionary<string, List<ChatMessage>>();
+        public readonly Dictionary<Guid, List<ChatMessage>> Whispers = new Dictionary<Guid, List<ChatMessage>>();
+        public readonly Dictionary<Guid, SystemMail> Mails = new Dictionary<Guid, SystemMail>();
 
         public GameWorld(SourceTables sources)
         {
             Sources = sources;
+        }
+
+        /// <summary>
+        /// The operator's mails that every new gamer gets, one a line of mails.txt beside the server:
+        /// title | content | gems | money | itemID:number ... (a mail with gems, money or items carries them as its attachment).
+        /// </summary>
+        public void LoadGlobalMails(string file)
+        {
+            foreach (string line in System.IO.File.ReadAllLines(file).Where(l => l.Trim().Length > 0 && !l.StartsWith("#")))
+            {
+                string[] parts = line.Split('|').Select(p => p.Trim()).ToArray();
+                Reward reward = new Reward();
+                reward.RewardValueList.Add(new GameValue { Type = GameValueType.RMB, Value = int.Parse(parts[2]) });
+                reward.RewardValueList.Add(new GameValue { Type = GameValueType.Money, Value = int.Parse(parts[3]) });
+                reward.RewardValueList.RemoveAll(v => v.Value == 0);
+                foreach (string item in parts[4].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    reward.RewardItemList.Add(new Item(int.Parse(item.Split(':')[0]), int.Parse(item.Split(':')[1])));
+                }
+                bool attached = reward.RewardValueList.Count > 0 || reward.RewardItemList.Count > 0;
+                SystemMail mail = new SystemMail
+                {
+                    MailID = Guid.NewGuid(), Title = parts[0], Content = parts[1], CreatedTime = DateTime.Now, IsGlobal = true,
+                    Type = attached ? MailType.Attachment : MailType.Normal, Reward = attached ? reward : null
+                };
+                Mails.Add(mail.MailID, mail);
+            }
         }
 
         public SourceTables Sources { get; private set; }
@@ -71,14 +103,17 @@ namespace GameServer
                     SkillList = mob == null ? new List<MobSkill>() : mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 1 }).ToList()
                 });
             }
-            // Line-up 1 (formation 1's slots, the first hero leading) so that the first fight has one; the formation area may replace it.
-            FormationSource line = Sources.Get<FormationSource>(1);
-            FormationGroup group = new FormationGroup { Group = 1, FormationID = 1 };
-            for (int i = 0; line != null && i < gamer.PvEData.HeroList.Count && i < line.SlotList.Count; i++)
+            FormationSource formation = Sources.List<FormationSource>().Where(f => f.RequireLevel <= 1).OrderBy(f => f.FormationID).FirstOrDefault();
+            if (formation != null)
             {
-                group.HeroList.Add(new FormationHero(line.SlotList[i]) { HeroUniqueID = gamer.PvEData.HeroList[i].UniqueID, IsLeader = i == 0 });
+                List<Hero> heroes = gamer.PvEData.HeroList;
+                FormationGroup group = new FormationGroup { Group = 1, FormationID = formation.FormationID };
+                for (int i = 0; i < Math.Min(Math.Min(heroes.Count, formation.SlotList.Count), Calculation.Instance().GetFormationHeroMaxNumber(1)); i++)
+                {
+                    group.HeroList.Add(new FormationHero(formation.SlotList[i]) { HeroUniqueID = heroes[i].UniqueID, IsLeader = i == 0 });
+                }
+                gamer.PvEData.FormationGroupList.Add(group);
             }
-            gamer.PvEData.FormationGroupList.Add(group);
             gamer.PvEData.GroupID = 1;
             foreach (ItemSource source in Sources.List<ItemSource>().Where(i => i.IsConsumable).OrderBy(i => i.ItemID).Take(StarterItemKinds))
             {
@@ -86,6 +121,10 @@ namespace GameServer
                 {
                     SlotKey = gamer.ItemData.ItemList.Count + 1
                 });
+            }
+            foreach (SystemMail mail in Mails.Values.Where(m => m.IsGlobal))
+            {
+                gamer.ExtraData.MailList.AddMailRecord(mail);
             }
             Gamers.Add(gamer.GamerID, gamer);
             return gamer;

@@ -17,8 +17,8 @@ namespace Game.Tests
             Tap("chapter1-1");
             Pump(() => Host.Find(stage + "/objs7") != null, "the stage list");
             Tap(stage + "/objs7");
-            Pump(() => Host.Find("GoButton") != null, "the line-up");
-            Tap("GoButton");
+            Pump(() => Host.Find("goButton") != null, "the line-up");
+            Tap("goButton");
             Pump(() => Application.loadedLevel == Scenes.ARENA, "the battle scene");
         }
 
@@ -102,12 +102,12 @@ namespace Game.Tests
             Pump(() => Host.Find("rewardBoxControl(Clone)") != null, "the box preview");
             Assert.Empty(LocalCache.Gamer.RewardList);
             WinFirstStage();
-            Pump(() => LocalCache.Gamer.RewardList.Any(r => r.RewardID == 51), "the star box reward");
+            Pump(() => LocalCache.Gamer.RewardList.Any(r => r.RewardID == 61), "the star box reward");
             int money = GameValueHelper.Get(LocalCache.Gamer.ValueList, GameValueType.Money);
             Tap("btnBox");
             Pump(() => !LocalCache.Gamer.RewardList.Any(), "the box opened");
             Assert.Equal(money + 500, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money));
-            Assert.Contains(ServerGamer.ActivityData.RewardHistoryList, h => h.RewardID == 51);
+            Assert.Contains(ServerGamer.ActivityData.RewardHistoryList, h => h.RewardID == 61);
         }
 
         [Fact]
@@ -156,8 +156,8 @@ namespace Game.Tests
             Pump(() => Host.Find("2-1-1/objs20") != null, "the reset button");
             Assert.Equal("0", Label("2-1-1/objs3"));
             Tap("2-1-1/objs20");
-            Pump(() => Host.Find("UseButton") != null, "the price");
-            Tap("UseButton");
+            Pump(() => Host.Find("buttonUse") != null, "the price");
+            Tap("buttonUse");
             Pump(() => Label("2-1-1/objs3") == "3", "the attempts back");
             Assert.Equal(gems - 50, LocalCache.Gamer.RMB);
             Assert.Equal(1, ServerGamer.PvEData.CampaignHistoryList.Single(h => h.CampaignID == 11).DailyResetTimes);
@@ -183,15 +183,15 @@ namespace Game.Tests
             Pump(() => Label("labelName") == (weekend ? "Weekend Stage" : "Daily Stage"), "today's time-limited stages");
             Assert.Equal(weekend, Host.Find("btnCampaign1") != null);
             Tap(daily);
-            Pump(() => Host.Find("GoButton") != null, "the line-up");
-            Tap("GoButton");
+            Pump(() => Host.Find("goButton") != null, "the line-up");
+            Tap("goButton");
             Pump(() => Host.Find("winDialog(Clone)") != null, "the win", 60);
             Tap("OKButton");
             Pump(() => Application.loadedLevel == Scenes.FARM && Host.Find(daily) != null, "back at the time-limited stages", 40);
             Assert.Equal(1, ServerGamer.PvEData.CampaignHistoryList.Single(h => h.CampaignID == 22).DailyTimes);
             Tap(daily);
             Pump(() => Shown(model.TxtConstants.TXT_NOTENOUGHBATTLETIMES), "no attempts left");
-            Assert.Null(Host.Find("GoButton"));
+            Assert.Null(Host.Find("goButton"));
         }
 
         [Fact]
