@@ -68,7 +68,7 @@ namespace GameServer
         /// <summary>
         /// ObjectTable[1]: the BattleResult of the battle last entered. Every fight counts as an
         /// attempt; a win records the stars and gives the stage's money, exp and the battle's drops.
-        /// Paid revives cost ReviveCost gems each.
+        /// Paid revives cost ReviveCost gems each. Arena, legend and tower results go to their areas.
         /// </summary>
         private static void InformResult(Request r)
         {
@@ -80,7 +80,6 @@ namespace GameServer
                 r.Fail(GameExceptionType.ServiceNotSupported, "no such battle");
                 return;
             }
-            g.CurrentBattleInfo = null;
             // Coupon revives use revival coupons (item 561), paid ones ReviveCost gems each and count against the day's revives.
             Item coupon = g.ItemData.ItemList.Find(i => i.ItemID == RevivalCouponID);
             int coupons = coupon == null ? 0 : Math.Min(coupon.Number, result.ReviveTimes);
@@ -100,6 +99,18 @@ namespace GameServer
             g.PvEData.DailyReviveTimes += result.RMBReviveTimes;
             Message done = new Message { Type = (int)GameLogType.BattleResult };
             done.Obj.Add(SerializationHelper.Serialize(result.HeroWikiList));
+            // Arena, legend and tower battles end in their areas (their messages first), then BattleResult.
+            Message arena = info.Type == BattleType.Arena ? ArenaService.FinishChallenge(r.World, g, result) : null;
+            if (arena != null)
+            {
+                r.Reply(arena);
+            }
+            if (arena != null || LegendTowerService.FinishBattle(r, result))
+            {
+                r.Reply(done);
+                return;
+            }
+            g.CurrentBattleInfo = null;
             CampaignSource source = r.World.Sources.Get<CampaignSource>(info.Var.CampaignID);
             if (info.Type == BattleType.Campaign && source != null)
             {

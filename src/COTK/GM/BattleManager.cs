@@ -272,13 +272,14 @@ namespace COTK.GM
         }
 
         /// <summary>
-        /// A win is reported at once; a loss first offers the revives that are left.
+        /// A win is reported at once; a lost campaign or legend battle first offers the revives
+        /// that are left.
         /// </summary>
         private void Finish(bool win)
         {
             over = true;
-            if (win)
-                Report(true);
+            if (win || (data.battleType != BattleMode.BATTLE_PVE && data.battleType != BattleMode.BATTLE_LEGEND))
+                Report(win);
             else
                 resultUI.OpenReviveDialog(() => Revive(false), () => Revive(true), () => Report(false));
         }
@@ -320,8 +321,9 @@ namespace COTK.GM
         }
 
         /// <summary>
-        /// The server took the result: a win shows its stars, money, exp and loot, then (as a
-        /// loss does at once) the battle goes back to the village.
+        /// The server took the result: the mode's end dialog (arena rank, boss HP, legend win, or a
+        /// campaign win's stars, money, exp and loot), then (as a campaign loss does at once) the
+        /// battle goes back to the village.
         /// </summary>
         [Observer(NotifyType.BattleCommited)]
         public void OnBattleCommited(GameEvent evt)
@@ -329,7 +331,20 @@ namespace COTK.GM
             WaitingManager.getInstance().StopConnecting();
             ClientNotifier.Instance().Unbind<BattleManager>(this);
             data.ClearArchive();
-            if (data.battleResult.HasWin)
+            bool win = data.battleResult.HasWin;
+            if (data.battleType == BattleMode.BATTLE_PVP && win)
+                resultUI.OpenJJCWinDialog(Leave, LocalCache.Gamer.ArenaRank);
+            else if (data.battleType == BattleMode.BATTLE_PVP)
+                resultUI.OpenJJCLoseDialog(Leave, LocalCache.Gamer.ArenaRank);
+            else if (data.battleType == BattleMode.BATTLE_BOSS && data.finalBoss != null)
+            {
+                HeroUnitModel boss = battleUnits.FirstOrDefault(u => u.Data.unitType == Enumerations.BattleUnitType.BOSS);
+                int before = data.finalBoss.initHP > 0 ? data.finalBoss.initHP : (boss == null ? 0 : boss.getTotalHP());
+                resultUI.OpenBOSSDialog(Leave, before, boss == null ? 0 : boss.getHP(), boss == null ? before : boss.getTotalHP(), 0, 0);
+            }
+            else if (data.battleType == BattleMode.BATTLE_LEGEND && win)
+                resultUI.OpenLegendWinDialog(Leave);
+            else if (win)
                 resultUI.OpenWinDialog(Leave, null, currentLoots, data.GetMoney(), data.GetExp(), data.battleResult.StarLevel);
             else
                 Leave();
