@@ -1,0 +1,223 @@
+using System.Linq;
+using CYMEZO.Game;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Campaign: chapter map, stages, the fight in the ARENA scene and its end, sweeps, resets, the star box, time-limited stages.</summary>
+    [Collection("Engine")]
+    public class BattleTests : Play
+    {
+        /// <summary>Village, chapter map, stage 1-1-1, line-up, the fight; through the win dialog back to the village.</summary>
+        void FightStage(string stage = "1-1-1")
+        {
+            Tap("BattleButton");
+            Pump(() => Host.Find("chapter1-1") != null, "the chapter map");
+            Tap("chapter1-1");
+            Pump(() => Host.Find(stage + "/objs7") != null, "the stage list");
+            Tap(stage + "/objs7");
+            Pump(() => Host.Find("goButton") != null, "the line-up");
+            Tap("goButton");
+            Pump(() => Application.loadedLevel == Scenes.ARENA, "the battle scene");
+        }
+
+        [Fact]
+        public void CampaignFightIsWonPaidAndLeadsBackToTheStages()
+        {
+            EnterTown();
+            int money = GameValueHelper.Get(LocalCache.Gamer.ValueList, GameValueType.Money);
+            int energy = LocalCache.Gamer.Energy;
+            FightStage();
+            Pump(() => Host.Find("winDialog(Clone)") != null, "the win", 60);
+            Assert.Equal("100", Label("moneyLabel"));
+            Assert.Equal("10", Label("expLabel"));
+            Tap("OKButton");
+            // Back in the village, the stage list opens again with the next stage reached.
+            Pump(() => Application.loadedLevel == Scenes.FARM && Host.Find("1-1-2") != null, "the stage list after the fight", 40);
+            Assert.Equal(money + 100, GameValueHelper.Get(LocalCache.Gamer.ValueList, GameValueType.Money));
+            Assert.Equal(energy - 6, LocalCache.Gamer.Energy);
+            CampaignHistory history = LocalCache.Gamer.CampaignHistoryList.Single(h => h.CampaignID == 1);
+            Assert.Equal(3, history.StarLevel);
+            Assert.Equal(1, ServerGamer.PvEData.CampaignHistoryList.Single(h => h.CampaignID == 1).WinTimes);
+        }
+
+        [Fact]
+        public void ALostFightOffersAPaidReviveWhileGemsLastThenCountsTheAttempt()
+        {
+            EnterTown();
+            // Heroes that cannot fight (not rookie-backed): the line-up is empty in the battle, which is lost at once.
+            foreach (Hero hero in ServerGamer.PvEData.HeroList) hero.HeroID = 201;
+            FightStage();
+            Pump(() => Host.Find("loseDialog(Clone)/rmbButton") != null, "the revive choice", 60);
+            Assert.Null(Host.Find("loseDialog(Clone)/couponButton"));
+            int gems = LocalCache.Gamer.RMB;
+            LocalCache.Gamer.ValueList.Change(GameValueType.RMB, 10 - gems);
+            Tap("rmbButton");
+            Pump(() => Host.Find("loseDialog(Clone)/rmbButton") != null, "the revive choice again");  // not enough gems
+            LocalCache.Gamer.ValueList.Change(GameValueType.RMB, gems - 10);
+            Tap("rmbButton");
+            // Revived, lost again; the day's paid revive is used: no more choice.
+            Pump(() => Host.Find("finalLoseDialog(Clone)") != null, "the final loss", 60);
+            Tap("OKButton");
+            Pump(() => Application.loadedLevel == Scenes.FARM && Host.Find("1-1-1") != null, "back at the stages");
+            Assert.Equal(gems - 50, LocalCache.Gamer.RMB);
+            CampaignHistory history = ServerGamer.PvEData.CampaignHistoryList.Single(h => h.CampaignID == 1);
+            Assert.Equal(1, history.TotalTimes);
+            Assert.Equal(0, history.WinTimes);
+            Assert.Equal(1, ServerGamer.PvEData.DailyReviveTimes);
+        }
+
+        /// <summary>Wins stage 1-1-1 (three stars) and waits for the stage list again.</summary>
+        void WinFirstStage()
+        {
+            FightStage();
+            Pump(() => Host.Find("winDialog(Clone)") != null, "the win", 60);
+            Tap("OKButton");
+            Pump(() => Application.loadedLevel == Scenes.FARM && Host.Find("1-1-2") != null, "the stage list after the fight", 40);
+        }
+
+        [Fact]
+        public void TheDropListShowsWhatAStageCanDrop()
+        {
+            EnterTown();
+            Tap("BattleButton");
+            Tap("chapter1-1");
+            Pump(() => Host.Find("1-1-1/objs6") != null, "the stage list");
+            Tap("1-1-1/objs6");
+            Pump(() => Shown("Hero 3"), "the drops");
+            Tap("PopBattleDropMenu/buttonCenter");
+            Settle();
+            Assert.Null(Host.Find("PopBattleDropMenu"));
+        }
+
+        [Fact]
+        public void ThreeStarsInAChapterOpenItsStarBox()
+        {
+            EnterTown();
+            Tap("BattleButton");
+            Tap("chapter1-1");
+            Pump(() => Host.Find("btnBox") != null, "the stage list");
+            Tap("btnBox");  // nothing won yet: the box's contents are shown
+            Pump(() => Host.Find("rewardBoxControl(Clone)") != null, "the box preview");
+            Assert.Empty(LocalCache.Gamer.RewardList);
+            WinFirstStage();
+            Pump(() => LocalCache.Gamer.RewardList.Any(r => r.RewardID == 61), "the star box reward");
+            int money = GameValueHelper.Get(LocalCache.Gamer.ValueList, GameValueType.Money);
+            Tap("btnBox");
+            Pump(() => !LocalCache.Gamer.RewardList.Any(), "the box opened");
+            Assert.Equal(money + 500, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money));
+            Assert.Contains(ServerGamer.ActivityData.RewardHistoryList, h => h.RewardID == 61);
+        }
+
+        [Fact]
+        public void ASweepOfAThreeStarStageUsesCouponsAndGivesTheRewards()
+        {
+            EnterTown();
+            // Stage 1-1-1 won with three stars, three rush coupons; on both sides.
+            ServerGamer.PvEData.CampaignHistoryList.Add(new CampaignHistory { CampaignID = 1, TotalTimes = 1, WinTimes = 1, StarLevel = 3 });
+            LocalCache.Gamer.CampaignHistoryList.Add(new CampaignHistory { CampaignID = 1, TotalTimes = 1, WinTimes = 1, StarLevel = 3 });
+            ServerGamer.ItemData.ItemList.Add(new Item(551, 3) { SlotKey = 90 });
+            LocalCache.Gamer.ItemList.Add(new Item(551, 3) { SlotKey = 90 });
+            Tap("BattleButton");
+            Pump(() => Host.Find("chapter1-1") != null, "the chapter map");
+            Tap("chapter1-1");
+            Pump(() => Host.Find("1-1-1/objs5") != null, "the sweep button");
+            int energy = LocalCache.Gamer.Energy;
+            Tap("1-1-1/objs5");
+            Pump(() => Host.Find("PopBattleRushMenu") != null, "the sweep panel");
+            Tap("RushOnce");
+            Pump(() => Label("PopBattleRushResultMenu/expLabel") == "10", "the sweep result");
+            Assert.Equal(energy - 6, LocalCache.Gamer.Energy);
+            Assert.Equal(2, ServerGamer.ItemData.ItemList.Single(i => i.ItemID == 551).Number);
+            Assert.Equal(2, LocalCache.Gamer.ItemList.Single(i => i.ItemID == 551).Number);
+            Assert.Equal(2, ServerGamer.PvEData.CampaignHistoryList.Single(h => h.CampaignID == 1).TotalTimes);
+        }
+
+        [Fact]
+        public void AnEliteStageUsedUpIsResetForGemsWhileTheVipLevelAllows()
+        {
+            EnterTown();
+            // Level 5, VIP 1 (one reset a day), stages 1-3 won, the Elite stage 2-1-1 (3 a day) used up; on both sides.
+            LocalCache.Gamer.Level = 5;
+            LocalCache.Gamer.VIPData.Level = 1;
+            ServerGamer.CoreData.Level = 5;
+            ServerGamer.VIPData.Level = 1;
+            foreach (int id in new[] { 1, 2, 3, 11 })
+            {
+                int daily = id == 11 ? 3 : 0;
+                ServerGamer.PvEData.CampaignHistoryList.Add(new CampaignHistory { CampaignID = id, WinTimes = 1, StarLevel = 3, DailyTimes = daily });
+                LocalCache.Gamer.CampaignHistoryList.Add(new CampaignHistory { CampaignID = id, WinTimes = 1, StarLevel = 3, DailyTimes = daily });
+            }
+            int gems = LocalCache.Gamer.RMB;
+            Tap("BattleButton");
+            Pump(() => Host.Find("chapterElite2") != null, "the Elite chapter");
+            Tap("chapterElite2");
+            Pump(() => Host.Find("2-1-1/objs20") != null, "the reset button");
+            Assert.Equal("0", Label("2-1-1/objs3"));
+            Tap("2-1-1/objs20");
+            Pump(() => Host.Find("buttonUse") != null, "the price");
+            Tap("buttonUse");
+            Pump(() => Label("2-1-1/objs3") == "3", "the attempts back");
+            Assert.Equal(gems - 50, LocalCache.Gamer.RMB);
+            Assert.Equal(1, ServerGamer.PvEData.CampaignHistoryList.Single(h => h.CampaignID == 11).DailyResetTimes);
+            // The day's reset is used: a second one is refused.
+            ServerGamer.PvEData.CampaignHistoryList.Single(h => h.CampaignID == 11).DailyTimes = 3;
+            LocalCache.Gamer.CampaignHistoryList.Single(h => h.CampaignID == 11).DailyTimes = 3;
+            Tap("CloseButton");
+            Tap("chapterElite2");
+            Pump(() => Host.Find("2-1-1/objs20") != null, "the reset button");
+            Tap("2-1-1/objs20");
+            Pump(() => Shown(model.TxtConstants.TXT_RESETMAX), "the limit reached");
+            Assert.Equal(gems - 50, LocalCache.Gamer.RMB);
+        }
+
+        [Fact]
+        public void ATimeLimitedStageOpenTodayIsFoughtUntilItsDailyAttemptsAreUsed()
+        {
+            EnterTown();
+            // The weekend stage opens on Saturdays and Sundays only, the daily one every day.
+            bool weekend = System.DateTime.Today.DayOfWeek == System.DayOfWeek.Saturday || System.DateTime.Today.DayOfWeek == System.DayOfWeek.Sunday;
+            string daily = weekend ? "btnCampaign1" : "btnCampaign0";
+            Tap("ChallengeButton");
+            Pump(() => Label("labelName") == (weekend ? "Weekend Stage" : "Daily Stage"), "today's time-limited stages");
+            Assert.Equal(weekend, Host.Find("btnCampaign1") != null);
+            Tap(daily);
+            Pump(() => Host.Find("goButton") != null, "the line-up");
+            Tap("goButton");
+            Pump(() => Host.Find("winDialog(Clone)") != null, "the win", 60);
+            Tap("OKButton");
+            Pump(() => Application.loadedLevel == Scenes.FARM && Host.Find(daily) != null, "back at the time-limited stages", 40);
+            Assert.Equal(1, ServerGamer.PvEData.CampaignHistoryList.Single(h => h.CampaignID == 22).DailyTimes);
+            Tap(daily);
+            Pump(() => Shown(model.TxtConstants.TXT_NOTENOUGHBATTLETIMES), "no attempts left");
+            Assert.Null(Host.Find("goButton"));
+        }
+
+        [Fact]
+        public void ABattleCutShortIsResumedAtTheNextStart()
+        {
+            EnterTown();
+            FightStage();
+            Pump(() => model.GameManager.getInstance().battleManager != null, "the fight");
+            // The program ends mid-fight; the next start on this device goes back into the battle.
+            CYMEZO.Client.GameClient.Instance().Disconnect();
+            StartProgram();
+            Tap("LoginButton");
+            Pump(() => Host.Find("listItem(Clone)") != null, "the role list");
+            Tap("listItem(Clone)");
+            Pump(() => Application.loadedLevel == Scenes.ARENA, "the battle again");
+            Pump(() => Host.Find("winDialog(Clone)") != null, "the win", 60);
+            Tap("OKButton");
+            Pump(() => Application.loadedLevel == Scenes.FARM, "the village");
+            Assert.Equal(1, ServerGamer.PvEData.CampaignHistoryList.Single(h => h.CampaignID == 1).WinTimes);
+            // Taken by the server: the next start goes to the village.
+            CYMEZO.Client.GameClient.Instance().Disconnect();
+            StartProgram();
+            Tap("LoginButton");
+            Pump(() => Host.Find("listItem(Clone)") != null, "the role list");
+            Tap("listItem(Clone)");
+            Pump(() => Application.loadedLevel == Scenes.FARM && Label("labelUserName") != string.Empty, "the village");
+        }
+    }
+}
