@@ -12,6 +12,9 @@ public static partial class Scenes
         GameObject villageGo = Child(anchor, "Village");
         Component village = Script(villageGo, "UIVillage");
         Fill(village, "UIVillage.sliders=5,UIVillage.menuList=6");
+        Button(villageGo, "HeroButton", villageGo, "onHeroClick");
+        Button(villageGo, "FusionButton", villageGo, "onFusionClick");
+        Button(villageGo, "HeroChipsButton", villageGo, "onHeroChipsClick");
 
         GameObject farmGo = Child(anchor, "FarmUIManager", false);
         Component farm = Script(farmGo, "FarmUIManager");
