@@ -3,7 +3,7 @@
  * (CYMEZO.Game.Gamer, the game's own server-side record), and the static data they are made from.
  * A new gamer starts at level 1 with the Start options: StartMoney money, StartGems gems (RMB),
  * StartEnergy energy (-1: full), the StartHeroes visible heroes of the lowest star level (by dex
- * order) with their mob's skills, and StarterItemNumber of each of the first StarterItemKinds
+ * order) at rank 1 with their mob's skills, and StarterItemNumber of each of the first StarterItemKinds
  * consumable items. The sources name no starting values; the server's options set them.
  */
 using System;
@@ -68,6 +68,7 @@ namespace GameServer
                     UniqueID = Guid.NewGuid(),
                     HeroID = source.HeroID,
                     Level = 1,
+                    Rank = 1,
                     SkillList = mob == null ? new List<MobSkill>() : mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 1 }).ToList()
                 });
             }

@@ -6,7 +6,7 @@
  * wrong material or a cost the gamer cannot pay is answered Fail Unknown (the client checks these
  * before it sends, so the server's copy is out of step). Costs go out as DepositPay, money gained
  * as DepositGain, before the area's own reply. The dex holds the gamer's own heroes as Normal.
- * A new hero starts at level 1 with its mob's skills, while the gamer has hero room (else Fail
+ * A new hero starts at level 1 and rank 1 (the first rank the client shows) with its mob's skills, while the gamer has hero room (else Fail
  * HeroIsFull): from fusion (a pick by Chance from the HeroForgeGroupSource drops) and from forging
  * a hero item out of its ForgeReagentList items (hero fragments).
  */
@@ -315,7 +315,7 @@ namespace GameServer
             AddHero(r, source.HeroID);
         }
 
-        /// <summary>A new hero of that ID at level 1 with its mob's skills; HeroAdd: O0 Hero.</summary>
+        /// <summary>A new hero of that ID at level 1, rank 1, with its mob's skills; HeroAdd: O0 Hero.</summary>
         private static void AddHero(Request r, int heroID)
         {
             MobSource mob = r.World.Sources.Get<MobSource>(r.World.Sources.Get<HeroSource>(heroID).MobID);
@@ -324,6 +324,7 @@ namespace GameServer
                 UniqueID = Guid.NewGuid(),
                 HeroID = heroID,
                 Level = 1,
+                Rank = 1,
                 SkillList = mob == null ? new List<MobSkill>() : mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 1 }).ToList()
             };
             r.Gamer.PvEData.HeroList.Add(hero);
