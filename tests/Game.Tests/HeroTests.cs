@@ -14,6 +14,29 @@ namespace Game.Tests
     [Collection("Engine")]
     public class HeroTests : Play
     {
+        /// <summary>The gamer gets a hero on the server and in the client's cache, as a HeroAdd gives it.</summary>
+        private static HeroContainer Give(int heroID, int level = 1)
+        {
+            Hero hero = new Hero { UniqueID = Guid.NewGuid(), HeroID = heroID, Level = level, Rank = 1 };
+            hero.SkillList = hero.Mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 1 }).ToList();
+            lock (Game.World)
+            {
+                ServerGamer.PvEData.HeroList.Add(DrasaNia.Framework.SerializationHelper.DeepClone(hero));
+            }
+            LocalCache.Gamer.AddHero(hero);
+            return LocalCache.Gamer.GetHero(hero.UniqueID);
+        }
+
+        private static HeroContainer Owned(int heroID)
+        {
+            return LocalCache.Gamer.HeroList.First(h => h.Hero.HeroID == heroID);
+        }
+
+        private static int Money()
+        {
+            return GameValueHelper.Get(LocalCache.Gamer.ValueList, GameValueType.Money);
+        }
+
         [Fact]
         public void HeroButtonListsTheGamersHeroes()
         {
@@ -42,6 +65,26 @@ namespace Game.Tests
             Tap("heroInfoControl(Clone)/btnBack");
             Pump(() => Host.Find("grid/2") != null, "the hero list again");
             Assert.Null(Host.Find("heroDetail(Clone)"));
+        }
+    
+        [Fact]
+        public void FeedScreenAutoSelectsMaterialsAndTheHeroGainsTheirExperience()
+        {
+            EnterTown();
+            HeroContainer hero = Owned(101);
+            int money = Money();
+            // The feed screen has no opener in the checkout: pushed as its constant names it.
+            MainUIManager.getInstence().pushWindows(MenuConstants.MENU_HEROMERGE, new List<object> { hero, null });
+            Pump(() => Host.Find("UIHeroMergePanel/btnSelect") != null, "the feed screen");
+
+            Tap("UIHeroMergePanel/btnSelect");
+            Tap("UIHeroMergePanel/btnConfirm");
+            Pump(() => LocalCache.Gamer.HeroList.Count == 1, "the two low-star heroes fed");
+
+            Assert.Equal(200, Owned(101).Hero.Exp);
+            Assert.Equal(2, Owned(101).Hero.Level);
+            Assert.Equal(money - 200, Money());
+            Assert.Equal(1, ServerGamer.PvEData.HeroList.Count);
         }
     }
 }
