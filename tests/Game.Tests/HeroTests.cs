@@ -86,5 +86,26 @@ namespace Game.Tests
             Assert.Equal(money - 200, Money());
             Assert.Equal(1, ServerGamer.PvEData.HeroList.Count);
         }
+    
+        [Fact]
+        public void EvolveScreenTurnsAHeroAtItsCapIntoItsEvolutionUsingTheMaterialHero()
+        {
+            EnterTown();
+            HeroContainer hero = Give(101, 60);
+            Give(202);
+            int money = Money();
+            int cost = Calculation.Instance().GetHeroEvolveCost(hero.Hero, new List<HeroSource> { Owned(202).Hero.Data });
+            // The evolve screen has no opener in the checkout: pushed as its constant names it.
+            MainUIManager.getInstence().pushWindows(MenuConstants.MENU_HEROEVO, new List<object> { hero, null, null });
+            Pump(() => Host.Find("UIHeroEvoPanel/btnConfirm") != null, "the evolve screen");
+
+            Tap("UIHeroEvoPanel/btnConfirm");
+            Pump(() => LocalCache.Gamer.HeroList.Exists(h => h.Hero.HeroID == 102), "the evolved hero");
+
+            Assert.Equal(60, Owned(102).Hero.Level);
+            Assert.DoesNotContain(LocalCache.Gamer.HeroList, h => h.Hero.HeroID == 202 || h.Hero.UniqueID == hero.Hero.UniqueID);
+            Assert.Equal(money - cost, Money());
+            Assert.Contains(ServerGamer.PvEData.HeroList, h => h.HeroID == 102);
+        }
     }
 }
