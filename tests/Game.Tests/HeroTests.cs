@@ -107,5 +107,32 @@ namespace Game.Tests
             Assert.Equal(money - cost, Money());
             Assert.Contains(ServerGamer.PvEData.HeroList, h => h.HeroID == 102);
         }
+    
+        [Fact]
+        public void BreakThroughScreenTakesThePickedMaterialAndRaisesThePowerLevel()
+        {
+            EnterTown();
+            HeroContainer hero = Give(104, 40);
+            Give(202);
+            int money = Money();
+            int cost = Calculation.Instance().GetHeroPowerUpCost(hero.Hero);
+            // The break-through screen has no opener in the checkout: pushed as its constant names it.
+            MainUIManager.getInstence().pushWindows(MenuConstants.MENU_HEROBRK, new List<object> { hero, null });
+            Pump(() => Host.Find("UIHeroBreakThroughPanel/btnMat") != null, "the break-through screen");
+
+            Tap("UIHeroBreakThroughPanel/btnMat");
+            Pump(() => Host.Find("grid/0") != null, "the material picker");
+            Assert.Null(Host.Find("grid/1"));
+            Tap("grid/0");
+            Tap("UIMatHeroList/confirmBtn");
+            Pump(() => Host.Find("UIHeroBreakThroughPanel/btnConfirm") != null, "the break-through screen again");
+            Tap("UIHeroBreakThroughPanel/btnConfirm");
+            Tap("buttonCenter");
+            Pump(() => hero.Hero.PowerLevel == 1 || Owned(202) == null, "the break through");
+
+            Assert.Equal(1, LocalCache.Gamer.GetHero(hero.Hero.UniqueID).Hero.PowerLevel);
+            Assert.Null(LocalCache.Gamer.HeroList.Find(h => h.Hero.HeroID == 202));
+            Assert.Equal(money - cost, Money());
+        }
     }
 }

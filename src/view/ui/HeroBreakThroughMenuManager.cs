@@ -71,8 +71,8 @@ namespace view.ui
             // given background is set up first, and isHasBG records that it came from the caller.
             if (windowBG == null)
             {
-                string[] prefab = { UI_PREFAB, BG_PREFAB, HEROITEM_PREFAB };
-                OnInstantiateOver[] onInstances = { new OnInstantiateOver(onBgInstantiated), new OnInstantiateOver(this.onInstantiated), new OnInstantiateOver(onHeroItemInstantiated) };
+                string[] prefab = { HEROITEM_PREFAB, BG_PREFAB, UI_PREFAB };
+                OnInstantiateOver[] onInstances = { new OnInstantiateOver(onHeroItemInstantiated), new OnInstantiateOver(onBgInstantiated), new OnInstantiateOver(this.onInstantiated) };
                 UIManager.getInstance().openUI(prefab,
                     new OnOpenComplete(onOpenCompleted), onInstances, this.anchor, true);
             }
@@ -80,8 +80,8 @@ namespace view.ui
             {
                 isHasBG = true;
                 onBgInstantiated(windowBG);
-                string[] prefab = { UI_PREFAB, HEROITEM_PREFAB };
-                OnInstantiateOver[] onInstances = { new OnInstantiateOver(this.onInstantiated), new OnInstantiateOver(onHeroItemInstantiated) };
+                string[] prefab = { HEROITEM_PREFAB, UI_PREFAB };
+                OnInstantiateOver[] onInstances = { new OnInstantiateOver(onHeroItemInstantiated), new OnInstantiateOver(this.onInstantiated) };
                 UIManager.getInstance().openUI(prefab,
                     new OnOpenComplete(onOpenCompleted), onInstances, this.anchor, true);
             }
@@ -121,8 +121,8 @@ namespace view.ui
             if (windowBG != null)
             {
                 onBgInstantiated(windowBG);
-                string[] prefab = { UI_PREFAB, HEROITEM_PREFAB };
-                OnInstantiateOver[] onInstances = { new OnInstantiateOver(this.onInstantiated), new OnInstantiateOver(onHeroItemInstantiated) };
+                string[] prefab = { HEROITEM_PREFAB, UI_PREFAB };
+                OnInstantiateOver[] onInstances = { new OnInstantiateOver(onHeroItemInstantiated), new OnInstantiateOver(this.onInstantiated) };
                 UIManager.getInstance().openUI(prefab,
                     new OnOpenComplete(onOpenCompleted), onInstances, this.anchor, true);
             }
