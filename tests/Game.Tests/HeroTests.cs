@@ -32,6 +32,15 @@ namespace Game.Tests
             return LocalCache.Gamer.HeroList.First(h => h.Hero.HeroID == heroID);
         }
 
+        /// <summary>Taps the active list row that shows this hero.</summary>
+        private static void TapRow(HeroContainer hero)
+        {
+            HeroHeadComponent row = Host.AllRoots.SelectMany(r => r.GetComponentsInChildren<HeroHeadComponent>())
+                .First(c => c.gameObject.activeInHierarchy && c.getHero() == hero);
+            UICamera.Tap(row.gameObject);
+            Host.Frame();
+        }
+
         private static int Money()
         {
             return GameValueHelper.Get(LocalCache.Gamer.ValueList, GameValueType.Money);
@@ -133,6 +142,32 @@ namespace Game.Tests
             Assert.Equal(1, LocalCache.Gamer.GetHero(hero.Hero.UniqueID).Hero.PowerLevel);
             Assert.Null(LocalCache.Gamer.HeroList.Find(h => h.Hero.HeroID == 202));
             Assert.Equal(money - cost, Money());
+        }
+    
+        [Fact]
+        public void FusionFromTheVillageTurnsThreeSameStarHeroesIntoANewHero()
+        {
+            EnterTown();
+            List<HeroContainer> materials = new List<HeroContainer> { Owned(103), Give(103), Give(103) };
+            int money = Money();
+            Tap("FusionButton");
+            Pump(() => Host.Find("UIHeroFusionPanel/buttonSame") != null, "the fusion screen");
+            Tap("UIHeroFusionPanel/buttonSame");
+            Tap("UIHeroFusionPanel/btnHero");
+            Pump(() => Host.Find("grid/0") != null, "the material picker");
+            materials.ForEach(TapRow);
+            Tap("UIMatHeroList/confirmBtn");
+            Pump(() => Label("UIHeroFusionPanel/labelCosts") == "1000", "the fusion cost");
+
+            Tap("UIHeroFusionPanel/btnFusion");
+            Pump(() => LocalCache.Gamer.HeroList.Count == 3, "the fusion");
+
+            Assert.Equal(money - 1000, Money());
+            Assert.DoesNotContain(LocalCache.Gamer.HeroList, materials.Contains);
+            int won = LocalCache.Gamer.HeroList.Last().Hero.HeroID;
+            Assert.Contains(won, Game.World.Sources.List<HeroForgeGroupSource>().First(f => f.StarLevel == 2 && !f.IsAdvance).DropList
+                .Select(d => Game.World.Sources.Get<ItemSource>(d.ItemID).HeroID));
+            Assert.Equal(3, ServerGamer.PvEData.HeroList.Count);
         }
     }
 }
