@@ -32,12 +32,17 @@ namespace Game.Tests
             return LocalCache.Gamer.HeroList.First(h => h.Hero.HeroID == heroID);
         }
 
-        /// <summary>Taps the active list row that shows this hero.</summary>
-        private static void TapRow(HeroContainer hero)
+        /// <summary>The active list row that shows this hero, or null.</summary>
+        private static GameObject Row(HeroContainer hero)
         {
             HeroHeadComponent row = Host.AllRoots.SelectMany(r => r.GetComponentsInChildren<HeroHeadComponent>())
-                .First(c => c.gameObject.activeInHierarchy && c.getHero() == hero);
-            UICamera.Tap(row.gameObject);
+                .FirstOrDefault(c => c.gameObject.activeInHierarchy && c.getHero() == hero);
+            return row == null ? null : row.gameObject;
+        }
+
+        private static void TapRow(HeroContainer hero)
+        {
+            UICamera.Tap(Row(hero));
             Host.Frame();
         }
 
@@ -167,6 +172,27 @@ namespace Game.Tests
             int won = LocalCache.Gamer.HeroList.Last().Hero.HeroID;
             Assert.Contains(won, Game.World.Sources.List<HeroForgeGroupSource>().First(f => f.StarLevel == 2 && !f.IsAdvance).DropList
                 .Select(d => Game.World.Sources.Get<ItemSource>(d.ItemID).HeroID));
+            Assert.Equal(3, ServerGamer.PvEData.HeroList.Count);
+        }
+    
+        [Fact]
+        public void SellTabSellsThePickedHeroForItsPrice()
+        {
+            EnterTown();
+            HeroContainer hero = Give(104, 3);
+            int money = Money();
+            Tap("HeroButton");
+            Pump(() => Label("LabelNum") != string.Empty, "the hero list");
+            Tap("UIHeroInfoListPanel/btnSell");
+            Pump(() => Label("UISellHeroList/labelRes") == "0" && Row(hero) != null, "the sell list");
+            TapRow(hero);
+            Assert.Equal((3 * hero.Hero.Data.Price).ToString(), Label("UISellHeroList/labelRes"));
+            Tap("UISellHeroList/confirmBtn");
+            Pump(() => Host.Find("PopSellHeroMenu/btnConfirm") != null, "the sell confirmation");
+            Tap("PopSellHeroMenu/btnConfirm");
+            Pump(() => LocalCache.Gamer.GetHero(hero.Hero.UniqueID) == null, "the sale");
+
+            Assert.Equal(money + 3 * hero.Hero.Data.Price, Money());
             Assert.Equal(3, ServerGamer.PvEData.HeroList.Count);
         }
     }
