@@ -1,6 +1,7 @@
 /*
  * The owned-heroes screen (heroInfoMenuControl): HeroListManager's list of the gamer's heroes with
- * the info/sell/gallery tabs of its side panel wired and the hero count shown. setMenu picks the
+ * the info/sell/gallery tabs of its side panel wired and the hero count shown; a sort picked in the
+ * sort pop-up orders the gamer's heroes and the rows again. setMenu picks the
  * tab to show; MENU_SELL hands over to the sell screen as soon as the screen has loaded, the way
  * the sell tab does when it is pressed.
  */
@@ -29,5 +30,11 @@ public class HeroInfoListManager : HeroListManager
 		{
 			onSellClick(null);
 		}
+	}
+
+	protected override void OnSortDoneClick(object arg)
+	{
+		HeroHelper.SortHeroList(LocalCache.Gamer, (HeroSortType)int.Parse((string)arg), true);
+		heroList.setContent(LocalCache.Gamer.HeroList);
 	}
 }

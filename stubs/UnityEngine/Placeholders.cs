@@ -142,6 +142,11 @@ namespace UnityEngine
                     string given = values.TryGetValue(c.GetType().Name + "." + f.Name, out string v0) ? v0
                                  : values.TryGetValue(t.Name + "." + f.Name, out string v1) ? v1
                                  : values.TryGetValue(t.FullName + "." + f.Name, out string v2) ? v2 : null;
+                    if (given != null && ft == typeof(string))
+                    {
+                        f.SetValue(c, given);
+                        continue;
+                    }
                     if (given != null && (ft == typeof(int) || ft == typeof(float)))
                     {
                         f.SetValue(c, Convert.ChangeType(float.Parse(given, System.Globalization.CultureInfo.InvariantCulture), ft));
@@ -158,7 +163,6 @@ namespace UnityEngine
                             for (int i = 0; i < paths.Length; i++) arr.SetValue(Template(c.go, f.Name + i, paths[i].Substring(1), ft.GetElementType()), i);
                             f.SetValue(c, arr);
                         }
-                        else if (ft == typeof(string)) f.SetValue(c, given);
                         continue;
                     }
                     if (IsStandIn(t.Assembly) || f.GetValue(c) is not null) continue;

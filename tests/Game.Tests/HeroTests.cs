@@ -195,5 +195,21 @@ namespace Game.Tests
             Assert.Equal(money + 3 * hero.Hero.Data.Price, Money());
             Assert.Equal(3, ServerGamer.PvEData.HeroList.Count);
         }
+    
+        [Fact]
+        public void SortByStarsOrdersTheHeroRows()
+        {
+            EnterTown();
+            Tap("HeroButton");
+            Pump(() => Label("LabelNum") != string.Empty, "the hero list");
+            Tap("UIHeroInfoListPanel/btnSort");
+            Pump(() => Host.Find("PopHeroSortMenu/sortBtn1") != null, "the sort pop-up");
+            Tap("PopHeroSortMenu/sortBtn1");
+            Pump(() => Host.Find("PopHeroSortMenu") == null, "the sort pop-up to close");
+
+            string[] byStars = LocalCache.Gamer.HeroList.Select(h => h.Hero).OrderByDescending(h => h.Data.StarLevel).Select(h => h.Data.Name).ToArray();
+            Assert.Equal(byStars, new[] { "0", "1", "2" }.Select(row => Label("grid/" + row + "/nameInfo")));
+            Assert.NotEqual(byStars, LocalCache.Gamer.HeroList.Select(h => h.Hero).OrderBy(h => h.Data.StarLevel).Select(h => h.Data.Name));
+        }
     }
 }
