@@ -211,5 +211,22 @@ namespace Game.Tests
             Assert.Equal(byStars, new[] { "0", "1", "2" }.Select(row => Label("grid/" + row + "/nameInfo")));
             Assert.NotEqual(byStars, LocalCache.Gamer.HeroList.Select(h => h.Hero).OrderBy(h => h.Data.StarLevel).Select(h => h.Data.Name));
         }
+    
+        [Fact]
+        public void DexListsEveryHeroInDexOrderAndOpensTheDetailOfOneNotOwned()
+        {
+            EnterTown();
+            Tap("HeroButton");
+            Pump(() => Label("LabelNum") != string.Empty, "the hero list");
+            Tap("UIHeroInfoListPanel/btnGal");
+            Pump(() => Host.Find("UIHeroGalleryListPanel") != null && Label("grid/0/levelInfo") == "No.1", "the dex");
+
+            List<HeroSource> dex = Game.World.Sources.List<HeroSource>().Where(h => h.DexIndex > 0).OrderBy(h => h.DexIndex).ToList();
+            Assert.Equal(dex.Select(h => h.Name), Enumerable.Range(0, dex.Count).Select(row => Label("grid/" + row + "/nameInfo")));
+            int notOwned = dex.FindIndex(h => !LocalCache.Gamer.HeroList.Exists(o => o.Hero.HeroID == h.HeroID));
+            Tap("grid/" + notOwned);
+            Pump(() => Label("heroDetail(Clone)/nameLab") != string.Empty, "the hero detail");
+            Assert.Equal(dex[notOwned].Name, Label("heroDetail(Clone)/nameLab"));
+        }
     }
 }
