@@ -61,7 +61,7 @@ public class HeroInfoFragmentListManager : HeroFormationListManager
 
     protected override void openMain()
     {
-        UIManager.getInstance().openUI(new string[] { "herofragmentList" , PANEL_PREFAB }, onOpenCompleted, new OnInstantiateOver[] { onInstantiated, onPanelInstantiated }, anchor, true);
+        UIManager.getInstance().openUI(new string[] { PANEL_PREFAB, "herofragmentList" }, onOpenCompleted, new OnInstantiateOver[] { onPanelInstantiated, onInstantiated }, anchor, true);
     }
 
     protected override void refreshHeroList()

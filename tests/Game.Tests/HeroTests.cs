@@ -46,6 +46,17 @@ namespace Game.Tests
             Host.Frame();
         }
 
+        /// <summary>The gamer gets a stack of items on the server and in the client's cache.</summary>
+        private static void GiveItems(int itemID, int number)
+        {
+            Item item = new Item(itemID, number) { SlotKey = 100 + itemID };
+            lock (Game.World)
+            {
+                ServerGamer.ItemData.ItemList.Add(DrasaNia.Framework.SerializationHelper.DeepClone(item));
+            }
+            LocalCache.Gamer.ItemList.Add(item);
+        }
+
         private static int Money()
         {
             return GameValueHelper.Get(LocalCache.Gamer.ValueList, GameValueType.Money);
@@ -227,6 +238,24 @@ namespace Game.Tests
             Tap("grid/" + notOwned);
             Pump(() => Label("heroDetail(Clone)/nameLab") != string.Empty, "the hero detail");
             Assert.Equal(dex[notOwned].Name, Label("heroDetail(Clone)/nameLab"));
+        }
+    
+        [Fact]
+        public void FragmentsShowTheirCountsAndAShortOneShowsWhereItDrops()
+        {
+            EnterTown();
+            GiveItems(421, 12);
+            Tap("HeroChipsButton");
+            Pump(() => Label("grid/0/levelInfo") != string.Empty, "the fragment list");
+
+            string[] counts = { Label("grid/0/levelInfo"), Label("grid/1/levelInfo") };
+            Assert.Contains("12/30", counts);
+            Assert.Contains("0/20", counts);
+            Tap("grid/" + Array.IndexOf(counts, "12/30"));
+            Pump(() => Host.Find("PopMainHeroFromlList") != null && Host.Find("listItem(Clone)") != null, "where the fragment drops");
+            Assert.True(Shown("(12/30)"));
+            Assert.EndsWith(Game.World.Sources.Get<CampaignSource>(2).Name, Label("listItem(Clone)/objs0"));
+            Assert.Null(Host.Find("listItem(Clone)#2"));
         }
     }
 }
