@@ -257,5 +257,26 @@ namespace Game.Tests
             Assert.EndsWith(Game.World.Sources.Get<CampaignSource>(2).Name, Label("listItem(Clone)/objs0"));
             Assert.Null(Host.Find("listItem(Clone)#2"));
         }
+    
+        [Fact]
+        public void FullFragmentMergesIntoItsHero()
+        {
+            EnterTown();
+            GiveItems(421, 30);
+            int money = Money();
+            Tap("HeroChipsButton");
+            Pump(() => Label("grid/0/levelInfo") != string.Empty, "the fragment list");
+            Tap(Label("grid/0/levelInfo") == "30/30" ? "grid/0" : "grid/1");
+            Pump(() => Label("heroFragmentMerge(Clone)/labelHeroPieces") == "30/30", "the merge screen");
+            Assert.Equal("Hero 1", Label("heroFragmentMerge(Clone)/labelHeroName"));
+
+            Tap("heroFragmentMerge(Clone)/btnMerge");
+            Pump(() => LocalCache.Gamer.HeroList.Count == 4, "the merged hero");
+
+            Assert.Equal(101, LocalCache.Gamer.HeroList.Last().Hero.HeroID);
+            Assert.DoesNotContain(LocalCache.Gamer.ItemList, i => i.ItemID == 421);
+            Assert.Equal(money - Game.World.Sources.Get<ItemSource>(1101).ForgeCost, Money());
+            Pump(() => Host.Find("heroFragmentMerge(Clone)") == null && Host.Find("UIHeroFormationList") != null, "the fragment list again");
+        }
     }
 }
