@@ -57,6 +57,34 @@ namespace Game.Tests
             LocalCache.Gamer.ItemList.Add(item);
         }
 
+        /// <summary>Waits until the server has answered every request sent so far (its replies keep their order).</summary>
+        private static void Sync()
+        {
+            LocalCache.Gamer.HeroWikiList = null;
+            COTK.Controllers.DataSender.QueryHeroWikiList();
+            Pump(() => LocalCache.Gamer.HeroWikiList != null, "the server's answers");
+        }
+
+        /// <summary>A refused request: the client's out-of-step box shows, and the gamer's heroes on the server are as they were.</summary>
+        private static void AssertRefused(Action send)
+        {
+            string before = string.Join(",", ServerGamer.PvEData.HeroList.Select(h => h.HeroID + ":" + h.Level + ":" + h.PowerLevel + ":" + h.Rank));
+            int money = GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money);
+            send();
+            Sync();
+            Assert.True(Shown(model.TxtConstants.TXT_DATAUNSYNC));
+            Assert.Equal(before, string.Join(",", ServerGamer.PvEData.HeroList.Select(h => h.HeroID + ":" + h.Level + ":" + h.PowerLevel + ":" + h.Rank)));
+            Assert.Equal(money, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money));
+        }
+
+        private static void SetServerMoney(int money)
+        {
+            lock (Game.World)
+            {
+                ServerGamer.ValueList.Change(GameValueType.Money, money - GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money));
+            }
+        }
+
         private static int Money()
         {
             return GameValueHelper.Get(LocalCache.Gamer.ValueList, GameValueType.Money);
@@ -277,6 +305,89 @@ namespace Game.Tests
             Assert.DoesNotContain(LocalCache.Gamer.ItemList, i => i.ItemID == 421);
             Assert.Equal(money - Game.World.Sources.Get<ItemSource>(1101).ForgeCost, Money());
             Pump(() => Host.Find("heroFragmentMerge(Clone)") == null && Host.Find("UIHeroFormationList") != null, "the fragment list again");
+        }
+    
+        [Fact]
+        public void FeedBreakAndSkillAreRefusedWithoutTheMoneyTheRightMaterialOrRoomToGrow()
+        {
+            EnterTown();
+            HeroContainer hero = Owned(101);
+            HeroContainer capped = Give(104, 40);
+            Guid material = Owned(103).Hero.UniqueID;
+
+            AssertRefused(() => COTK.Controllers.DataSender.FeedHero(material.ToString(), capped.Hero.UniqueID));
+            AssertRefused(() => COTK.Controllers.DataSender.BrkHero(material.ToString(), capped.Hero.UniqueID));
+            AssertRefused(() => COTK.Controllers.DataSender.FeedHero(Guid.NewGuid().ToString(), hero.Hero.UniqueID));
+            SetServerMoney(Calculation.Instance().GetHeroMergeCost(hero.Hero, new List<Hero> { Owned(103).Hero }) - 1);
+            AssertRefused(() => COTK.Controllers.DataSender.FeedHero(material.ToString(), hero.Hero.UniqueID));
+            AssertRefused(() => COTK.Controllers.DataSender.UpgradeSkill(hero.Hero.UniqueID, 1, material.ToString()));
+        }
+
+        [Fact]
+        public void SkillUpgradeGivesTheMaterialsSkillExperienceForItsCost()
+        {
+            EnterTown();
+            HeroContainer hero = Owned(101);
+            HeroContainer material = Give(203);
+            int money = Money();
+
+            COTK.Controllers.DataSender.UpgradeSkill(hero.Hero.UniqueID, 1, material.Hero.UniqueID.ToString());
+            Pump(() => LocalCache.Gamer.GetHero(material.Hero.UniqueID) == null, "the skill upgrade");
+
+            Assert.Equal(material.Hero.Data.SkillExp, hero.Hero.SkillList.Find(k => k.SkillID == 1).Exp);
+            Assert.Equal(money - 500, Money());
+            Assert.Equal(material.Hero.Data.SkillExp, ServerGamer.PvEData.HeroList.Find(h => h.UniqueID == hero.Hero.UniqueID).SkillList.Find(k => k.SkillID == 1).Exp);
+        }
+
+        [Fact]
+        public void EvolveWithoutTheMaterialNeedsGemsAndPromotionNeedsLevelAndTheRanksEquipment()
+        {
+            EnterTown();
+            HeroContainer hero = Give(101, 60);
+            AssertRefused(() => COTK.Controllers.DataSender.EvoHero(hero.Hero.UniqueID, false));
+            AssertRefused(() => COTK.Controllers.DataSender.UpgradeRank(hero.Hero.UniqueID));
+
+            int gems = GameValueHelper.Get(LocalCache.Gamer.ValueList, GameValueType.RMB);
+            COTK.Controllers.DataSender.EvoHero(hero.Hero.UniqueID, true);
+            Pump(() => LocalCache.Gamer.HeroList.Exists(h => h.Hero.HeroID == 102), "the evolution bought with gems");
+            Assert.Equal(gems - Game.World.Sources.Get<HeroSource>(202).StarLevel * 50, GameValueHelper.Get(LocalCache.Gamer.ValueList, GameValueType.RMB));
+
+            HeroContainer evolved = Owned(102);
+            Hero server = ServerGamer.PvEData.HeroList.Find(h => h.HeroID == 102);
+            lock (Game.World)
+            {
+                ServerGamer.CoreData.Level = 10;
+                server.EquipList = server.Data.RankEquipList.Where(e => e.Rank == 1).Select(e => new Item(e.ItemID)).ToList();
+                server.EquipList.RemoveAt(0);
+            }
+            AssertRefused(() => COTK.Controllers.DataSender.UpgradeRank(evolved.Hero.UniqueID));
+            lock (Game.World)
+            {
+                server.EquipList = server.Data.RankEquipList.Where(e => e.Rank == 1).Select(e => new Item(e.ItemID)).ToList();
+            }
+            COTK.Controllers.DataSender.UpgradeRank(evolved.Hero.UniqueID);
+            Pump(() => evolved.Hero.Rank == 2, "the promotion");
+            Assert.Equal(2, server.Rank);
+            Assert.Empty(server.EquipList);
+        }
+
+        [Fact]
+        public void FusionForgeAndSaleRefuseWhatTheGamerDoesNotHave()
+        {
+            EnterTown();
+            string twoOfThree = string.Join(";", new[] { Owned(103), Give(103) }.Select(h => h.Hero.UniqueID));
+            AssertRefused(() => COTK.Controllers.DataSender.FusionHero(false, 2, twoOfThree));
+            AssertRefused(() => COTK.Controllers.DataSender.SellHero(Guid.NewGuid().ToString()));
+            GiveItems(421, 29);
+            AssertRefused(() => COTK.Controllers.DataSender.ForgeItem(ItemHelper.createItem(1101, 1)));
+
+            GiveItems(421, 1);
+            lock (Game.World)
+            {
+                ServerGamer.PvEData.MaxHeroSlotNumber = ServerGamer.PvEData.HeroList.Count;
+            }
+            AssertRefused(() => COTK.Controllers.DataSender.ForgeItem(ItemHelper.createItem(1101, 1)));
+            Assert.Equal(30, ServerGamer.ItemData.ItemList.Where(i => i.ItemID == 421).Sum(i => i.Number));
         }
     }
 }
