@@ -389,5 +389,30 @@ namespace Game.Tests
             AssertRefused(() => COTK.Controllers.DataSender.ForgeItem(ItemHelper.createItem(1101, 1)));
             Assert.Equal(30, ServerGamer.ItemData.ItemList.Where(i => i.ItemID == 421).Sum(i => i.Number));
         }
+    
+        [Fact]
+        public void SkillScreenFeedsThePickedMaterialToTheSkill()
+        {
+            EnterTown();
+            HeroContainer hero = Owned(101);
+            HeroContainer material = Give(203);
+            int money = Money();
+            // The skill screen has no opener in the checkout: pushed as its constant names it.
+            MainUIManager.getInstence().pushWindows(MenuConstants.MENU_HEROSKILLMERGEMENU, new List<object> { hero, (int)SkillType.Normal, null });
+            Pump(() => Host.Find("UIHeroMergePanel/matPositions0") != null, "the skill screen");
+            Settle();
+
+            Tap("UIHeroMergePanel/matPositions0");
+            Pump(() => Row(material) != null, "the material picker");
+            TapRow(material);
+            Tap("UIMatHeroList/confirmBtn");
+            Pump(() => Host.Find("UIHeroMergePanel/btnConfirm") != null, "the skill screen again");
+            Settle();
+            Tap("UIHeroMergePanel/btnConfirm");
+            Pump(() => LocalCache.Gamer.GetHero(material.Hero.UniqueID) == null, "the skill upgrade");
+
+            Assert.Equal(material.Hero.Data.SkillExp, hero.Hero.SkillList.Find(k => k.SkillID == 1).Exp);
+            Assert.Equal(money - 500, Money());
+        }
     }
 }
