@@ -414,5 +414,23 @@ namespace Game.Tests
             Assert.Equal(material.Hero.Data.SkillExp, hero.Hero.SkillList.Find(k => k.SkillID == 1).Exp);
             Assert.Equal(money - 500, Money());
         }
+    
+        [Fact]
+        public void PromotionResultShowsRankAndPowerBeforeAndAfter()
+        {
+            EnterTown();
+            HeroContainer hero = Owned(101);
+            Hero promoted = hero.Hero.GetHeroClone();
+            promoted.Rank = 2;
+            // The promotion result has no opener in the checkout: opened as its constant names it.
+            MainUIManager.getInstence().createPopWindows(MenuConstants.POP_HEROPROMOTION, new List<object> { hero, new HeroContainer(promoted) });
+            Pump(() => Label("PopHeroPromotionMenu/LabelToPower") != string.Empty, "the promotion result");
+
+            Assert.Equal(LanguageCache.Get("RANK_1"), Label("PopHeroPromotionMenu/LabelRank"));
+            Assert.Equal(LanguageCache.Get("RANK_2"), Label("PopHeroPromotionMenu/LabelToRank"));
+            Assert.Equal(Calculation.Instance().CalculateHeroPower(hero.Hero).ToString(), Label("PopHeroPromotionMenu/LabelPower"));
+            Tap("PopHeroPromotionMenu/btnClose");
+            Pump(() => Host.Find("PopHeroPromotionMenu") == null, "the result to close");
+        }
     }
 }
