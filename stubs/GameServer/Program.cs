@@ -28,6 +28,7 @@ namespace GameServer
                 }
             }
             int contentPort = options["--content-port"];
+            SourcePacker.InstallSourceCache();  // the game's own rules (Hero.Data, Calculation) read SourceCache
             GameServerHost game = GameServerHost.Start(options["--game-port"]);
             game.World.StartMoney = options["--start-money"];
             game.World.StartGems = options["--start-gems"];
