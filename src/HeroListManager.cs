@@ -286,6 +286,7 @@ public class HeroListManager : NUIManager
 		MainUIManager.getInstence().pushWindows("prefabs/menuControl/heroInfoControl", obj);
 	}
 	protected virtual void closeMenu(){
+		ListLoaded = MenuLoaded = false;
 		if(listEfx != null)
 		{
 			Destroy(listEfx);

@@ -116,8 +116,9 @@ namespace Game.Tests
             Assert.NotNull(Host.Find("heroDetail(Clone)/starObjs" + (hero.Hero.Data.StarLevel - 1)));
 
             Tap("heroInfoControl(Clone)/btnBack");
-            Pump(() => Host.Find("grid/2") != null, "the hero list again");
+            Pump(() => Label("LabelNum") != string.Empty, "the hero list again");
             Assert.Null(Host.Find("heroDetail(Clone)"));
+            Assert.Equal(hero.Hero.Data.Name, Label("grid/2/nameInfo"));
         }
     
         [Fact]
