@@ -1,9 +1,10 @@
 // Stand-in for Unity's serialized prefabs and scenes: a prefab is a blank placeholder described by one line of
-// assets/prefabs.txt ("path | Script1,Script2 | Class.field=VALUE,... | child=Method,..."), its still-null scene-reference fields filled with
+// assets/prefabs.txt ("path | Script1,Script2 | Class.field=VALUE,... | child=Method[:arg],..."), its still-null scene-reference fields filled with
 // blank children; also the field copy that Instantiate uses (Unity's serialization rules, references remapped).
 // VALUE is an array length or a number field's value (N), a row template built from another line and placed as the field's child (@path: its own
 // scripts, values and templates, so nested at any depth; for an array, @a @b gives one item each), the top object of the
-// prefab (^), or a text for a string field.
+// prefab (^), an object at a path under the top object (>path, made as a blank where missing), an enum field's value by name,
+// or a text for a string field.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,13 +16,14 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    /// <summary>A tap wired in a prefab: the tap on this object calls method on target.</summary>
+    /// <summary>A tap wired in a prefab: the tap on this object calls method on target (with arg, if any).</summary>
     public class TapRelay : MonoBehaviour
     {
         public GameObject target;
         public string method;
+        public string arg;
 
-        void OnClick() => target.SendMessage(method);
+        void OnClick() => target.SendMessage(method, arg);
     }
 
     internal static class Placeholders
@@ -103,15 +105,20 @@ namespace UnityEngine
                     if (c != null) scripts.Add(c);
                 }
             foreach (Component c in scripts) FillBlanks(c, lengths);
-            // Taps wired in the prefab: child=Method, the child's tap calls Method on the line's scripts.
+            // Taps wired in the prefab: child=Method[:arg], the child's tap calls Method (with the text arg) on the
+            // line's scripts; a child that no field names is a blank button child.
             if (parts.Length > 3)
                 foreach (string item in parts[3].Split(','))
                 {
                     string[] kv = item.Split('=');
                     if (kv.Length != 2) continue;
-                    var relay = (TapRelay)Engine.AddComponent(go.transform.Find(kv[0].Trim()).gameObject, typeof(TapRelay), false, null);
+                    Transform child = go.transform.Find(kv[0].Trim());
+                    GameObject button = child != null ? child.gameObject : Engine.AddBlankChild(go, kv[0].Trim());
+                    var relay = (TapRelay)Engine.AddComponent(button, typeof(TapRelay), false, null);
+                    string[] call = kv[1].Split(':');
                     relay.target = go;
-                    relay.method = kv[1].Trim();
+                    relay.method = call[0].Trim();
+                    relay.arg = call.Length > 1 ? call[1].Trim() : null;
                 }
         }
 
@@ -134,6 +141,7 @@ namespace UnityEngine
                 int eq = item.IndexOf('=');
                 if (eq > 0) values[item.Substring(0, eq).Trim()] = item.Substring(eq + 1).Trim();
             }
+            var later = new List<Action>();   // >path: the object at that path under the top object, once the other fields are made
             for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
@@ -142,9 +150,14 @@ namespace UnityEngine
                     string given = values.TryGetValue(c.GetType().Name + "." + f.Name, out string v0) ? v0
                                  : values.TryGetValue(t.Name + "." + f.Name, out string v1) ? v1
                                  : values.TryGetValue(t.FullName + "." + f.Name, out string v2) ? v2 : null;
+                    if (given != null && ft.IsEnum)
+                    {
+                        f.SetValue(c, Enum.Parse(ft, given));
+                        continue;
+                    }
                     if (given != null && ft == typeof(string))
                     {
-                        f.SetValue(c, given);
+                        f.SetValue(c, given);   // a text, digits included (a tab button's argument)
                         continue;
                     }
                     if (given != null && (ft == typeof(int) || ft == typeof(float)))
@@ -155,6 +168,7 @@ namespace UnityEngine
                     if (given != null && !int.TryParse(given, out _))
                     {
                         if (given == "^") f.SetValue(c, Ref(c.transform.root.gameObject, ft));
+                        else if (given.StartsWith(">")) later.Add(() => f.SetValue(c, Ref(c.transform.root.Find(given.Substring(1)).gameObject, ft)));
                         else if (given.StartsWith("@") && IsSceneRef(ft)) f.SetValue(c, Template(c.go, f.Name, given.Substring(1), ft));
                         else if (given.StartsWith("@") && ft.IsArray && IsSceneRef(ft.GetElementType()))
                         {
@@ -176,6 +190,7 @@ namespace UnityEngine
                         f.SetValue(c, arr);
                     }
                 }
+            foreach (Action set in later) set();
         }
 
         // A row template: a blank child named after the field, built from the line of path as a prefab of its own.

@@ -126,6 +126,7 @@ namespace Game.Tests
         {
             EnterTown();
             HeroContainer hero = Owned(101);
+            List<HeroContainer> materials = new List<HeroContainer> { Give(104), Give(103) };  // the starters are in the formation
             int money = Money();
             // The feed screen has no opener in the checkout: pushed as its constant names it.
             MainUIManager.getInstence().pushWindows(MenuConstants.MENU_HEROMERGE, new List<object> { hero, null });
@@ -133,12 +134,13 @@ namespace Game.Tests
 
             Tap("UIHeroMergePanel/btnSelect");
             Tap("UIHeroMergePanel/btnConfirm");
-            Pump(() => LocalCache.Gamer.HeroList.Count == 1, "the two low-star heroes fed");
+            Pump(() => LocalCache.Gamer.HeroList.Count == 3, "the two low-star heroes fed");
+            Assert.DoesNotContain(LocalCache.Gamer.HeroList, materials.Contains);
 
             Assert.Equal(200, Owned(101).Hero.Exp);
             Assert.Equal(2, Owned(101).Hero.Level);
             Assert.Equal(money - 200, Money());
-            Assert.Equal(1, ServerGamer.PvEData.HeroList.Count);
+            Assert.Equal(3, ServerGamer.PvEData.HeroList.Count);
         }
     
         [Fact]
@@ -193,7 +195,7 @@ namespace Game.Tests
         public void FusionFromTheVillageTurnsThreeSameStarHeroesIntoANewHero()
         {
             EnterTown();
-            List<HeroContainer> materials = new List<HeroContainer> { Owned(103), Give(103), Give(103) };
+            List<HeroContainer> materials = new List<HeroContainer> { Give(103), Give(103), Give(103) };  // the starters are in the formation
             int money = Money();
             Tap("FusionButton");
             Pump(() => Host.Find("UIHeroFusionPanel/buttonSame") != null, "the fusion screen");
@@ -205,14 +207,14 @@ namespace Game.Tests
             Pump(() => Label("UIHeroFusionPanel/labelCosts") == "1000", "the fusion cost");
 
             Tap("UIHeroFusionPanel/btnFusion");
-            Pump(() => LocalCache.Gamer.HeroList.Count == 3, "the fusion");
+            Pump(() => LocalCache.Gamer.HeroList.Count == 4, "the fusion");
 
             Assert.Equal(money - 1000, Money());
             Assert.DoesNotContain(LocalCache.Gamer.HeroList, materials.Contains);
             int won = LocalCache.Gamer.HeroList.Last().Hero.HeroID;
             Assert.Contains(won, Game.World.Sources.List<HeroForgeGroupSource>().First(f => f.StarLevel == 2 && !f.IsAdvance).DropList
                 .Select(d => Game.World.Sources.Get<ItemSource>(d.ItemID).HeroID));
-            Assert.Equal(3, ServerGamer.PvEData.HeroList.Count);
+            Assert.Equal(4, ServerGamer.PvEData.HeroList.Count);
         }
     
         [Fact]
