@@ -1,11 +1,12 @@
 /*
- * Game server stand-in, hero area: the hero dex (wiki), selling heroes, feeding (merge), evolving,
+ * Game server stand-in, hero area: selling heroes, feeding (merge), evolving,
  * breaking through (power up), skill upgrades and promotion (rank). The rules are the client's
  * own: costs and experience from Calculation, materials from HeroSource, levels from ExpHelper.
- * Materials come as ';'-joined hero UniqueIDs; a request naming a hero the gamer does not own, a
- * wrong material or a cost the gamer cannot pay is answered Fail Unknown (the client checks these
- * before it sends, so the server's copy is out of step). Costs go out as DepositPay, money gained
- * as DepositGain, before the area's own reply. The dex holds the gamer's own heroes as Normal.
+ * Materials come as ';'-joined hero UniqueIDs; a request naming a hero the gamer does not own or a
+ * wrong material is answered Fail Unknown (the client checks these before it sends, so the
+ * server's copy is out of step), a cost the gamer cannot pay Fail NotEnoughValue. Costs go out as DepositPay, money gained
+ * as DepositGain, before the area's own reply. (The hero dex, QueryHeroWikiList, is answered in
+ * LegendTowerService.) A hero gained is entered in the dex as Normal.
  * A new hero starts at level 1 and rank 1 (the first rank the client shows) with its mob's skills, while the gamer has hero room (else Fail
  * HeroIsFull): from fusion (a pick by Chance from the HeroForgeGroupSource drops) and from forging
  * a hero item out of its ForgeReagentList items (hero fragments).
@@ -25,7 +26,6 @@ namespace GameServer
 
         public static void Register(GameServerHost host)
         {
-            host.Register(ServiceID.QueryHeroWikiList, QueryHeroWikiList);
             host.Register(ServiceID.HeroSell, Sell);
             host.Register(ServiceID.HeroFeed, Feed);
             host.Register(ServiceID.HeroEvo, Evolve);
@@ -34,19 +34,6 @@ namespace GameServer
             host.Register(ServiceID.HeroRankLevelUp, UpgradeRank);
             host.Register(ServiceID.FusionHero, Fusion);
             host.Register(ServiceID.ForgeItem, r => ForgeHero(r, r.World.Sources.Get<ItemSource>(r.IntArg(0))));
-        }
-
-        /// <summary>HeroWikiQuery: O0 [HeroWiki].</summary>
-        private static void QueryHeroWikiList(Request r)
-        {
-            List<HeroWiki> wiki = r.Gamer.PvEData.WikiList;
-            foreach (Hero hero in r.Gamer.PvEData.HeroList)
-            {
-                CYMEZO.Game.HeroHelper.RenewWiki(wiki, hero.HeroID, WikiStatus.Normal);
-            }
-            Message msg = new Message { Type = (int)GameLogType.HeroWikiQuery };
-            msg.Obj.Add(SerializationHelper.Serialize(wiki));
-            r.Reply(msg);
         }
 
         /// <summary>Args: sold UniqueIDs. Gains each hero's sell price (price x level); HeroSell: O0 [Guid].</summary>
@@ -291,7 +278,7 @@ namespace GameServer
             }
             if (GameValueHelper.Get(r.Gamer.ValueList, GameValueType.Money) < source.ForgeCost)
             {
-                r.Fail(GameExceptionType.Unknown, "not enough money");
+                r.Fail(GameExceptionType.NotEnoughValue, GameValueType.Money.ToString());
                 return;
             }
             List<Item> used = new List<Item>();
@@ -371,7 +358,7 @@ namespace GameServer
         {
             if (GameValueHelper.Get(r.Gamer.ValueList, GameValueType.Money) < money || GameValueHelper.Get(r.Gamer.ValueList, GameValueType.RMB) < rmb)
             {
-                r.Fail(GameExceptionType.Unknown, "not enough money");
+                r.Fail(GameExceptionType.NotEnoughValue, GameValueType.Money.ToString());
                 return false;
             }
             r.Gamer.ValueList.Change(GameValueType.Money, -money);

@@ -65,14 +65,14 @@ namespace Game.Tests
             Pump(() => LocalCache.Gamer.HeroWikiList != null, "the server's answers");
         }
 
-        /// <summary>A refused request: the client's out-of-step box shows, and the gamer's heroes on the server are as they were.</summary>
-        private static void AssertRefused(Action send)
+        /// <summary>A refused request: the client's box shows (out of step unless another text is given), and the gamer's heroes and money on the server are as they were.</summary>
+        private static void AssertRefused(Action send, string box = null)
         {
             string before = string.Join(",", ServerGamer.PvEData.HeroList.Select(h => h.HeroID + ":" + h.Level + ":" + h.PowerLevel + ":" + h.Rank));
             int money = GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money);
             send();
             Sync();
-            Assert.True(Shown(model.TxtConstants.TXT_DATAUNSYNC));
+            Assert.True(Shown(box ?? model.TxtConstants.TXT_DATAUNSYNC));
             Assert.Equal(before, string.Join(",", ServerGamer.PvEData.HeroList.Select(h => h.HeroID + ":" + h.Level + ":" + h.PowerLevel + ":" + h.Rank)));
             Assert.Equal(money, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money));
         }
@@ -322,8 +322,9 @@ namespace Game.Tests
             AssertRefused(() => COTK.Controllers.DataSender.BrkHero(material.ToString(), capped.Hero.UniqueID));
             AssertRefused(() => COTK.Controllers.DataSender.FeedHero(Guid.NewGuid().ToString(), hero.Hero.UniqueID));
             SetServerMoney(Calculation.Instance().GetHeroMergeCost(hero.Hero, new List<Hero> { Owned(103).Hero }) - 1);
-            AssertRefused(() => COTK.Controllers.DataSender.FeedHero(material.ToString(), hero.Hero.UniqueID));
-            AssertRefused(() => COTK.Controllers.DataSender.UpgradeSkill(hero.Hero.UniqueID, 1, material.ToString()));
+            string notEnough = model.TxtConstants.TXT_ERRORCODE + Convert.ToString((int)DrasaNia.Framework.GameExceptionType.NotEnoughValue, 16) + "\n" + LanguageCache.Get("Exception_NotEnoughValue");
+            AssertRefused(() => COTK.Controllers.DataSender.FeedHero(material.ToString(), hero.Hero.UniqueID), notEnough);
+            AssertRefused(() => COTK.Controllers.DataSender.UpgradeSkill(hero.Hero.UniqueID, 1, material.ToString()), notEnough);
         }
 
         [Fact]
