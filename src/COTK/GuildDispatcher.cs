@@ -319,7 +319,7 @@ namespace COTK
 
         /// <summary>
         /// The returned integer becomes the total apply count, the same field GuildJoinRequest
-        /// sets.
+        /// sets; the requests left (Obj slot 0) go to listeners, as with ApprovalJoinGuild.
         /// </summary>
         public static void RefuseApply(Message msg)
         {
@@ -328,7 +328,10 @@ namespace COTK
             LocalGamer gamer = LocalCache.Gamer;
             gamer.TotalApplyTimes = result;
 
-            ClientNotifier.Instance().NotifyAll(NotifyType.RefuseApply);
+            GameEvent ge = new GameEvent();
+            ge.addArgs(SerializationHelper.Deserialize<List<ApplyGamer>>(msg.Obj.Get<byte[]>(0)));
+
+            ClientNotifier.Instance().NotifyAll(NotifyType.RefuseApply, ge);
         }
     }
 }

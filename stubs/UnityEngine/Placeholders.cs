@@ -109,7 +109,8 @@ namespace UnityEngine
                 {
                     string[] kv = item.Split('=');
                     if (kv.Length != 2) continue;
-                    var relay = (TapRelay)Engine.AddComponent(go.transform.Find(kv[0].Trim()).gameObject, typeof(TapRelay), false, null);
+                    GameObject button = go.transform.Find(kv[0].Trim())?.gameObject ?? Engine.AddBlankChild(go, kv[0].Trim());  // a button no field names
+                    var relay = (TapRelay)Engine.AddComponent(button, typeof(TapRelay), false, null);
                     relay.target = go;
                     relay.method = kv[1].Trim();
                 }
@@ -147,7 +148,7 @@ namespace UnityEngine
                         f.SetValue(c, Convert.ChangeType(float.Parse(given, System.Globalization.CultureInfo.InvariantCulture), ft));
                         continue;
                     }
-                    if (given != null && !int.TryParse(given, out _))
+                    if (given != null && (ft == typeof(string) || !int.TryParse(given, out _)))
                     {
                         if (given == "^") f.SetValue(c, Ref(c.transform.root.gameObject, ft));
                         else if (given.StartsWith("@") && IsSceneRef(ft)) f.SetValue(c, Template(c.go, f.Name, given.Substring(1), ft));
