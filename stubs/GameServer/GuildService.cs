@@ -532,8 +532,386 @@ namespace GameServer
             r.Reply(msg);
         }
 
+        // ---------- guild bosses ----------
+        // A member starts a boss (GuildBossDailyFreeTimes a day free, then its cost curve at the level the
+        // client shows: that of the first dead boss of the kind, else 1) with its HP curve's HP. Members
+        // fight it (EnterGuildBossBattle, then the battle's result through FinishBattle) until its HP is
+        // gone; a fight's damage adds to the fighter's challenge record, and a fighter waits
+        // ChallengeCooldown before the next fight (paid off with GuildBossCleanCooldownCostSelf gems).
+        // A cheer (CheerCostValue x level money) gives the next fight the boss's cheer buffs. When the
+        // boss dies each fighter gets the general drops of its reward tier (the highest RewardLevel
+        // up to the boss level), the most damage also the special drops, kept until collected.
+
+        /// <summary>Seconds between two fights of one member; the sources name none, so it is the server's setting.</summary>
+        public static int ChallengeCooldown = 600;
+
+        private static readonly Random random = new Random();
+
         private static void RegisterBoss(GameServerHost host)
         {
+            host.Register(ServiceID.GuildBoss_Query, BossQuery);
+            host.Register(ServiceID.GuildBoss_QueryReward, r => BossList(r, GameLogType.GuildBossRewardListQuery, b => b.IsDead && Challenger(b, r.Gamer, false) != null && Challenger(b, r.Gamer, false).RewardList.Count > 0));
+            host.Register(ServiceID.GuildBoss_QueryAssist, r => BossList(r, GameLogType.GuildBossAssistListQuery, b => b.IsAssistable));
+            host.Register(ServiceID.GuildBoss_QueryDamageRankList, DamageRank);
+            host.Register(ServiceID.GuildBoss_Start, StartBoss);
+            host.Register(ServiceID.GuildBoss_Cheer, Cheer);
+            host.Register(ServiceID.GuildBoss_CleanCooldown, CleanCooldown);
+            host.Register(ServiceID.GuildBoss_EnterBattle, EnterBattle);
+            host.Register(ServiceID.GuildBoss_GetReward, r => GetReward(r, b => b.UniqueID == r.GuidArg(0)));
+            host.Register(ServiceID.GuildBoss_RecieveAll, r => GetReward(r, b => true));
+        }
+
+        private static GuildBossChallenger Challenger(GuildBoss boss, Gamer g, bool add)
+        {
+            GuildBossChallenger c = boss.ChallengeList.FirstOrDefault(x => x.GamerID == g.GamerID);
+            if (c == null && add)
+            {
+                c = new GuildBossChallenger { GamerID = g.GamerID };
+                boss.ChallengeList.Add(c);
+            }
+            return c;
+        }
+
+        private static string NameOf(GameWorld world, Guid id)
+        {
+            Gamer g;
+            return world.Gamers.TryGetValue(id, out g) ? g.Name : string.Empty;
+        }
+
+        /// <summary>The boss as the gamer sees it (NextChallengerTime is the gamer's own).</summary>
+        private static GuildBossDisplay Display(GameWorld world, GuildBoss b, Gamer g)
+        {
+            GuildBossChallenger c = Challenger(b, g, false);
+            return new GuildBossDisplay
+            {
+                UniqueID = b.UniqueID, BossID = b.BossID, StartGamerID = b.StartGamerID, StartGamerName = NameOf(world, b.StartGamerID), Level = b.Level,
+                CurrentHP = b.CurrentHP, UnlockTime = b.UnlockTime, LastChallengerID = b.LastChallengerID, LastChallengerName = NameOf(world, b.LastChallengerID),
+                NextChallengerTime = c == null ? DateTime.MinValue : c.NextChallengeTime, CreateTime = b.CreateTime, IsNew = b.IsNew
+            };
+        }
+
+        private static List<GuildBossDisplay> Displays(Request r, Func<GuildBoss, bool> which)
+        {
+            Guild guild = GuildOf(r);
+            return guild == null ? new List<GuildBossDisplay>() : guild.BossList.Where(which).Select(b => Display(r.World, b, r.Gamer)).ToList();
+        }
+
+        /// <summary>GuildBossQuery: O0 the guild's bosses, O1 the kinds that can be started (none alive).</summary>
+        private static void BossQuery(Request r)
+        {
+            Guild guild = GuildOf(r);
+            List<int> startable = guild == null ? new List<int>()
+                : r.World.Sources.List<GuildBossSource>().Select(s => s.GuildBossID).Where(id => !guild.BossList.Any(b => b.BossID == id && !b.IsDead)).ToList();
+            Message msg = new Message { Type = (int)GameLogType.GuildBossQuery };
+            msg.Obj.Add(SerializationHelper.Serialize(Displays(r, b => true)));
+            msg.Obj.Add(SerializationHelper.Serialize(startable));
+            r.Reply(msg);
+        }
+
+        private static void BossList(Request r, GameLogType type, Func<GuildBoss, bool> which)
+        {
+            Message msg = new Message { Type = (int)type };
+            msg.Obj.Add(SerializationHelper.Serialize(Displays(r, which)));
+            r.Reply(msg);
+        }
+
+        /// <summary>The guild's boss of the fight ID in Arg(0); null after Fail.</summary>
+        private static GuildBoss Boss(Request r)
+        {
+            Guild guild = GuildOf(r);
+            GuildBoss boss = guild == null ? null : guild.BossList.FirstOrDefault(b => b.UniqueID == r.GuidArg(0));
+            if (boss == null)
+            {
+                r.Fail(guild == null ? GameExceptionType.GamerNotInGuild : GameExceptionType.GuildBossCannotChallenge);
+            }
+            return boss;
+        }
+
+        /// <summary>GuildBossDamageListQuery: O0 the fighters, most damage first.</summary>
+        private static void DamageRank(Request r)
+        {
+            GuildBoss boss = Boss(r);
+            if (boss == null)
+            {
+                return;
+            }
+            List<GuildBossChallengerDisplay> list = boss.ChallengeList.OrderByDescending(c => c.TotalDamage).Select(c => new GuildBossChallengerDisplay
+            {
+                GamerID = c.GamerID, GamerName = NameOf(r.World, c.GamerID), TotalDamage = c.TotalDamage,
+                Level = r.World.Gamers.ContainsKey(c.GamerID) ? r.World.Gamers[c.GamerID].Level : 0
+            }).ToList();
+            Message msg = new Message { Type = (int)GameLogType.GuildBossDamageListQuery };
+            msg.Obj.Add(SerializationHelper.Serialize(list));
+            r.Reply(msg);
+        }
+
+        /// <summary>Takes value of type; the Deposit message, or null (after Fail) when the gamer has less.</summary>
+        private static Message Pay(Request r, GameValueType type, int value)
+        {
+            if (GameValueHelper.Get(r.Gamer.ValueList, type) < value)
+            {
+                r.Fail(GameExceptionType.Unknown, "not enough " + type);
+                return null;
+            }
+            r.Gamer.ValueList.Change(type, -value);
+            if (type == GameValueType.RMB || type == GameValueType.Money)
+            {
+                return PlayerService.Deposit(true, type == GameValueType.RMB ? value : 0, type == GameValueType.Money ? value : 0);
+            }
+            Message msg = PlayerService.Deposit(true, 0, 0);
+            msg.Int[2] = (int)type;
+            msg.Int[3] = value;
+            return msg;
+        }
+
+        /// <summary>Arg: boss kind. GuildBossStart: O0 the boss, I0 today's starts.</summary>
+        private static void StartBoss(Request r)
+        {
+            Gamer g = r.Gamer;
+            Guild guild = GuildOf(r);
+            GuildBossSource source = r.World.Sources.Get<GuildBossSource>(r.IntArg(0));
+            if (guild == null || source == null)
+            {
+                r.Fail(guild == null ? GameExceptionType.GamerNotInGuild : GameExceptionType.GuildBossCannotChallenge);
+                return;
+            }
+            if (guild.BossList.Any(b => b.BossID == source.GuildBossID && !b.IsDead))
+            {
+                r.Fail(GameExceptionType.GuildBossIsNotDead);
+                return;
+            }
+            GuildBoss last = guild.BossList.FirstOrDefault(b => b.BossID == source.GuildBossID);
+            int level = last == null ? 1 : last.Level;
+            if (g.GuildData.DailyStartBossTimes >= GlobalVar.GuildBossDailyFreeTimes)
+            {
+                Message paid = Pay(r, source.CostType, source.CostCurveValue.GetCurveValue(level, source.MaxLevel));
+                if (paid == null)
+                {
+                    return;
+                }
+                r.Reply(paid);
+            }
+            g.GuildData.DailyStartBossTimes++;
+            GuildBoss boss = new GuildBoss
+            {
+                UniqueID = Guid.NewGuid(), BossID = source.GuildBossID, StartGamerID = g.GamerID, Level = level,
+                CurrentHP = source.HPCurve.GetCurveValue(level, source.MaxLevel), CreateTime = DateTime.Now, UnlockTime = DateTime.Now
+            };
+            guild.BossList.Add(boss);
+            Message msg = new Message { Type = (int)GameLogType.GuildBossStart };
+            msg.Obj.Add(SerializationHelper.Serialize(Display(r.World, boss, g)));
+            msg.Int.Add(g.GuildData.DailyStartBossTimes);
+            r.Reply(msg);
+        }
+
+        /// <summary>Arg: fight ID. GuildBossCheer: B0 the cheer is bought (no other until the next fight).</summary>
+        private static void Cheer(Request r)
+        {
+            GuildBoss boss = Boss(r);
+            if (boss == null)
+            {
+                return;
+            }
+            if (boss.IsDead || r.Gamer.GuildData.DisableCheer)
+            {
+                r.Fail(boss.IsDead ? GameExceptionType.GuildBossIsDead : GameExceptionType.Unknown, "cheered already");
+                return;
+            }
+            Message paid = Pay(r, GameValueType.Money, r.World.Sources.Get<GuildBossSource>(boss.BossID).CheerCostValue * boss.Level);
+            if (paid == null)
+            {
+                return;
+            }
+            r.Gamer.GuildData.DisableCheer = true;
+            r.Reply(paid);
+            Message msg = new Message { Type = (int)GameLogType.GuildBossCheer };
+            msg.Bool.Add(true);
+            r.Reply(msg);
+        }
+
+        /// <summary>Arg: fight ID. The gamer's wait ends for GuildBossCleanCooldownCostSelf gems. GuildBossCleanCooldown: O0 the fight ID.</summary>
+        private static void CleanCooldown(Request r)
+        {
+            GuildBoss boss = Boss(r);
+            GuildBossChallenger c = boss == null ? null : Challenger(boss, r.Gamer, false);
+            if (boss == null)
+            {
+                return;
+            }
+            if (c == null || c.NextChallengeTime <= DateTime.Now)
+            {
+                r.Fail(GameExceptionType.Unknown, "no cooldown");
+                return;
+            }
+            Message paid = Pay(r, GameValueType.RMB, GlobalVar.GuildBossCleanCooldownCostSelf);
+            if (paid == null)
+            {
+                return;
+            }
+            c.NextChallengeTime = DateTime.MinValue;
+            r.Reply(paid);
+            Message msg = new Message { Type = (int)GameLogType.GuildBossCleanCooldown };
+            msg.Obj.Add(SerializationHelper.Serialize(boss.UniqueID));
+            r.Reply(msg);
+        }
+
+        /// <summary>
+        /// Args: fight ID, formation group. EnterGuildBossBattle: O0 the battle (the boss's battle, its HP, the
+        /// cheer, the gamer's line-up as group 1 with HP -1: not set, as at full), B0 the cheer flag (used up).
+        /// </summary>
+        private static void EnterBattle(Request r)
+        {
+            Gamer g = r.Gamer;
+            GuildBoss boss = Boss(r);
+            if (boss == null)
+            {
+                return;
+            }
+            GuildBossChallenger c = Challenger(boss, g, false);
+            GameExceptionType error = boss.IsDead ? GameExceptionType.GuildBossIsDead
+                : boss.UnlockTime > DateTime.Now ? GameExceptionType.GuildBossIsLocked
+                : c != null && c.NextChallengeTime > DateTime.Now ? GameExceptionType.GuildBossChallengeInCooldown
+                : GameExceptionType.Success;
+            if (error != GameExceptionType.Success)
+            {
+                r.Fail(error);
+                return;
+            }
+            BattleInfo battle = new BattleInfo { UniqueID = Guid.NewGuid(), BattleID = r.World.Sources.Get<GuildBossSource>(boss.BossID).BattleID, Type = BattleType.GuildBoss };
+            battle.Var.GuildBossID = boss.UniqueID;
+            battle.Var.BossID = boss.BossID;
+            battle.Var.CurrentHP = boss.CurrentHP;
+            battle.Var.GuildBossEnableCheer = g.GuildData.DisableCheer;
+            int group = r.IntArg(1);
+            FormationGroup formation = g.PvEData.FormationGroupList.FirstOrDefault(f => f.Group == group);
+            BattleGroupInfo attackers = new BattleGroupInfo { Group = 1, GamerName = g.Name, UsingFormationID = formation == null ? 0 : formation.FormationID };
+            foreach (FormationHero fh in formation == null ? new List<FormationHero>() : formation.HeroList)
+            {
+                Hero hero = g.PvEData.HeroList.FirstOrDefault(h => h.UniqueID == fh.HeroUniqueID);
+                HeroSource source = hero == null ? null : r.World.Sources.Get<HeroSource>(hero.HeroID);
+                if (source != null)
+                {
+                    attackers.HeroInfoList.Add(new BattleHeroInfo
+                    {
+                        LineIndex = fh.LineIndex, Column = fh.Column, MobID = source.MobID, Level = hero.Level, SkillList = hero.SkillList, IsLeader = fh.IsLeader, HP = -1
+                    });
+                }
+            }
+            battle.GroupList.Add(attackers);
+            g.GuildData.DisableCheer = false;
+            Of(r.World).Battles[battle.UniqueID] = battle;
+            Message msg = new Message { Type = (int)GameLogType.EnterGuildBossBattle };
+            msg.Obj.Add(SerializationHelper.Serialize(battle));
+            msg.Bool.Add(false);
+            r.Reply(msg);
+        }
+
+        /// <summary>
+        /// The result of a guild boss fight handed out by EnterGuildBossBattle (for the battle area's
+        /// InformResult); false for another battle. The boss keeps GuildBossRestHP; the fighter's damage
+        /// and count grow and the wait begins. A boss that dies leaves its rewards to its fighters.
+        /// </summary>
+        public static bool FinishBattle(GameWorld world, Gamer g, BattleResult result)
+        {
+            State state = Of(world);
+            BattleInfo battle;
+            if (!state.Battles.TryGetValue(result.BattleID, out battle))
+            {
+                return false;
+            }
+            state.Battles.Remove(result.BattleID);
+            Guild guild = GuildOf(world, g);
+            GuildBoss boss = guild == null ? null : guild.BossList.FirstOrDefault(b => b.UniqueID == battle.Var.GuildBossID);
+            if (boss == null || boss.IsDead)
+            {
+                return true;
+            }
+            int rest = Math.Max(0, Math.Min(boss.CurrentHP, result.GuildBossRestHP));
+            GuildBossChallenger c = Challenger(boss, g, true);
+            c.ChallengeTimes++;
+            c.TotalDamage += boss.CurrentHP - rest;
+            c.NextChallengeTime = DateTime.Now.AddSeconds(ChallengeCooldown);
+            boss.CurrentHP = rest;
+            boss.LastChallengerID = g.GamerID;
+            if (boss.IsDead)
+            {
+                GuildBossRewardData tier = world.Sources.Get<GuildBossSource>(boss.BossID).GuildBossRewardDataList.Where(t => t.RewardLevel <= boss.Level).OrderBy(t => t.RewardLevel).LastOrDefault();
+                GuildBossChallenger best = boss.ChallengeList.OrderByDescending(x => x.TotalDamage).First();
+                foreach (GuildBossChallenger x in tier == null ? new List<GuildBossChallenger>() : boss.ChallengeList)
+                {
+                    Drop(world, tier.GeneralItemDropGroupID, x.RewardList);
+                    if (x == best)
+                    {
+                        Drop(world, tier.SpecialItemDropGroupID, x.RewardList);
+                    }
+                }
+            }
+            return true;
+        }
+
+        /// <summary>Each drop of the group by its chance in 10000, a drop naming a group from that group.</summary>
+        private static void Drop(GameWorld world, int groupID, List<Item> items)
+        {
+            ItemDropGroupSource group = world.Sources.Get<ItemDropGroupSource>(groupID);
+            foreach (ItemDrop drop in group == null ? new List<ItemDrop>() : group.DropList)
+            {
+                if (random.Next(10000) >= drop.Chance)
+                {
+                    continue;
+                }
+                if (drop.ItemDropGroupID > 0)
+                {
+                    Drop(world, drop.ItemDropGroupID, items);
+                }
+                else
+                {
+                    items.Add(new Item(drop.ItemID, random.Next(Math.Max(1, drop.MinNumber), Math.Max(1, drop.MaxNumber) + 1)));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The rewards of the dead bosses chosen (one by fight ID, or all) go to the bag. DepositGain with the
+        /// bag's changed stacks, then GetBossReward: O0 the items, O1 the bosses collected.
+        /// </summary>
+        private static void GetReward(Request r, Func<GuildBoss, bool> which)
+        {
+            Gamer g = r.Gamer;
+            Guild guild = GuildOf(r);
+            List<GuildBoss> bosses = guild == null ? new List<GuildBoss>()
+                : guild.BossList.Where(b => b.IsDead && which(b) && Challenger(b, g, false) != null && Challenger(b, g, false).RewardList.Count > 0).ToList();
+            if (bosses.Count == 0)
+            {
+                r.Fail(GameExceptionType.GuildBossHasNoChallenger);
+                return;
+            }
+            List<Item> items = new List<Item>();
+            List<Item> bag = new List<Item>();
+            foreach (GuildBoss boss in bosses)
+            {
+                GuildBossChallenger c = Challenger(boss, g, false);
+                foreach (Item item in c.RewardList)
+                {
+                    items.Add(item);
+                    Item held = g.ItemData.ItemList.FirstOrDefault(i => i.ItemID == item.ItemID);
+                    if (held == null)
+                    {
+                        held = new Item(item.ItemID, 0) { SlotKey = g.ItemData.ItemList.Select(i => i.SlotKey).DefaultIfEmpty(0).Max() + 1 };
+                        g.ItemData.ItemList.Add(held);
+                    }
+                    held.Number += item.Number;
+                    bag.RemoveAll(i => i.SlotKey == held.SlotKey);
+                    bag.Add(new Item(held.ItemID, held.Number) { SlotKey = held.SlotKey });
+                }
+                c.RewardList.Clear();
+            }
+            Message gain = PlayerService.Deposit(false, 0, 0);
+            gain.Obj[0] = SerializationHelper.Serialize(bag);
+            r.Reply(gain);
+            Message msg = new Message { Type = (int)GameLogType.GetBossReward };
+            msg.Obj.Add(SerializationHelper.Serialize(items));
+            msg.Obj.Add(SerializationHelper.Serialize(bosses.Select(b => b.UniqueID).ToList()));
+            r.Reply(msg);
         }
     }
 }

@@ -31,11 +31,6 @@ namespace Game.Tests
             get { return GuildService.Of(Game.World); }
         }
 
-        private static bool Box(string text)
-        {
-            return Shown(LanguageCache.Get(text));
-        }
-
         /// <summary>The guild button: the create / join panel for a gamer without a guild.</summary>
         private void OpenGuild()
         {
@@ -70,6 +65,271 @@ namespace Game.Tests
             Assert.Equal(Play.StartGems - GlobalVar.CreateGuildRMBValue, LocalCache.Gamer.GetGameValue(GameValueType.RMB));
             Assert.Equal(Title.Leader, ServerGamer.GuildData.GuildTitle);
             Assert.Equal("1/" + GlobalVar.ToplimitInitialValue, Label("UIGuildMainMenu/labelMember"));
+            Pump(() => Label("UIGuildMainMenu/grid/0/objs0") == LocalCache.Gamer.Name, "the leader listed");
+        }
+
+        [Fact]
+        public void ATakenNameIsRefusedAndTooFewGemsSendNothing()
+        {
+            Gamer other = Other("taker");
+            lock (Game.World)
+            {
+                GuildService.AddMember(NewGuild("Taken"), other, Title.Leader);
+            }
+            OpenGuild();
+            Create("Taken");
+            Pump(() => Shown(LanguageCache.Get("TXT_GUILD_ERROR_NAMESAME")), "the name taken box");
+            Assert.False(ServerGamer.GuildData.HasGuild);
+            lock (Game.World)
+            {
+                ServerGamer.ValueList.Change(GameValueType.RMB, GlobalVar.CreateGuildRMBValue - 1 - PlayerService.Gems(ServerGamer));
+            }
+            LocalCache.Gamer.ValueList.Change(GameValueType.RMB, GlobalVar.CreateGuildRMBValue - 1 - LocalCache.Gamer.GetGameValue(GameValueType.RMB));
+            Create("Lions");
+            Settle();
+            Assert.False(ServerGamer.GuildData.HasGuild);
+            Assert.DoesNotContain(Guilds.Guilds.Values, g => g.Name == "Lions");
+        }
+
+        private static Guild NewGuild(string name)
+        {
+            Guild guild = new Guild { GuildID = Guid.NewGuid(), UniqueCode = name, Name = name, Icon = "1", Announcement = string.Empty };
+            Guilds.Guilds.Add(guild.GuildID, guild);
+            return guild;
+        }
+
+        [Fact]
+        public void AGuildFoundBySearchIsAskedToJoin()
+        {
+            Gamer leader = Other("wolfLead");
+            Guild wolves;
+            lock (Game.World)
+            {
+                wolves = NewGuild("Wolves" + leader.CoreData.UniqueCode);
+                GuildService.AddMember(wolves, leader, Title.Leader);
+            }
+            OpenGuild();
+            Tap("UIGuildCreateMenu/JoinButton");
+            Pump(() => Host.Find("PopGuildJoinMenu/grid/0") != null, "the guild list");
+            Type("PopGuildJoinMenu/InputName", wolves.Name);
+            Tap("PopGuildJoinMenu/SearchButton");
+            Pump(() => Label("PopGuildJoinMenu/grid/0/objs0") == wolves.Name && Host.Find("PopGuildJoinMenu/grid/1") == null, "the guild searched");
+            Assert.Equal("1/" + GlobalVar.ToplimitInitialValue, Label("PopGuildJoinMenu/grid/0/objs2"));
+            Tap("PopGuildJoinMenu/grid/0/objs4");
+            Pump(() => Guilds.Applies.Any(a => a.GamerID == LocalCache.Gamer.GamerID && a.GuildID == wolves.GuildID), "the request");
+            Pump(() => Shown(LanguageCache.Get("TXT_GUILD_REQUEST_SUCCESS")), "the request tip");
+            Assert.Equal(1, LocalCache.Gamer.TotalApplyTimes);
+            Assert.Equal(GameExceptionType.GuildAlreadyHasGamerApply, GuildService.Apply(Game.World, ServerGamer, wolves.GuildID));
+        }
+
+        /// <summary>A guild the player leads, with members the server keeps (level each).</summary>
+        private Gamer[] GuildWith(params int[] levels)
+        {
+            CreateGuild("G" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            Gamer[] members = levels.Select((l, i) => Other("m" + Guid.NewGuid().ToString("N").Substring(0, 8), l)).ToArray();
+            lock (Game.World)
+            {
+                foreach (Gamer m in members)
+                    GuildService.AddMember(GuildService.GuildOf(Game.World, ServerGamer), m, Title.Normal);
+            }
+            Tap("UIGuildMainMenu/CloseButton");
+            Settle(10);
+            Tap("GuildButton");
+            Pump(() => Label("UIGuildMainMenu/labelMember").StartsWith((levels.Length + 1) + "/"), "the guild home with its members");
+            return members;
+        }
+
+        [Fact]
+        public void WorshippingAHigherMemberPaysMoneyAndGivesEnergy()
+        {
+            Gamer[] members = GuildWith(10, 3);
+            Pump(() => Host.Find("UIGuildMainMenu/grid/1/objs5") != null, "the worship button");
+            Assert.Null(Host.Find("UIGuildMainMenu/grid/2/objs5"));
+            int energy = LocalCache.Gamer.Energy;
+            Tap("UIGuildMainMenu/grid/1/objs5");
+            Pump(() => Host.Find("PopGuildBuyWorship/buttonUse") != null, "the worship popup");
+            Tap("PopGuildBuyWorship/buttonUse");
+            int cost = GuildHelper.GetLikeCost(LikeType.Normal);
+            Pump(() => LocalCache.Gamer.GuildData.DailyLikeList.Contains(members[0].GamerID), "the worship");
+            Assert.Equal(Play.StartMoney - cost, LocalCache.Gamer.GetGameValue(GameValueType.Money));
+            Assert.Equal(energy + GuildHelper.GetLikeEnergy(LikeType.Normal), LocalCache.Gamer.Energy);
+            Assert.Equal(cost, members[0].GuildData.TotalMoney);
+            Pump(() => Host.Find("UIGuildMainMenu/grid/1/objs5") == null, "the worship button gone");
+            lock (Game.World)
+            {
+                Assert.Equal(GameExceptionType.GuildTargetInLikeList, GuildService.Like(Game, ServerGamer, members[0], LikeType.Normal));
+                Assert.Equal(GameExceptionType.GuildGamerLevelIsTooLow, GuildService.Like(Game, ServerGamer, members[1], LikeType.Normal));
+                ServerGamer.GuildData.DailyLikeList.AddRange(new[] { Guid.NewGuid(), Guid.NewGuid() });
+                members[1].CoreData.Level = 20;
+                Assert.Equal(GameExceptionType.GuildLikeTimesIsMax, GuildService.Like(Game, ServerGamer, members[1], LikeType.Normal));
+            }
+        }
+
+        [Fact]
+        public void WorshipMoneyIsCollected()
+        {
+            Gamer[] members = GuildWith(1);
+            lock (Game.World)
+            {
+                ServerGamer.CoreData.Level = 10;
+                Assert.Equal(GameExceptionType.Success, GuildService.Like(Game, members[0], ServerGamer, LikeType.Supper));
+            }
+            int money = GuildHelper.GetLikeCost(LikeType.Supper);
+            Pump(() => LocalCache.Gamer.GuildData.TotalMoney == money, "the worship pushed");
+            Tap("UIGuildMainMenu/tabButton1");
+            Pump(() => Label("PopGuildWorshipMenu/LabelGetRes") == money.ToString(), "the worship money");
+            Tap("PopGuildWorshipMenu/btnGet");
+            Pump(() => LocalCache.Gamer.GuildData.TotalMoney == 0 && Host.Find("PopGuildWorshipMenu") == null, "the money collected");
+            Assert.Equal(Play.StartMoney + money, LocalCache.Gamer.GetGameValue(GameValueType.Money));
+            Assert.Equal(0, ServerGamer.GuildData.TotalMoney);
+            Assert.Equal(Play.StartMoney + money, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money));
+        }
+
+        private static void OpenSettings()
+        {
+            Tap("UIGuildMainMenu/tabButton2");
+            Pump(() => Host.Find("UIGuildSettingMenu/labelName") != null, "the guild settings");
+            Settle(10);
+        }
+
+        [Fact]
+        public void TheAnnouncementIsEdited()
+        {
+            GuildWith();
+            OpenSettings();
+            Tap("UIGuildSettingMenu/tabButton0");
+            Pump(() => Host.Find("PopGuildCreateReportMenu/CreateButton") != null, "the announcement popup");
+            Type("PopGuildCreateReportMenu/InputName", "Welcome");
+            Tap("PopGuildCreateReportMenu/CreateButton");
+            Pump(() => Label("UIGuildSettingMenu/labelDesc").EndsWith("Welcome"), "the announcement shown");
+            Assert.Equal("Welcome", GuildService.GuildOf(Game.World, ServerGamer).Announcement);
+        }
+
+        [Fact]
+        public void RequestsAreApprovedAndRefused()
+        {
+            GuildWith();
+            Guild guild = GuildService.GuildOf(Game.World, ServerGamer);
+            Gamer a = Other("ask1" + guild.UniqueCode), b = Other("ask2" + guild.UniqueCode);
+            lock (Game.World)
+            {
+                GuildService.Apply(Game.World, a, guild.GuildID);
+                GuildService.Apply(Game.World, b, guild.GuildID);
+            }
+            OpenSettings();
+            Pump(() => Label("UIGuildSettingMenu/joinList/grid/1/objs0") == b.Name, "the requests");
+            Tap("UIGuildSettingMenu/joinList/grid/0/objs2");
+            Pump(() => Label("UIGuildSettingMenu/labelMember").StartsWith("2/"), "the member approved");
+            Assert.Equal(guild.GuildID, a.GuildData.GuildID);
+            Assert.Equal(b.Name, Label("UIGuildSettingMenu/joinList/grid/0/objs0"));
+            Tap("UIGuildSettingMenu/joinList/grid/0/objs4");
+            Pump(() => Host.Find("UIGuildSettingMenu/joinList/grid/0") == null, "the request refused");
+            Assert.False(b.GuildData.HasGuild);
+            Assert.Empty(Guilds.Applies.Where(x => x.GuildID == guild.GuildID));
+            lock (Game.World)
+            {
+                Assert.Equal(GameExceptionType.GamerIsInGuild, GuildService.Apply(Game.World, a, guild.GuildID));
+            }
+        }
+
+        [Fact]
+        public void AMemberIsMadeGovernorThenKicked()
+        {
+            Gamer m = GuildWith(1)[0];
+            OpenSettings();
+            Tap("UIGuildSettingMenu/tabButton1");
+            Pump(() => Host.Find("UIGuildSettingMenu/itemList/grid/1") != null, "the members");
+            Tap("UIGuildSettingMenu/itemList/grid/1");
+            Pump(() => Host.Find("PopMainChatSingleMenu/ButtonLeft") != null, "the member card");
+            Tap("PopMainChatSingleMenu/ButtonLeft");
+            Pump(() => m.GuildData.GuildTitle == Title.Governor, "the title changed");
+            Pump(() => Label("UIGuildSettingMenu/itemList/grid/1/objs2") == LanguageCache.Get("TXT_GUILD_TITLE2"), "the title shown");
+            Tap("UIGuildSettingMenu/itemList/grid/1");
+            Pump(() => Host.Find("PopMainChatSingleMenu/ButtonRight") != null, "the member card");
+            Tap("PopMainChatSingleMenu/ButtonRight");
+            Pump(() => Shown(LanguageCache.Get("TXT_GUILD_WARNING_KICK")), "the kick question");
+            TapInBox(LanguageCache.Get("TXT_GUILD_WARNING_KICK"), "buttonLeft");
+            Pump(() => !m.GuildData.HasGuild, "the member kicked");
+            Pump(() => Label("UIGuildSettingMenu/labelMember").StartsWith("1/"), "one member left");
+        }
+
+        private static void TapInBox(string text, string button)
+        {
+            UIGeneralMsgBox box = Host.AllRoots.SelectMany(r => r.GetComponentsInChildren<UIGeneralMsgBox>())
+                .Last(b => b.gameObject.activeInHierarchy && b.GetComponentsInChildren<UILabel>().Any(l => l.text == text));
+            UICamera.Tap(box.transform.Find(button).gameObject);
+            Host.Frame();
+        }
+
+        [Fact]
+        public void OnlyHigherTitlesManage()
+        {
+            Gamer[] m = GuildWith(1, 1);
+            Guild guild = GuildService.GuildOf(Game.World, ServerGamer);
+            lock (Game.World)
+            {
+                guild.GamerList.Find(g => g.GamerID == ServerGamer.GamerID).Title = Title.Governor;
+                ServerGamer.GuildData.GuildTitle = Title.Governor;
+                guild.GamerList.Find(g => g.GamerID == m[0].GamerID).Title = Title.Governor;
+                m[0].GuildData.GuildTitle = Title.Governor;
+            }
+            COTK.Controllers.DataSender.Kick(m[0].GamerID);
+            COTK.Controllers.DataSender.Dissolve();
+            COTK.Controllers.DataSender.TransferLeader(m[1].GamerID);
+            Settle(60);
+            Assert.Equal(3, guild.GamerList.Count);
+            Assert.Equal(GuildStatus.Normal, guild.Status);
+            COTK.Controllers.DataSender.Kick(m[1].GamerID);
+            Pump(() => !m[1].GuildData.HasGuild, "the normal member kicked by a governor");
+            COTK.Controllers.DataSender.QuitGuild();
+            Pump(() => !LocalCache.Gamer.GuildData.HasGuild, "the governor left");
+            Assert.Single(guild.GamerList);
+        }
+
+        [Fact]
+        public void TheLeaderIsHandedOver()
+        {
+            Gamer m = GuildWith(1)[0];
+            OpenSettings();
+            Tap("UIGuildSettingMenu/tabButton4");
+            Pump(() => Host.Find("UIGuildSettingMenu/passList/grid/1/objs5") != null, "the hand-over list");
+            Assert.Null(Host.Find("UIGuildSettingMenu/passList/grid/0/objs5"));
+            Tap("UIGuildSettingMenu/passList/grid/1/objs5");
+            Pump(() => Shown(LanguageCache.Get("TXT_GUILD_WARNING_PASS")), "the hand-over question");
+            TapInBox(LanguageCache.Get("TXT_GUILD_WARNING_PASS"), "buttonLeft");
+            Pump(() => Host.Find("UIGuildSettingMenu") == null, "the settings closed");
+            Assert.Equal(Title.Leader, m.GuildData.GuildTitle);
+            Assert.Equal(Title.Normal, LocalCache.Gamer.GuildData.GuildTitle);
+            Assert.Equal(m.GamerID, GuildService.GuildOf(Game.World, m).LeaderID);
+        }
+
+        [Fact]
+        public void TheGuildIconIsChanged()
+        {
+            GuildWith();
+            OpenSettings();
+            Tap("UIGuildSettingMenu/imgIcon");
+            Pump(() => Host.Find("PopGuildIconMenu/grid/5") != null, "the icons");
+            Tap("PopGuildIconMenu/grid/5");
+            Pump(() => LocalCache.Gamer.Guild.Icon == "6", "the icon changed");
+            Assert.Equal("6", GuildService.GuildOf(Game.World, ServerGamer).Icon);
+        }
+
+        [Fact]
+        public void DissolvingEndsEveryMembership()
+        {
+            Gamer m = GuildWith(1)[0];
+            Guild guild = GuildService.GuildOf(Game.World, ServerGamer);
+            COTK.Controllers.DataSender.QuitGuild();
+            Pump(() => Shown(LanguageCache.Get("TXT_GUILD_ERROR_LEADERCANNTQUIT")), "the leader may not leave");
+            OpenSettings();
+            Tap("UIGuildSettingMenu/tabButton3");
+            Pump(() => Shown(LanguageCache.Get("TXT_GUILD_WARNING_DISMISS")), "the dissolve question");
+            TapInBox(LanguageCache.Get("TXT_GUILD_WARNING_DISMISS"), "buttonLeft");
+            Pump(() => !LocalCache.Gamer.GuildData.HasGuild && Host.Find("UIGuildSettingMenu") == null, "the guild dissolved");
+            Assert.False(m.GuildData.HasGuild);
+            Assert.Equal(GuildStatus.Dissolve, guild.Status);
+            Assert.Null(GuildService.GuildOf(Game.World, ServerGamer));
         }
     }
 }
