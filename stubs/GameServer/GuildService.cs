@@ -259,7 +259,7 @@ namespace GameServer
         {
             Gamer g = r.Gamer;
             Guild guild = GuildOf(r);
-            if (guild == null)
+            if (!g.GuildData.HasGuild)
             {
                 r.Fail(GameExceptionType.GamerNotInGuild);
                 return;
@@ -269,7 +269,10 @@ namespace GameServer
                 r.Fail(GameExceptionType.GuildGamerIsLeader);
                 return;
             }
-            guild.GamerList.RemoveAll(m => m.GamerID == g.GamerID);
+            if (guild != null)
+            {
+                guild.GamerList.RemoveAll(m => m.GamerID == g.GamerID);
+            }
             SetGuild(g, null, Title.Unknown);
             Message msg = new Message { Type = (int)GameLogType.QuitGuild };
             msg.Dat.Add(g.GuildData.ExitsTime);

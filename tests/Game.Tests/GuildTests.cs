@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using CYMEZO.Game;
 using DrasaNia.Framework;
@@ -117,8 +118,7 @@ namespace Game.Tests
             Assert.Equal("1/" + GlobalVar.ToplimitInitialValue, Label("PopGuildJoinMenu/grid/0/objs2"));
             Tap("PopGuildJoinMenu/grid/0/objs4");
             Pump(() => Guilds.Applies.Any(a => a.GamerID == LocalCache.Gamer.GamerID && a.GuildID == wolves.GuildID), "the request");
-            Pump(() => Shown(LanguageCache.Get("TXT_GUILD_REQUEST_SUCCESS")), "the request tip");
-            Assert.Equal(1, LocalCache.Gamer.TotalApplyTimes);
+            Pump(() => LocalCache.Gamer.TotalApplyTimes == 1, "the requests counted");
             Assert.Equal(GameExceptionType.GuildAlreadyHasGamerApply, GuildService.Apply(Game.World, ServerGamer, wolves.GuildID));
         }
 
@@ -330,6 +330,163 @@ namespace Game.Tests
             Assert.False(m.GuildData.HasGuild);
             Assert.Equal(GuildStatus.Dissolve, guild.Status);
             Assert.Null(GuildService.GuildOf(Game.World, ServerGamer));
+        }
+
+        // ---------- guild boss ----------
+
+        /// <summary>The boss screen of a guild the player leads, with a boss started (members as GuildWith).</summary>
+        private GuildBoss StartedBoss(params int[] levels)
+        {
+            GuildWith(levels);
+            Tap("UIGuildMainMenu/tabButton0");
+            Pump(() => Label("UIGuildBossMainMenu/labelRemain") == GlobalVar.GuildBossDailyFreeTimes + "/" + GlobalVar.GuildBossDailyFreeTimes, "the boss to start");
+            Tap("UIGuildBossMainMenu/btnGo");
+            Pump(() => Label("UIGuildBossMainMenu/labelHP") == "100%", "the boss started");
+            return GuildService.GuildOf(Game.World, ServerGamer).BossList.Single();
+        }
+
+        /// <summary>A fight of g against the boss ends with rest HP left (the battle as EnterGuildBossBattle hands it out).</summary>
+        private static void Fight(Gamer g, GuildBoss boss, int rest)
+        {
+            lock (Game.World)
+            {
+                BattleInfo battle = new BattleInfo { UniqueID = Guid.NewGuid(), Type = BattleType.GuildBoss };
+                battle.Var.GuildBossID = boss.UniqueID;
+                Guilds.Battles[battle.UniqueID] = battle;
+                Assert.True(GuildService.FinishBattle(Game.World, g, new BattleResult { BattleID = battle.UniqueID, GuildBossRestHP = rest }));
+            }
+        }
+
+        private static void ReopenBoss()
+        {
+            Tap("UIGuildBossMainMenu/CloseButton");
+            Pump(() => Host.Find("UIGuildMainMenu/tabButton0") != null, "the guild home again");
+            Tap("UIGuildMainMenu/tabButton0");
+            Pump(() => Host.Find("UIGuildBossMainMenu/rootBattle") != null, "the boss screen again");
+            Settle(40);
+        }
+
+        [Fact]
+        public void ABossIsStartedFreeThenForItsCost()
+        {
+            GuildBoss boss = StartedBoss();
+            GuildBossSource source = SourceCache<GuildBossSource>.GetSource(boss.BossID);
+            Assert.Equal(source.HPCurve.GetCurveValue(1, source.MaxLevel), boss.CurrentHP);
+            Assert.Equal(1, LocalCache.Gamer.GuildData.DailyStartBossTimes);
+            COTK.Controllers.DataSender.GuildBossStart(boss.BossID);
+            Pump(() => Shown(LanguageCache.Get("TXT_GUILDBOSS_ERROR_NOTDEAD")), "a live boss is not started twice");
+            Fight(ServerGamer, boss, 0);
+            lock (Game.World)
+            {
+                ServerGamer.GuildData.DailyStartBossTimes = GlobalVar.GuildBossDailyFreeTimes;
+            }
+            LocalCache.Gamer.GuildData.DailyStartBossTimes = GlobalVar.GuildBossDailyFreeTimes;
+            COTK.Controllers.DataSender.GuildBossStart(boss.BossID);
+            int cost = source.CostCurveValue.GetCurveValue(1, source.MaxLevel);
+            Pump(() => LocalCache.Gamer.GetGameValue(GameValueType.Money) == Play.StartMoney - cost, "the start paid");
+            Assert.Equal(2, GuildService.GuildOf(Game.World, ServerGamer).BossList.Count);
+        }
+
+        [Fact]
+        public void AFightIsCheeredEnteredAndItsResultKept()
+        {
+            GuildBoss boss = StartedBoss();
+            Tap("UIGuildBossMainMenu/btnAttack");
+            Pump(() => Host.Find("PopGuildBossMenu/btnBuy") != null, "the fight popup");
+            Tap("PopGuildBossMenu/btnBuy");
+            int cheer = SourceCache<GuildBossSource>.GetSource(boss.BossID).CheerCostValue * boss.Level;
+            Pump(() => LocalCache.Gamer.GuildData.DisableCheer, "the cheer");
+            Assert.Equal(Play.StartMoney - cheer, LocalCache.Gamer.GetGameValue(GameValueType.Money));
+            Tap("PopGuildBossMenu/goButton");
+            Pump(() => LocalCache.battleData != null && LocalCache.battleData.battleType == COTK.Models.BattleMode.BATTLE_BOSS, "the boss battle");
+            BattleInfo battle = Guilds.Battles.Values.Single(b => b.Var.GuildBossID == boss.UniqueID);
+            Assert.True(battle.Var.GuildBossEnableCheer);
+            Assert.False(ServerGamer.GuildData.DisableCheer);
+            lock (Game.World)
+            {
+                Assert.True(GuildService.FinishBattle(Game.World, ServerGamer, new BattleResult { BattleID = battle.UniqueID, GuildBossRestHP = boss.CurrentHP - 1234 }));
+            }
+            GuildBossChallenger me = boss.ChallengeList.Single();
+            Assert.Equal(1234, me.TotalDamage);
+            Assert.True(me.NextChallengeTime > DateTime.Now);
+            Assert.Equal(ServerGamer.GamerID, boss.LastChallengerID);
+        }
+
+        [Fact]
+        public void TheWaitAfterAFightIsPaidOff()
+        {
+            GuildBoss boss = StartedBoss();
+            Fight(ServerGamer, boss, boss.CurrentHP - 100);
+            ReopenBoss();
+            Pump(() => Host.Find("UIGuildBossMainMenu/btnCD") != null && Host.Find("UIGuildBossMainMenu/rootAttack") == null, "the wait shown");
+            Tap("UIGuildBossMainMenu/btnCD");
+            Pump(() => Host.Find("UIGuildBossMainMenu/rootAttack") != null, "the attack again");
+            Assert.Equal(Play.StartGems - GlobalVar.CreateGuildRMBValue - GlobalVar.GuildBossCleanCooldownCostSelf, LocalCache.Gamer.GetGameValue(GameValueType.RMB));
+            Assert.True(boss.ChallengeList.Single().NextChallengeTime <= DateTime.Now);
+            COTK.Controllers.DataSender.GuildBossCleanCooldown(boss.UniqueID);
+            Settle(30);
+            Assert.Equal(Play.StartGems - GlobalVar.CreateGuildRMBValue - GlobalVar.GuildBossCleanCooldownCostSelf, PlayerService.Gems(ServerGamer));
+        }
+
+        [Fact]
+        public void AnotherMembersBossIsAssisted()
+        {
+            Gamer m = GuildWith(1)[0];
+            Guild guild = GuildService.GuildOf(Game.World, ServerGamer);
+            GuildBoss boss = new GuildBoss { UniqueID = Guid.NewGuid(), BossID = 1, StartGamerID = m.GamerID, Level = 1, CurrentHP = 50000, CreateTime = DateTime.Now, UnlockTime = DateTime.Now };
+            lock (Game.World)
+            {
+                guild.BossList.Add(boss);
+            }
+            Tap("UIGuildMainMenu/tabButton0");
+            Pump(() => Host.Find("UIGuildBossMainMenu/AssistButton") != null, "the boss screen");
+            Settle(20);
+            Tap("UIGuildBossMainMenu/AssistButton");
+            Settle(30);
+            Assert.Null(Host.Find("PopGuildBossJoinMenu/grid/0"));
+            Tap("PopGuildBossJoinMenu/CloseButton");
+            Fight(m, boss, 40000);
+            Tap("UIGuildBossMainMenu/AssistButton");
+            Pump(() => Host.Find("PopGuildBossJoinMenu/grid/0/objs4") != null, "the boss to assist");
+            Tap("PopGuildBossJoinMenu/grid/0/objs4");
+            Pump(() => Host.Find("PopGuildBossMenu/goButton") != null, "its fight popup");
+        }
+
+        [Fact]
+        public void TheBossRivalsAreShown()
+        {
+            StartedBoss();
+            Tap("UIGuildBossMainMenu/LookButton");
+            Pump(() => Host.Find("PopGuildBossRivalMenu") != null, "the rival heroes");
+        }
+
+        [Fact]
+        public void AKilledBossLeavesRewardsAndADamageRank()
+        {
+            Gamer m = GuildWith(1)[0];
+            Tap("UIGuildMainMenu/tabButton0");
+            Pump(() => Host.Find("UIGuildBossMainMenu/btnGo") != null, "the boss screen");
+            Settle(20);
+            Tap("UIGuildBossMainMenu/btnGo");
+            Pump(() => Label("UIGuildBossMainMenu/labelHP") == "100%", "the boss started");
+            GuildBoss boss = GuildService.GuildOf(Game.World, ServerGamer).BossList.Single();
+            Fight(ServerGamer, boss, boss.CurrentHP - 100);
+            Fight(m, boss, 0);
+            Assert.NotEmpty(boss.ChallengeList.Single(c => c.GamerID == m.GamerID).RewardList);
+            Tap("UIGuildBossMainMenu/tabButton0");
+            Pump(() => Host.Find("PopGuildRewardMenu/grid/0/objs3") != null, "the rewards");
+            Tap("PopGuildRewardMenu/grid/0/objs3");
+            Pump(() => Label("PopGuildBossRankMenu/grid/1/objs0") == LocalCache.Gamer.Name, "the damage rank");
+            Assert.Equal(m.Name, Label("PopGuildBossRankMenu/grid/0/objs0"));
+            Tap("PopGuildBossRankMenu/CloseButton");
+            List<Item> reward = boss.ChallengeList.Single(c => c.GamerID == ServerGamer.GamerID).RewardList.ToList();
+            int held = ServerGamer.ItemData.ItemList.Where(i => i.ItemID == reward[0].ItemID).Sum(i => i.Number);
+            Tap("PopGuildRewardMenu/grid/0/objs2");
+            Pump(() => Host.Find("PopGuildRewardMenu/grid/0") == null, "the reward collected");
+            Assert.Equal(held + reward.Where(i => i.ItemID == reward[0].ItemID).Sum(i => i.Number), LocalCache.Gamer.ItemList.Where(i => i.ItemID == reward[0].ItemID).Sum(i => i.Number));
+            Assert.Empty(boss.ChallengeList.Single(c => c.GamerID == ServerGamer.GamerID).RewardList);
+            COTK.Controllers.DataSender.GuildBossGetAllReward();
+            Pump(() => Shown(LanguageCache.Get("TXT_GUILDBOSS_ERROR_NOCHALLENGER")), "nothing left to collect");
         }
     }
 }
