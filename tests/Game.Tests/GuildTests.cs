@@ -240,13 +240,13 @@ namespace Game.Tests
             Tap("UIGuildSettingMenu/tabButton1");
             Pump(() => Host.Find("UIGuildSettingMenu/itemList/grid/1") != null, "the members");
             Tap("UIGuildSettingMenu/itemList/grid/1");
-            Pump(() => Host.Find("PopMainChatSingleMenu/ButtonLeft") != null, "the member card");
-            Tap("PopMainChatSingleMenu/ButtonLeft");
+            Pump(() => Host.Find("PopMainChatSingleMenu/LabelLeft") != null, "the member card");
+            Tap("PopMainChatSingleMenu/LabelLeft");
             Pump(() => m.GuildData.GuildTitle == Title.Governor, "the title changed");
             Pump(() => Label("UIGuildSettingMenu/itemList/grid/1/objs2") == LanguageCache.Get("TXT_GUILD_TITLE2"), "the title shown");
             Tap("UIGuildSettingMenu/itemList/grid/1");
-            Pump(() => Host.Find("PopMainChatSingleMenu/ButtonRight") != null, "the member card");
-            Tap("PopMainChatSingleMenu/ButtonRight");
+            Pump(() => Host.Find("PopMainChatSingleMenu/LabelRight") != null, "the member card");
+            Tap("PopMainChatSingleMenu/LabelRight");
             Pump(() => Shown(LanguageCache.Get("TXT_GUILD_WARNING_KICK")), "the kick question");
             TapInBox(LanguageCache.Get("TXT_GUILD_WARNING_KICK"), "buttonLeft");
             Pump(() => !m.GuildData.HasGuild, "the member kicked");
