@@ -165,7 +165,7 @@ namespace UnityEngine
                         f.SetValue(c, Convert.ChangeType(float.Parse(given, System.Globalization.CultureInfo.InvariantCulture), ft));
                         continue;
                     }
-                    if (given != null && !int.TryParse(given, out _))
+                    if (given != null && (ft == typeof(string) || !int.TryParse(given, out _)))
                     {
                         if (given == "^") f.SetValue(c, Ref(c.transform.root.gameObject, ft));
                         else if (given.StartsWith(">")) later.Add(() => f.SetValue(c, Ref(c.transform.root.Find(given.Substring(1)).gameObject, ft)));
