@@ -12,6 +12,9 @@ public static partial class Scenes
         GameObject villageGo = Child(anchor, "Village");
         Component village = Script(villageGo, "UIVillage");
         Fill(village, "UIVillage.sliders=5,UIVillage.menuList=6");
+        Button(villageGo, "ShopButton", villageGo, "onShopClick");
+        Button(villageGo, "BlackShopButton", villageGo, "onBlackShopClick");
+        Button(villageGo, "BuyGemButton", villageGo, "onBuyGemClick");
 
         GameObject farmGo = Child(anchor, "FarmUIManager", false);
         Component farm = Script(farmGo, "FarmUIManager");

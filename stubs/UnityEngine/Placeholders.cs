@@ -12,13 +12,14 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    /// <summary>A tap wired in a prefab: the tap on this object calls method on target.</summary>
+    /// <summary>A tap wired in a prefab: the tap on this object calls method on target (with arg, when the line gives one).</summary>
     public class TapRelay : MonoBehaviour
     {
         public GameObject target;
         public string method;
+        public string arg;
 
-        void OnClick() => target.SendMessage(method);
+        void OnClick() => target.SendMessage(method, arg);
     }
 
     internal static class Placeholders
@@ -89,7 +90,7 @@ namespace UnityEngine
                     if (c != null) scripts.Add(c);
                 }
             foreach (Component c in scripts) FillBlanks(c, lengths);
-            // Taps wired in the prefab: child=Method, the child's tap calls Method on the root's scripts.
+            // Taps wired in the prefab: child=Method or child=Method:arg, the child's tap calls Method (with the text arg) on the root's scripts.
             if (parts.Length > 3)
                 foreach (string item in parts[3].Split(','))
                 {
@@ -97,7 +98,9 @@ namespace UnityEngine
                     if (kv.Length != 2) continue;
                     var relay = (TapRelay)Engine.AddComponent(root.transform.Find(kv[0].Trim()).gameObject, typeof(TapRelay), false, null);
                     relay.target = root;
-                    relay.method = kv[1].Trim();
+                    string[] call = kv[1].Split(':');
+                    relay.method = call[0].Trim();
+                    relay.arg = call.Length > 1 ? call[1].Trim() : null;
                 }
             return prefabCache[line] = root;
         }
