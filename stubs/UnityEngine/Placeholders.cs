@@ -162,6 +162,7 @@ namespace UnityEngine
                             f.SetValue(c, arr);
                         }
                         else if (ft == typeof(string)) f.SetValue(c, given);
+                        else if (ft == typeof(string[])) f.SetValue(c, given.Split(' ', StringSplitOptions.RemoveEmptyEntries));
                         continue;
                     }
                     if (IsStandIn(t.Assembly) || f.GetValue(c) is not null) continue;
