@@ -23,17 +23,12 @@ namespace model
         }
 
         /// <summary>
-        /// Drops the marks of earlier server days (called when the server clock is learnt anew).
+        /// Drops every mark. It is called when the gamer's record comes anew (GamerInfoQuery), which
+        /// holds none of the answers marked before, so each cached query is asked again.
         /// </summary>
         public void Update()
         {
-            DateTime today = LocalCache.Server.ServerTime.Date;
-            List<string> keys = new List<string>(marks.Keys);
-            foreach (string key in keys)
-            {
-                if (marks[key].Date < today)
-                    marks.Remove(key);
-            }
+            marks.Clear();
         }
     }
 }

@@ -16,13 +16,6 @@ namespace Game.Tests
     [Collection("Engine")]
     public class ShopTests : Play
     {
-        /// <summary>The village, with no shop query remembered (the marks of cached queries outlive a test's gamer in this process).</summary>
-        private void Enter()
-        {
-            EnterTown();
-            GameManager.getInstance().getConfig().refreshTimeConfig = new RefreshTimeConfig();
-        }
-
         private static int Value(GameValueType type)
         {
             return GamerHelper.GetGameValue(LocalCache.Gamer, type);
@@ -46,7 +39,7 @@ namespace Game.Tests
         /// <summary>The village's shop button, the normal shop's rows filled.</summary>
         private void OpenShop()
         {
-            Enter();
+            EnterTown();
             Tap("ShopButton");
             Pump(() => Host.Find("shopGrid0") != null && Rows("shopGrid0") > 0, "the normal shop's rows");
         }
@@ -171,7 +164,7 @@ namespace Game.Tests
         [Fact]
         public void TheFreeShopNoticeShowsOnTheNextVillageEntryAndOpensTheFreeShop()
         {
-            Enter();
+            EnterTown();
             Pump(() => UIDataManager.getInstance().isFreeShopComing(), "the free shop reported");
             CYMEZO.Scene.SceneManager.getInstence().loadScene(CYMEZO.Scene.SceneType.FARM);
             Pump(() => Host.Find("PopShopMasterMenu") != null, "the free shop notice");
@@ -182,7 +175,7 @@ namespace Game.Tests
         [Fact]
         public void AChargeGoesToThePlatformWhichLeavesItUnpaid()
         {
-            Enter();
+            EnterTown();
             Tap("BuyGemButton");
             Pump(() => Host.Find("chargeFirstIcon/atlasPrefab0(Clone)") != null, "the first-charge page");
             Assert.Null(Host.Find("btnGetReward"));
@@ -199,7 +192,7 @@ namespace Game.Tests
         [Fact]
         public void VipPagesStepWithinTheLevels()
         {
-            Enter();
+            EnterTown();
             Tap("BuyGemButton");
             Pump(() => Host.Find("tabVip") != null, "the charge screen");
             Tap("tabVip");
@@ -219,7 +212,7 @@ namespace Game.Tests
         [Fact]
         public void ThePendingFirstChargeRewardIsClaimedOnce()
         {
-            Enter();
+            EnterTown();
             RewardSource source = SourceCache<RewardSource>.GetSourceList().First(r => r.Type == RewardType.ChargeRMB && r.CompareValue == 0);
             Reward reward = new Reward { RewardID = source.RewardID, RewardValueList = source.RewardValueList, RewardItemList = source.RewardItemRewardList.ToItemList() };
             ServerGamer.ActivityData.RewardList.Add(reward);
