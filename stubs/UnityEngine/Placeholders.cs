@@ -1,5 +1,5 @@
 // Stand-in for Unity's serialized prefabs and scenes: a prefab is a blank placeholder described by one line of
-// assets/prefabs.txt ("path | Script1,Script2 | Class.field=VALUE,... | child=Method,..."), its still-null scene-reference fields filled with
+// assets/prefabs.txt ("path | Script1,Script2 | Class.field=VALUE,... | child=Method[:arg],..."), its still-null scene-reference fields filled with
 // blank children; also the field copy that Instantiate uses (Unity's serialization rules, references remapped).
 // VALUE is an array length or a number field's value (N), a row template built from another line and placed as the field's child (@path: its own
 // scripts, values and templates, so nested at any depth; for an array, @a @b gives one item each), the top object of the
@@ -15,7 +15,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    /// <summary>A tap wired in a prefab: the tap on this object calls method on target (with arg, when the line gives one).</summary>
+    /// <summary>A tap wired in a prefab: the tap on this object calls method on target (with arg, if any).</summary>
     public class TapRelay : MonoBehaviour
     {
         public GameObject target;
@@ -104,15 +104,18 @@ namespace UnityEngine
                     if (c != null) scripts.Add(c);
                 }
             foreach (Component c in scripts) FillBlanks(c, lengths);
-            // Taps wired in the prefab: child=Method or child=Method:arg, the child's tap calls Method (with the text arg) on the line's scripts.
+            // Taps wired in the prefab: child=Method[:arg], the child's tap calls Method (with the text arg) on the
+            // line's scripts; a child that no field names is a blank button child.
             if (parts.Length > 3)
                 foreach (string item in parts[3].Split(','))
                 {
                     string[] kv = item.Split('=');
                     if (kv.Length != 2) continue;
-                    var relay = (TapRelay)Engine.AddComponent(go.transform.Find(kv[0].Trim()).gameObject, typeof(TapRelay), false, null);
-                    relay.target = go;
+                    Transform child = go.transform.Find(kv[0].Trim());
+                    GameObject button = child != null ? child.gameObject : Engine.AddBlankChild(go, kv[0].Trim());
+                    var relay = (TapRelay)Engine.AddComponent(button, typeof(TapRelay), false, null);
                     string[] call = kv[1].Split(':');
+                    relay.target = go;
                     relay.method = call[0].Trim();
                     relay.arg = call.Length > 1 ? call[1].Trim() : null;
                 }
