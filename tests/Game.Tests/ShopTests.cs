@@ -69,7 +69,8 @@ namespace Game.Tests
             Tap("refreshButton");
             Assert.Equal("10", Label("LabelCost"));
             Tap("buttonUse");
-            Pump(() => Value(GameValueType.RMB) == StartGems - 10, "the refresh price taken");
+            Pump(() => LocalCache.Gamer.ShopList.Find(s => s.ShopID == 1).DailyRefreshTimes == 1, "the refreshed shop");
+            Assert.Equal(StartGems - 10, Value(GameValueType.RMB));
             Assert.Equal(StartGems - 10, ServerValue(GameValueType.RMB));
             Assert.Equal(1, ServerShop(1).DailyRefreshTimes);
             Tap("refreshButton");
@@ -91,11 +92,12 @@ namespace Game.Tests
             Tap("shopItem0(Clone)");
             Pump(() => Label("LabelCost") == sale.CostValue.ToString(), "the purchase's price");
             Tap("confirmButton");
-            Pump(() => Value(sale.CostType) == StartMoney - sale.CostValue, "the cost taken");
+            Pump(() => LocalCache.Gamer.ItemList.Where(i => i.ItemID == sale.ItemID).Sum(i => i.Number) == sale.Number, "the items in the bag");
+            Pump(() => LocalCache.Gamer.ShopList.Find(s => s.ShopID == 1).SaleList[0].HasBought, "the sale sold out");
 
+            Assert.Equal(StartMoney - sale.CostValue, Value(sale.CostType));
             Assert.Equal(StartMoney - sale.CostValue, ServerValue(sale.CostType));
             Assert.Equal(sale.Number, ServerGamer.ItemData.ItemList.Where(i => i.ItemID == sale.ItemID).Sum(i => i.Number));
-            Pump(() => LocalCache.Gamer.ItemList.Where(i => i.ItemID == sale.ItemID).Sum(i => i.Number) == sale.Number, "the items in the bag");
             Assert.Equal(0, sale.Stack);
             Assert.True(Host.Find("shopItem0(Clone)").GetComponent<UIRefrence>().objs[5].activeSelf);
         }
