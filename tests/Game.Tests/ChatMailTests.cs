@@ -202,9 +202,10 @@ namespace Game.Tests
                 Assert.Equal(welcome.Content, Label("uiMessageDetail/content"));
                 Assert.True(ServerGamer.ExtraData.MailList.Single(m => m.MailID == welcome.MailID).HasRead);
                 Tap("getButtonSprite");
-                Settle();
                 int gems = welcome.Reward.RewardValueList.Single(v => v.Type == GameValueType.RMB).Value;
                 int money = welcome.Reward.RewardValueList.Single(v => v.Type == GameValueType.Money).Value;
+                Pump(() => LocalCache.Gamer.RMB == StartGems + gems, "the attachment claimed");
+                Settle();
                 Assert.Equal(StartGems + gems, LocalCache.Gamer.RMB);
                 Assert.Equal(StartMoney + money, GameValueHelper.Get(LocalCache.Gamer.ValueList, GameValueType.Money));
                 Assert.Equal(StartGems + gems, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.RMB));

@@ -170,6 +170,7 @@ namespace Game.Tests
             Assert.Equal("1", Label("LabelChainCost"));
             Tap("buttonUse");
             Pump(() => LocalCache.Gamer.LegendHistoryList.Single().CampaignHistoryList.Count == 2, "the auto-clear");
+            if (Host.Find("PopShopMasterMenu") != null) Tap("PopShopMasterMenu/pos");  // the free shop's notice, queued first, goes first
             Pump(() => Host.Find("UIRewardBox") != null, "the reward box");
 
             Assert.Equal(gems - GlobalVar.AutoCampaignRMBCost, Money(ServerGamer.ValueList, GameValueType.RMB));
