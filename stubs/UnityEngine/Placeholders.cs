@@ -177,6 +177,7 @@ namespace UnityEngine
                             for (int i = 0; i < paths.Length; i++) arr.SetValue(Template(c.go, f.Name + i, paths[i].Substring(1), ft.GetElementType()), i);
                             f.SetValue(c, arr);
                         }
+                        else if (ft == typeof(string[])) f.SetValue(c, given.Split(' ', StringSplitOptions.RemoveEmptyEntries));
                         continue;
                     }
                     if (IsStandIn(t.Assembly) || f.GetValue(c) is not null) continue;
