@@ -201,7 +201,7 @@ namespace GameServer
         }
 
         /// <summary>A level 1 hero with its mob's skills, as a new gamer's heroes are made.</summary>
-        private static Hero NewHero(GameWorld world, int heroID)
+        public static Hero NewHero(GameWorld world, int heroID)
         {
             MobSource mob = world.Sources.Get<MobSource>(world.Sources.Get<HeroSource>(heroID).MobID);
             return new Hero

@@ -83,7 +83,7 @@ namespace GameServer
             return msg;
         }
 
-        private static Message ChangeEnergy(Gamer g, int restored)
+        public static Message ChangeEnergy(Gamer g, int restored)
         {
             Message msg = new Message { Type = (int)GameLogType.GamerChangeEnergy };
             msg.Int.AddRange(new[] { g.PvEData.Energy, restored });

@@ -1,5 +1,11 @@
 /*
  * Game server stand-in, quest, sign-in and reward area.
+ * Quests: a gamer holds each quest of QuestSource that is open to it (every required quest done, the
+ * VIP level reached, not done before); they are accepted at login and after each completion. An
+ * objective's progress starts at 0, a level objective at the gamer's level, and is renewed
+ * (ObjectiveRenew) when the gamer levels up. A quest is finished when all its objectives are reached
+ * and, for a quest with a time window, within the window (minutes from midnight); its rewards are given
+ * (values, exp, items) and the quests it opens are accepted.
  */
 using System;
 using System.Collections.Generic;
@@ -14,6 +20,201 @@ namespace GameServer
     {
         public static void Register(GameServerHost host)
         {
+            host.Register(ServiceID.FinishQuest, FinishQuest);
+        }
+
+        /// <summary>Adds the quests open to the gamer that it does not hold; returns their QuestAccept messages.</summary>
+        public static List<Message> AcceptOpenQuests(GameWorld world, Gamer g)
+        {
+            GamerQuestData data = g.QuestData;
+            List<Message> accepted = new List<Message>();
+            foreach (QuestSource source in world.Sources.List<QuestSource>().OrderBy(q => q.QuestID))
+            {
+                if (data.QuestHistory.Contains(source.QuestID) || data.ProgressList.Any(p => p.SourceID == source.QuestID)
+                    || !source.RequireCompleteQuestList.All(data.QuestHistory.Contains) || g.VIPData.Level < source.RequireVIPLevel
+                    || IsLocked(world, data, source.QuestID)
+                    || (!string.IsNullOrEmpty(source.UniqueID) && data.ProgressList.Any(p => world.Sources.Get<QuestSource>(p.SourceID).UniqueID == source.UniqueID)))
+                {
+                    continue;
+                }
+                QuestProgress quest = new QuestProgress { SourceID = source.QuestID };
+                quest.ObjectiveList.AddRange(source.ObjectiveList.Select(o => new ProgressObjective
+                {
+                    Code = o.Code,
+                    MaxStatus = o.MaxStatus,
+                    Status = o.Type == ObjectiveTriggerType.GamerLevelUp_Level ? Math.Min(g.CoreData.Level, o.MaxStatus) : 0
+                }));
+                data.ProgressList.Add(quest);
+                Message msg = new Message { Type = (int)GameLogType.QuestAccept };
+                msg.Obj.Add(SerializationHelper.Serialize(quest));
+                accepted.Add(msg);
+            }
+            return accepted;
+        }
+
+        /// <summary>A quest that others name as their next quest opens when one of them is done.</summary>
+        private static bool IsLocked(GameWorld world, GamerQuestData data, int questID)
+        {
+            List<QuestSource> before = world.Sources.List<QuestSource>().Where(q => q.NextQuestList.Contains(questID)).ToList();
+            return before.Count > 0 && !before.Any(q => data.QuestHistory.Contains(q.QuestID));
+        }
+
+        /// <summary>ObjectiveRenew: I0 progress type, S0 objective code, O0 the quest.</summary>
+        public static Message Renew(QuestProgress quest, string code)
+        {
+            Message msg = new Message { Type = (int)GameLogType.ObjectiveRenew };
+            msg.Int.Add((int)ProgressType.Quest);
+            msg.Str.Add(code ?? string.Empty);
+            msg.Obj.Add(SerializationHelper.Serialize(quest));
+            return msg;
+        }
+
+        /// <summary>ObjectiveRenew (I0 progress type, S0 objective code, O0 the quest) for each level objective the gamer's level moved.</summary>
+        public static List<Message> RenewLevelObjectives(GameWorld world, Gamer g)
+        {
+            List<Message> renewed = new List<Message>();
+            foreach (QuestProgress quest in g.QuestData.ProgressList)
+            {
+                QuestSource source = world.Sources.Get<QuestSource>(quest.SourceID);
+                for (int i = 0; i < source.ObjectiveList.Count && i < quest.ObjectiveList.Count; i++)
+                {
+                    ProgressObjective objective = quest.ObjectiveList[i];
+                    int status = Math.Min(g.CoreData.Level, objective.MaxStatus);
+                    if (source.ObjectiveList[i].Type != ObjectiveTriggerType.GamerLevelUp_Level || objective.Status == status)
+                    {
+                        continue;
+                    }
+                    objective.Status = status;
+                    renewed.Add(Renew(quest, objective.Code));
+                }
+            }
+            return renewed;
+        }
+
+        /// <summary>
+        /// Gives values, exp and items; returns the messages that tell the client: DepositGain for gems,
+        /// money and each other value, GamerChangeEnergy for energy, HeroAdd for hero items, DepositGain
+        /// with the bag's changed items, the exp pushes and the objectives a level-up renewed.
+        /// </summary>
+        public static List<Message> Give(GameWorld world, Gamer g, IEnumerable<GameValue> values, IEnumerable<ItemReward> items, int exp)
+        {
+            List<Message> msgs = new List<Message>();
+            int rmb = 0, money = 0;
+            foreach (GameValue value in values)
+            {
+                switch (value.Type)
+                {
+                    case GameValueType.Energy:
+                        g.PvEData.Energy += value.Value;
+                        msgs.Add(PlayerService.ChangeEnergy(g, value.Value));
+                        break;
+                    case GameValueType.RMB:
+                        rmb += value.Value;
+                        break;
+                    case GameValueType.Money:
+                        money += value.Value;
+                        break;
+                    default:
+                        g.ValueList.Change(value.Type, value.Value);
+                        Message other = PlayerService.Deposit(false, 0, 0);
+                        other.Int[2] = (int)value.Type;
+                        other.Int[3] = value.Value;
+                        msgs.Add(other);
+                        break;
+                }
+            }
+            g.ValueList.Change(GameValueType.RMB, rmb);
+            g.ValueList.Change(GameValueType.Money, money);
+            if (rmb != 0 || money != 0)
+            {
+                msgs.Insert(0, PlayerService.Deposit(false, rmb, money));
+            }
+            List<Item> bagChanges = new List<Item>();
+            foreach (ItemReward reward in items)
+            {
+                ItemSource source = world.Sources.Get<ItemSource>(reward.ItemID);
+                if (source.IsHero)
+                {
+                    for (int i = 0; i < reward.Number; i++)
+                    {
+                        Hero hero = GachaService.NewHero(world, source.HeroID);
+                        g.PvEData.HeroList.Add(hero);
+                        Message add = new Message { Type = (int)GameLogType.HeroAdd };
+                        add.Obj.Add(SerializationHelper.Serialize(hero));
+                        msgs.Add(add);
+                    }
+                    continue;
+                }
+                Item held = g.ItemData.ItemList.FirstOrDefault(i => i.ItemID == reward.ItemID);
+                if (held == null)
+                {
+                    held = new Item(reward.ItemID, 0) { SlotKey = g.ItemData.ItemList.Select(i => i.SlotKey).DefaultIfEmpty(0).Max() + 1 };
+                    g.ItemData.ItemList.Add(held);
+                }
+                held.Number += reward.Number;
+                bagChanges.RemoveAll(i => i.SlotKey == held.SlotKey);
+                bagChanges.Add(new Item(held.ItemID, held.Number) { SlotKey = held.SlotKey });
+            }
+            if (bagChanges.Count > 0)
+            {
+                Message gain = PlayerService.Deposit(false, 0, 0);
+                gain.Obj[0] = SerializationHelper.Serialize(bagChanges);
+                msgs.Add(gain);
+            }
+            if (exp > 0)
+            {
+                int level = g.CoreData.Level;
+                msgs.AddRange(PlayerService.GainExp(g, exp));
+                if (g.CoreData.Level != level)
+                {
+                    msgs.AddRange(RenewLevelObjectives(world, g));
+                }
+            }
+            return msgs;
+        }
+
+        /// <summary>Now within the quest's window of minutes from midnight (when it has one).</summary>
+        private static bool InTime(QuestSource source)
+        {
+            double minutes = DateTime.Now.TimeOfDay.TotalMinutes;
+            return !source.HasTimeLimit || (minutes > source.StartTime && minutes < source.EndTime);
+        }
+
+        /// <summary>Args: quest ID. Answers the rewards, QuestComplete (I0 quest ID), then QuestAccept for each quest it opens.</summary>
+        private static void FinishQuest(Request r)
+        {
+            Gamer g = r.Gamer;
+            int questID = r.IntArg(0);
+            if (g.QuestData.QuestHistory.Contains(questID))
+            {
+                r.Fail(GameExceptionType.QuestHasAlreadyCompleted, questID.ToString());
+                return;
+            }
+            QuestProgress quest = g.QuestData.ProgressList.FirstOrDefault(q => q.SourceID == questID);
+            QuestSource source = r.World.Sources.Get<QuestSource>(questID);
+            if (quest == null || source == null)
+            {
+                r.Fail(GameExceptionType.QuestIsNotFound, questID.ToString());
+                return;
+            }
+            if (!ObjectiveHelper.HasCompleted(quest) || !InTime(source))
+            {
+                r.Fail(GameExceptionType.Unknown, "quest " + questID + " is not reached");
+                return;
+            }
+            g.QuestData.ProgressList.Remove(quest);
+            g.QuestData.QuestHistory.Add(questID);
+            foreach (Message msg in Give(r.World, g, source.RewardList, source.RewardItemList, source.RewardExp))
+            {
+                r.Reply(msg);
+            }
+            Message done = new Message { Type = (int)GameLogType.QuestComplete };
+            done.Int.Add(questID);
+            r.Reply(done);
+            foreach (Message msg in AcceptOpenQuests(r.World, g))
+            {
+                r.Reply(msg);
+            }
         }
     }
 }

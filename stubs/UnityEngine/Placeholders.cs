@@ -3,7 +3,7 @@
 // blank children; also the field copy that Instantiate uses (Unity's serialization rules, references remapped).
 // VALUE is an array length or a number field's value (N), a row template built from another line and placed as the field's child (@path: its own
 // scripts, values and templates, so nested at any depth; for an array, @a @b gives one item each), the top object of the
-// prefab (^), or a text for a string field.
+// prefab (^), a blank inside a blank box of that name (>box: a widget the code shows or hides through its parent), or a text for a string field.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -157,6 +157,7 @@ namespace UnityEngine
                     {
                         if (given == "^") f.SetValue(c, Ref(c.transform.root.gameObject, ft));
                         else if (given.StartsWith("@") && IsSceneRef(ft)) f.SetValue(c, Template(c.go, f.Name, given.Substring(1), ft));
+                        else if (given.StartsWith(">") && IsSceneRef(ft)) f.SetValue(c, MakeBlank(Engine.AddBlankChild(c.go, given.Substring(1)), f.Name, ft, lengths));
                         else if (given.StartsWith("@") && ft.IsArray && IsSceneRef(ft.GetElementType()))
                         {
                             string[] paths = given.Split(' ', StringSplitOptions.RemoveEmptyEntries);
