@@ -70,6 +70,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ForwardOpensTheQuestsTargetScreen()
+        {
+            OpenQuests("DailyQuestButton");
+            Assert.Equal("Daily Gacha", Label("1-1/QuestName"));
+
+            Tap("1-1/ButtonForward");
+            Pump(() => Label("labelGemOnce") != string.Empty, "the recruit screen");
+        }
+
+        [Fact]
         public void AQuestDoneBeforeOrNotHeldOrNotReachedIsRefused()
         {
             OpenQuests("QuestButton", 1);
