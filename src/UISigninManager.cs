@@ -830,6 +830,10 @@ public class UISigninManager : NUIManager {
             menu.setSignHint(LanguageCache.Get("signin-title-" + utils.TimeUtil.ServerRenewTime().Month));
             int rewardDay = LocalCache.Gamer.ContinueSignDay;
             int total = 31;
+            if (menu.signGrid.transform.childCount == 0)
+            {
+                menu.updateSignList(total);
+            }
 
             menu.setSignTimes(days % 100 + string.Empty);
             var rlist = SourceCache<RewardSource>.GetSourceList().ToList();

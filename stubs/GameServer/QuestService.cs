@@ -6,6 +6,9 @@
  * (ObjectiveRenew) when the gamer levels up. A quest is finished when all its objectives are reached
  * and, for a quest with a time window, within the window (minutes from midnight); its rewards are given
  * (values, exp, items) and the quests it opens are accepted.
+ * Sign-in (the client's TimeUtil keys): a day is month * 100 + day; the streak ContinueSignDay counts on
+ * within a month and starts at day 1 of a new month; the reward is the Sign RewardSource of the streak day.
+ * A day is signed once, twice when its reward names a VIP level (RelatedValue) the gamer has.
  */
 using System;
 using System.Collections.Generic;
@@ -21,6 +24,7 @@ namespace GameServer
         public static void Register(GameServerHost host)
         {
             host.Register(ServiceID.FinishQuest, FinishQuest);
+            host.Register(ServiceID.Sign, Sign);
         }
 
         /// <summary>Adds the quests open to the gamer that it does not hold; returns their QuestAccept messages.</summary>
@@ -171,6 +175,38 @@ namespace GameServer
                 }
             }
             return msgs;
+        }
+
+        /// <summary>Args: none. Answers the day's reward, then GamerSign: I0 streak day, I1 last sign day, I2 the reward's multiplier.</summary>
+        private static void Sign(Request r)
+        {
+            Gamer g = r.Gamer;
+            GamerExtraData extra = g.ExtraData;
+            DateTime today = DateTime.Now;
+            int todayKey = today.Month * 100 + today.Day;
+            int day = extra.ContinueSignDay;
+            if (extra.LastSignDay != todayKey)
+            {
+                day = extra.ContinueSignDay / 100 == today.Month ? extra.ContinueSignDay + 1 : today.Month * 100 + 1;
+                extra.DailySignRewardTimes = 0;
+            }
+            RewardSource source = r.World.Sources.List<RewardSource>().FirstOrDefault(s => s.Type == RewardType.Sign && s.CompareValue == day);
+            int maxTimes = source != null && source.RelatedValue > 0 && g.VIPData.Level >= source.RelatedValue ? 2 : 1;
+            if (source == null || extra.DailySignRewardTimes >= maxTimes)
+            {
+                r.Fail(GameExceptionType.GamerSignAlready);
+                return;
+            }
+            extra.ContinueSignDay = day;
+            extra.LastSignDay = todayKey;
+            extra.DailySignRewardTimes++;
+            foreach (Message msg in Give(r.World, g, source.RewardValueList, source.RewardItemRewardList, 0))
+            {
+                r.Reply(msg);
+            }
+            Message signed = new Message { Type = (int)GameLogType.GamerSign };
+            signed.Int.AddRange(new[] { day, todayKey, 1 });
+            r.Reply(signed);
         }
 
         /// <summary>Now within the quest's window of minutes from midnight (when it has one).</summary>

@@ -98,5 +98,59 @@ namespace Game.Tests
             Assert.DoesNotContain(101, ServerGamer.QuestData.QuestHistory);
             Assert.Contains(101, ServerGamer.QuestData.ProgressList.Select(q => q.SourceID));
         }
+    
+        private static int Today { get { System.DateTime now = System.DateTime.Now; return now.Month * 100 + now.Day; } }
+
+        private static int ServerItems(int itemID)
+        {
+            return ServerGamer.ItemData.ItemList.Where(i => i.ItemID == itemID).Sum(i => i.Number);
+        }
+
+        [Fact]
+        public void SigningInTodayGivesTheDaysRewardAndMarksTheDay()
+        {
+            EnterTown();
+            Tap("ActiveButton");
+            Pump(() => Host.Find("item0") != null, "the sign-in calendar");
+            Assert.Equal("x1000", Label("item0/objs2"));
+            int items = ServerItems(401);
+
+            Tap("item0");
+            Pump(() => Host.Find("UIRewardBox") != null, "the reward box");
+            int firstDay = System.DateTime.Now.Month * 100 + 1;
+            Assert.Equal(firstDay, LocalCache.Gamer.ContinueSignDay);
+            Assert.Equal(Today, LocalCache.Gamer.LastSignDay);
+            Assert.Equal(StartMoney + 1000, LocalCache.Gamer.GetGameValue(GameValueType.Money));
+            Assert.Equal(items + 1, ServerItems(401));
+            Assert.Equal(ServerItems(401), LocalCache.Gamer.ItemList.Where(i => i.ItemID == 401).Sum(i => i.Number));
+        }
+
+        [Fact]
+        public void ADayIsSignedOnceOrTwiceAtTheVIPLevelItsRewardNames()
+        {
+            EnterTown();
+            int month = System.DateTime.Now.Month * 100;
+            COTK.Controllers.DataSender.Sign();
+            Pump(() => LocalCache.Gamer.LastSignDay == Today, "the first sign");
+            int money = GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money);
+            COTK.Controllers.DataSender.Sign();
+            Settle(60);
+            Assert.Equal(money, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money));
+            Assert.Equal(month + 1, ServerGamer.ExtraData.ContinueSignDay);
+
+            lock (Game.World)
+            {
+                ServerGamer.ExtraData.LastSignDay = 0;
+                ServerGamer.VIPData.Level = 3;
+            }
+            for (int i = 0; i < 3; i++)
+            {
+                COTK.Controllers.DataSender.Sign();
+                Settle(60);
+            }
+            Assert.Equal(month + 2, ServerGamer.ExtraData.ContinueSignDay);
+            Assert.Equal(2, ServerGamer.ExtraData.DailySignRewardTimes);
+            Assert.Equal(money + 2 * 2000, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money));
+        }
     }
 }
