@@ -126,6 +126,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnotherDaysCellPreviewsItsRewardAndItsVIPButtonLeadsToGems()
+        {
+            EnterTown();
+            Tap("ActiveButton");
+            Pump(() => Host.Find("item1") != null, "the sign-in calendar");
+
+            Tap("item1");
+            Pump(() => Label("LabelIconName") != string.Empty, "the day's reward");
+            Assert.EndsWith("x2000", Label("LabelIconName"));
+            Assert.Equal("3", Label("LabelVip"));
+            Assert.NotNull(Host.Find("btnVip"));
+
+            Tap("btnVip");
+            Pump(() => Host.Find("UIIconMessageBox") == null, "the preview to close");
+        }
+
+        [Fact]
         public void ADayIsSignedOnceOrTwiceAtTheVIPLevelItsRewardNames()
         {
             EnterTown();
