@@ -134,7 +134,7 @@ namespace GameServer
             r.Session.Gamer = gamer;
             gamer.Passport = new Passport { RandomID = NewKey() };
             PlayerService.RestoreEnergy(gamer);
-            QuestService.AcceptOpenQuests(r.World, gamer);
+            QuestService.Login(r.World, gamer);
             r.Reply(GamerInfo(gamer));
             r.Reply(ConnectionInfo(gamer));
         }

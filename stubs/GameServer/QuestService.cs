@@ -9,6 +9,8 @@
  * Sign-in (the client's TimeUtil keys): a day is month * 100 + day; the streak ContinueSignDay counts on
  * within a month and starts at day 1 of a new month; the reward is the Sign RewardSource of the streak day.
  * A day is signed once, twice when its reward names a VIP level (RelatedValue) the gamer has.
+ * Online rewards are taken in order (CompareValue 1, 2, ...), each after RelatedValue more minutes online
+ * today; NextOnlineRewardTime is the second of today's online time the next one waits for.
  */
 using System;
 using System.Collections.Generic;
@@ -25,6 +27,59 @@ namespace GameServer
         {
             host.Register(ServiceID.FinishQuest, FinishQuest);
             host.Register(ServiceID.Sign, Sign);
+            host.Register(ServiceID.GetOnlineReward, GetOnlineReward);
+        }
+
+        /// <summary>At login: the open quests, and the first online reward's wait.</summary>
+        public static void Login(GameWorld world, Gamer g)
+        {
+            AcceptOpenQuests(world, g);
+            if (g.ActivityData.DailyOnlineRewardTimes == 0 && g.ActivityData.NextOnlineRewardTime == 0)
+            {
+                g.ActivityData.NextOnlineRewardTime = OnlineWait(world, 1);
+            }
+        }
+
+        /// <summary>The seconds the online reward of that order waits for (int.MaxValue when there is none).</summary>
+        private static int OnlineWait(GameWorld world, int order)
+        {
+            RewardSource next = OnlineReward(world, order);
+            return next == null ? int.MaxValue : next.RelatedValue * 60;
+        }
+
+        private static RewardSource OnlineReward(GameWorld world, int order)
+        {
+            return world.Sources.List<RewardSource>().FirstOrDefault(s => s.Type == RewardType.OnlineReward && s.CompareValue == order);
+        }
+
+        /// <summary>Args: reward ID. Answers the reward, then GamerGetOnlineReward: I0 reward, I1 today's rewards taken,
+        /// I2 next reward time, I3 seconds until it. Too early: GamerOnlineRewardIsNotReady with today's online seconds.</summary>
+        private static void GetOnlineReward(Request r)
+        {
+            Gamer g = r.Gamer;
+            GamerActivityData activity = g.ActivityData;
+            RewardSource source = OnlineReward(r.World, activity.DailyOnlineRewardTimes + 1);
+            if (source == null || source.RewardID != r.IntArg(0))
+            {
+                r.Fail(GameExceptionType.Unknown, "online reward " + r.Arg(0) + " is not the next one");
+                return;
+            }
+            int online = g.CoreData.TodayOnlineTime + (int)(DateTime.Now - g.LastTickTime).TotalSeconds;
+            if (online < activity.NextOnlineRewardTime)
+            {
+                r.Fail(GameExceptionType.GamerOnlineRewardIsNotReady, online.ToString());
+                return;
+            }
+            activity.DailyOnlineRewardTimes++;
+            int wait = OnlineWait(r.World, activity.DailyOnlineRewardTimes + 1);
+            activity.NextOnlineRewardTime = wait == int.MaxValue ? int.MaxValue : online + wait;
+            foreach (Message msg in Give(r.World, g, source.RewardValueList, source.RewardItemRewardList, 0))
+            {
+                r.Reply(msg);
+            }
+            Message got = new Message { Type = (int)GameLogType.GamerGetOnlineReward };
+            got.Int.AddRange(new[] { source.RewardID, activity.DailyOnlineRewardTimes, activity.NextOnlineRewardTime, wait });
+            r.Reply(got);
         }
 
         /// <summary>Adds the quests open to the gamer that it does not hold; returns their QuestAccept messages.</summary>

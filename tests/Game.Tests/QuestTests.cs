@@ -169,5 +169,31 @@ namespace Game.Tests
             Assert.Equal(2, ServerGamer.ExtraData.DailySignRewardTimes);
             Assert.Equal(money + 2 * 2000, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money));
         }
+    
+        [Fact]
+        public void TheOnlineRewardCountsDownIsRefusedEarlyAndIsTakenWhenDue()
+        {
+            EnterTown();
+            Tap("RewardButton");
+            Pump(() => Label("onlineItems0/objs2").StartsWith("09:"), "the online reward's countdown");
+            int money = GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money);
+
+            COTK.Controllers.DataSender.GetOnlineReward(21);
+            Settle(60);
+            Assert.Equal(money, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money));
+            Assert.Equal(0, ServerGamer.ActivityData.DailyOnlineRewardTimes);
+
+            lock (Game.World)
+            {
+                ServerGamer.CoreData.TodayOnlineTime += 600;
+            }
+            CYMEZO.UIData.UIDataManager.getInstance().setNextOnlineReward(LocalCache.Server.ServerTime);
+            Pump(() => Host.Find("onlineItems0/objs4").GetComponent<BoxCollider>().enabled, "the reward to be due");
+            Tap("onlineItems0/objs4");
+            Pump(() => Host.Find("UIRewardBox") != null, "the reward box");
+            Assert.Equal(money + 500, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money));
+            Assert.Equal(1, LocalCache.Gamer.DailyOnlineRewardTimes);
+            Pump(() => Label("onlineItems0/objs2") == "30:00" || Label("onlineItems0/objs2").StartsWith("29:"), "the next reward's countdown");
+        }
     }
 }
