@@ -11,6 +11,9 @@
  * A day is signed once, twice when its reward names a VIP level (RelatedValue) the gamer has.
  * Online rewards are taken in order (CompareValue 1, 2, ...), each after RelatedValue more minutes online
  * today; NextOnlineRewardTime is the second of today's online time the next one waits for.
+ * Level rewards: reaching a LevelUpReward source's level (CompareValue) adds it to the gamer's rewards
+ * (RewardAdd), up to its MaxTotalNumber; GetAchievementReward gives a reward the gamer holds and removes it.
+ * Whatever raises a gamer's level calls LevelUp for the objectives and rewards that follow.
  */
 using System;
 using System.Collections.Generic;
@@ -28,12 +31,14 @@ namespace GameServer
             host.Register(ServiceID.FinishQuest, FinishQuest);
             host.Register(ServiceID.Sign, Sign);
             host.Register(ServiceID.GetOnlineReward, GetOnlineReward);
+            host.Register(ServiceID.GetAchievementReward, GetReward);
         }
 
         /// <summary>At login: the open quests, and the first online reward's wait.</summary>
         public static void Login(GameWorld world, Gamer g)
         {
             AcceptOpenQuests(world, g);
+            LevelRewards(world, g);
             if (g.ActivityData.DailyOnlineRewardTimes == 0 && g.ActivityData.NextOnlineRewardTime == 0)
             {
                 g.ActivityData.NextOnlineRewardTime = OnlineWait(world, 1);
@@ -116,6 +121,74 @@ namespace GameServer
         {
             List<QuestSource> before = world.Sources.List<QuestSource>().Where(q => q.NextQuestList.Contains(questID)).ToList();
             return before.Count > 0 && !before.Any(q => data.QuestHistory.Contains(q.QuestID));
+        }
+
+        /// <summary>The pushes after a level-up: the level objectives renewed, the level rewards reached.</summary>
+        public static List<Message> LevelUp(GameWorld world, Gamer g)
+        {
+            List<Message> msgs = RenewLevelObjectives(world, g);
+            msgs.AddRange(LevelRewards(world, g));
+            return msgs;
+        }
+
+        /// <summary>Adds each level reward the gamer's level reaches and has not had; RewardAdd (O0 the reward) for each.</summary>
+        private static List<Message> LevelRewards(GameWorld world, Gamer g)
+        {
+            List<Message> added = new List<Message>();
+            GamerActivityData activity = g.ActivityData;
+            foreach (RewardSource source in world.Sources.List<RewardSource>().Where(s => s.Type == RewardType.LevelUpReward && s.CompareValue <= g.CoreData.Level))
+            {
+                RewardHistory history = activity.RewardHistoryList.FirstOrDefault(h => h.RewardID == source.RewardID);
+                if (history != null && source.MaxTotalNumber > 0 && history.TotalNumber >= source.MaxTotalNumber)
+                {
+                    continue;
+                }
+                if (history == null)
+                {
+                    history = new RewardHistory { RewardID = source.RewardID };
+                    activity.RewardHistoryList.Add(history);
+                }
+                history.DailyNumber++;
+                history.TotalNumber++;
+                Reward reward = new Reward
+                {
+                    RewardID = source.RewardID,
+                    RewardName = source.Name,
+                    RewardValueList = source.RewardValueList,
+                    RewardItemList = source.RewardItemRewardList.Select(i => new Item(i.ItemID, i.Number)).ToList(),
+                    IsDirect = source.IsDirectReward,
+                    RelatedValue = source.RelatedValue
+                };
+                activity.RewardList.Add(reward);
+                Message msg = new Message { Type = (int)GameLogType.RewardAdd };
+                msg.Obj.Add(SerializationHelper.Serialize(reward));
+                added.Add(msg);
+            }
+            return added;
+        }
+
+        /// <summary>Args: reward ID. Answers the reward given, RewardGet (I0 reward ID), then RewardRemove (I0 reward ID).</summary>
+        private static void GetReward(Request r)
+        {
+            Gamer g = r.Gamer;
+            int rewardID = r.IntArg(0);
+            Reward reward = g.ActivityData.RewardList.FirstOrDefault(x => x.RewardID == rewardID);
+            if (reward == null)
+            {
+                r.Fail(GameExceptionType.Unknown, "no reward " + rewardID);
+                return;
+            }
+            g.ActivityData.RewardList.Remove(reward);
+            foreach (Message msg in Give(r.World, g, reward.RewardValueList, reward.RewardItemList.Select(i => new ItemReward(i)), 0))
+            {
+                r.Reply(msg);
+            }
+            foreach (GameLogType type in new[] { GameLogType.RewardGet, GameLogType.RewardRemove })
+            {
+                Message msg = new Message { Type = (int)type };
+                msg.Int.Add(rewardID);
+                r.Reply(msg);
+            }
         }
 
         /// <summary>ObjectiveRenew: I0 progress type, S0 objective code, O0 the quest.</summary>
@@ -226,7 +299,7 @@ namespace GameServer
                 msgs.AddRange(PlayerService.GainExp(g, exp));
                 if (g.CoreData.Level != level)
                 {
-                    msgs.AddRange(RenewLevelObjectives(world, g));
+                    msgs.AddRange(LevelUp(world, g));
                 }
             }
             return msgs;

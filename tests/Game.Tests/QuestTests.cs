@@ -195,5 +195,34 @@ namespace Game.Tests
             Assert.Equal(1, LocalCache.Gamer.DailyOnlineRewardTimes);
             Pump(() => Label("onlineItems0/objs2") == "30:00" || Label("onlineItems0/objs2").StartsWith("29:"), "the next reward's countdown");
         }
+    
+        [Fact]
+        public void AReachedLevelRewardIsTakenOnceFromTheLevelTab()
+        {
+            EnterTown();
+            lock (Game.World)
+            {
+                ServerGamer.CoreData.Level = 5;
+                QuestService.LevelUp(Game.World, ServerGamer).ForEach(m => Game.Push(ServerGamer, m));
+            }
+            Pump(() => LocalCache.Gamer.RewardList.Any(r => r.RewardID == 11), "the level reward");
+            Tap("RewardButton");
+            Pump(() => Host.Find("tabButton4") != null, "the reward centre");
+            Tap("tabButton4");
+            Pump(() => Label("LabelLevel") == "5", "the level tab");
+
+            Tap("btnGetLvReward");
+            Pump(() => Host.Find("UIRewardBox") != null, "the reward box");
+            Assert.Equal(StartGems + 100, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.RMB));
+            Pump(() => LocalCache.Gamer.RewardList.Count == 0, "the reward to go");
+
+            COTK.Controllers.DataSender.GetReward(11);
+            Settle(60);
+            Assert.Equal(StartGems + 100, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.RMB));
+            lock (Game.World)
+            {
+                Assert.Empty(QuestService.LevelUp(Game.World, ServerGamer));
+            }
+        }
     }
 }
