@@ -26,6 +26,9 @@ namespace GameServer
 
         public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
         public readonly Dictionary<Guid, Gamer> Gamers = new Dictionary<Guid, Gamer>();
+        /// <summary>The CD keys issued (code -> RewardSource ID) and those exchanged already.</summary>
+        public readonly Dictionary<string, int> CDKeys = new Dictionary<string, int>();
+        public readonly HashSet<string> UsedCDKeys = new HashSet<string>();
 
         public GameWorld(SourceTables sources)
         {

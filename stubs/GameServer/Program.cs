@@ -1,9 +1,9 @@
 /*
  * The servers the client talks to, in one console program on 127.0.0.1: the content (update)
  * server and the game server. Usage: GameServer [--content-port N] [--game-port N] [--start-money N]
- * [--start-gems N] [--start-energy N] [--start-heroes N] (ports default to 8080 and 9000, 0 picks a
- * free port; a new gamer's money and gems default to 0, energy to full, heroes to 3). The chosen
- * ports are printed.
+ * [--start-gems N] [--start-energy N] [--start-heroes N] [--cd-key CODE=REWARDID ...] (ports default to 8080
+ * and 9000, 0 picks a free port; a new gamer's money and gems default to 0, energy to full, heroes to 3;
+ * each CD key the operator issued gives the RewardSource named, once). The chosen ports are printed.
  */
 using System;
 using System.Collections.Generic;
@@ -20,9 +20,15 @@ namespace GameServer
                 { "--content-port", 8080 }, { "--game-port", 9000 }, { "--start-money", 0 }, { "--start-gems", 0 },
                 { "--start-energy", -1 }, { "--start-heroes", 3 }
             };
+            Dictionary<string, int> cdKeys = new Dictionary<string, int>();
             for (int i = 0; i + 1 < args.Length; i++)
             {
-                if (options.ContainsKey(args[i]))
+                if (args[i] == "--cd-key")
+                {
+                    string[] key = args[++i].Split('=');
+                    cdKeys[key[0]] = int.Parse(key[1]);
+                }
+                else if (options.ContainsKey(args[i]))
                 {
                     options[args[i]] = int.Parse(args[++i]);
                 }
@@ -33,6 +39,10 @@ namespace GameServer
             game.World.StartGems = options["--start-gems"];
             game.World.StartEnergy = options["--start-energy"];
             game.World.StartHeroes = options["--start-heroes"];
+            foreach (KeyValuePair<string, int> key in cdKeys)
+            {
+                game.World.CDKeys[key.Key] = key.Value;
+            }
             Console.WriteLine("game server 127.0.0.1:" + game.Port);
             ContentServer content = new ContentServer(SourcePacker.AssetsPath, contentPort) { GamePort = game.Port };
             content.Start();

@@ -14,6 +14,7 @@
  * Level rewards: reaching a LevelUpReward source's level (CompareValue) adds it to the gamer's rewards
  * (RewardAdd), up to its MaxTotalNumber; GetAchievementReward gives a reward the gamer holds and removes it.
  * Whatever raises a gamer's level calls LevelUp for the objectives and rewards that follow.
+ * A CD key (GameWorld.CDKeys, issued by the server's options) is exchanged once for its RewardSource.
  */
 using System;
 using System.Collections.Generic;
@@ -32,6 +33,7 @@ namespace GameServer
             host.Register(ServiceID.Sign, Sign);
             host.Register(ServiceID.GetOnlineReward, GetOnlineReward);
             host.Register(ServiceID.GetAchievementReward, GetReward);
+            host.Register(ServiceID.GetExchangeReward, ExchangeCDKey);
         }
 
         /// <summary>At login: the open quests, and the first online reward's wait.</summary>
@@ -150,15 +152,7 @@ namespace GameServer
                 }
                 history.DailyNumber++;
                 history.TotalNumber++;
-                Reward reward = new Reward
-                {
-                    RewardID = source.RewardID,
-                    RewardName = source.Name,
-                    RewardValueList = source.RewardValueList,
-                    RewardItemList = source.RewardItemRewardList.Select(i => new Item(i.ItemID, i.Number)).ToList(),
-                    IsDirect = source.IsDirectReward,
-                    RelatedValue = source.RelatedValue
-                };
+                Reward reward = ToReward(source);
                 activity.RewardList.Add(reward);
                 Message msg = new Message { Type = (int)GameLogType.RewardAdd };
                 msg.Obj.Add(SerializationHelper.Serialize(reward));
@@ -189,6 +183,46 @@ namespace GameServer
                 msg.Int.Add(rewardID);
                 r.Reply(msg);
             }
+        }
+
+        /// <summary>Args: the code. Answers the reward given, then GamerExchangedCDKey: I0 reward ID, O0 the Reward.</summary>
+        private static void ExchangeCDKey(Request r)
+        {
+            string code = r.Arg(0).Trim();
+            int rewardID;
+            RewardSource source = r.World.CDKeys.TryGetValue(code, out rewardID) ? r.World.Sources.Get<RewardSource>(rewardID) : null;
+            if (source == null)
+            {
+                r.Fail(GameExceptionType.GamerCDKeyIsInvalid);
+                return;
+            }
+            if (!r.World.UsedCDKeys.Add(code))
+            {
+                r.Fail(GameExceptionType.GamerCDKeyHasUsed);
+                return;
+            }
+            foreach (Message msg in Give(r.World, r.Gamer, source.RewardValueList, source.RewardItemRewardList, 0))
+            {
+                r.Reply(msg);
+            }
+            Message exchanged = new Message { Type = (int)GameLogType.GamerExchangedCDKey };
+            exchanged.Int.Add(source.RewardID);
+            exchanged.Obj.Add(SerializationHelper.Serialize(ToReward(source)));
+            r.Reply(exchanged);
+        }
+
+        /// <summary>A gamer's reward made from its source.</summary>
+        private static Reward ToReward(RewardSource source)
+        {
+            return new Reward
+            {
+                RewardID = source.RewardID,
+                RewardName = source.Name,
+                RewardValueList = source.RewardValueList,
+                RewardItemList = source.RewardItemRewardList.Select(i => new Item(i.ItemID, i.Number)).ToList(),
+                IsDirect = source.IsDirectReward,
+                RelatedValue = source.RelatedValue
+            };
         }
 
         /// <summary>ObjectiveRenew: I0 progress type, S0 objective code, O0 the quest.</summary>

@@ -191,7 +191,7 @@ public class UIInput : MonoBehaviour
 {
     public static UIInput current;
 
-    /// <summary>Shows the value, when set.</summary>
+    /// <summary>Shows the value, when set (as NGUI does, the label in its children when none is set).</summary>
     public UILabel label;
     public int characterLimit;
     public List<EventDelegate> onSubmit = new List<EventDelegate>();
@@ -206,6 +206,7 @@ public class UIInput : MonoBehaviour
             if (value == null) value = string.Empty;
             if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
             mValue = value;
+            if (label == null) label = GetComponentInChildren<UILabel>();
             if (label != null) label.text = value;
         }
     }

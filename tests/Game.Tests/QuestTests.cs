@@ -224,5 +224,30 @@ namespace Game.Tests
                 Assert.Empty(QuestService.LevelUp(Game.World, ServerGamer));
             }
         }
+    
+        [Fact]
+        public void ACDKeyGivesItsRewardOnceAndAnUnknownKeyNothing()
+        {
+            string code = "GIFT" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+            lock (Game.World)
+            {
+                Game.World.CDKeys[code] = 11;
+            }
+            EnterTown();
+            Tap("RewardButton");
+            Pump(() => Host.Find("tabButton3") != null, "the reward centre");
+            Tap("tabButton3");
+            Type("LabelExchange", code);
+
+            Tap("exchangeButton");
+            Pump(() => Host.Find("UIRewardBox") != null, "the reward box");
+            Assert.Equal(StartGems + 100, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.RMB));
+            Pump(() => LocalCache.Gamer.GetGameValue(GameValueType.RMB) == StartGems + 100, "the gems");
+
+            COTK.Controllers.DataSender.GetExchangeReward(code);
+            COTK.Controllers.DataSender.GetExchangeReward("NO-SUCH-KEY");
+            Settle(60);
+            Assert.Equal(StartGems + 100, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.RMB));
+        }
     }
 }
