@@ -38,6 +38,12 @@ namespace Game.Tests
             Pump(() => ObjectiveHelper.HasCompleted(LocalCache.Gamer.QuestList.Single(q => q.SourceID == questID)), "the renewed objective");
         }
 
+        private static bool BoxShows(string text)
+        {
+            GameObject box = Host.Find("UIRewardBox");
+            return box != null && box.GetComponentsInChildren<UILabel>().Any(l => l.gameObject.activeInHierarchy && l.text == text);
+        }
+
         [Fact]
         public void QuestScreenListsMainThenDailyQuestsWithTheirProgress()
         {
@@ -58,8 +64,12 @@ namespace Game.Tests
             OpenQuests("QuestButton", 1);
             Assert.NotNull(Host.Find("1-0/ButtonFinish"));
 
+            Assert.Equal("完成第一场战斗。", Label("1-0/QuesDesc"));
             Tap("1-0/ButtonFinish");
-            Pump(() => Host.Find("UIRewardBox") != null, "the reward box");
+            Pump(() => BoxShows(TxtConstants.MULTIPLICATION + 500), "the reward box with the money");
+            Assert.True(BoxShows("50"));
+            Tap("buttonCenter");
+            Pump(() => Host.Find("UIRewardBox") == null, "the reward box to close");
             Pump(() => Label("1-0/QuestName") == "Level Up", "the next quest");
 
             Assert.Equal(StartMoney + 500, LocalCache.Gamer.GetGameValue(GameValueType.Money));
@@ -248,6 +258,18 @@ namespace Game.Tests
             COTK.Controllers.DataSender.GetExchangeReward("NO-SUCH-KEY");
             Settle(60);
             Assert.Equal(StartGems + 100, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.RMB));
+        }
+    
+        [Fact]
+        public void TheResourceNoticeShowsItsAmountAndCloses()
+        {
+            EnterTown();
+            Tap("GetRewardButton");
+            Pump(() => Label("LabelRewardGet") == "112", "the resource notice");
+            Assert.Equal(MenuData.ResName[(int)GameValueType.Wine], Host.Find("ResIcon").GetComponent<UISprite>().spriteName);
+
+            Tap("closeButton");
+            Pump(() => Host.Find("PopMainGetRewardMenu") == null, "the notice to close");
         }
     }
 }
