@@ -5,7 +5,8 @@
  * holds it, else the cost in the gacha's currency. It needs room for a hero in the bag and the VIP
  * level the source names. Each of DropLoopNumber loops draws from the item drop group (the
  * first-draw group on the first draw, the VIP group at its VIP level) by chance weight; hero items
- * become heroes, other items join the bag. The gacha's reward points are added.
+ * become heroes, other items join the bag. The gacha's reward points are added, and the draw counts for
+ * the gamer's quests (GachaAny).
  */
 using System;
 using System.Collections.Generic;
@@ -174,6 +175,7 @@ namespace GameServer
             buy.Obj.Add(SerializationHelper.Serialize(gacha));
             buy.Obj.Add(SerializationHelper.Serialize(drawn));
             r.Reply(buy);
+            QuestService.Progress(r.World, gamer, ObjectiveTriggerType.GachaAny, source.GachaID.ToString(), 1).ForEach(r.Reply);
         }
 
         /// <summary>One drop of the group, picked by chance weight; a drop naming a group draws from that group.</summary>

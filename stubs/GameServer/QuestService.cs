@@ -125,6 +125,29 @@ namespace GameServer
             return before.Count > 0 && !before.Any(q => data.QuestHistory.Contains(q.QuestID));
         }
 
+        /// <summary>Counts amount on each held quest objective of that type (and code, when the objective names one),
+        /// up to its maximum; ObjectiveRenew for each. Whatever the gamer does that a quest counts calls it.</summary>
+        public static List<Message> Progress(GameWorld world, Gamer g, ObjectiveTriggerType type, string code, int amount)
+        {
+            List<Message> renewed = new List<Message>();
+            foreach (QuestProgress quest in g.QuestData.ProgressList)
+            {
+                QuestSource source = world.Sources.Get<QuestSource>(quest.SourceID);
+                for (int i = 0; i < source.ObjectiveList.Count && i < quest.ObjectiveList.Count; i++)
+                {
+                    Objective objective = source.ObjectiveList[i];
+                    ProgressObjective progress = quest.ObjectiveList[i];
+                    if (objective.Type != type || (!string.IsNullOrEmpty(objective.Code) && objective.Code != code) || progress.Status >= progress.MaxStatus)
+                    {
+                        continue;
+                    }
+                    progress.Status = Math.Min(progress.MaxStatus, progress.Status + amount);
+                    renewed.Add(Renew(quest, progress.Code));
+                }
+            }
+            return renewed;
+        }
+
         /// <summary>The pushes after a level-up: the level objectives renewed, the level rewards reached.</summary>
         public static List<Message> LevelUp(GameWorld world, Gamer g)
         {

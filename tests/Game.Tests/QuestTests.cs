@@ -59,6 +59,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADrawCountsForTheDailyGachaQuest()
+        {
+            EnterTown();
+            Tap("GachaButton");
+            Pump(() => Label("labelGemOnce") != string.Empty, "the recruit screen");
+            Tap("btnGachaGem");
+            Pump(() => ObjectiveHelper.HasCompleted(LocalCache.Gamer.QuestList.Single(q => q.SourceID == 102)), "the quest's progress");
+            Assert.Equal(1, ServerGamer.QuestData.ProgressList.Single(q => q.SourceID == 102).ObjectiveList[0].Status);
+        }
+
+        [Fact]
         public void FinishingAQuestGivesItsRewardShowsItAndAcceptsTheNextQuest()
         {
             OpenQuests("QuestButton", 1);
