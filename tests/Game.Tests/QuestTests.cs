@@ -101,7 +101,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AQuestDoneBeforeOrNotHeldOrNotReachedIsRefused()
+        public void AQuestDoneBeforeOrNotHeldOrNotReachedOrOutOfItsHoursIsRefused()
         {
             OpenQuests("QuestButton", 1);
             Tap("1-0/ButtonFinish");
@@ -112,7 +112,10 @@ namespace Game.Tests
             COTK.Controllers.DataSender.CompleteQuest(again);
             COTK.Controllers.DataSender.CompleteQuest(new QuestProgress { SourceID = 101 });
             COTK.Controllers.DataSender.CompleteQuest(new QuestProgress { SourceID = 999 });
+            COTK.Controllers.DataSender.CompleteQuest(new QuestProgress { SourceID = 103 });
             Settle(60);
+            double minutes = System.DateTime.Now.TimeOfDay.TotalMinutes;
+            Assert.Equal(minutes > 720 && minutes < 840, ServerGamer.QuestData.QuestHistory.Contains(103));
 
             Assert.Equal(money, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money));
             Assert.Equal(1, ServerGamer.QuestData.QuestHistory.Count(q => q == 1));
