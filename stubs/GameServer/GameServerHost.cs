@@ -38,6 +38,7 @@ namespace GameServer
         public static GameServerHost Start(int gamePort = 0, string assetsDir = null)
         {
             GameServerHost host = new GameServerHost(new GameWorld(SourcePacker.LoadTables(assetsDir)));
+            host.World.LoadGlobalMails(System.IO.Path.Combine(AppContext.BaseDirectory, "mails.txt"));
             host.listener = new TcpListener(IPAddress.Loopback, gamePort);
             host.listener.Start();
             host.Port = ((IPEndPoint)host.listener.LocalEndpoint).Port;
@@ -68,12 +69,26 @@ namespace GameServer
         /// <summary>Sends a message to the connections the gamer is logged in on (a push).</summary>
         public void Push(Gamer gamer, Message msg)
         {
+            Push(g => g == gamer, msg);
+        }
+
+        /// <summary>Sends a message to every connection whose gamer the filter takes.</summary>
+        public void Push(Func<Gamer, bool> to, Message msg)
+        {
             lock (sessions)
             {
-                foreach (Session session in sessions.Where(s => s.Gamer == gamer))
+                foreach (Session session in sessions.Where(s => s.Gamer != null && to(s.Gamer)))
                 {
                     session.Send(msg);
                 }
+            }
+        }
+
+        public bool IsOnline(Gamer gamer)
+        {
+            lock (sessions)
+            {
+                return sessions.Any(s => s.Gamer == gamer);
             }
         }
 
