@@ -3,7 +3,7 @@
  * (CYMEZO.Game.Gamer, the game's own server-side record), and the static data they are made from.
  * A new gamer starts at level 1 with the Start options: StartMoney money, StartGems gems (RMB),
  * StartEnergy energy (-1: full), the StartHeroes visible heroes of the lowest star level (by dex
- * order) with their mob's skills, and StarterItemNumber of each of the first StarterItemKinds
+ * order) at rank 1 with their mob's skills, and StarterItemNumber of each of the first StarterItemKinds
  * consumable items. The sources name no starting values; the server's options set them.
  * Its formation group 1 (the current one) is the first formation open at level 1 with the starting
  * heroes on its slots, as many as Calculation.GetFormationHeroMaxNumber allows; the first leads.
@@ -32,6 +32,8 @@ namespace GameServer
         public readonly Dictionary<string, List<ChatMessage>> ChatChannels = new Dictionary<string, List<ChatMessage>>();
         public readonly Dictionary<Guid, List<ChatMessage>> Whispers = new Dictionary<Guid, List<ChatMessage>>();
         public readonly Dictionary<Guid, SystemMail> Mails = new Dictionary<Guid, SystemMail>();
+        public readonly Dictionary<Guid, List<DailyGachaData>> DailyGachas = new Dictionary<Guid, List<DailyGachaData>>();
+        public readonly List<Announcement> Announcements = new List<Announcement>();
 
         public GameWorld(SourceTables sources)
         {
@@ -103,6 +105,7 @@ namespace GameServer
                     UniqueID = Guid.NewGuid(),
                     HeroID = source.HeroID,
                     Level = 1,
+                    Rank = 1,
                     SkillList = mob == null ? new List<MobSkill>() : mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 1 }).ToList()
                 });
             }

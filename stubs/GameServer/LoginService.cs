@@ -137,6 +137,7 @@ namespace GameServer
             QuestService.Login(r.World, gamer);
             r.Reply(GamerInfo(gamer));
             r.Reply(ConnectionInfo(gamer));
+            r.Reply(ActivityService.AnnouncementList(r.World));
         }
 
         /// <summary>VarTable: gamer ID, requireMsg; ObjectTable[0]: the passport holding the reconnect key.</summary>

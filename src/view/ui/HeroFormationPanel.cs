@@ -7,7 +7,8 @@
  * formation list (PopFormationControl), the slot actions of a placed hero (PopHeroSetControl: lead,
  * remove, change) and the hero list window (heroFormationListControl, which edits newFormation in
  * place) all change the copy, and go saves it with DataSender.SaveFormation, then hands the result
- * callback [newFormation, group] or, without one, closes. Back and close run the back callback after
+ * callback [the background, group] (what the campaign's BattleFieldEnter and the arena read) or, without
+ * one, closes. Back and close run the back callback after
  * closing. The texts: the group, the formation's name and description, the leader's leader skill, the
  * triggered chains (a chain's description while its button is held) and the heroes placed / capacity.
  */
@@ -343,7 +344,7 @@ namespace view.ui
 			DataSender.SaveFormation(formationID, newFormation, group);
 			if (onResult != null)
 			{
-				onResult(new List<object> { newFormation, group });
+				onResult(new List<object> { windowBG, group });
 			}
 			else
 			{
