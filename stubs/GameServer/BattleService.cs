@@ -29,7 +29,6 @@ namespace GameServer
             host.Register(ServiceID.InformResult, InformResult);
             host.Register(ServiceID.BattleRush, BattleRush);
             host.Register(ServiceID.ResetCampaign, ResetCampaign);
-            host.Register(ServiceID.GetAchievementReward, GetReward);
             host.Register(ServiceID.QueryTimeLimitCampaign, QueryTimeLimitCampaign);
         }
 
@@ -243,31 +242,6 @@ namespace GameServer
             }
         }
 
-        /// <summary>Args: reward ID. A pending reward is given (its money, gems, exp and items) and leaves the list.</summary>
-        private static void GetReward(Request r)
-        {
-            Gamer g = r.Gamer;
-            Reward reward = g.ActivityData.RewardList.Find(x => x.RewardID == r.IntArg(0));
-            if (reward == null)
-            {
-                r.Fail(GameExceptionType.ServiceNotSupported, "no such reward");
-                return;
-            }
-            g.ActivityData.RewardList.Remove(reward);
-            int gems = GameValueHelper.Get(reward.RewardValueList, GameValueType.RMB);
-            g.ValueList.Change(GameValueType.RMB, gems);
-            if (gems > 0)
-            {
-                r.Reply(Deposit(GameLogType.DepositGain, gems, 0, new List<Item>()));
-            }
-            Message get = new Message { Type = (int)GameLogType.RewardGet };
-            get.Int.Add(reward.RewardID);
-            r.Reply(get);
-            GiveRewards(r, g, GameValueHelper.Get(reward.RewardValueList, GameValueType.Money), GameValueHelper.Get(reward.RewardValueList, GameValueType.Exp), reward.RewardItemList);
-            Message remove = new Message { Type = (int)GameLogType.RewardRemove };
-            remove.Int.Add(reward.RewardID);
-            r.Reply(remove);
-        }
 
         /// <summary>
         /// The time-limited stages open today (no period list, or today allowed by it), each with

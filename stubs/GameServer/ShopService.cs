@@ -1,7 +1,7 @@
 /*
  * Game server stand-in, shop, charge and VIP area: the gamer's shops (QueryShop, RefreshShop,
- * BuyShopItem), a top-up order (ChargeRMB) and claiming a pending reward (GetAchievementReward, which
- * DataSender.GetReward sends).
+ * BuyShopItem) and a top-up order (ChargeRMB); a pending reward such as the first charge's is
+ * claimed through QuestService (GetAchievementReward).
  * A shop is stocked from its ShopSource when first asked for and again once its next refresh time
  * (RefreshInterval minutes after stocking) has passed: each ShopItem is on sale with its Chance in
  * 10000, for Stack purchases (the free shop GetActiveShopStackNumber, the black market
@@ -38,7 +38,6 @@ namespace GameServer
             host.Register(ServiceID.RefreshShop, RefreshShop);
             host.Register(ServiceID.BuyShopItem, BuyShopItem);
             host.Register(ServiceID.ChargeRMB, ChargeRMB);
-            host.Register(ServiceID.GetAchievementReward, GetReward);
         }
 
         /// <summary>The gamer's shops, with today's refresh counts (cleared when the day turns at DailyRenewHour).</summary>
@@ -169,29 +168,6 @@ namespace GameServer
             r.Reply(msg);
         }
 
-        /// <summary>Args: reward ID. Gives a pending reward: RewardGet, RewardRemove and what it holds.</summary>
-        private static void GetReward(Request r)
-        {
-            List<Reward> pending = r.Gamer.ActivityData.RewardList;
-            Reward reward = pending.Find(w => w.RewardID == r.IntArg(0));
-            if (reward == null)
-            {
-                r.Fail(GameExceptionType.Unknown, r.Arg(0));
-                return;
-            }
-            pending.Remove(reward);
-            r.Reply(IdMessage(GameLogType.RewardGet, reward.RewardID));
-            r.Reply(IdMessage(GameLogType.RewardRemove, reward.RewardID));
-            foreach (GameValue value in reward.RewardValueList ?? new List<GameValue>())
-            {
-                r.Gamer.ValueList.Change(value.Type, value.Value);
-                r.Reply(Deposit(GameLogType.DepositGain, value.Type, value.Value, new List<Item>()));
-            }
-            foreach (Item item in reward.RewardItemList ?? new List<Item>())
-            {
-                Give(r, item.ItemID, item.Number);
-            }
-        }
 
         private static Message IdMessage(GameLogType type, int id)
         {
