@@ -4,7 +4,8 @@
  * A new gamer starts at level 1 with the Start options: StartMoney money, StartGems gems (RMB),
  * StartEnergy energy (-1: full), the StartHeroes visible heroes of the lowest star level (by dex
  * order) with their mob's skills, and StarterItemNumber of each of the first StarterItemKinds
- * consumable items. The sources name no starting values; the server's options set them.
+ * consumable items, at tutorial step StartGuideStep (0: the tutorial plays). The sources name no
+ * starting values; the server's options set them.
  * Its formation group 1 (the current one) is the first formation open at level 1 with the starting
  * heroes on its slots, as many as Calculation.GetFormationHeroMaxNumber allows; the first leads.
  */
@@ -70,6 +71,7 @@ namespace GameServer
         public int StartGems;
         public int StartEnergy = -1;
         public int StartHeroes = 3;
+        public int StartGuideStep;
 
         public IEnumerable<Gamer> GamersOf(string username)
         {
@@ -85,6 +87,7 @@ namespace GameServer
         {
             Gamer gamer = new Gamer { GamerID = Guid.NewGuid(), Name = name, Username = username };
             gamer.CoreData.Level = 1;
+            gamer.ExtraData.LastGuideStep = StartGuideStep;
             gamer.CoreData.CreatedTime = DateTime.Now;
             gamer.CoreData.UniqueCode = (100000 + Gamers.Count + 1).ToString();
             gamer.PvEData.Energy = StartEnergy < 0 ? Calculation.Instance().GetMaxEnergy(1) : StartEnergy;

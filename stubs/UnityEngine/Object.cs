@@ -38,6 +38,13 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type) => Engine.FindObjectOfType(type);
         public static T FindObjectOfType<T>() where T : Object => (T)Engine.FindObjectOfType(typeof(T));
+        public static T[] FindObjectsOfType<T>() where T : Component
+        {
+            var found = new System.Collections.Generic.List<T>();
+            foreach (GameObject go in Engine.SceneObjects())
+                if (go.activeInHierarchy && go.GetComponent<T>() != null) found.Add(go.GetComponent<T>());
+            return found.ToArray();
+        }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

@@ -132,6 +132,7 @@ namespace Game.Tests
         [Fact]
         public void AnnouncementsShowOnTheBoardAtEntryAndAgainFromTheGiftButtonAndTheTickerRunsTheOthers()
         {
+            SkipTutorial();
             CYMEZO.UIData.UIDataManager.getInstance().setNeedReport(true);
             EnterTown();
             Pump(() => Label("listItem(Clone)/objs1") == "Welcome", "the announcement board");

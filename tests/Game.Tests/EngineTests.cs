@@ -93,6 +93,7 @@ namespace Game.Tests
             manager.PushTouchDisable();
             manager.PopTouchDisable();
             Assert.Equal(0, Tap());
+            manager.PopTouchDisable();
         }
     }
 }

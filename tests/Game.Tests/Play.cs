@@ -46,6 +46,7 @@ namespace Game.Tests
         {
             GameClient.Instance().Disconnect();
             Host.Reset();
+            Game.World.StartGuideStep = 0;
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
             if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
         }
@@ -136,6 +137,12 @@ namespace Game.Tests
             Pump(() => Host.Find("listItem(Clone)") != null, "role list");
             Tap("listItem(Clone)");
             Pump(() => Application.loadedLevel == Scenes.FARM && Label("labelUserName") != string.Empty, "the town");
+        }
+
+        /// <summary>New gamers of this test start past the tutorial (its one step).</summary>
+        public static void SkipTutorial()
+        {
+            Game.World.StartGuideStep = 1;
         }
 
         /// <summary>A fresh program start and a new account in the village; returns the account name.</summary>

@@ -303,6 +303,7 @@ namespace Game.Tests
         [Fact]
         public void LevelUpNoticeShowsBeforeAndAfterAndTheUnlockQueuesBehindIt()
         {
+            SkipTutorial();
             EnterTown();
             Gain(1000);
             Pump(() => Host.Find("PopMainLevelUpMenu") != null, "the level-up notice");
@@ -321,6 +322,7 @@ namespace Game.Tests
         [Fact]
         public void UnlockNoticeLeadsToTheFeatureUnlocked()
         {
+            SkipTutorial();
             EnterTown();
             Gain(4500);
             Pump(() => Host.Find("PopMainLevelUpMenu") != null, "the level-up notice");

@@ -5,5 +5,6 @@ namespace OBRONEX.IntroSystem
 {
     public class DialogTask
     {
+        public string text;
     }
 }

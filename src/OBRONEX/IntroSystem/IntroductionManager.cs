@@ -7,12 +7,19 @@ namespace OBRONEX.IntroSystem
     /// <summary>
     /// Tutorial progress: the configured steps (id and the screen event that opens each), the
     /// gamer's record of passed steps and the main step reached. UpdateIntro opens the next step
-    /// when the given event is its trigger.
+    /// when the given event is its trigger and its conditions hold; the step's data is faked and
+    /// its actions play one after another, each telling OnActionFinished when it is over.
     /// </summary>
     public class IntroductionManager
     {
         private readonly AssetBundle bundle;
         private readonly SortedDictionary<int, string> steps = new SortedDictionary<int, string>();
+        private readonly Dictionary<int, List<ICondition>> conditions = new Dictionary<int, List<ICondition>>();
+        private readonly Dictionary<int, List<IDataFaker>> fakers = new Dictionary<int, List<IDataFaker>>();
+        private readonly Dictionary<int, List<IAction>> actions = new Dictionary<int, List<IAction>>();
+        private Queue<IAction> running = new Queue<IAction>();
+        private IAction current;
+        private int runningStep;
         private readonly List<Action<int>> commitSteps = new List<Action<int>>();
         private Action touchDisable;
         private Action touchEnable;
@@ -28,9 +35,21 @@ namespace OBRONEX.IntroSystem
             this.bundle = bundle;
         }
 
-        public void AddStep(int id, string trigger)
+        public AssetBundle Bundle
+        {
+            get { return bundle; }
+        }
+
+        /// <summary>
+        /// A step: the screen event that opens it, the conditions that must also hold, the data it
+        /// fakes while it runs and the actions it plays in order.
+        /// </summary>
+        public void AddStep(int id, string trigger, List<ICondition> stepConditions, List<IDataFaker> stepFakers, List<IAction> stepActions)
         {
             steps[id] = trigger;
+            conditions[id] = stepConditions;
+            fakers[id] = stepFakers;
+            actions[id] = stepActions;
         }
 
         public void SetTouchController(Action disable, Action enable)
@@ -54,11 +73,38 @@ namespace OBRONEX.IntroSystem
         /// </summary>
         public void OnActionFinished(IAction action)
         {
+            if (action != current)
+                return;
             if (touchLocked && touchEnable != null)
             {
                 touchLocked = false;
                 touchEnable();
             }
+            RunNext();
+        }
+
+        /// <summary>True while a step's actions are playing.</summary>
+        public bool IsRunning
+        {
+            get { return current != null; }
+        }
+
+        private void RunNext()
+        {
+            if (running.Count == 0)
+            {
+                current = null;
+                if (touchLocked && touchEnable != null)
+                {
+                    touchLocked = false;
+                    touchEnable();
+                }
+                fakers[runningStep].ForEach(f => f.RestoreData());
+                conditions[runningStep].ForEach(c => c.onConditionOver());
+                return;
+            }
+            current = running.Dequeue();
+            current.act();
         }
 
         /// <summary>
@@ -82,7 +128,7 @@ namespace OBRONEX.IntroSystem
             {
                 if (step.Key <= mainStep || record.stepsPassed.Contains(step.Key))
                     continue;
-                if (step.Value != uiid)
+                if (step.Value != uiid || current != null || !conditions[step.Key].TrueForAll(c => c.match(step.Key, uiid)))
                     return false;
                 mainStep = step.Key;
                 record.stepsPassed.Add(step.Key);
@@ -90,6 +136,15 @@ namespace OBRONEX.IntroSystem
                     commit(step.Key);
                 if (introSaver != null)
                     introSaver(record);
+                runningStep = step.Key;
+                fakers[step.Key].ForEach(f => f.FakeData());
+                running = new Queue<IAction>(actions[step.Key]);
+                if (touchDisable != null)
+                {
+                    touchLocked = true;
+                    touchDisable();
+                }
+                RunNext();
                 return true;
             }
             return false;

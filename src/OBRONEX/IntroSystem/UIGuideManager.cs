@@ -42,10 +42,14 @@ namespace OBRONEX.IntroSystem
         {
             IsBlackMaskShown = true;
             HighlightedButton = button;
+            // A blank marker under the button stands for the highlight frame the guide draws.
+            GameObject frame = new GameObject("GuideHighlight");
+            frame.transform.parent = button;
             GuideClickRelay relay = button.gameObject.AddComponent<GuideClickRelay>();
             relay.onClick = () =>
             {
                 UnityEngine.Object.Destroy(relay);
+                UnityEngine.Object.Destroy(frame);
                 HighlightedButton = null;
                 IsBlackMaskShown = false;
                 if (onClick != null)

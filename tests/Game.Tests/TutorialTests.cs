@@ -1,0 +1,45 @@
+using COTK.Controllers.IntroImpl;
+using model;
+using OBRONEX.IntroSystem;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The tutorial (X1): a new gamer's first village shows the guide over the tavern button, the
+    /// step is sent to the server and the tap ends it; a step whose condition fails does not open.
+    /// </summary>
+    [Collection("Engine")]
+    public class TutorialTests : Play
+    {
+        [Fact]
+        public void FirstVillageGuidesToTheTavernAndStoresTheStep()
+        {
+            EnterTown();
+            Pump(() => UIGuideManager.INSTANCE.HighlightedButton != null, "the highlighted button");
+            Assert.NotNull(Host.Find("GachaButton/GuideHighlight"));
+            Assert.True(UIGuideManager.INSTANCE.IsBlackMaskShown);
+            Pump(() => ServerGamer.ExtraData.LastGuideStep == 1, "the step on the server");
+            Assert.True(GameManager.getInstance().introductionManager.IsMainStepFinished());
+
+            Tap("GachaButton");
+            Pump(() => !GameManager.getInstance().introductionManager.IsRunning, "the step over");
+            Assert.Null(Host.Find("GachaButton/GuideHighlight"));
+            Assert.False(UIGuideManager.INSTANCE.IsBlackMaskShown);
+        }
+
+        [Fact]
+        public void StepWhoseConditionFailsDoesNotOpen()
+        {
+            EnterTown();
+            IntroductionManager manager = new IntroductionManager(null);
+            manager.IsEnable = true;
+            manager.AddStep(5, "onGachaResult",
+                new System.Collections.Generic.List<ICondition> { new CanHeroEvolveCondition("nobody") },
+                new System.Collections.Generic.List<IDataFaker>(), new System.Collections.Generic.List<IAction> { new CancelMaskAction() });
+            Assert.False(manager.UpdateIntro("onGachaResult"));
+            Assert.False(manager.IsMainStepFinished());
+        }
+    }
+}
