@@ -1,3 +1,6 @@
+using System.Linq;
+using CYMEZO.Game;
+using DrasaNia.Framework;
 using COTK.Controllers.IntroImpl;
 using model;
 using OBRONEX.IntroSystem;
@@ -9,6 +12,7 @@ namespace Game.Tests
     /// <summary>
     /// The tutorial (X1): a new gamer's first village shows the guide over the tavern button, the
     /// step is sent to the server and the tap ends it; a step whose condition fails does not open.
+    /// The tooltip (X2): the tower's buff hint shows its skill while pressed.
     /// </summary>
     [Collection("Engine")]
     public class TutorialTests : Play
@@ -40,6 +44,30 @@ namespace Game.Tests
                 new System.Collections.Generic.List<IDataFaker>(), new System.Collections.Generic.List<IAction> { new CancelMaskAction() });
             Assert.False(manager.UpdateIntro("onGachaResult"));
             Assert.False(manager.IsMainStepFinished());
+        }
+    
+        [Fact]
+        public void TowerHintShowsTheBuffTooltipWhilePressed()
+        {
+            SkipTutorial();
+            EnterTown();
+            Tap("TowerButton");
+            Pump(() => Host.Find("UITowerDifficultMenu/gridRoot/listItem(Clone)") != null, "the difficulties");
+            Tap("enterButton");
+            Pump(() => Host.Find("UITowerThemeMenu") != null, "the tower theme");
+            Tap("closeButton");
+            int buffed = SourceCache<TowerSource>.GetSourceList().First(t => t.BuffList.Count > 0).TowerID;
+            lock (Game.World) ServerGamer.TowerData.TowerID = LocalCache.Gamer.TowerData.TowerID = buffed;
+            Tap("TowerButton");
+            Pump(() => Host.Find("UITowerLevelMenu/HintLabel") != null && Label("UITowerLevelMenu/HintLabel") != string.Empty, "the buff hint");
+            string buff = Label("UITowerLevelMenu/HintLabel");
+
+            UICamera.Notify(Host.Find("UITowerLevelMenu/HintLabel"), "OnPress", true);
+            Pump(() => Host.Find("PopSubInfoMenu") != null, "the tooltip");
+            Assert.Equal(buff, Label("PopSubInfoMenu/LabelName"));
+            Assert.NotEqual(string.Empty, Label("PopSubInfoMenu/LabelDesc"));
+            UICamera.Notify(Host.Find("UITowerLevelMenu/HintLabel"), "OnPress", false);
+            Pump(() => Host.Find("PopSubInfoMenu") == null, "the tooltip closed");
         }
     }
 }
