@@ -132,7 +132,9 @@ namespace Game.Tests
         [Fact]
         public void AnnouncementsShowOnTheBoardAtEntryAndAgainFromTheGiftButtonAndTheTickerRunsTheOthers()
         {
+            SkipTutorial();
             CYMEZO.UIData.UIDataManager.getInstance().setNeedReport(true);
+            CYMEZO.UIData.UIDataManager.getInstance().setFreeShopComing(false);  // an earlier test's free-shop notice opens first otherwise
             EnterTown();
             Pump(() => Label("listItem(Clone)/objs1") == "Welcome", "the announcement board");
             Assert.StartsWith("Welcome, my lord.\n", Label("listItem(Clone)/objs0"));
