@@ -67,13 +67,20 @@ namespace GameServer
         /// <summary>
         /// ObjectTable[1]: the BattleResult of the battle last entered. Every fight counts as an
         /// attempt; a win records the stars and gives the stage's money, exp and the battle's drops.
-        /// Paid revives cost ReviveCost gems each. Arena, legend and tower results go to their areas.
+        /// Paid revives cost ReviveCost gems each. Arena, legend, tower and guild boss results go to their areas.
         /// </summary>
         private static void InformResult(Request r)
         {
             Gamer g = r.Gamer;
             BattleResult result = r.Object<BattleResult>(1);
             BattleInfo info = g.CurrentBattleInfo;
+            if (result != null && GuildService.FinishBattle(r.World, g, result))
+            {
+                Message boss = new Message { Type = (int)GameLogType.BattleResult };
+                boss.Obj.Add(SerializationHelper.Serialize(result.HeroWikiList));
+                r.Reply(boss);
+                return;
+            }
             if (result == null || info == null || info.UniqueID != result.BattleID)
             {
                 r.Fail(GameExceptionType.ServiceNotSupported, "no such battle");
