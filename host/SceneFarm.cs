@@ -23,7 +23,8 @@ public static partial class Scenes
             "onBuyGemClick onConfigClick onMessageClick onBattleClick onShopClick ").Split(' ', StringSplitOptions.RemoveEmptyEntries))
         {
             string name = handler.Substring(2).Replace("Click", string.Empty) + "Button";
-            Button(villageGo, name, villageGo, handler);
+            GameObject button = Button(villageGo, name, villageGo, handler);
+            if (handler == "onBuyGemClick") ChargeButton(button);
         }
 
         GameObject farmGo = Child(anchor, "FarmUIManager", false);
@@ -33,5 +34,16 @@ public static partial class Scenes
         Set(farm, "anchor", anchor.transform);
         Fill(farm);
         farmGo.SetActive(true);
+    }
+
+    // The top-up button's sprite swaps to the claim sprite while the first top-up reward waits.
+    static void ChargeButton(GameObject button)
+    {
+        Component auto = Script(button, "AutoChangeChargeButton");
+        UISprite sprite = button.AddComponent<UISprite>();
+        sprite.spriteName = "main_charge";
+        Set(auto, "image", sprite);
+        Set(auto, "chargeName", "main_charge");
+        Set(auto, "getName", "main_charge_get");
     }
 }
