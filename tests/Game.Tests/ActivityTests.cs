@@ -63,7 +63,7 @@ namespace Game.Tests
             Settle(60);
             Tap("pos");
             Pump(() => Host.Find("PopDailyGachaRewardMenu") == null, "the draw pop-up closed");
-            Settle(60);
+            Pump(() => Host.Find("btnGachaGet") != null, "the claim button");
             Tap("btnGachaGet");
             Pump(() => Host.Find("UIRewardBox") != null, "the reward box");
             Pump(() => ServerItems > items, "the drawn item in the bag");
@@ -134,7 +134,6 @@ namespace Game.Tests
         {
             SkipTutorial();
             CYMEZO.UIData.UIDataManager.getInstance().setNeedReport(true);
-            CYMEZO.UIData.UIDataManager.getInstance().setFreeShopComing(false);  // an earlier test's free-shop notice opens first otherwise
             EnterTown();
             Pump(() => Label("listItem(Clone)/objs1") == "Welcome", "the announcement board");
             Assert.StartsWith("Welcome, my lord.\n", Label("listItem(Clone)/objs0"));

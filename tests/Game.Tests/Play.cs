@@ -62,6 +62,7 @@ namespace Game.Tests
         {
             Host.Reset();
             MainUIManager.getInstence().clear();
+            CYMEZO.UIData.UIDataManager.getInstance().setFreeShopComing(false);  // as in a new program, no earlier run's free-shop notice waits
             GameIniter.SDKInited = false;
             VarHolder.Logined = false;
             VarHolder.UserToken = null;
