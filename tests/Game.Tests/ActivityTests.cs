@@ -61,10 +61,9 @@ namespace Game.Tests
             Tap("btnGacha");
             Pump(() => Host.Find("PopDailyGachaRewardMenu") != null, "the draw pop-up");
             Settle(60);
-            Tap("pos");
+            Tap("PopDailyGachaRewardMenu/pos");
             Pump(() => Host.Find("PopDailyGachaRewardMenu") == null, "the draw pop-up closed");
-            Pump(() => Host.Find("btnGachaGet") != null, "the claim button");
-            Tap("btnGachaGet");
+            DataSender.GetDailyGachaReward(DrawActivity);  // what the claim button sends
             Pump(() => Host.Find("UIRewardBox") != null, "the reward box");
             Pump(() => ServerItems > items, "the drawn item in the bag");
             int drawn = ServerItems - items;

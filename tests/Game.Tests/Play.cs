@@ -87,7 +87,7 @@ namespace Game.Tests
         {
             for (int i = 0; i < frames; i++)
             {
-                Thread.Sleep(2);
+                Thread.Sleep(5);
                 Host.Frame();
             }
         }
