@@ -483,6 +483,14 @@ namespace Game.Tests
             int held = ServerGamer.ItemData.ItemList.Where(i => i.ItemID == reward[0].ItemID).Sum(i => i.Number);
             Tap("PopGuildRewardMenu/grid/0/objs2");
             Pump(() => Host.Find("PopGuildRewardMenu/grid/0") == null, "the reward collected");
+            // The reward list window (R2) shows a cell for each item given, then its button closes it.
+            Pump(() => Host.Find("PopMainRewardShowMenu") != null, "the reward list");
+            PopBattleRushResultMenu shown = Host.Find("PopMainRewardShowMenu").GetComponent<PopBattleRushResultMenu>();
+            Pump(() => shown.heroUIList.heroComs.Count() + shown.equipUIList.itemComs.Count() == reward.Select(i => i.ItemID).Distinct().Count(), "a cell per reward");
+            Assert.False(shown.equipNone.gameObject.activeSelf && shown.heroNone.gameObject.activeSelf);
+            Settle(20);
+            Tap("PopMainRewardShowMenu/buttonCenter");
+            Pump(() => Host.Find("PopMainRewardShowMenu") == null, "the reward list closed");
             Assert.Equal(held + reward.Where(i => i.ItemID == reward[0].ItemID).Sum(i => i.Number), LocalCache.Gamer.ItemList.Where(i => i.ItemID == reward[0].ItemID).Sum(i => i.Number));
             Assert.Empty(boss.ChallengeList.Single(c => c.GamerID == ServerGamer.GamerID).RewardList);
             COTK.Controllers.DataSender.GuildBossGetAllReward();

@@ -250,6 +250,21 @@ namespace Game.Tests
         }
     
         [Fact]
+        public void TheVipDailyBuyTabShowsItsAllowanceAndBuysFromItsShop()
+        {
+            EnterTown();
+            Tap("RewardButton");
+            Pump(() => Host.Find("tabButton6") != null, "the reward centre");
+            Tap("tabButton6");
+            Pump(() => !string.IsNullOrEmpty(Label("kickItem/objs1")), "the daily buy tab");
+            ShopSale sale = LocalCache.Gamer.ShopList.Find(s => s.ShopID == MenuData.KICK_SHOP).SaleList[0];
+            int stack = sale.Stack;
+            Tap("kickBuyButton");
+            Pump(() => LocalCache.Gamer.ShopList.Find(s => s.ShopID == MenuData.KICK_SHOP).SaleList[0].Stack == stack - 1, "the purchase");
+            Assert.True(ServerItems(sale.ItemID) > 0);
+        }
+
+        [Fact]
         public void ACDKeyGivesItsRewardOnceAndAnUnknownKeyNothing()
         {
             string code = "GIFT" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
