@@ -315,14 +315,7 @@ namespace GameServer
             foreach (GameValue value in reward.RewardValueList)
             {
                 r.Gamer.ValueList.Change(value.Type, value.Value);
-                Message gain = new Message { Type = (int)GameLogType.DepositGain };
-                gain.Int.AddRange(new[]
-                {
-                    value.Type == GameValueType.RMB ? value.Value : 0, value.Type == GameValueType.Money ? value.Value : 0,
-                    value.Type == GameValueType.RMB || value.Type == GameValueType.Money ? (int)GameValueType.NULL : (int)value.Type, value.Value
-                });
-                gain.Obj.Add(SerializationHelper.Serialize(new List<Item>()));
-                r.Reply(gain);
+                r.Reply(ItemService.Deposit(GameLogType.DepositGain, value.Type, value.Value, new List<Item>()));
             }
             arena.Win = 0;
             arena.Lose = 0;
@@ -386,10 +379,7 @@ namespace GameServer
             }
             r.Gamer.ValueList.Change(GameValueType.RMB, -cost);
             r.Gamer.VIPData.UsedRMB += cost;
-            Message pay = new Message { Type = (int)GameLogType.DepositPay };
-            pay.Int.AddRange(new[] { cost, 0, (int)GameValueType.NULL, 0 });
-            pay.Obj.Add(SerializationHelper.Serialize(new List<Item>()));
-            r.Reply(pay);
+            r.Reply(BattleService.Deposit(GameLogType.DepositPay, cost, 0, new List<Item>()));
             return true;
         }
     }

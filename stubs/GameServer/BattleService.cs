@@ -391,10 +391,7 @@ namespace GameServer
         /// <summary>DepositGain/DepositPay: I0 gems, I1 money, I2 no other value, O0 the items (totals on a gain).</summary>
         public static Message Deposit(GameLogType type, int rmb, int money, List<Item> items)
         {
-            Message msg = new Message { Type = (int)type };
-            msg.Int.AddRange(new[] { rmb, money, (int)GameValueType.NULL, 0 });
-            msg.Obj.Add(SerializationHelper.Serialize(items));
-            return msg;
+            return ItemService.Deposit(type, rmb, money, GameValueType.NULL, 0, items);
         }
 
         public static Message EnergyMessage(Gamer g)

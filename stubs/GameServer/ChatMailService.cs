@@ -104,7 +104,7 @@ namespace GameServer
             if (paid)
             {
                 gamer.ValueList.Change(GameValueType.RMB, -GlobalVar.SendMessagePrice);
-                r.Reply(Deposit(GameLogType.DepositPay, GlobalVar.SendMessagePrice, 0, new List<Item>()));
+                r.Reply(BattleService.Deposit(GameLogType.DepositPay, GlobalVar.SendMessagePrice, 0, new List<Item>()));
             }
             gamer.ExtraData.DailyChatTimes++;
             Say(r.Session.Host, gamer, channel, text);
@@ -261,25 +261,14 @@ namespace GameServer
             int money = values.Where(v => v.Type == GameValueType.Money).Sum(v => v.Value);
             gamer.ValueList.Change(GameValueType.RMB, rmb);
             gamer.ValueList.Change(GameValueType.Money, money);
-            List<Message> messages = new List<Message> { Deposit(GameLogType.DepositGain, rmb, money, items) };
+            List<Message> messages = new List<Message> { BattleService.Deposit(GameLogType.DepositGain, rmb, money, items) };
             foreach (GameValue value in values.Where(v => v.Type != GameValueType.RMB && v.Type != GameValueType.Money))
             {
                 gamer.ValueList.Change(value.Type, value.Value);
-                Message other = Deposit(GameLogType.DepositGain, 0, 0, new List<Item>());
-                other.Int[2] = (int)value.Type;
-                other.Int[3] = value.Value;
-                messages.Add(other);
+                messages.Add(ItemService.Deposit(GameLogType.DepositGain, value.Type, value.Value, new List<Item>()));
             }
             return messages;
         }
 
-        /// <summary>DepositGain / DepositPay: I0 gems, I1 money, I2 another value's type (NULL: none), I3 its amount, O0 the items.</summary>
-        private static Message Deposit(GameLogType type, int rmb, int money, List<Item> items)
-        {
-            Message msg = new Message { Type = (int)type };
-            msg.Int.AddRange(new[] { rmb, money, (int)GameValueType.NULL, 0 });
-            msg.Obj.Add(SerializationHelper.Serialize(items));
-            return msg;
-        }
     }
 }

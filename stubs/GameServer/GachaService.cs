@@ -165,10 +165,7 @@ namespace GameServer
             }
             if (source.RewardValue > 0 || bagChanges.Count > 0)
             {
-                Message gain = new Message { Type = (int)GameLogType.DepositGain };
-                gain.Int.AddRange(new[] { 0, 0, source.RewardValue > 0 ? (int)source.RewardValueType : (int)GameValueType.NULL, source.RewardValue });
-                gain.Obj.Add(SerializationHelper.Serialize(bagChanges));
-                r.Reply(gain);
+                r.Reply(ItemService.Deposit(GameLogType.DepositGain, 0, 0, source.RewardValue > 0 ? source.RewardValueType : GameValueType.NULL, source.RewardValue, bagChanges));
             }
 
             Message buy = new Message { Type = (int)GameLogType.GachaBuy };

@@ -295,10 +295,7 @@ namespace GameServer
             }
             bag.RemoveAll(i => i.Number <= 0);
             r.Gamer.ValueList.Change(GameValueType.Money, -source.ForgeCost);
-            Message pay = new Message { Type = (int)GameLogType.DepositPay };
-            pay.Int.AddRange(new[] { 0, source.ForgeCost, (int)GameValueType.NULL, 0 });
-            pay.Obj.Add(SerializationHelper.Serialize(used));
-            r.Reply(pay);
+            r.Reply(BattleService.Deposit(GameLogType.DepositPay, 0, source.ForgeCost, used));
             AddHero(r, source.HeroID);
         }
 
@@ -375,10 +372,7 @@ namespace GameServer
                 r.Gamer.ValueList.Change(GameValueType.Money, money);
                 r.Gamer.ValueList.Change(GameValueType.RMB, rmb);
             }
-            Message msg = new Message { Type = (int)type };
-            msg.Int.AddRange(new[] { rmb, money, (int)GameValueType.NULL, 0 });
-            msg.Obj.Add(SerializationHelper.Serialize(new List<Item>()));
-            r.Reply(msg);
+            r.Reply(BattleService.Deposit(type, rmb, money, new List<Item>()));
         }
     }
 }

@@ -377,7 +377,13 @@ namespace GameServer
             {
                 g.ValueList.Change(type, value);
             }
-            return Deposit(GameLogType.DepositGain, type == GameValueType.RMB ? value : 0, type == GameValueType.Money ? value : 0,
+            return Deposit(GameLogType.DepositGain, type, value, items);
+        }
+
+        /// <summary>DepositGain / DepositPay of one value: RMB and Money in their own slots, another type in I2/I3.</summary>
+        public static Message Deposit(GameLogType logType, GameValueType type, int value, List<Item> items)
+        {
+            return Deposit(logType, type == GameValueType.RMB ? value : 0, type == GameValueType.Money ? value : 0,
                 type == GameValueType.RMB || type == GameValueType.Money ? GameValueType.NULL : type, value, items);
         }
 

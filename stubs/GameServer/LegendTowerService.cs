@@ -490,14 +490,7 @@ namespace GameServer
         /// <summary>DepositGain/DepositPay: I0 gems, I1 money, I2 another value's type and I3 its amount, O0 items.</summary>
         private static void Deposit(Request r, GameLogType type, GameValueType valueType, int value, List<Item> items)
         {
-            Message msg = new Message { Type = (int)type };
-            msg.Int.Add(valueType == GameValueType.RMB ? value : 0);
-            msg.Int.Add(valueType == GameValueType.Money ? value : 0);
-            bool other = valueType != GameValueType.RMB && valueType != GameValueType.Money;
-            msg.Int.Add((int)(other ? valueType : GameValueType.NULL));
-            msg.Int.Add(other ? value : 0);
-            msg.Obj.Add(SerializationHelper.Serialize(items));
-            r.Reply(msg);
+            r.Reply(ItemService.Deposit(type, valueType, value, items));
         }
     }
 }

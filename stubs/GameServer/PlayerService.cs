@@ -51,10 +51,7 @@ namespace GameServer
         /// <summary>DepositPay (pay) or DepositGain: I0 gems, I1 money, I2 no other value, O0 no items.</summary>
         public static Message Deposit(bool pay, int rmb, int money)
         {
-            Message msg = new Message { Type = (int)(pay ? GameLogType.DepositPay : GameLogType.DepositGain) };
-            msg.Int.AddRange(new[] { rmb, money, (int)GameValueType.NULL, 0 });
-            msg.Obj.Add(SerializationHelper.Serialize(new List<Item>()));
-            return msg;
+            return BattleService.Deposit(pay ? GameLogType.DepositPay : GameLogType.DepositGain, rmb, money, new List<Item>());
         }
 
         /// <summary>Adds the energy restored since NextEnergyRestoreTime; true when it changed.</summary>

@@ -185,22 +185,10 @@ namespace GameServer
                 return false;
             }
             r.Gamer.ValueList.Change(type, -amount);
-            r.Reply(Deposit(GameLogType.DepositPay, type, amount, new List<Item>()));
+            r.Reply(ItemService.Deposit(GameLogType.DepositPay, type, amount, new List<Item>()));
             return true;
         }
 
-        /// <summary>DepositGain/DepositPay: I0 gems, I1 money, I2 another value's type (NULL for none), I3 its amount, O0 the items.</summary>
-        private static Message Deposit(GameLogType logType, GameValueType type, int amount, List<Item> items)
-        {
-            bool other = type != GameValueType.RMB && type != GameValueType.Money;
-            Message msg = new Message { Type = (int)logType };
-            msg.Int.Add(type == GameValueType.RMB ? amount : 0);
-            msg.Int.Add(type == GameValueType.Money ? amount : 0);
-            msg.Int.Add((int)(other ? type : GameValueType.NULL));
-            msg.Int.Add(other ? amount : 0);
-            msg.Obj.Add(SerializationHelper.Serialize(items));
-            return msg;
-        }
 
         /// <summary>Gives number of the item: a hero (HeroAdd), one draw of a chest's drop group, or bag items (DepositGain). Returns what was given.</summary>
         private static Item Give(Request r, int itemID, int number)
@@ -239,7 +227,7 @@ namespace GameServer
                     changed.Add(item);
                 }
             }
-            r.Reply(Deposit(GameLogType.DepositGain, GameValueType.NULL, 0, changed));
+            r.Reply(ItemService.Deposit(GameLogType.DepositGain, GameValueType.NULL, 0, changed));
             return new Item(itemID, number);
         }
 
