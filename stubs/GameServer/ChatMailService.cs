@@ -247,14 +247,7 @@ namespace GameServer
             List<Item> items = new List<Item>();
             foreach (Item item in reward.RewardItemList ?? new List<Item>())
             {
-                Item held = gamer.ItemData.ItemList.Find(i => i.ItemID == item.ItemID);
-                if (held == null)
-                {
-                    held = new Item(item.ItemID, 0) { SlotKey = gamer.ItemData.ItemList.Select(i => i.SlotKey).DefaultIfEmpty(0).Max() + 1 };
-                    gamer.ItemData.ItemList.Add(held);
-                }
-                held.Number += item.Number;
-                items.Add(new Item(held.ItemID, held.Number) { SlotKey = held.SlotKey });
+                items.Add(BattleService.AddItem(gamer, item.ItemID, item.Number));
             }
             List<GameValue> values = reward.RewardValueList ?? new List<GameValue>();
             int rmb = values.Where(v => v.Type == GameValueType.RMB).Sum(v => v.Value);
