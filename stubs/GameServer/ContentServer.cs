@@ -31,7 +31,7 @@ namespace GameServer
 {
     public class ContentServer
     {
-        private static readonly string[] PreloadedBundles = { "legendMap", "RewardBagIconsPrefab", "OpenServerPrefab" };
+        private static readonly string[] PreloadedBundles = { "legendMap", "RewardBagIconsPrefab", "OpenServerPrefab", "heroList", "equipList" };
 
         private readonly string assetsDir;
         private readonly int requestedPort;

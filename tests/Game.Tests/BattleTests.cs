@@ -42,6 +42,78 @@ namespace Game.Tests
             Assert.Equal(1, ServerGamer.PvEData.CampaignHistoryList.Single(h => h.CampaignID == 1).WinTimes);
         }
 
+        static COTK.GM.BattleManager Fight
+        {
+            get { return model.GameManager.getInstance().battleManager; }
+        }
+
+        static COTK.Models.HeroUnitModel[] Heroes
+        {
+            get { return Fight.battleUnits.Where(u => u.getGameSide() == model.GameSide.attacker).ToArray(); }
+        }
+
+        [Fact]
+        public void ATapOnALitHeadCastsTheHerosSkillForItsFury()
+        {
+            EnterTown();
+            FightStage();
+            // The first hero's head sits in the middle slot of three; it lights when the fury covers the skill's cost (5).
+            const string head = "oddpoints1/skillHeroHead(Clone)";
+            Pump(() => Host.Find(head + "/frame") != null, "the head lit", 60);
+            int fury = Fight.GetFuryRecorder(model.GameSide.attacker).getCurrentFury();
+            Assert.Equal(0, Heroes[0].GetRestCDTime());   // auto is off: no hero casts by himself
+            Tap(head + "/atlasPrefab0(Clone)");
+            Assert.Equal(Heroes[0].getMainSkill().mobSkill.Name, Label("UIArena/skillname"));
+            Assert.True(Heroes[0].GetRestCDTime() > 0);
+            Assert.True(Fight.GetFuryRecorder(model.GameSide.attacker).getCurrentFury() < fury);
+        }
+
+        [Fact]
+        public void TheAutoButtonLetsTheHeroesCastByThemselves()
+        {
+            EnterTown();
+            // The auto button shows from level 5 on a stage won with three stars.
+            LocalCache.Gamer.Level = 5;
+            ServerGamer.CoreData.Level = 5;
+            ServerGamer.PvEData.CampaignHistoryList.Add(new CampaignHistory { CampaignID = 1, TotalTimes = 1, WinTimes = 1, StarLevel = 3 });
+            LocalCache.Gamer.CampaignHistoryList.Add(new CampaignHistory { CampaignID = 1, TotalTimes = 1, WinTimes = 1, StarLevel = 3 });
+            FightStage();
+            Pump(() => Fight != null, "the fight");
+            Tap("auto");
+            Pump(() => Heroes.Any(h => h.GetRestCDTime() > 0), "a skill cast", 60);
+            Assert.Equal(Heroes.First(h => h.GetRestCDTime() > 0).getMainSkill().mobSkill.Name, Label("UIArena/skillname"));
+        }
+
+        [Fact]
+        public void PauseStopsTheFightsClockUntilResumed()
+        {
+            EnterTown();
+            LocalCache.Gamer.Level = 5;   // the pause button shows from level 5
+            ServerGamer.CoreData.Level = 5;
+            FightStage();
+            Pump(() => Label("UIArena/time") == "89", "the wave's time running");
+            Tap("stopUI");
+            int hp = Fight.battleUnits.Sum(u => u.getHP());
+            Settle(90);
+            Assert.Equal("89", Label("UIArena/time"));
+            Assert.Equal(hp, Fight.battleUnits.Sum(u => u.getHP()));
+            Tap("stopUI");
+            Pump(() => Label("UIArena/time") == "88", "the time running again");
+        }
+
+        [Fact]
+        public void GivingUpEndsTheFightAsLost()
+        {
+            EnterTown();
+            FightStage();
+            Pump(() => Fight != null, "the fight");
+            Tap("yieldUI");
+            Pump(() => Application.loadedLevel == Scenes.FARM && Host.Find("1-1-1") != null, "back at the stages", 40);
+            CampaignHistory history = ServerGamer.PvEData.CampaignHistoryList.Single(h => h.CampaignID == 1);
+            Assert.Equal(1, history.TotalTimes);
+            Assert.Equal(0, history.WinTimes);
+        }
+
         [Fact]
         public void ALostFightOffersAPaidReviveWhileGemsLastThenCountsTheAttempt()
         {

@@ -19,6 +19,7 @@ using DrasaNia.Framework;
 using model.skill;
 using OBRONEX.BattleModel;
 using UnityEngine;
+using utils;
 
 namespace COTK.GM
 {
@@ -26,22 +27,33 @@ namespace COTK.GM
     /// The battle scene's environment object: whether the battle is paused, and the battle's own
     /// random source (seeded by SetSeed, else from the clock). It is the ARENA scene's battle
     /// root: it builds the battle of LocalCache.battleData when the scene starts (result dialogs
-    /// from prefabs under center) and runs it each frame unless paused.
+    /// from prefabs under center, the HUD: arena's buttons and labels, skillBar's heads and fury)
+    /// and runs it each frame unless paused.
     /// </summary>
     public class BattleEnvironment : MonoBehaviour
     {
         public UIPrefabs prefabs;
         public UIAnchor center;
+        public UIArena arena;
+        public SkillBar skillBar;
         private System.Random random = new System.Random();
         private bool paused;
 
         private BattleManager manager;
 
+        /// <summary>
+        /// The fight begins once the hero icons (IconUtil, which the HUD's heads and boss bar draw
+        /// from) are loaded for this scene.
+        /// </summary>
         void Start()
         {
-            manager = new BattleManager(LocalCache.battleData, this);
-            GameManager.getInstance().battleManager = manager;
-            manager.Begin(transform, prefabs, center);
+            IconUtil.getInstance().clearCache();
+            IconUtil.getInstance().PrepareAssets(() =>
+            {
+                manager = new BattleManager(LocalCache.battleData, this);
+                GameManager.getInstance().battleManager = manager;
+                manager.Begin(transform, prefabs, center);
+            });
         }
 
         void Update()
@@ -51,12 +63,14 @@ namespace COTK.GM
         }
 
         /// <summary>
-        /// A battle whose scene is gone hears no more replies.
+        /// A battle whose scene is gone hears no more replies and is no longer the one in play.
         /// </summary>
         void OnDestroy()
         {
             if (manager != null)
                 ClientNotifier.Instance().Unbind<BattleManager>(manager);
+            if (manager != null && GameManager.getInstance().battleManager == manager)
+                GameManager.getInstance().battleManager = null;
         }
 
         public void SetSeed(int seed)
@@ -99,6 +113,14 @@ namespace COTK.GM
         private readonly BattleData data;
         private BattleResultUIManager resultUI;
         private bool over;
+        private UIArena arena;
+        private SkillBar skillBar;
+        private HeroUnitModel[] heroes;
+        private bool auto;
+        private bool waveCleared;
+        private float clock;
+        private float waveEnd;
+        private float furyGain;
 
         /// <summary>
         /// Fury for both sides starts at the battle's initial fury.
@@ -135,7 +157,78 @@ namespace COTK.GM
             if (data.attackerWaveList != null)
                 foreach (UnitData unit in data.attackerWaveList.GetAllUnitData())
                     AddUnit(unit, GameSide.attacker, root);
+            ShowHUD();
             LoadScene(0, root);
+        }
+
+        /// <summary>
+        /// The HUD joined to the fight: a head per attacker (a lit head's tap casts its skill) over
+        /// the attackers' fury, and UIArena's pause, auto (locked on in arena fights, as UIArena
+        /// shows it), give up and next wave buttons, its money and box labels.
+        /// </summary>
+        private void ShowHUD()
+        {
+            arena = battleEnvironment.arena;
+            skillBar = battleEnvironment.skillBar;
+            heroes = battleUnits.Where(u => u.getGameSide() == GameSide.attacker).ToArray();
+            auto = data.battleType == BattleMode.BATTLE_PVP;
+            skillBar.furyRecorder = GetFuryRecorder(GameSide.attacker);
+            skillBar.SetResponse(OnHeadClick);
+            skillBar.SetBattleUnit(heroes);
+            arena.SetStopCallBack(StopOrStart);
+            // UIArena calls the auto callback when auto is turned off, the no-auto one when it is turned on.
+            arena.SetAutoCallBack(() => auto = false);
+            arena.SetNoAutoCallBack(() => auto = true);
+            arena.SetYieldCallBack(Lose);
+            arena.SetNextCallBack(Next);
+            arena.SetMoneyLabel(0);
+            arena.SetBoxLabel(0);
+        }
+
+        private void StopOrStart()
+        {
+            if (battleEnvironment.IsPaused())
+                battleEnvironment.Restore();
+            else
+                battleEnvironment.Pause();
+            skillBar.SetEnable(!battleEnvironment.IsPaused());
+        }
+
+        /// <summary>
+        /// A cleared wave's next one comes in.
+        /// </summary>
+        private void Next()
+        {
+            if (!waveCleared)
+                return;
+            waveCleared = false;
+            arena.SetNextTriVisible(false);
+            LoadScene(CurrentScene + 1, battleEnvironment.transform);
+        }
+
+        /// <summary>
+        /// Given up or out of time: the fight ends as lost.
+        /// </summary>
+        private void Lose()
+        {
+            if (over)
+                return;
+            over = true;
+            Report(false);
+        }
+
+        private void OnHeadClick(int index)
+        {
+            HeroUnitModel hero = heroes[index];
+            if (!over && !battleEnvironment.IsPaused() && hero.isActive() && CanCast(hero))
+                Attack(hero, true);
+        }
+
+        private bool CanCast(HeroUnitModel unit)
+        {
+            Skill skill = unit.getMainSkill();
+            return skill != null && skill.canAffect() && unit.GetRestCDTime() == 0
+                && GetFuryRecorder(unit.getGameSide()).getCurrentFury() >= skill.getCost();
         }
 
         private int SceneCount
@@ -150,12 +243,23 @@ namespace COTK.GM
             return data.defencerWaveList[scene].GetAllUnitData();
         }
 
+        /// <summary>
+        /// The scene's defenders come in, the round label counts it, a boss shows its bar, and the
+        /// wave's time (BattleSource's wave Time, seconds; none when 0) starts.
+        /// </summary>
         private void LoadScene(int scene, Transform root)
         {
             CurrentScene = scene;
             if (scene < SceneCount)
                 foreach (UnitData unit in SceneUnits(scene))
                     AddUnit(unit, GameSide.defencer, root);
+            arena.SetRoundLabel(scene + 1, SceneCount);
+            HeroUnitModel boss = GetActiveBattleUnit().FirstOrDefault(u => u.getGameSide() == GameSide.defencer && u.Data.unitType == Enumerations.BattleUnitType.BOSS);
+            if (boss != null)
+                arena.ShowBossHPBar(boss);
+            BattleSource source = SourceCache<BattleSource>.GetSource(data.battleID);
+            int time = source != null && scene < source.WaveList.Count ? source.WaveList[scene].Time : 0;
+            waveEnd = time > 0 ? clock + time : 0;
         }
 
         /// <summary>
@@ -176,56 +280,88 @@ namespace COTK.GM
             model.setGameSide(side);
             model.setTotalHP(mob.GetHP(unit.level));
             model.setHP(unit.initHP > 0 ? unit.initHP : model.getTotalHP());
-            model.setMainSkill(0);
+            model.setMainSkill();
             new StaticUnitController(model);
             model.setState(BattleUnitState.READY);
             battleUnits.Add(model);
-            nextAttackTime[model] = Time.time + Mathf.Max(0.1f, mob.CastDuration);
+            nextAttackTime[model] = clock + Mathf.Max(0.1f, mob.CastDuration);
         }
 
         /// <summary>
-        /// One frame of the fight: each active unit acts; a side left without active units ends
-        /// the scene (the next defender scene comes in) or the battle.
+        /// One frame of the fight, on its own clock (stopped while paused): both sides gain fury,
+        /// each active unit acts (defenders cast their skills by themselves, attackers with auto
+        /// on), the wave's time runs; a side left without active units ends the scene (the next
+        /// defender scene comes in at Next, or at once with auto on) or the battle.
         /// </summary>
         public void Update()
         {
-            if (over)
+            if (over || waveCleared)
                 return;
+            clock += Time.deltaTime;
+            furyGain += data.FuryIncreSpeed * Time.deltaTime;
+            if (furyGain >= 1)
+            {
+                foreach (FuryRecorder recorder in furyRecorders.Values)
+                    recorder.addFury((int)furyGain);
+                furyGain -= (int)furyGain;
+                skillBar.OnFuryChanged();
+            }
             foreach (HeroUnitModel unit in GetActiveBattleUnit().ToList())
             {
                 unit.getController().act();
-                if (unit.isActive() && Time.time >= nextAttackTime[unit])
-                    Attack(unit);
+                if (unit.isActive() && clock >= nextAttackTime[unit])
+                    Attack(unit, (auto || unit.getGameSide() == GameSide.defencer) && CanCast(unit));
             }
             if (!GetActiveBattleUnit().Any(u => u.getGameSide() == GameSide.attacker))
                 Finish(false);
             else if (!GetActiveBattleUnit().Any(u => u.getGameSide() == GameSide.defencer))
             {
                 if (CurrentScene + 1 < SceneCount)
-                    LoadScene(CurrentScene + 1, battleEnvironment.transform);
+                {
+                    waveCleared = true;
+                    arena.SetNextTriVisible(true);
+                    if (auto)
+                        Next();
+                }
                 else
+                {
+                    arena.SetMoneyLabel(data.GetMoney());
                     Finish(true);
+                }
+            }
+            else if (waveEnd > 0)
+            {
+                arena.SetTimeLabel(((int)System.Math.Ceiling(Mathf.Max(0, waveEnd - clock))).ToString());
+                if (clock >= waveEnd)
+                {
+                    over = true;
+                    arena.ShowTimeUp(() => { over = false; Lose(); });
+                }
             }
         }
 
         /// <summary>
-        /// The unit hits the first active enemy in its lane order: with its Normal skill when that
-        /// is off cooldown (the skill's effect value is the percent of the attack), else a plain
-        /// attack. Hit and dodge, critical chance and damage come from the mobs' attribute tables
+        /// The unit hits the first active enemy in its lane order: casting its Normal skill (its
+        /// fury cost spent, its cooldown started; the skill's effect value is the percent of the
+        /// attack; a hero's skill name shown), else a plain attack. Hit and dodge, critical chance and damage come from the mobs' attribute tables
         /// (out of 10000); the target's physical or spell defense is taken off.
         /// </summary>
-        private void Attack(HeroUnitModel unit)
+        private void Attack(HeroUnitModel unit, bool cast)
         {
             HeroUnitModel target = GetActiveBattleUnit().FirstOrDefault(u => u.getGameSide() != unit.getGameSide());
             if (target == null)
                 return;
             MobSource mob = SourceCache<MobSource>.GetSource(unit.getID());
             MobSource targetMob = SourceCache<MobSource>.GetSource(target.getID());
-            nextAttackTime[unit] = Time.time + Mathf.Max(0.1f, mob.CastDuration);
+            nextAttackTime[unit] = clock + Mathf.Max(0.1f, mob.CastDuration);
             Skill skill = unit.getMainSkill();
             int percent = 100;
-            if (skill != null && skill.canAffect() && unit.GetRestCDTime() == 0)
+            if (cast)
             {
+                GetFuryRecorder(unit.getGameSide()).addFury(-skill.getCost());
+                skillBar.OnFuryChanged();
+                if (unit.getGameSide() == GameSide.attacker)
+                    arena.ShowSkillName(skill.mobSkill.Name);
                 SkillLevel level = skill.mobSkill.Data.SkillLevelList.Find(l => l.Level == skill.mobSkill.Level) ?? skill.mobSkill.Data.SkillLevelList.FirstOrDefault();
                 SkillEffect effect = level == null ? null : level.EffectList.FirstOrDefault();
                 if (effect != null)
@@ -260,6 +396,8 @@ namespace COTK.GM
             unit.setState(BattleUnitState.DIE);
             unit.getRoot().gameObject.SetActive(false);
             currentLoots.AddRange(unit.Data.loots);
+            foreach (Item loot in unit.Data.loots)
+                arena.AddBox();
         }
 
         /// <summary>

@@ -41,6 +41,7 @@ namespace COTK.Helpers
             btlData.MaxFury = GameManager.getInstance().getConfig().GetFuryConfig().MaxFury;
             btlData.FuryIncreSpeed = GameManager.getInstance().getConfig().GetFuryConfig().FuryIncre;
             btlData.playerID = LocalCache.Gamer.GamerID;
+            btlData.battleID = info.BattleID;
             btlData.battleResult.BattleID = info.UniqueID;
             // Campaign, Legend and GuildBoss share the per-wave map building below; their
             // differences hang on repeated type checks.

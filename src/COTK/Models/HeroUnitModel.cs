@@ -89,12 +89,13 @@ namespace COTK.Models
         }
 
         /// <summary>
-        /// The unit's Normal skill, costing cost fury; null when it has none.
+        /// The unit's Normal skill, costing the fury of its level (SkillHelper.GetSkillCost); null
+        /// when it has none.
         /// </summary>
-        public void setMainSkill(int cost)
+        public void setMainSkill()
         {
             MobSkill normal = Data.skills.FirstOrDefault(s => s.Data != null && s.Data.Type == SkillType.Normal);
-            mainSkill = normal == null ? null : new Skill(normal, cost);
+            mainSkill = normal == null ? null : new Skill(normal, COTK.Helpers.SkillHelper.GetSkillCost(normal.Data, normal.Level));
         }
 
         public Skill getMainSkill()
