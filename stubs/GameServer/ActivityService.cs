@@ -3,7 +3,11 @@
  * is a running activity, open from the day the server started with no end (the sources name no
  * dates). A group's reward (RewardSource) is given once as its limits allow: its values and items,
  * counted in the gamer's RewardHistoryList. The login activity gives the group of the gamer's
- * ContinuousLoginDay; a progress activity gives a group once its objective is reached. The daily
+ * ContinuousLoginDay; a progress activity gives a group once its objective is reached. A gamer holds a
+ * progress of each activity group with objectives from his login; what he does that an objective counts
+ * adds to it (Progress), and a group it reaches puts its reward among his pending rewards, to be taken
+ * once. Each day he logs in counts for ServerDailyLogin. An activity's ranking orders the gamers by
+ * their first objective's progress. The daily
  * draw picks one item of the activity's first reward, once a day, claimed later by the gamer.
  * Announcements: the operator's lines of announcements.txt, sent to each gamer at login.
  */
@@ -53,21 +57,93 @@ namespace GameServer
             return msg;
         }
 
-        private static SpecialActivity Activity(SpecialActivitySource source)
+        private static SpecialActivity Activity(GameWorld world, SpecialActivitySource source)
         {
-            return new SpecialActivity
+            SpecialActivity activity = new SpecialActivity
             {
                 UniqueID = Guid.NewGuid(), SpecialActivityID = source.SpecialActivityID, Status = ActivityStatus.Ongoing,
                 StartTime = started, EndTime = DateTime.MaxValue, NextRenewTime = DateTime.MaxValue, RemoveTime = DateTime.MaxValue,
                 EnableGetReward = true
             };
+            Objective first = source.ObjectiveList.FirstOrDefault();
+            foreach (Gamer gamer in world.Gamers.Values)
+            {
+                SpecialActivityProgress progress = first == null ? null
+                    : gamer.SpecialActivityData.ProgressList.FirstOrDefault(p => p.SourceID == source.SpecialActivityID && p.Group == first.Group);
+                if (progress != null && progress.ObjectiveList[0].Status > 0)
+                {
+                    activity.RankingList.Add(new SpecialActivityRanking
+                    {
+                        Group = first.Group, UniqueID = gamer.GamerID, Name = gamer.Name, CompareValue = progress.ObjectiveList[0].Status
+                    });
+                }
+            }
+            activity.RankingList = activity.RankingList.OrderByDescending(x => x.CompareValue).ToList();
+            return activity;
+        }
+
+        /// <summary>At login: a progress of each activity group with objectives the gamer lacks; a new day, or the first login
+        /// (a new gamer's LastLoginTime is his making), counts for ServerDailyLogin.</summary>
+        public static void Login(GameWorld world, Gamer g)
+        {
+            bool first = g.SpecialActivityData.ProgressList.Count == 0;
+            foreach (SpecialActivitySource source in world.Sources.List<SpecialActivitySource>())
+            {
+                foreach (IGrouping<int, Objective> group in source.ObjectiveList.GroupBy(o => o.Group))
+                {
+                    if (!g.SpecialActivityData.ProgressList.Any(p => p.SourceID == source.SpecialActivityID && p.Group == group.Key))
+                    {
+                        SpecialActivityProgress progress = new SpecialActivityProgress { SourceID = source.SpecialActivityID, Group = group.Key };
+                        progress.ObjectiveList.AddRange(group.Select(o => new ProgressObjective { Code = o.Code, MaxStatus = o.MaxStatus }));
+                        g.SpecialActivityData.ProgressList.Add(progress);
+                    }
+                }
+            }
+            if (first || g.CoreData.LastLoginTime.Date != DateTime.Today)
+            {
+                Progress(world, g, ObjectiveTriggerType.ServerDailyLogin, string.Empty, 1);
+            }
+        }
+
+        /// <summary>Counts amount on each activity objective of that type (and code, when the objective names one):
+        /// ObjectiveRenew for each; a group that becomes reached adds its reward to the gamer's rewards (RewardAdd), within its limits.</summary>
+        public static List<Message> Progress(GameWorld world, Gamer g, ObjectiveTriggerType type, string code, int amount)
+        {
+            List<Message> msgs = new List<Message>();
+            foreach (SpecialActivitySource source in world.Sources.List<SpecialActivitySource>())
+            {
+                foreach (SpecialActivityProgress progress in g.SpecialActivityData.ProgressList.Where(p => p.SourceID == source.SpecialActivityID && amount > 0))
+                {
+                    List<Objective> objectives = source.ObjectiveList.Where(o => o.Group == progress.Group).ToList();
+                    bool reached = Reached(g, source, progress.Group);
+                    for (int i = 0; i < objectives.Count && i < progress.ObjectiveList.Count; i++)
+                    {
+                        if (objectives[i].Type == type && (string.IsNullOrEmpty(objectives[i].Code) || objectives[i].Code == code))
+                        {
+                            progress.ObjectiveList[i].Status += amount;
+                            Message renew = new Message { Type = (int)GameLogType.ObjectiveRenew };
+                            renew.Int.Add((int)ProgressType.SpecialActivity);
+                            renew.Str.Add(objectives[i].Code ?? string.Empty);
+                            renew.Obj.Add(SerializationHelper.Serialize(progress));
+                            msgs.Add(renew);
+                        }
+                    }
+                    SpecialActivityGroup group = source.GetGroup(progress.Group);
+                    RewardSource reward = group == null ? null : world.Sources.Get<RewardSource>(group.RewardID);
+                    if (!reached && reward != null && Reached(g, source, progress.Group))
+                    {
+                        msgs.AddRange(QuestService.AddReward(g, reward));
+                    }
+                }
+            }
+            return msgs;
         }
 
         /// <summary>SpecialActivityListQuery: O0 [SpecialActivity].</summary>
         private static void QuerySpecialActivityList(Request r)
         {
             Message msg = new Message { Type = (int)GameLogType.SpecialActivityListQuery };
-            msg.Obj.Add(SerializationHelper.Serialize(r.World.Sources.List<SpecialActivitySource>().Select(Activity).ToList()));
+            msg.Obj.Add(SerializationHelper.Serialize(r.World.Sources.List<SpecialActivitySource>().Select(s => Activity(r.World, s)).ToList()));
             r.Reply(msg);
         }
 
@@ -77,14 +153,14 @@ namespace GameServer
             SpecialActivitySource source = Source(r);
             if (source != null)
             {
-                r.Reply(ActivityUpdate(source));
+                r.Reply(ActivityUpdate(r.World, source));
             }
         }
 
-        private static Message ActivityUpdate(SpecialActivitySource source)
+        private static Message ActivityUpdate(GameWorld world, SpecialActivitySource source)
         {
             Message msg = new Message { Type = (int)GameLogType.SpecialActivityQuery };
-            msg.Obj.Add(SerializationHelper.Serialize(Activity(source)));
+            msg.Obj.Add(SerializationHelper.Serialize(Activity(world, source)));
             return msg;
         }
 
@@ -116,7 +192,7 @@ namespace GameServer
             GiveReward(r, group == null ? 0 : group.RewardID, source);
         }
 
-        /// <summary>Args: activity ID, group (-1: every reached group). Gives each reached group's reward.</summary>
+        /// <summary>Args: activity ID, group (-1: every reached group). Gives each reached group's reward (the pending one once).</summary>
         private static void GetSpecialActivityReward(Request r)
         {
             SpecialActivitySource source = Source(r);
@@ -133,6 +209,12 @@ namespace GameServer
             }
             foreach (SpecialActivityGroup group in groups)
             {
+                if (r.Gamer.ActivityData.RewardList.Any(x => x.RewardID == group.RewardID))
+                {
+                    QuestService.GetReward(r, group.RewardID);
+                    r.Reply(ActivityUpdate(r.World, source));
+                    continue;
+                }
                 GiveReward(r, group.RewardID, source);
             }
         }
@@ -181,7 +263,7 @@ namespace GameServer
                 msg.Int.Add(rewardID);
                 r.Reply(msg);
             }
-            r.Reply(ActivityUpdate(activity));
+            r.Reply(ActivityUpdate(r.World, activity));
         }
 
         private static List<DailyGachaData> Draws(Request r)

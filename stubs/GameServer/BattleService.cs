@@ -110,6 +110,7 @@ namespace GameServer
             if (arena != null)
             {
                 r.Reply(arena);
+                QuestService.Progress(r.World, g, ObjectiveTriggerType.FinishArenaBattle, string.Empty, 1).ForEach(r.Reply);
             }
             if (arena != null || LegendTowerService.FinishBattle(r, result))
             {
@@ -132,6 +133,8 @@ namespace GameServer
                         history.DropHistoryList.Add(drop.ItemID);
                     }
                     GiveRewards(r, g, GameValueHelper.Get(source.RewardList, GameValueType.Money), GameValueHelper.Get(source.RewardList, GameValueType.Exp), info.DropList);
+                    QuestService.Progress(r.World, g, ObjectiveTriggerType.CompleteCampaign, source.CampaignID.ToString(), 1).ForEach(r.Reply);
+                    QuestService.Progress(r.World, g, ObjectiveTriggerType.CompleteCampaign_Category, source.CategoryID.ToString(), 1).ForEach(r.Reply);
                 }
                 r.Reply(done);
                 r.Reply(HistoryMessage(history));
@@ -189,6 +192,8 @@ namespace GameServer
             history.TotalTimes += times;
             GiveRewards(r, g, GameValueHelper.Get(source.RewardList, GameValueType.Money) * times, GameValueHelper.Get(source.RewardList, GameValueType.Exp) * times,
                 battles.SelectMany(b => b.DropList).ToList());
+            QuestService.Progress(r.World, g, ObjectiveTriggerType.CompleteCampaign, source.CampaignID.ToString(), times).ForEach(r.Reply);
+            QuestService.Progress(r.World, g, ObjectiveTriggerType.CompleteCampaign_Category, source.CategoryID.ToString(), times).ForEach(r.Reply);
             Message msg = new Message { Type = (int)GameLogType.CampaignAuto };
             msg.Int.AddRange(new[] { source.CampaignID, times });
             msg.Obj.Add(SerializationHelper.Serialize(battles));

@@ -173,6 +173,8 @@ namespace GameServer
             buy.Obj.Add(SerializationHelper.Serialize(drawn));
             r.Reply(buy);
             QuestService.Progress(r.World, gamer, ObjectiveTriggerType.GachaAny, source.GachaID.ToString(), 1).ForEach(r.Reply);
+            QuestService.Progress(r.World, gamer, ObjectiveTriggerType.Gacha, source.GachaID.ToString(), 1).ForEach(r.Reply);
+            ActivityService.Progress(r.World, gamer, ObjectiveTriggerType.GachaRewardPoint, source.RewardValueType.ToString(), source.RewardValue).ForEach(r.Reply);
         }
 
         /// <summary>One drop of the group, picked by chance weight; a drop naming a group draws from that group.</summary>

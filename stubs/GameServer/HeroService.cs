@@ -67,6 +67,7 @@ namespace GameServer
                 return;
             }
             Remove(r.Gamer, materials);
+            int level = hero.Level;
             hero.GainExp(Calculation.Instance().GetHeroMergeExp(materials), ExpType.Curve, hero.Data.ExpCurve);
             Message msg = new Message { Type = (int)GameLogType.HeroMerge };
             msg.Int.Add(hero.Level);
@@ -74,6 +75,7 @@ namespace GameServer
             msg.Obj.Add(SerializationHelper.Serialize(hero));
             msg.Dbl.Add(1d);
             r.Reply(msg);
+            QuestService.Progress(r.World, r.Gamer, ObjectiveTriggerType.HeroLevelUp, hero.HeroID.ToString(), hero.Level - level).ForEach(r.Reply);
         }
 
         /// <summary>
@@ -137,6 +139,7 @@ namespace GameServer
             msg.Obj.Add(SerializationHelper.Serialize(Ids(materials)));
             msg.Obj.Add(SerializationHelper.Serialize(evolved));
             r.Reply(msg);
+            QuestService.Progress(r.World, r.Gamer, ObjectiveTriggerType.HeroEvolve, hero.HeroID.ToString(), 1).ForEach(r.Reply);
         }
 
         /// <summary>
@@ -168,6 +171,7 @@ namespace GameServer
             msg.Obj.Add(SerializationHelper.Serialize(Ids(materials)));
             msg.Obj.Add(SerializationHelper.Serialize(hero));
             r.Reply(msg);
+            QuestService.Progress(r.World, r.Gamer, ObjectiveTriggerType.HeroPowerUp, hero.HeroID.ToString(), 1).ForEach(r.Reply);
         }
 
         /// <summary>
@@ -198,6 +202,7 @@ namespace GameServer
             msg.Int.AddRange(new[] { skillID, exp, 0 });
             msg.Obj.Add(SerializationHelper.Serialize(Ids(materials)));
             r.Reply(msg);
+            QuestService.Progress(r.World, r.Gamer, ObjectiveTriggerType.HeroUpgradeSkill, skillID.ToString(), 1).ForEach(r.Reply);
         }
 
         /// <summary>

@@ -104,6 +104,7 @@ namespace GameServer
             {
                 r.Reply(Gain(g, type, value, new List<Item>()));
             }
+            QuestService.Progress(r.World, g, ObjectiveTriggerType.UseItem, source.ItemID.ToString(), number).ForEach(r.Reply);
         }
 
         /// <summary>Args: item ID. Takes the reagents and the forge cost, gives the item (or its hero); replies ItemForge (I0 item ID).</summary>

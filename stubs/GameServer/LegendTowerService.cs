@@ -330,6 +330,7 @@ namespace GameServer
                         history.FinishedCount++;
                     }
                     Gain(r, new List<GameValue>(), info.DropList);
+                    QuestService.Progress(r.World, r.Gamer, ObjectiveTriggerType.CompleteLegendCampaign, campaignID.ToString(), 1).ForEach(r.Reply);
                 }
                 msg = new Message { Type = (int)GameLogType.LegendCampaignFinish };
                 msg.Int.Add(campaignID);
@@ -345,6 +346,7 @@ namespace GameServer
                     data.BattleHeroList = result.TowerHeroList;
                     data.Energy = result.Energy;
                 }
+                QuestService.Progress(r.World, r.Gamer, ObjectiveTriggerType.FinishTowerBattle, string.Empty, 1).ForEach(r.Reply);
                 msg = new Message { Type = (int)GameLogType.TowerFinish };
                 msg.Bool.Add(result.HasWin);
                 msg.Obj.Add(SerializationHelper.Serialize(data));

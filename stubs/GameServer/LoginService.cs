@@ -129,6 +129,7 @@ namespace GameServer
                 r.Fail(GameExceptionType.InvalidPassport);
                 return;
             }
+            ActivityService.Login(r.World, gamer);
             gamer.CoreData.LastLoginTime = DateTime.Now;
             gamer.LastTickTime = DateTime.Now;
             r.Session.Gamer = gamer;

@@ -141,6 +141,7 @@ namespace GameServer
             Message bought = new Message { Type = (int)GameLogType.GamerBuyMoney };
             bought.Int.AddRange(new[] { g.ExtraData.DailyBuyMoneyTimes, money, count });
             r.Reply(bought);
+            QuestService.Progress(r.World, g, ObjectiveTriggerType.BuyMoney, string.Empty, count).ForEach(r.Reply);
         }
 
         /// <summary>HeroBuyCapacity: I0 cost, I1 hero slots.</summary>

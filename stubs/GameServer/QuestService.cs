@@ -87,6 +87,7 @@ namespace GameServer
             Message got = new Message { Type = (int)GameLogType.GamerGetOnlineReward };
             got.Int.AddRange(new[] { source.RewardID, activity.DailyOnlineRewardTimes, activity.NextOnlineRewardTime, wait });
             r.Reply(got);
+            Progress(r.World, g, ObjectiveTriggerType.GetOnlineReward, string.Empty, 1).ForEach(r.Reply);
         }
 
         /// <summary>Adds the quests open to the gamer that it does not hold; returns their QuestAccept messages.</summary>
@@ -137,7 +138,7 @@ namespace GameServer
                 {
                     Objective objective = source.ObjectiveList[i];
                     ProgressObjective progress = quest.ObjectiveList[i];
-                    if (objective.Type != type || (!string.IsNullOrEmpty(objective.Code) && objective.Code != code) || progress.Status >= progress.MaxStatus)
+                    if (objective.Type != type || amount <= 0 || (!string.IsNullOrEmpty(objective.Code) && objective.Code != code) || progress.Status >= progress.MaxStatus)
                     {
                         continue;
                     }
@@ -160,35 +161,48 @@ namespace GameServer
         private static List<Message> LevelRewards(GameWorld world, Gamer g)
         {
             List<Message> added = new List<Message>();
-            GamerActivityData activity = g.ActivityData;
             foreach (RewardSource source in world.Sources.List<RewardSource>().Where(s => s.Type == RewardType.LevelUpReward && s.CompareValue <= g.CoreData.Level))
             {
-                RewardHistory history = activity.RewardHistoryList.FirstOrDefault(h => h.RewardID == source.RewardID);
-                if (history != null && source.MaxTotalNumber > 0 && history.TotalNumber >= source.MaxTotalNumber)
-                {
-                    continue;
-                }
-                if (history == null)
-                {
-                    history = new RewardHistory { RewardID = source.RewardID };
-                    activity.RewardHistoryList.Add(history);
-                }
-                history.DailyNumber++;
-                history.TotalNumber++;
-                Reward reward = ToReward(source);
-                activity.RewardList.Add(reward);
-                Message msg = new Message { Type = (int)GameLogType.RewardAdd };
-                msg.Obj.Add(SerializationHelper.Serialize(reward));
-                added.Add(msg);
+                added.AddRange(AddReward(g, source));
             }
+            return added;
+        }
+
+        /// <summary>Adds the reward to the gamer's rewards unless he has had it MaxTotalNumber times; RewardAdd (O0 the reward).</summary>
+        public static List<Message> AddReward(Gamer g, RewardSource source)
+        {
+            List<Message> added = new List<Message>();
+            GamerActivityData activity = g.ActivityData;
+            RewardHistory history = activity.RewardHistoryList.FirstOrDefault(h => h.RewardID == source.RewardID);
+            if (history != null && source.MaxTotalNumber > 0 && history.TotalNumber >= source.MaxTotalNumber)
+            {
+                return added;
+            }
+            if (history == null)
+            {
+                history = new RewardHistory { RewardID = source.RewardID };
+                activity.RewardHistoryList.Add(history);
+            }
+            history.DailyNumber++;
+            history.TotalNumber++;
+            Reward reward = ToReward(source);
+            activity.RewardList.Add(reward);
+            Message msg = new Message { Type = (int)GameLogType.RewardAdd };
+            msg.Obj.Add(SerializationHelper.Serialize(reward));
+            added.Add(msg);
             return added;
         }
 
         /// <summary>Args: reward ID. Answers the reward given, RewardGet (I0 reward ID), then RewardRemove (I0 reward ID).</summary>
         private static void GetReward(Request r)
         {
+            GetReward(r, r.IntArg(0));
+        }
+
+        /// <summary>Gives a reward the gamer holds and removes it: the reward given, RewardGet (I0 reward ID), then RewardRemove (I0 reward ID).</summary>
+        public static void GetReward(Request r, int rewardID)
+        {
             Gamer g = r.Gamer;
-            int rewardID = r.IntArg(0);
             Reward reward = g.ActivityData.RewardList.FirstOrDefault(x => x.RewardID == rewardID);
             if (reward == null)
             {

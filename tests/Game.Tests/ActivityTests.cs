@@ -19,6 +19,7 @@ namespace Game.Tests
         private const int LoginActivity = 7;
         private const int DrawActivity = 8;
         private const int ChargeActivity = 10;
+        private const int LaunchLoginActivity = 16;
 
         private void OpenEvents()
         {
@@ -91,9 +92,7 @@ namespace Game.Tests
 
             lock (Game.World)
             {
-                SpecialActivityProgress progress = new SpecialActivityProgress { SourceID = ChargeActivity, Group = 1 };
-                progress.ObjectiveList.Add(new ProgressObjective { Status = 100, MaxStatus = 100 });
-                ServerGamer.SpecialActivityData.ProgressList.Add(progress);
+                ServerGamer.SpecialActivityData.ProgressList.First(p => p.SourceID == ChargeActivity && p.Group == 1).ObjectiveList[0].Status = 100;
             }
             DataSender.GetSpecialActivityReward(ChargeActivity, -1);
             Pump(() => ServerMoney == money + 5000, "the first step's reward");
@@ -126,6 +125,23 @@ namespace Game.Tests
             Pump(() => Label("LabelTitle") == "Launch Login" && Label("loginItem(Clone)/objs1") == "Launch Day 1", "the launch login days");
             Tap("closeButton");
             Pump(() => Host.Find("UIActiveOpenMenu") == null, "the launch events closed");
+        }
+
+        [Fact]
+        public void TheLaunchLoginDayWaitsFromTheLoginAndIsTakenOnce()
+        {
+            EnterTown();
+            Tap("ActiveSPOpenButton");
+            Pump(() => Label("LabelTitle") == "Top-up Return", "the launch events");
+            Tap("tabButton2");
+            Pump(() => Label("loginItem(Clone)/objs2/objs0") == TxtConstants.TXT_REWARDGET, "today's reward waiting");
+            int money = ServerMoney;
+            Tap("loginItem(Clone)/objs2");
+            Pump(() => Label("loginItem(Clone)/objs2/objs0") == TxtConstants.TXT_REWARDALREADYGET, "the day taken");
+            Assert.Equal(money + 2000, ServerMoney);
+            DataSender.GetSpecialActivityReward(LaunchLoginActivity, 1);
+            Settle(60);
+            Assert.Equal(money + 2000, ServerMoney);
         }
 
         [Fact]

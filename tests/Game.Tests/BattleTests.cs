@@ -78,6 +78,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWonStageCountsForTheQuestsOfThatStageAndOfAnyFight()
+        {
+            EnterTown();
+            WinFirstStage();
+            Pump(() => ObjectiveHelper.HasCompleted(LocalCache.Gamer.QuestList.Single(q => q.SourceID == 1)), "the stage quest reached");
+            Assert.Equal(1, LocalCache.Gamer.QuestList.Single(q => q.SourceID == 101).ObjectiveList[0].Status);
+        }
+
+        [Fact]
         public void TheDropListShowsWhatAStageCanDrop()
         {
             EnterTown();
@@ -100,12 +109,12 @@ namespace Game.Tests
             Pump(() => Host.Find("btnBox") != null, "the stage list");
             Tap("btnBox");  // nothing won yet: the box's contents are shown
             Pump(() => Host.Find("rewardBoxControl(Clone)") != null, "the box preview");
-            Assert.Empty(LocalCache.Gamer.RewardList);
+            Assert.DoesNotContain(LocalCache.Gamer.RewardList, r => r.RewardID == 61);
             WinFirstStage();
             Pump(() => LocalCache.Gamer.RewardList.Any(r => r.RewardID == 61), "the star box reward");
             int money = GameValueHelper.Get(LocalCache.Gamer.ValueList, GameValueType.Money);
             Tap("btnBox");
-            Pump(() => !LocalCache.Gamer.RewardList.Any(), "the box opened");
+            Pump(() => !LocalCache.Gamer.RewardList.Any(r => r.RewardID == 61), "the box opened");
             Assert.Equal(money + 500, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money));
             Assert.Contains(ServerGamer.ActivityData.RewardHistoryList, h => h.RewardID == 61);
         }

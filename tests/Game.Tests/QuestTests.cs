@@ -238,7 +238,7 @@ namespace Game.Tests
             Tap("btnGetLvReward");
             Pump(() => Host.Find("UIRewardBox") != null, "the reward box");
             Assert.Equal(StartGems + 100, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.RMB));
-            Pump(() => LocalCache.Gamer.RewardList.Count == 0, "the reward to go");
+            Pump(() => !LocalCache.Gamer.RewardList.Any(r => r.RewardID == 11), "the reward to go");
 
             COTK.Controllers.DataSender.GetReward(11);
             Settle(60);
