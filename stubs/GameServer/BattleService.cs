@@ -354,7 +354,8 @@ namespace GameServer
             return new List<Item>();
         }
 
-        /// <summary>Money, exp (levelling up) and items to the gamer, told with DepositGain and GamerGainExp.</summary>
+        /// <summary>Money, exp and items to the gamer, told with DepositGain and PlayerService.GainExp's pushes; a level
+        /// reached brings QuestService.LevelUp's.</summary>
         public static void GiveRewards(Request r, Gamer g, int money, int exp, List<Item> items)
         {
             g.ValueList.Change(GameValueType.Money, money);
@@ -362,16 +363,12 @@ namespace GameServer
             r.Reply(Deposit(GameLogType.DepositGain, 0, money, changed));
             if (exp > 0)
             {
-                g.CoreData.Exp += exp;
-                while (Calculation.Instance().GetLevelExp(g.CoreData.Level + 1, ExpType.Gamer) > 0
-                    && g.CoreData.Exp >= Calculation.Instance().GetLevelExp(g.CoreData.Level + 1, ExpType.Gamer))
+                int level = g.CoreData.Level;
+                PlayerService.GainExp(g, exp).ForEach(r.Reply);
+                if (g.CoreData.Level != level)
                 {
-                    g.CoreData.Level++;
+                    QuestService.LevelUp(r.World, g).ForEach(r.Reply);
                 }
-                Message msg = new Message { Type = (int)GameLogType.GamerGainExp };
-                msg.Int.AddRange(new[] { g.CoreData.Level, exp, exp });
-                msg.Dbl.Add(g.CoreData.Exp);
-                r.Reply(msg);
             }
         }
 

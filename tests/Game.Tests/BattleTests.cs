@@ -43,6 +43,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFightThatLiftsTheGamerALevelShowsTheNoticeBackInTheVillage()
+        {
+            SkipTutorial();
+            EnterTown();
+            ServerGamer.CoreData.Exp = 95;  // 1-1-1 gives 10 exp: level 2 needs 100
+            FightStage();
+            Pump(() => Host.Find("winDialog(Clone)") != null, "the win", 60);
+            Tap("OKButton");
+            Pump(() => Application.loadedLevel == Scenes.FARM && (Host.Find("PopShopMasterMenu") != null || Host.Find("PopMainLevelUpMenu") != null), "the village's notices", 40);
+            if (Host.Find("PopShopMasterMenu") != null) Tap("PopShopMasterMenu/pos");  // the free shop's notice, queued first, goes first
+            Pump(() => Host.Find("PopMainLevelUpMenu") != null, "the level-up notice");
+            Assert.Equal("1->[00ff00]2[-]", Label("PopMainLevelUpMenu/LabelLv"));
+            Assert.Equal("2", Label("labelPlayerLv"));
+            Assert.Equal(105, ServerGamer.CoreData.Exp);
+        }
+
+        [Fact]
         public void ALostFightOffersAPaidReviveWhileGemsLastThenCountsTheAttempt()
         {
             EnterTown();

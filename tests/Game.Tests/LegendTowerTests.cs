@@ -309,6 +309,37 @@ namespace Game.Tests
             Assert.Equal(battle.UniqueID, LocalCache.battleData.battleResult.BattleID);
         }
 
+        /// <summary>Fights the current floor (the first) from its brief; back at the floors through the end dialog.</summary>
+        static void FightFloor(string dialog)
+        {
+            UICamera.Tap(Floor(0).GetComponent<UIRefrence>().objs[1]);
+            Pump(() => Label("PopTowerBriefMenu/LabelName") != string.Empty, "the floor brief");
+            Tap("goButton");
+            Pump(() => Host.Find(dialog + "(Clone)") != null, "the " + dialog, 60);
+            Tap("OKButton");
+            Pump(() => Application.loadedLevel == Scenes.FARM && Host.Find("UITowerLevelMenu") != null && Floors().childCount == 3, "the floors again", 40);
+        }
+
+        [Fact]
+        public void TowerFightLostEndsInTheLossDialogAndAWonOneInTheWinDialog()
+        {
+            EnterTown();
+            StartTowerRun();
+            OpenFloors();
+            // Heroes that cannot fight (as in the campaign's loss): the fight is lost at once.
+            int[] heroIDs = ServerGamer.PvEData.HeroList.Select(h => h.HeroID).ToArray();
+            ServerGamer.PvEData.HeroList.ForEach(h => h.HeroID = 201);
+            FightFloor("finalLoseDialog");
+            Assert.Equal(0, ServerGamer.TowerData.CurrentFloor);
+
+            // The floor's rival without heroes: won at once, the floor climbed.
+            for (int i = 0; i < heroIDs.Length; i++) ServerGamer.PvEData.HeroList[i].HeroID = heroIDs[i];
+            ServerGamer.TowerData.BattleGamerList[0].HeroInfoList.Clear();
+            FightFloor("legendWinDialog");
+            Assert.Null(Host.Find("winDialog(Clone)"));
+            Assert.Equal(1, ServerGamer.TowerData.CurrentFloor);
+        }
+
         [Fact]
         public void TowerChestOfAClearedFloorOpensOnceWithItsRewards()
         {

@@ -99,6 +99,7 @@ namespace COTK.GM
         private readonly BattleData data;
         private BattleResultUIManager resultUI;
         private bool over;
+        private GameEvent levelUp;
 
         /// <summary>
         /// Fury for both sides starts at the battle's initial fury.
@@ -321,9 +322,9 @@ namespace COTK.GM
         }
 
         /// <summary>
-        /// The server took the result: the mode's end dialog (arena rank, boss HP, legend win, or a
-        /// campaign win's stars, money, exp and loot), then (as a campaign loss does at once) the
-        /// battle goes back to the village.
+        /// The server took the result: the mode's end dialog (arena rank, boss HP, a legend or tower
+        /// win, a campaign win's stars, money, exp and loot, or a tower's loss, which has no revives),
+        /// then (as a campaign or legend loss does at once) the battle goes back to the village.
         /// </summary>
         [Observer(NotifyType.BattleCommited)]
         public void OnBattleCommited(GameEvent evt)
@@ -342,19 +343,36 @@ namespace COTK.GM
                 int before = data.finalBoss.initHP > 0 ? data.finalBoss.initHP : (boss == null ? 0 : boss.getTotalHP());
                 resultUI.OpenBOSSDialog(Leave, before, boss == null ? 0 : boss.getHP(), boss == null ? before : boss.getTotalHP(), 0, 0);
             }
-            else if (data.battleType == BattleMode.BATTLE_LEGEND && win)
+            else if ((data.battleType == BattleMode.BATTLE_LEGEND || data.battleType == BattleMode.BATTLE_TOWER) && win)
                 resultUI.OpenLegendWinDialog(Leave);
             else if (win)
                 resultUI.OpenWinDialog(Leave, null, currentLoots, data.GetMoney(), data.GetExp(), data.battleResult.StarLevel);
+            else if (data.battleType == BattleMode.BATTLE_TOWER)
+                resultUI.OpenFinalLoseDialog(Leave);
             else
                 Leave();
+        }
+
+        /// <summary>
+        /// Levels gained by the fight's exp: the village, whose level-up and unlock notices the
+        /// battle scene has not, hears of them again once it is back.
+        /// </summary>
+        [Observer(NotifyType.GamerGainExp)]
+        public void OnGamerGainExp(GameEvent evt)
+        {
+            if ((int)evt.getArgs()[0] > 0)
+                levelUp = evt;
         }
 
         private void Leave()
         {
             LocalCache.battleData = null;
             GameManager.getInstance().battleManager = null;
-            SceneManager.getInstence().loadScene(SceneType.FARM);
+            SceneManager.getInstence().loadScene(SceneType.FARM, () =>
+            {
+                if (levelUp != null)
+                    ClientNotifier.Instance().NotifyAll(NotifyType.GamerGainExp, levelUp);
+            });
         }
     }
 }

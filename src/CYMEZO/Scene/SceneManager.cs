@@ -10,7 +10,8 @@ namespace CYMEZO.Scene
     /// scene they stand in goes): a UISceneSwitcher shows progress while the
     /// level loads, and closes itself when the level is in. Entering the town then runs the
     /// town's entry sequence (FarmUIManager.initOpenData) and goes back to the screen a battle
-    /// was entered from (UIDataManager's last position), if any.
+    /// was entered from (UIDataManager's last position), if any, and then what the caller has left
+    /// for the town (entered).
     /// </summary>
     public class SceneManager
     {
@@ -23,7 +24,7 @@ namespace CYMEZO.Scene
             return instance;
         }
 
-        public void loadScene(SceneType scene)
+        public void loadScene(SceneType scene, System.Action entered = null)
         {
             MainUIManager.getInstence().clear();
             GameObject go = new GameObject("UISceneSwitcher");
@@ -36,6 +37,8 @@ namespace CYMEZO.Scene
                     Redirection back = UIDataManager.getInstance().getLastPos();
                     UIDataManager.getInstance().setLastPos(null);
                     RedirectionManager.UIRedirection(back);
+                    if (entered != null)
+                        entered();
                 });
         }
 
