@@ -43,20 +43,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFightThatLiftsTheGamerALevelShowsTheNoticeBackInTheVillage()
+        public void AFightThatLiftsTheGamerALevelShowsTheNoticesBackInTheVillage()
         {
             SkipTutorial();
             EnterTown();
-            ServerGamer.CoreData.Exp = 95;  // 1-1-1 gives 10 exp: level 2 needs 100
+            ServerGamer.CoreData.Level = 4;
+            ServerGamer.CoreData.Exp = 995;  // 1-1-1 gives 10 exp: level 5 (the Elite stages' unlock) needs 1000
             FightStage();
             Pump(() => Host.Find("winDialog(Clone)") != null, "the win", 60);
             Tap("OKButton");
             Pump(() => Application.loadedLevel == Scenes.FARM && (Host.Find("PopShopMasterMenu") != null || Host.Find("PopMainLevelUpMenu") != null), "the village's notices", 40);
             if (Host.Find("PopShopMasterMenu") != null) Tap("PopShopMasterMenu/pos");  // the free shop's notice, queued first, goes first
             Pump(() => Host.Find("PopMainLevelUpMenu") != null, "the level-up notice");
-            Assert.Equal("1->[00ff00]2[-]", Label("PopMainLevelUpMenu/LabelLv"));
-            Assert.Equal("2", Label("labelPlayerLv"));
-            Assert.Equal(105, ServerGamer.CoreData.Exp);
+            Assert.Equal("4->[00ff00]5[-]", Label("PopMainLevelUpMenu/LabelLv"));
+            Assert.Equal("5", Label("labelPlayerLv"));
+            Settle(60);
+            Tap("PopMainLevelUpMenu/buttonClose");
+            Pump(() => Host.Find("PopMainLevelUpUnlockMenu") != null, "the unlock after the notice");
+            Assert.Equal(DrasaNia.Framework.SourceCache<DeblockSource>.GetSource(2).Name, Label("PopMainLevelUpUnlockMenu/labelDesc"));
         }
 
         [Fact]
