@@ -179,6 +179,7 @@ public class PopGuildBossManager : PopManager
 	{
         ClientNotifier.Instance().Unbind<PopGuildBossManager>(this);
         WaitingManager.getInstance().StopConnecting();
+        LocalCache.battleData.bossTotalHP = GuildBossHelper.GetData(guildBoss).HPCurve.GetCurveValue(guildBoss.Level, GuildBossHelper.GetData(guildBoss).MaxLevel);
         // After the arena scene load starts, a GuildBoss redirection is recorded as the last
         // position.
         SceneManager.getInstence().loadScene(SceneType.ARENA);

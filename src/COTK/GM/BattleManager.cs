@@ -309,6 +309,15 @@ namespace COTK.GM
             over = false;
         }
 
+        /// <summary>
+        /// The arena rank when the result was sent; the win dialog shows the ranks gained since.
+        /// </summary>
+        private int arenaRankBefore;
+
+        /// <summary>
+        /// A guild boss fight reports the boss's HP left: the fight began at the server's CurrentHP
+        /// (finalBoss.initHP), so it is on the server's scale.
+        /// </summary>
         private void Report(bool win)
         {
             BattleResult result = data.battleResult;
@@ -316,12 +325,17 @@ namespace COTK.GM
             result.StarLevel = win ? GetStars() : 0;
             result.ReviveTimes = data.couponReviveTimes;
             result.RMBReviveTimes = data.rmbReviveTimes;
+            HeroUnitModel boss = battleUnits.FirstOrDefault(u => u.Data.unitType == Enumerations.BattleUnitType.BOSS);
+            if (data.battleType == BattleMode.BATTLE_BOSS && boss != null)
+                result.GuildBossRestHP = boss.getHP();
+            arenaRankBefore = LocalCache.Gamer.ArenaRank;
             WaitingManager.getInstance().StartConnecting();
             DataSender.InformResult(result);
         }
 
         /// <summary>
-        /// The server took the result: the mode's end dialog (arena rank, boss HP, legend win, or a
+        /// The server took the result: the mode's end dialog (arena rank and ranks gained, the boss's
+        /// HP before and after out of its whole, legend win, or a
         /// campaign win's stars, money, exp and loot), then (as a campaign loss does at once) the
         /// battle goes back to the village.
         /// </summary>
@@ -333,14 +347,14 @@ namespace COTK.GM
             data.ClearArchive();
             bool win = data.battleResult.HasWin;
             if (data.battleType == BattleMode.BATTLE_PVP && win)
-                resultUI.OpenJJCWinDialog(Leave, LocalCache.Gamer.ArenaRank);
+                resultUI.OpenJJCWinDialog(Leave, LocalCache.Gamer.ArenaRank, arenaRankBefore - LocalCache.Gamer.ArenaRank);
             else if (data.battleType == BattleMode.BATTLE_PVP)
                 resultUI.OpenJJCLoseDialog(Leave, LocalCache.Gamer.ArenaRank);
             else if (data.battleType == BattleMode.BATTLE_BOSS && data.finalBoss != null)
             {
                 HeroUnitModel boss = battleUnits.FirstOrDefault(u => u.Data.unitType == Enumerations.BattleUnitType.BOSS);
                 int before = data.finalBoss.initHP > 0 ? data.finalBoss.initHP : (boss == null ? 0 : boss.getTotalHP());
-                resultUI.OpenBOSSDialog(Leave, before, boss == null ? 0 : boss.getHP(), boss == null ? before : boss.getTotalHP(), 0, 0);
+                resultUI.OpenBOSSDialog(Leave, before, boss == null ? 0 : boss.getHP(), data.bossTotalHP, 0, 0);
             }
             else if (data.battleType == BattleMode.BATTLE_LEGEND && win)
                 resultUI.OpenLegendWinDialog(Leave);

@@ -3,7 +3,7 @@
  * in LocalCache.battleData while the battle scene runs: which battle and campaign it is, the
  * gamer, fury, revive counters, loot, the campaign history it updates, the heroes it involves,
  * and the result filled while it is fought, plus the battle's mode, the two sides' waves, one map per
- * defender wave (one for the tower) and the final boss.
+ * defender wave (one for the tower) and the final boss (a guild boss with its whole HP).
  */
 using System;
 using System.Collections.Generic;
@@ -43,5 +43,9 @@ namespace COTK.Models
         [ProtoMember(22)] public List<BattleHeroInfo> enemyHeroes = new List<BattleHeroInfo>();
         [ProtoMember(23)] public List<TowerHero> towerHeroes = new List<TowerHero>();
         [ProtoMember(24)] public BattleResult battleResult = new BattleResult();
+        /// <summary>
+        /// A guild boss's whole HP at its level (its HP curve), the scale of finalBoss.initHP.
+        /// </summary>
+        [ProtoMember(25)] public int bossTotalHP;
     }
 }
