@@ -1,7 +1,7 @@
 /*
  * The game server stand-in's state, in memory: accounts (user name -> password) and gamers
  * (CYMEZO.Game.Gamer, the game's own server-side record), and the static data they are made from.
- * A new gamer starts at level 1 with the Start options: StartMoney money, StartGems gems (RMB),
+ * A new gamer starts at level StartLevel with the Start options: StartMoney money, StartGems gems (RMB),
  * StartEnergy energy (-1: full), the StartHeroes visible heroes of the lowest star level (by dex
  * order) at rank 1 with their mob's skills, and StarterItemNumber of each of the first StarterItemKinds
  * consumable items, at tutorial step StartGuideStep (0: the tutorial plays). The sources name no
@@ -74,6 +74,7 @@ namespace GameServer
         public int StartGems;
         public int StartEnergy = -1;
         public int StartHeroes = 3;
+        public int StartLevel = 1;
         public int StartGuideStep;
 
         public IEnumerable<Gamer> GamersOf(string username)
@@ -89,11 +90,11 @@ namespace GameServer
         public Gamer CreateGamer(string username, string name)
         {
             Gamer gamer = new Gamer { GamerID = Guid.NewGuid(), Name = name, Username = username };
-            gamer.CoreData.Level = 1;
+            gamer.CoreData.Level = StartLevel;
             gamer.ExtraData.LastGuideStep = StartGuideStep;
             gamer.CoreData.CreatedTime = DateTime.Now;
             gamer.CoreData.UniqueCode = (100000 + Gamers.Count + 1).ToString();
-            gamer.PvEData.Energy = StartEnergy < 0 ? Calculation.Instance().GetMaxEnergy(1) : StartEnergy;
+            gamer.PvEData.Energy = StartEnergy < 0 ? Calculation.Instance().GetMaxEnergy(StartLevel) : StartEnergy;
             gamer.ValueList.Change(GameValueType.Money, StartMoney);
             gamer.ValueList.Change(GameValueType.RMB, StartGems);  // the stand-in keeps money and gems in ValueList only, as the client reads them
             gamer.PvEData.NextEnergyRestoreTime = DateTime.Now.AddSeconds(GlobalVar.EnergyRestoreDuration);

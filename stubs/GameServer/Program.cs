@@ -1,9 +1,10 @@
 /*
  * The servers the client talks to, in one console program on 127.0.0.1: the content (update)
  * server and the game server. Usage: GameServer [--content-port N] [--game-port N] [--start-money N]
- * [--start-gems N] [--start-energy N] [--start-heroes N] [--cd-key CODE=REWARDID ...] (ports default to 8080
- * and 9000, 0 picks a free port; a new gamer's money and gems default to 0, energy to full, heroes to 3;
- * each CD key the operator issued gives the RewardSource named, once). The chosen ports are printed.
+ * [--start-gems N] [--start-energy N] [--start-heroes N] [--start-level N] [--cd-key CODE=REWARDID ...]
+ * (ports default to 8080 and 9000, 0 picks a free port; a new gamer's money and gems default to 0,
+ * energy to full, heroes to 3, level to 1; each CD key the operator issued gives the RewardSource
+ * named, once). The chosen ports are printed.
  */
 using System;
 using System.Collections.Generic;
@@ -18,7 +19,7 @@ namespace GameServer
             Dictionary<string, int> options = new Dictionary<string, int>
             {
                 { "--content-port", 8080 }, { "--game-port", 9000 }, { "--start-money", 0 }, { "--start-gems", 0 },
-                { "--start-energy", -1 }, { "--start-heroes", 3 }
+                { "--start-energy", -1 }, { "--start-heroes", 3 }, { "--start-level", 1 }
             };
             Dictionary<string, int> cdKeys = new Dictionary<string, int>();
             for (int i = 0; i + 1 < args.Length; i++)
@@ -40,6 +41,7 @@ namespace GameServer
             game.World.StartGems = options["--start-gems"];
             game.World.StartEnergy = options["--start-energy"];
             game.World.StartHeroes = options["--start-heroes"];
+            game.World.StartLevel = options["--start-level"];
             foreach (KeyValuePair<string, int> key in cdKeys)
             {
                 game.World.CDKeys[key.Key] = key.Value;
