@@ -150,6 +150,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWonFightShowsTheRanksGained()
+        {
+            EnterTown();
+            StartRun();
+            int before = LocalCache.Gamer.ArenaRank;
+            lock (Game.World) foreach (Hero hero in ServerGamer.PvEData.HeroList) hero.Level = 100;  // a line-up that wins
+            Tap("GridRival/objs0");
+            Pump(() => Label("LabelName") == Rival(0), "the rival pop-up");
+            Tap("buttonChallenge");
+            Pump(() => Host.Find("UIFormationMenu") != null, "the formation window");
+            Host.Find("UIFormationMenu").SendMessage("onGoClick");
+            Pump(() => Host.Find("jjcWinDialog(Clone)") != null, "the win", 60);
+            Assert.True(LocalCache.Gamer.ArenaRank < before);
+            Assert.Equal(LocalCache.Gamer.ArenaRank.ToString(), Label("jjcWinDialog(Clone)/rankLabel"));
+            Assert.Equal((before - LocalCache.Gamer.ArenaRank).ToString(), Label("jjcWinDialog(Clone)/upRankLabel"));
+        }
+
+        [Fact]
         public void ChallengeInCooldownOrWithAnEmptyFormationIsNotSent()
         {
             EnterTown();

@@ -458,6 +458,21 @@ namespace Game.Tests
             StartedBoss();
             Tap("UIGuildBossMainMenu/LookButton");
             Pump(() => Host.Find("PopGuildBossRivalMenu") != null, "the rival heroes");
+            Pump(() => Label("sellHeroList/grid/0/nameInfo") == SourceCache<GuildBossSource>.GetSource(1).CounterHeroList[0], "a counter hero's row");
+        }
+
+        [Fact]
+        public void AFoughtBossKeepsTheHpLeftAndTheBoxShowsItsShare()
+        {
+            GuildBoss boss = StartedBoss();
+            int whole = boss.CurrentHP;
+            Tap("UIGuildBossMainMenu/btnAttack");
+            Pump(() => Host.Find("PopGuildBossMenu/goButton") != null, "the fight popup");
+            Tap("PopGuildBossMenu/goButton");
+            Pump(() => Host.Find("BOSSDialog(Clone)") != null, "the boss result box", 60);
+            Assert.InRange(boss.CurrentHP, 1, whole - 1);
+            Assert.Equal(((float)boss.CurrentHP / whole * 100).ToString("0.00") + "%", Label("BOSSDialog(Clone)/bosshp"));
+            Assert.StartsWith(whole - boss.CurrentHP + "(", Label("BOSSDialog(Clone)/damage"));
         }
 
         [Fact]

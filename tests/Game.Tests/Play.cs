@@ -47,6 +47,7 @@ namespace Game.Tests
             GameClient.Instance().Disconnect();
             Host.Reset();
             Game.World.StartGuideStep = 0;
+            Game.World.StartLevel = 1;
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
             if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
         }

@@ -71,6 +71,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ANewGamerStartsAtTheServersStartLevelWithItsFullEnergy()
+        {
+            Game.World.StartLevel = 5;
+            EnterTown();
+            Assert.Equal("5", Label("labelPlayerLv"));
+            Assert.Equal(Calculation.Instance().GetMaxEnergy(5), LocalCache.Gamer.Energy);
+        }
+
+        [Fact]
         public void EnergyBarShowsTodaysPurchasesAndWhenEnergyComesBack()
         {
             EnterTown();
