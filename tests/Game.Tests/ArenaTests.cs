@@ -165,6 +165,8 @@ namespace Game.Tests
             Assert.True(LocalCache.Gamer.ArenaRank < before);
             Assert.Equal(LocalCache.Gamer.ArenaRank.ToString(), Label("jjcWinDialog(Clone)/rankLabel"));
             Assert.Equal((before - LocalCache.Gamer.ArenaRank).ToString(), Label("jjcWinDialog(Clone)/upRankLabel"));
+            Tap("jjcWinDialog(Clone)/OKButton");
+            Pump(() => LocalCache.battleData == null && Application.loadedLevel == Scenes.FARM, "back from the fight");
         }
 
         [Fact]

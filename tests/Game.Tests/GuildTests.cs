@@ -473,6 +473,8 @@ namespace Game.Tests
             Assert.InRange(boss.CurrentHP, 1, whole - 1);
             Assert.Equal(((float)boss.CurrentHP / whole * 100).ToString("0.00") + "%", Label("BOSSDialog(Clone)/bosshp"));
             Assert.StartsWith(whole - boss.CurrentHP + "(", Label("BOSSDialog(Clone)/damage"));
+            Tap("BOSSDialog(Clone)/OKButton");
+            Pump(() => Host.Find("UIGuildBossMainMenu/rootCD") != null, "the boss screen, waiting for the next fight", 40);
         }
 
         [Fact]
