@@ -335,9 +335,8 @@ namespace COTK.GM
 
         /// <summary>
         /// The server took the result: the mode's end dialog (arena rank and ranks gained, the boss's
-        /// HP before and after out of its whole, legend win, or a
-        /// campaign win's stars, money, exp and loot), then (as a campaign loss does at once) the
-        /// battle goes back to the village.
+        /// HP before and after out of its whole, legend win, or a campaign win's stars, money, exp and
+        /// loot), then (as a campaign loss does at once) the battle goes back to the village.
         /// </summary>
         [Observer(NotifyType.BattleCommited)]
         public void OnBattleCommited(GameEvent evt)
