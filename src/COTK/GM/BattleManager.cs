@@ -310,6 +310,15 @@ namespace COTK.GM
             over = false;
         }
 
+        /// <summary>
+        /// The arena rank when the result was sent; the win dialog shows the ranks gained since.
+        /// </summary>
+        private int arenaRankBefore;
+
+        /// <summary>
+        /// A guild boss fight reports the boss's HP left: the fight began at the server's CurrentHP
+        /// (finalBoss.initHP), so it is on the server's scale.
+        /// </summary>
         private void Report(bool win)
         {
             BattleResult result = data.battleResult;
@@ -317,14 +326,19 @@ namespace COTK.GM
             result.StarLevel = win ? GetStars() : 0;
             result.ReviveTimes = data.couponReviveTimes;
             result.RMBReviveTimes = data.rmbReviveTimes;
+            HeroUnitModel boss = battleUnits.FirstOrDefault(u => u.Data.unitType == Enumerations.BattleUnitType.BOSS);
+            if (data.battleType == BattleMode.BATTLE_BOSS && boss != null)
+                result.GuildBossRestHP = boss.getHP();
+            arenaRankBefore = LocalCache.Gamer.ArenaRank;
             WaitingManager.getInstance().StartConnecting();
             DataSender.InformResult(result);
         }
 
         /// <summary>
-        /// The server took the result: the mode's end dialog (arena rank, boss HP, a legend or tower
-        /// win, a campaign win's stars, money, exp and loot, or a tower's loss, which has no revives),
-        /// then (as a campaign or legend loss does at once) the battle goes back to the village.
+        /// The server took the result: the mode's end dialog (arena rank and ranks gained, the boss's
+        /// HP before and after out of its whole, a legend or tower win, a campaign win's stars, money,
+        /// exp and loot, or a tower's loss, which has no revives), then (as a campaign or legend loss
+        /// does at once) the battle goes back to the village.
         /// </summary>
         [Observer(NotifyType.BattleCommited)]
         public void OnBattleCommited(GameEvent evt)
@@ -334,14 +348,14 @@ namespace COTK.GM
             data.ClearArchive();
             bool win = data.battleResult.HasWin;
             if (data.battleType == BattleMode.BATTLE_PVP && win)
-                resultUI.OpenJJCWinDialog(Leave, LocalCache.Gamer.ArenaRank);
+                resultUI.OpenJJCWinDialog(Leave, LocalCache.Gamer.ArenaRank, arenaRankBefore - LocalCache.Gamer.ArenaRank);
             else if (data.battleType == BattleMode.BATTLE_PVP)
                 resultUI.OpenJJCLoseDialog(Leave, LocalCache.Gamer.ArenaRank);
             else if (data.battleType == BattleMode.BATTLE_BOSS && data.finalBoss != null)
             {
                 HeroUnitModel boss = battleUnits.FirstOrDefault(u => u.Data.unitType == Enumerations.BattleUnitType.BOSS);
                 int before = data.finalBoss.initHP > 0 ? data.finalBoss.initHP : (boss == null ? 0 : boss.getTotalHP());
-                resultUI.OpenBOSSDialog(Leave, before, boss == null ? 0 : boss.getHP(), boss == null ? before : boss.getTotalHP(), 0, 0);
+                resultUI.OpenBOSSDialog(Leave, before, boss == null ? 0 : boss.getHP(), data.bossTotalHP, 0, 0);
             }
             else if ((data.battleType == BattleMode.BATTLE_LEGEND || data.battleType == BattleMode.BATTLE_TOWER) && win)
                 resultUI.OpenLegendWinDialog(Leave);
