@@ -99,6 +99,7 @@ namespace COTK.GM
         private readonly BattleData data;
         private BattleResultUIManager resultUI;
         private bool over;
+        private GameEvent levelUp;
 
         /// <summary>
         /// Fury for both sides starts at the battle's initial fury.
@@ -309,6 +310,15 @@ namespace COTK.GM
             over = false;
         }
 
+        /// <summary>
+        /// The arena rank when the result was sent; the win dialog shows the ranks gained since.
+        /// </summary>
+        private int arenaRankBefore;
+
+        /// <summary>
+        /// A guild boss fight reports the boss's HP left: the fight began at the server's CurrentHP
+        /// (finalBoss.initHP), so it is on the server's scale.
+        /// </summary>
         private void Report(bool win)
         {
             BattleResult result = data.battleResult;
@@ -316,14 +326,19 @@ namespace COTK.GM
             result.StarLevel = win ? GetStars() : 0;
             result.ReviveTimes = data.couponReviveTimes;
             result.RMBReviveTimes = data.rmbReviveTimes;
+            HeroUnitModel boss = battleUnits.FirstOrDefault(u => u.Data.unitType == Enumerations.BattleUnitType.BOSS);
+            if (data.battleType == BattleMode.BATTLE_BOSS && boss != null)
+                result.GuildBossRestHP = boss.getHP();
+            arenaRankBefore = LocalCache.Gamer.ArenaRank;
             WaitingManager.getInstance().StartConnecting();
             DataSender.InformResult(result);
         }
 
         /// <summary>
-        /// The server took the result: the mode's end dialog (arena rank, boss HP, legend win, or a
-        /// campaign win's stars, money, exp and loot), then (as a campaign loss does at once) the
-        /// battle goes back to the village.
+        /// The server took the result: the mode's end dialog (arena rank and ranks gained, the boss's
+        /// HP before and after out of its whole, a legend or tower win, a campaign win's stars, money,
+        /// exp and loot, or a tower's loss, which has no revives), then (as a campaign or legend loss
+        /// does at once) the battle goes back to the village.
         /// </summary>
         [Observer(NotifyType.BattleCommited)]
         public void OnBattleCommited(GameEvent evt)
@@ -333,28 +348,45 @@ namespace COTK.GM
             data.ClearArchive();
             bool win = data.battleResult.HasWin;
             if (data.battleType == BattleMode.BATTLE_PVP && win)
-                resultUI.OpenJJCWinDialog(Leave, LocalCache.Gamer.ArenaRank);
+                resultUI.OpenJJCWinDialog(Leave, LocalCache.Gamer.ArenaRank, arenaRankBefore - LocalCache.Gamer.ArenaRank);
             else if (data.battleType == BattleMode.BATTLE_PVP)
                 resultUI.OpenJJCLoseDialog(Leave, LocalCache.Gamer.ArenaRank);
             else if (data.battleType == BattleMode.BATTLE_BOSS && data.finalBoss != null)
             {
                 HeroUnitModel boss = battleUnits.FirstOrDefault(u => u.Data.unitType == Enumerations.BattleUnitType.BOSS);
                 int before = data.finalBoss.initHP > 0 ? data.finalBoss.initHP : (boss == null ? 0 : boss.getTotalHP());
-                resultUI.OpenBOSSDialog(Leave, before, boss == null ? 0 : boss.getHP(), boss == null ? before : boss.getTotalHP(), 0, 0);
+                resultUI.OpenBOSSDialog(Leave, before, boss == null ? 0 : boss.getHP(), data.bossTotalHP, 0, 0);
             }
-            else if (data.battleType == BattleMode.BATTLE_LEGEND && win)
+            else if ((data.battleType == BattleMode.BATTLE_LEGEND || data.battleType == BattleMode.BATTLE_TOWER) && win)
                 resultUI.OpenLegendWinDialog(Leave);
             else if (win)
                 resultUI.OpenWinDialog(Leave, null, currentLoots, data.GetMoney(), data.GetExp(), data.battleResult.StarLevel);
+            else if (data.battleType == BattleMode.BATTLE_TOWER)
+                resultUI.OpenFinalLoseDialog(Leave);
             else
                 Leave();
+        }
+
+        /// <summary>
+        /// Levels gained by the fight's exp: the village, whose level-up and unlock notices the
+        /// battle scene has not, hears of them again once it is back.
+        /// </summary>
+        [Observer(NotifyType.GamerGainExp)]
+        public void OnGamerGainExp(GameEvent evt)
+        {
+            if ((int)evt.getArgs()[0] > 0)
+                levelUp = evt;
         }
 
         private void Leave()
         {
             LocalCache.battleData = null;
             GameManager.getInstance().battleManager = null;
-            SceneManager.getInstence().loadScene(SceneType.FARM);
+            SceneManager.getInstence().loadScene(SceneType.FARM, () =>
+            {
+                if (levelUp != null)
+                    ClientNotifier.Instance().NotifyAll(NotifyType.GamerGainExp, levelUp);
+            });
         }
     }
 }
