@@ -190,6 +190,8 @@ namespace Game.Tests
             try
             {
                 EnterTown();
+                ServerGamer.ActivityData.RewardList.Clear();  // the launch login's day, which the mail list shows too
+                LocalCache.Gamer.RewardList.Clear();
                 SystemMail welcome = Game.World.Mails.Values.First(m => m.Reward != null);
                 Tap("MessageButton");
                 Pump(() => Host.Find("mailList/grid/0") != null, "the mail list");

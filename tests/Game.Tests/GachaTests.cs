@@ -197,21 +197,33 @@ namespace Game.Tests
         [Fact]
         public void LimitedDrawsScoreInTheActivityWhoseRankingListsTheGamersByScore()
         {
+            Gamer top;
             lock (Game.World)
             {
-                SpecialActivityProgress top = new SpecialActivityProgress { SourceID = GamerHelper.getSPLimitGachaID(), Group = 1 };
-                top.ObjectiveList.Add(new ProgressObjective { Status = 1000000 });
-                Game.World.CreateGamer("top26", "Top26").SpecialActivityData.ProgressList.Add(top);
+                SpecialActivityProgress progress = new SpecialActivityProgress { SourceID = GamerHelper.getSPLimitGachaID(), Group = 1 };
+                progress.ObjectiveList.Add(new ProgressObjective { Status = 1000000 });
+                top = Game.World.CreateGamer("top26", "Top26");
+                top.SpecialActivityData.ProgressList.Add(progress);
             }
-            EnterTown();
-            Tap("ActiveGachaButton");
-            Pump(() => Label("UIActivityGachaMenu/labelGemOnce") != string.Empty, "the limited recruit screen");
-            Draw("btnLimitGem", 1);
-            Tap("btnOKRoot");
-            Tap("btnLimitRank");
-            Pump(() => Label("labelSelfLevel") == "10" && Label("grid/0/objs1") == "Top26", "the gamer's score and the first row");
-            Assert.NotEqual(TxtConstants.TXT_RANK_NOTINCLUDE, Label("labelSelfRank"));
-            Assert.Equal("1000000", Label("grid/0/objs0"));
+            try
+            {
+                EnterTown();
+                Tap("ActiveGachaButton");
+                Pump(() => Label("UIActivityGachaMenu/labelGemOnce") != string.Empty, "the limited recruit screen");
+                Draw("btnLimitGem", 1);
+                Tap("btnOKRoot");
+                Tap("btnLimitRank");
+                Pump(() => Label("labelSelfLevel") == "10" && Label("grid/0/objs1") == "Top26", "the gamer's score and the first row");
+                Assert.NotEqual(TxtConstants.TXT_RANK_NOTINCLUDE, Label("labelSelfRank"));
+                Assert.Equal("1000000", Label("grid/0/objs0"));
+            }
+            finally
+            {
+                lock (Game.World)
+                {
+                    Game.World.Gamers.Remove(top.GamerID);
+                }
+            }
         }
     }
 }

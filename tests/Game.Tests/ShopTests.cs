@@ -225,11 +225,11 @@ namespace Game.Tests
             Tap("BuyGemButton");
             Pump(() => Host.Find("btnGetReward") != null, "the claim button");
             Tap("btnGetReward");
-            Pump(() => LocalCache.Gamer.RewardList.Count == 0 && Host.Find("UIRewardBox") != null, "the reward box");
+            Pump(() => !LocalCache.Gamer.RewardList.Contains(reward) && Host.Find("UIRewardBox") != null, "the reward box");
             Pump(() => LocalCache.Gamer.HeroList.Count == heroes + 1, "the reward's hero");
             Assert.Equal(StartMoney + 10000, Value(GameValueType.Money));
             Assert.Equal(StartMoney + 10000, ServerValue(GameValueType.Money));
-            Assert.Empty(ServerGamer.ActivityData.RewardList);
+            Assert.DoesNotContain(reward, ServerGamer.ActivityData.RewardList);
         }
     }
 }
