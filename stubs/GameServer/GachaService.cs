@@ -5,8 +5,8 @@
  * holds it, else the cost in the gacha's currency. It needs room for a hero in the bag and the VIP
  * level the source names. Each of DropLoopNumber loops draws from the item drop group (the
  * first-draw group on the first draw, the VIP group at its VIP level) by chance weight; hero items
- * become heroes, other items join the bag. The gacha's reward points are added, and the draw counts for
- * the gamer's quests (GachaAny).
+ * become heroes, other items join the bag. The gacha's reward points are added, the draw counts for
+ * the gamer's quests (GachaAny, Gacha) and its points for the activities' score (GachaRewardPoint).
  */
 using System;
 using System.Collections.Generic;
