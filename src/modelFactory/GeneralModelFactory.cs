@@ -39,7 +39,8 @@ namespace modelFactory
         }
 
         /// <summary>
-        /// The model object "model_ID" under parent at size, its renderers in the given queue.
+        /// The model object "model_ID" under parent at size, its renderers in the given queue. It
+        /// loads asynchronously, as its callers expect: onDone gets it on a later frame.
         /// </summary>
         public void create3DModel(Transform parent, HeroConfig config, float size, HeroModelCreateDone onDone, int renderQueue)
         {
@@ -49,7 +50,19 @@ namespace modelFactory
             model.transform.localScale = Vector3.one * size;
             RenderQueuePromoter.SetRendererQueue(model.transform, renderQueue, 0);
             if (onDone != null)
-                onDone(model);
+                model.AddComponent<ModelLoad>().onDone = onDone;
+        }
+    }
+
+    /// <summary>Hands the model to its caller when it starts, a frame after it was made.</summary>
+    public class ModelLoad : MonoBehaviour
+    {
+        public HeroModelCreateDone onDone;
+
+        void Start()
+        {
+            onDone(gameObject);
+            Destroy(this);
         }
     }
 }

@@ -225,7 +225,7 @@ namespace GameServer
         /// Args: material UniqueIDs, star level, advanced. Same-name fusion takes 3 heroes, advanced
         /// fusion 5, all of that star level; the HeroForgeGroupSource of that star level and kind
         /// sets the cost and the drops, one picked by Chance. HeroForge: B0 advanced, B1 success
-        /// (false: the plain effect), I0 star level, I1 item won, I2 heroes won, O0 [Guid] materials;
+        /// (the heroes were made), I0 star level, I1 item won, I2 heroes won, O0 [Guid] materials;
         /// then HeroAdd for each hero won.
         /// </summary>
         private static void Fusion(Request r)
@@ -248,7 +248,7 @@ namespace GameServer
             ItemDrop drop = forge.DropList.SkipWhile(d => (roll -= d.Chance) >= 0).First();
             int number = Random.Next(drop.MinNumber, Math.Max(drop.MinNumber, drop.MaxNumber) + 1);
             Message msg = new Message { Type = (int)GameLogType.HeroForge };
-            msg.Bool.AddRange(new[] { advance, false });
+            msg.Bool.AddRange(new[] { advance, true });
             msg.Int.AddRange(new[] { starLevel, drop.ItemID, number });
             msg.Obj.Add(SerializationHelper.Serialize(Ids(materials)));
             r.Reply(msg);

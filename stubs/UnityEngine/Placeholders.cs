@@ -1,5 +1,5 @@
 // Stand-in for Unity's serialized prefabs and scenes: a prefab is a blank placeholder described by one line of
-// assets/prefabs.txt ("path | Script1,Script2 | Class.field=VALUE,... | child=Method[:arg],..."), its still-null scene-reference fields filled with
+// assets/prefabs.txt ("path | Script1,child/Script2 | Class.field=VALUE,... | child=Method[:arg],..."), its still-null scene-reference fields filled with
 // blank children; also the field copy that Instantiate uses (Unity's serialization rules, references remapped).
 // VALUE is an array length or a number field's value (N), a row template built from another line and placed as the field's child (@path: its own
 // scripts, values and templates, so nested at any depth; for an array, @a @b gives one item each), the top object of the
@@ -97,11 +97,15 @@ namespace UnityEngine
             string lengths = parts.Length > 2 ? parts[2] : "";
             go.blankLengths = lengths;
             if (parts.Length > 1)
-                foreach (string script in parts[1].Split(',').Select(s => s.Trim()).Where(s => s.Length > 0))
+                foreach (string entry in parts[1].Split(',').Select(s => s.Trim()).Where(s => s.Length > 0))
                 {
+                    // child/Script: the script goes on the named child (an effect's parts that the code finds by name)
+                    int slash = entry.LastIndexOf('/');
+                    string script = entry.Substring(slash + 1);
+                    Transform child = slash < 0 ? go.transform : go.transform.Find(entry.Substring(0, slash));
                     Type t = FindType(script);
                     if (t == null) { Debug.LogWarning("prefab " + path + ": no script class " + script + " is loaded"); continue; }
-                    Component c = Engine.AddComponent(go, t, false, null);
+                    Component c = Engine.AddComponent(child != null ? child.gameObject : Engine.AddBlankChild(go, entry.Substring(0, slash)), t, false, null);
                     if (c != null) scripts.Add(c);
                 }
             foreach (Component c in scripts) FillBlanks(c, lengths);

@@ -46,6 +46,15 @@ namespace Game.Tests
             Host.Frame();
         }
 
+        /// <summary>The hero's detail, opened from the village's hero list.</summary>
+        private static void Detail(HeroContainer hero)
+        {
+            Tap("HeroButton");
+            Pump(() => Row(hero) != null, "the hero list");
+            TapRow(hero);
+            Pump(() => Label("heroDetail(Clone)/nameLab") != string.Empty, "the hero detail");
+        }
+
         /// <summary>The gamer gets a stack of items on the server and in the client's cache.</summary>
         private static void GiveItems(int itemID, int number)
         {
@@ -122,14 +131,15 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void FeedScreenAutoSelectsMaterialsAndTheHeroGainsTheirExperience()
+        public void DetailsFeedButtonAutoSelectsMaterialsAndTheHeroGainsTheirExperience()
         {
             EnterTown();
             HeroContainer hero = Owned(101);
             List<HeroContainer> materials = new List<HeroContainer> { Give(104), Give(103) };  // the starters are in the formation
             int money = Money();
-            // The feed screen has no opener in the checkout: pushed as its constant names it.
-            MainUIManager.getInstence().pushWindows(MenuConstants.MENU_HEROMERGE, new List<object> { hero, null });
+            Detail(hero);
+            Assert.Equal("1", Label("heroDetail(Clone)/level"));
+            Tap("heroInfoControl(Clone)/btnFeed");
             Pump(() => Host.Find("UIHeroMergePanel/btnSelect") != null, "the feed screen");
 
             Tap("UIHeroMergePanel/btnSelect");
@@ -141,18 +151,20 @@ namespace Game.Tests
             Assert.Equal(2, Owned(101).Hero.Level);
             Assert.Equal(money - 200, Money());
             Assert.Equal(3, ServerGamer.PvEData.HeroList.Count);
+            Tap("UIHeroMergePanel/btnBack");
+            Pump(() => Host.Find("UIHeroMergePanel") == null && Label("heroDetail(Clone)/level") == "2", "the detail again, at level 2");
         }
     
         [Fact]
-        public void EvolveScreenTurnsAHeroAtItsCapIntoItsEvolutionUsingTheMaterialHero()
+        public void DetailsEvolveButtonTurnsAHeroAtItsCapIntoItsEvolutionUsingTheMaterialHero()
         {
             EnterTown();
             HeroContainer hero = Give(101, 60);
             Give(202);
             int money = Money();
             int cost = Calculation.Instance().GetHeroEvolveCost(hero.Hero, new List<HeroSource> { Owned(202).Hero.Data });
-            // The evolve screen has no opener in the checkout: pushed as its constant names it.
-            MainUIManager.getInstence().pushWindows(MenuConstants.MENU_HEROEVO, new List<object> { hero, null, null });
+            Detail(hero);
+            Tap("heroInfoControl(Clone)/btnEvolve");
             Pump(() => Host.Find("UIHeroEvoPanel/btnConfirm") != null, "the evolve screen");
 
             Tap("UIHeroEvoPanel/btnConfirm");
@@ -165,15 +177,15 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void BreakThroughScreenTakesThePickedMaterialAndRaisesThePowerLevel()
+        public void DetailsBreakThroughButtonTakesThePickedMaterialAndRaisesThePowerLevel()
         {
             EnterTown();
             HeroContainer hero = Give(104, 40);
             Give(202);
             int money = Money();
             int cost = Calculation.Instance().GetHeroPowerUpCost(hero.Hero);
-            // The break-through screen has no opener in the checkout: pushed as its constant names it.
-            MainUIManager.getInstence().pushWindows(MenuConstants.MENU_HEROBRK, new List<object> { hero, null });
+            Detail(hero);
+            Tap("heroInfoControl(Clone)/btnBreak");
             Pump(() => Host.Find("UIHeroBreakThroughPanel/btnMat") != null, "the break-through screen");
 
             Tap("UIHeroBreakThroughPanel/btnMat");
@@ -207,7 +219,8 @@ namespace Game.Tests
             Pump(() => Label("UIHeroFusionPanel/labelCosts") == "1000", "the fusion cost");
 
             Tap("UIHeroFusionPanel/btnFusion");
-            Pump(() => LocalCache.Gamer.HeroList.Count == 4, "the fusion");
+            Pump(() => LocalCache.Gamer.HeroList.Count == 4 && Label("UIHeroFusionPanel/labelResultNum") == "x1", "the fusion and its result");
+            Assert.All(materials, m => Assert.Null(Row(m)));
 
             Assert.Equal(money - 1000, Money());
             Assert.DoesNotContain(LocalCache.Gamer.HeroList, materials.Contains);
@@ -395,14 +408,14 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void SkillScreenFeedsThePickedMaterialToTheSkill()
+        public void DetailsSkillButtonFeedsThePickedMaterialToTheSkill()
         {
             EnterTown();
             HeroContainer hero = Owned(101);
             HeroContainer material = Give(203);
             int money = Money();
-            // The skill screen has no opener in the checkout: pushed as its constant names it.
-            MainUIManager.getInstence().pushWindows(MenuConstants.MENU_HEROSKILLMERGEMENU, new List<object> { hero, (int)SkillType.Normal, null });
+            Detail(hero);
+            Tap("heroInfoControl(Clone)/btnSkill" + (int)SkillType.Normal);
             Pump(() => Host.Find("UIHeroMergePanel/matPositions0") != null, "the skill screen");
             Settle();
 
@@ -420,21 +433,49 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void PromotionResultShowsRankAndPowerBeforeAndAfter()
+        public void DetailsPromoteButtonRaisesTheRankAndShowsRankAndPowerBeforeAndAfter()
         {
             EnterTown();
             HeroContainer hero = Owned(101);
-            Hero promoted = hero.Hero.GetHeroClone();
-            promoted.Rank = 2;
-            // The promotion result has no opener in the checkout: opened as its constant names it.
-            MainUIManager.getInstence().createPopWindows(MenuConstants.POP_HEROPROMOTION, new List<object> { hero, new HeroContainer(promoted) });
+            lock (Game.World)
+            {
+                ServerGamer.CoreData.Level = 10;
+                ServerGamer.PvEData.HeroList.Find(h => h.UniqueID == hero.Hero.UniqueID).EquipList = hero.Hero.Data.RankEquipList.Where(e => e.Rank == 1).Select(e => new Item(e.ItemID)).ToList();
+            }
+            hero.Hero.EquipList = hero.Hero.Data.RankEquipList.Where(e => e.Rank == 1).Select(e => new Item(e.ItemID)).ToList();
+            int power = Calculation.Instance().CalculateHeroPower(hero.Hero);
+            Detail(hero);
+            Tap("heroInfoControl(Clone)/btnPromote");
             Pump(() => Label("PopHeroPromotionMenu/LabelToPower") != string.Empty, "the promotion result");
 
+            Assert.Equal(2, hero.Hero.Rank);
             Assert.Equal(LanguageCache.Get("RANK_1"), Label("PopHeroPromotionMenu/LabelRank"));
             Assert.Equal(LanguageCache.Get("RANK_2"), Label("PopHeroPromotionMenu/LabelToRank"));
-            Assert.Equal(Calculation.Instance().CalculateHeroPower(hero.Hero).ToString(), Label("PopHeroPromotionMenu/LabelPower"));
+            Assert.Equal(power.ToString(), Label("PopHeroPromotionMenu/LabelPower"));
+            Assert.Equal(2, ServerGamer.PvEData.HeroList.Find(h => h.UniqueID == hero.Hero.UniqueID).Rank);
             Tap("PopHeroPromotionMenu/btnClose");
             Pump(() => Host.Find("PopHeroPromotionMenu") == null, "the result to close");
+        }
+
+        [Fact]
+        public void DetailsEquipmentSlotEquipsTheItemTheBagHolds()
+        {
+            EnterTown();
+            HeroContainer hero = Owned(101);
+            GiveItems(302, 1);
+            Detail(hero);
+            Assert.Equal(model.TxtConstants.TXT_EQUIPSTATUS[0], Label("heroInfoControl(Clone)/equipSlots1/quantityInfo"));
+            Assert.Equal(model.TxtConstants.TXT_EQUIPSTATUS[2], Label("heroInfoControl(Clone)/equipSlots2/quantityInfo"));
+
+            Tap("heroInfoControl(Clone)/equipSlots1");
+            Pump(() => Host.Find("PopEquipMergeMenu/buttonEquip") != null, "the item's equip button");
+            Tap("PopEquipMergeMenu/buttonEquip");
+            Pump(() => hero.Hero.EquipList.Exists(e => e.ItemID == 302), "the item worn");
+
+            Settle();
+            Assert.Equal(model.TxtConstants.TXT_EQUIPSTATUS[3], Label("heroInfoControl(Clone)/equipSlots1/quantityInfo"));
+            Assert.DoesNotContain(LocalCache.Gamer.ItemList, i => i.ItemID == 302);
+            Assert.Contains(ServerGamer.PvEData.HeroList.Find(h => h.UniqueID == hero.Hero.UniqueID).EquipList, e => e.ItemID == 302);
         }
     }
 }
