@@ -59,6 +59,7 @@ public class HeroInfoManager : NUIManager
 			Item item = ItemHelper.createItem(equips[i].ItemID, 1);
 			bool worn = hero.Hero.EquipList.Exists(e => e.ItemID == item.ItemID);
 			equipSlots[i].setEquipItem(item);
+			equipSlots[i].setNameLabel(item.Data.Name, Color.white);
 			equipSlots[i].setGrey(!worn);
 			equipSlots[i].setLabel(TxtConstants.TXT_EQUIPSTATUS[worn ? 3 : ItemHelper.getItem(LocalCache.Gamer, item.ItemID) != null ? 0 : 2], Color.white);
 			equipSlots[i].setClickListener(onEquipSlotClick);
