@@ -341,22 +341,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SkillUpgradeGivesTheMaterialsSkillExperienceForItsCost()
-        {
-            EnterTown();
-            HeroContainer hero = Owned(101);
-            HeroContainer material = Give(203);
-            int money = Money();
-
-            COTK.Controllers.DataSender.UpgradeSkill(hero.Hero.UniqueID, 1, material.Hero.UniqueID.ToString());
-            Pump(() => LocalCache.Gamer.GetHero(material.Hero.UniqueID) == null, "the skill upgrade");
-
-            Assert.Equal(material.Hero.Data.SkillExp, hero.Hero.SkillList.Find(k => k.SkillID == 1).Exp);
-            Assert.Equal(money - 500, Money());
-            Assert.Equal(material.Hero.Data.SkillExp, ServerGamer.PvEData.HeroList.Find(h => h.UniqueID == hero.Hero.UniqueID).SkillList.Find(k => k.SkillID == 1).Exp);
-        }
-
-        [Fact]
         public void EvolveWithoutTheMaterialNeedsGemsAndPromotionNeedsLevelAndTheRanksEquipment()
         {
             EnterTown();
@@ -430,6 +414,7 @@ namespace Game.Tests
 
             Assert.Equal(material.Hero.Data.SkillExp, hero.Hero.SkillList.Find(k => k.SkillID == 1).Exp);
             Assert.Equal(money - 500, Money());
+            Assert.Equal(material.Hero.Data.SkillExp, ServerGamer.PvEData.HeroList.Find(h => h.UniqueID == hero.Hero.UniqueID).SkillList.Find(k => k.SkillID == 1).Exp);
         }
     
         [Fact]
