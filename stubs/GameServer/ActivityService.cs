@@ -169,12 +169,7 @@ namespace GameServer
             }
             history.DailyNumber++;
             history.TotalNumber++;
-            Reward reward = new Reward { RewardID = rewardID, RewardValueList = source.RewardValueList.ToList() };
-            reward.RewardItemList = source.RewardItemList;
-            foreach (Message deposit in ChatMailService.Give(r.Gamer, reward))
-            {
-                r.Reply(deposit);
-            }
+            ItemService.Give(r.World, r.Gamer, source.RewardValueList, source.RewardItemList, 0).ForEach(r.Reply);
             foreach (GameLogType type in new[] { GameLogType.RewardHistoryAdd, GameLogType.RewardGet })
             {
                 Message msg = new Message { Type = (int)type };
@@ -246,10 +241,7 @@ namespace GameServer
                 r.Fail(GameExceptionType.Unknown, "reward not reached");
                 return;
             }
-            foreach (Message deposit in ChatMailService.Give(r.Gamer, new Reward { RewardItemList = data.RewardList.ToList() }))
-            {
-                r.Reply(deposit);
-            }
+            ItemService.Give(r.World, r.Gamer, new List<GameValue>(), data.RewardList, 0).ForEach(r.Reply);
             data.RewardList.Clear();
         }
     }

@@ -312,11 +312,7 @@ namespace GameServer
                 r.Fail(GameExceptionType.None, "arena reward");
                 return;
             }
-            foreach (GameValue value in reward.RewardValueList)
-            {
-                r.Gamer.ValueList.Change(value.Type, value.Value);
-                r.Reply(ItemService.Deposit(GameLogType.DepositGain, value.Type, value.Value, new List<Item>()));
-            }
+            ItemService.Give(r.World, r.Gamer, reward.RewardValueList, reward.RewardItemList, 0).ForEach(r.Reply);
             arena.Win = 0;
             arena.Lose = 0;
             arena.OpponentList.Clear();

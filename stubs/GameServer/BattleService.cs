@@ -131,7 +131,7 @@ namespace GameServer
                     {
                         history.DropHistoryList.Add(drop.ItemID);
                     }
-                    GiveRewards(r, g, GameValueHelper.Get(source.RewardList, GameValueType.Money), GameValueHelper.Get(source.RewardList, GameValueType.Exp), info.DropList);
+                    ItemService.Give(r.World, g, info.ValueList, info.DropList, GameValueHelper.Get(source.RewardList, GameValueType.Exp)).ForEach(r.Reply);
                 }
                 r.Reply(done);
                 r.Reply(HistoryMessage(history));
@@ -187,8 +187,8 @@ namespace GameServer
             }
             history.DailyTimes += times;
             history.TotalTimes += times;
-            GiveRewards(r, g, GameValueHelper.Get(source.RewardList, GameValueType.Money) * times, GameValueHelper.Get(source.RewardList, GameValueType.Exp) * times,
-                battles.SelectMany(b => b.DropList).ToList());
+            ItemService.Give(r.World, g, battles.SelectMany(b => b.ValueList), battles.SelectMany(b => b.DropList),
+                GameValueHelper.Get(source.RewardList, GameValueType.Exp) * times).ForEach(r.Reply);
             Message msg = new Message { Type = (int)GameLogType.CampaignAuto };
             msg.Int.AddRange(new[] { source.CampaignID, times });
             msg.Obj.Add(SerializationHelper.Serialize(battles));
@@ -352,40 +352,6 @@ namespace GameServer
                 }
             }
             return new List<Item>();
-        }
-
-        /// <summary>Money, exp (levelling up) and items to the gamer, told with DepositGain and GamerGainExp.</summary>
-        public static void GiveRewards(Request r, Gamer g, int money, int exp, List<Item> items)
-        {
-            g.ValueList.Change(GameValueType.Money, money);
-            List<Item> changed = items.Select(i => AddItem(g, i.ItemID, i.Number)).ToList();
-            r.Reply(Deposit(GameLogType.DepositGain, 0, money, changed));
-            if (exp > 0)
-            {
-                g.CoreData.Exp += exp;
-                while (Calculation.Instance().GetLevelExp(g.CoreData.Level + 1, ExpType.Gamer) > 0
-                    && g.CoreData.Exp >= Calculation.Instance().GetLevelExp(g.CoreData.Level + 1, ExpType.Gamer))
-                {
-                    g.CoreData.Level++;
-                }
-                Message msg = new Message { Type = (int)GameLogType.GamerGainExp };
-                msg.Int.AddRange(new[] { g.CoreData.Level, exp, exp });
-                msg.Dbl.Add(g.CoreData.Exp);
-                r.Reply(msg);
-            }
-        }
-
-        /// <summary>Adds to the stack of that item (a new slot when there is none); returns the stack with its new total.</summary>
-        public static Item AddItem(Gamer g, int itemID, int number)
-        {
-            Item item = g.ItemData.ItemList.Find(i => i.ItemID == itemID);
-            if (item == null)
-            {
-                item = new Item(itemID, 0) { SlotKey = g.ItemData.ItemList.Select(i => i.SlotKey).DefaultIfEmpty(0).Max() + 1 };
-                g.ItemData.ItemList.Add(item);
-            }
-            item.Number += number;
-            return new Item(item.ItemID, item.Number) { SlotKey = item.SlotKey };
         }
 
         /// <summary>DepositGain/DepositPay: I0 gems, I1 money, I2 no other value, O0 the items (totals on a gain).</summary>

@@ -222,10 +222,7 @@ namespace GameServer
             }
             record.HasRead = record.HasRewarded = true;
             r.Gamer.ExtraData.MailList.Remove(record);
-            foreach (Message deposit in Give(r.Gamer, record.Reward))
-            {
-                r.Reply(deposit);
-            }
+            ItemService.Give(r.World, r.Gamer, record.Reward.RewardValueList, record.Reward.RewardItemList, 0).ForEach(r.Reply);
             Message msg = new Message { Type = (int)GameLogType.MailGetReward };
             msg.Str.Add(r.Arg(0));
             r.Reply(msg);
@@ -240,28 +237,5 @@ namespace GameServer
             msg.Str.AddRange(ids);
             r.Reply(msg);
         }
-
-        /// <summary>Adds a reward's values and items to the gamer: the DepositGain messages that tell the client.</summary>
-        public static List<Message> Give(Gamer gamer, Reward reward)
-        {
-            List<Item> items = new List<Item>();
-            foreach (Item item in reward.RewardItemList ?? new List<Item>())
-            {
-                items.Add(BattleService.AddItem(gamer, item.ItemID, item.Number));
-            }
-            List<GameValue> values = reward.RewardValueList ?? new List<GameValue>();
-            int rmb = values.Where(v => v.Type == GameValueType.RMB).Sum(v => v.Value);
-            int money = values.Where(v => v.Type == GameValueType.Money).Sum(v => v.Value);
-            gamer.ValueList.Change(GameValueType.RMB, rmb);
-            gamer.ValueList.Change(GameValueType.Money, money);
-            List<Message> messages = new List<Message> { BattleService.Deposit(GameLogType.DepositGain, rmb, money, items) };
-            foreach (GameValue value in values.Where(v => v.Type != GameValueType.RMB && v.Type != GameValueType.Money))
-            {
-                gamer.ValueList.Change(value.Type, value.Value);
-                messages.Add(ItemService.Deposit(GameLogType.DepositGain, value.Type, value.Value, new List<Item>()));
-            }
-            return messages;
-        }
-
     }
 }

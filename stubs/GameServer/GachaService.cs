@@ -134,39 +134,8 @@ namespace GameServer
             gacha.DailyTimes++;
             gacha.TotalTimes++;
 
-            List<Item> bagChanges = new List<Item>();
-            foreach (Item item in drawn)
-            {
-                ItemSource itemSource = r.World.Sources.Get<ItemSource>(item.ItemID);
-                if (itemSource.IsHero)
-                {
-                    Hero hero = NewHero(r.World, itemSource.HeroID);
-                    gamer.PvEData.HeroList.Add(hero);
-                    Message add = new Message { Type = (int)GameLogType.HeroAdd };
-                    add.Obj.Add(SerializationHelper.Serialize(hero));
-                    r.Reply(add);
-                }
-                else
-                {
-                    Item held = gamer.ItemData.ItemList.FirstOrDefault(i => i.ItemID == item.ItemID);
-                    if (held == null)
-                    {
-                        held = new Item(item.ItemID, 0) { SlotKey = gamer.ItemData.ItemList.Select(i => i.SlotKey).DefaultIfEmpty(0).Max() + 1 };
-                        gamer.ItemData.ItemList.Add(held);
-                    }
-                    held.Number += item.Number;
-                    bagChanges.RemoveAll(i => i.SlotKey == held.SlotKey);
-                    bagChanges.Add(new Item(held.ItemID, held.Number) { SlotKey = held.SlotKey });
-                }
-            }
-            if (source.RewardValue > 0)
-            {
-                gamer.ValueList.Change(source.RewardValueType, source.RewardValue);
-            }
-            if (source.RewardValue > 0 || bagChanges.Count > 0)
-            {
-                r.Reply(ItemService.Deposit(GameLogType.DepositGain, 0, 0, source.RewardValue > 0 ? source.RewardValueType : GameValueType.NULL, source.RewardValue, bagChanges));
-            }
+            List<GameValue> points = new List<GameValue> { new GameValue { Type = source.RewardValueType, Value = source.RewardValue } };
+            ItemService.Give(r.World, gamer, points, drawn, 0).ForEach(r.Reply);
 
             Message buy = new Message { Type = (int)GameLogType.GachaBuy };
             buy.Obj.Add(SerializationHelper.Serialize(gacha));
@@ -197,19 +166,6 @@ namespace GameServer
                     return;
                 }
             }
-        }
-
-        /// <summary>A level 1 hero with its mob's skills, as a new gamer's heroes are made.</summary>
-        public static Hero NewHero(GameWorld world, int heroID)
-        {
-            MobSource mob = world.Sources.Get<MobSource>(world.Sources.Get<HeroSource>(heroID).MobID);
-            return new Hero
-            {
-                UniqueID = Guid.NewGuid(),
-                HeroID = heroID,
-                Level = 1,
-                SkillList = mob == null ? new List<MobSkill>() : mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 1 }).ToList()
-            };
         }
     }
 }

@@ -102,15 +102,7 @@ namespace GameServer
                 .OrderBy(h => h.StarLevel).ThenBy(h => h.DexIndex).Take(StartHeroes);
             foreach (HeroSource source in starters)
             {
-                MobSource mob = Sources.Get<MobSource>(source.MobID);
-                gamer.PvEData.HeroList.Add(new Hero
-                {
-                    UniqueID = Guid.NewGuid(),
-                    HeroID = source.HeroID,
-                    Level = 1,
-                    Rank = 1,
-                    SkillList = mob == null ? new List<MobSkill>() : mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 1 }).ToList()
-                });
+                HeroService.NewHero(this, gamer, source.HeroID);
             }
             FormationSource formation = Sources.List<FormationSource>().Where(f => f.RequireLevel <= 1).OrderBy(f => f.FormationID).FirstOrDefault();
             if (formation != null)

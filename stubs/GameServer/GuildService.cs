@@ -889,28 +889,13 @@ namespace GameServer
                 return;
             }
             List<Item> items = new List<Item>();
-            List<Item> bag = new List<Item>();
             foreach (GuildBoss boss in bosses)
             {
                 GuildBossChallenger c = Challenger(boss, g, false);
-                foreach (Item item in c.RewardList)
-                {
-                    items.Add(item);
-                    Item held = g.ItemData.ItemList.FirstOrDefault(i => i.ItemID == item.ItemID);
-                    if (held == null)
-                    {
-                        held = new Item(item.ItemID, 0) { SlotKey = g.ItemData.ItemList.Select(i => i.SlotKey).DefaultIfEmpty(0).Max() + 1 };
-                        g.ItemData.ItemList.Add(held);
-                    }
-                    held.Number += item.Number;
-                    bag.RemoveAll(i => i.SlotKey == held.SlotKey);
-                    bag.Add(new Item(held.ItemID, held.Number) { SlotKey = held.SlotKey });
-                }
+                items.AddRange(c.RewardList);
                 c.RewardList.Clear();
             }
-            Message gain = PlayerService.Deposit(false, 0, 0);
-            gain.Obj[0] = SerializationHelper.Serialize(bag);
-            r.Reply(gain);
+            ItemService.Give(r.World, g, new List<GameValue>(), items, 0).ForEach(r.Reply);
             Message msg = new Message { Type = (int)GameLogType.GetBossReward };
             msg.Obj.Add(SerializationHelper.Serialize(items));
             msg.Obj.Add(SerializationHelper.Serialize(bosses.Select(b => b.UniqueID).ToList()));

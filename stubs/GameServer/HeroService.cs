@@ -7,9 +7,9 @@
  * server's copy is out of step), a cost the gamer cannot pay Fail NotEnoughValue. Costs go out as DepositPay, money gained
  * as DepositGain, before the area's own reply. (The hero dex, QueryHeroWikiList, is answered in
  * LegendTowerService.) A hero gained is entered in the dex as Normal.
- * A new hero starts at level 1 and rank 1 (the first rank the client shows) with its mob's skills, while the gamer has hero room (else Fail
- * HeroIsFull): from fusion (a pick by Chance from the HeroForgeGroupSource drops) and from forging
- * a hero item out of its ForgeReagentList items (hero fragments).
+ * A new hero (NewHero, which every area's hero gain goes through) starts at level 1 and rank 1 (the first rank the
+ * client shows) with its mob's skills. Fusion gives one picked by Chance from the HeroForgeGroupSource drops;
+ * forging a hero item out of its fragments is ItemService's.
  */
 using System;
 using System.Collections.Generic;
@@ -33,7 +33,6 @@ namespace GameServer
             host.Register(ServiceID.UpgradeSkill, UpgradeSkill);
             host.Register(ServiceID.HeroRankLevelUp, UpgradeRank);
             host.Register(ServiceID.FusionHero, Fusion);
-            host.Register(ServiceID.ForgeItem, r => ForgeHero(r, r.World.Sources.Get<ItemSource>(r.IntArg(0))));
         }
 
         /// <summary>Args: sold UniqueIDs. Gains each hero's sell price (price x level); HeroSell: O0 [Guid].</summary>
@@ -252,57 +251,13 @@ namespace GameServer
             msg.Int.AddRange(new[] { starLevel, drop.ItemID, number });
             msg.Obj.Add(SerializationHelper.Serialize(Ids(materials)));
             r.Reply(msg);
-            for (int i = 0; i < number; i++)
-            {
-                AddHero(r, r.World.Sources.Get<ItemSource>(drop.ItemID).HeroID);
-            }
+            ItemService.Give(r.World, r.Gamer, new List<GameValue>(), new List<Item> { new Item(drop.ItemID, number) }, 0).ForEach(r.Reply);
         }
 
-        /// <summary>
-        /// Args: item ID. A hero item is forged from its ForgeReagentList items for ForgeCost money:
-        /// DepositPay with the stacks used, then HeroAdd.
-        /// </summary>
-        public static void ForgeHero(Request r, ItemSource source)
+        /// <summary>A new hero of that ID at level 1, rank 1, with its mob's skills, added to the gamer's heroes and entered in the dex.</summary>
+        public static Hero NewHero(GameWorld world, Gamer g, int heroID)
         {
-            List<Item> bag = r.Gamer.ItemData.ItemList;
-            if (source == null || !source.IsHero || source.ForgeReagentList.Count == 0
-                || source.ForgeReagentList.Any(g => bag.Where(i => i.ItemID == g.ItemID).Sum(i => i.Number) < g.Number))
-            {
-                r.Fail(GameExceptionType.Unknown, "not enough fragments");
-                return;
-            }
-            if (r.Gamer.PvEData.HeroList.Count >= r.Gamer.PvEData.MaxHeroSlotNumber)
-            {
-                r.Fail(GameExceptionType.HeroIsFull);
-                return;
-            }
-            if (GameValueHelper.Get(r.Gamer.ValueList, GameValueType.Money) < source.ForgeCost)
-            {
-                r.Fail(GameExceptionType.NotEnoughValue, GameValueType.Money.ToString());
-                return;
-            }
-            List<Item> used = new List<Item>();
-            foreach (Reagent reagent in source.ForgeReagentList)
-            {
-                int left = reagent.Number;
-                foreach (Item stack in bag.Where(i => i.ItemID == reagent.ItemID && left > 0))
-                {
-                    int take = Math.Min(left, stack.Number);
-                    stack.Number -= take;
-                    left -= take;
-                    used.Add(new Item(stack.ItemID, take) { SlotKey = stack.SlotKey });
-                }
-            }
-            bag.RemoveAll(i => i.Number <= 0);
-            r.Gamer.ValueList.Change(GameValueType.Money, -source.ForgeCost);
-            r.Reply(BattleService.Deposit(GameLogType.DepositPay, 0, source.ForgeCost, used));
-            AddHero(r, source.HeroID);
-        }
-
-        /// <summary>A new hero of that ID at level 1, rank 1, with its mob's skills; HeroAdd: O0 Hero.</summary>
-        private static void AddHero(Request r, int heroID)
-        {
-            MobSource mob = r.World.Sources.Get<MobSource>(r.World.Sources.Get<HeroSource>(heroID).MobID);
+            MobSource mob = world.Sources.Get<MobSource>(world.Sources.Get<HeroSource>(heroID).MobID);
             Hero hero = new Hero
             {
                 UniqueID = Guid.NewGuid(),
@@ -311,11 +266,9 @@ namespace GameServer
                 Rank = 1,
                 SkillList = mob == null ? new List<MobSkill>() : mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 1 }).ToList()
             };
-            r.Gamer.PvEData.HeroList.Add(hero);
-            CYMEZO.Game.HeroHelper.RenewWiki(r.Gamer.PvEData.WikiList, heroID, WikiStatus.Normal);
-            Message msg = new Message { Type = (int)GameLogType.HeroAdd };
-            msg.Obj.Add(SerializationHelper.Serialize(hero));
-            r.Reply(msg);
+            g.PvEData.HeroList.Add(hero);
+            CYMEZO.Game.HeroHelper.RenewWiki(g.PvEData.WikiList, heroID, WikiStatus.Normal);
+            return hero;
         }
 
         private static Hero Owned(Request r, Guid id)

@@ -284,30 +284,12 @@ namespace GameServer
         /// <summary>Number of the item: its hero(es) with HeroAdd when it stands for a hero, else into the bag with DepositGain.</summary>
         private static bool GiveTarget(Request r, ItemSource target, int number)
         {
-            Gamer g = r.Gamer;
             if (target == null)
             {
                 r.Fail(GameExceptionType.Unknown, "no such item");
                 return false;
             }
-            if (IsHeroMaterial(r.World, target.ItemID))
-            {
-                for (int i = 0; i < number; i++)
-                {
-                    Hero hero = new Hero { UniqueID = Guid.NewGuid(), HeroID = target.HeroID, Level = 1 };
-                    MobSource mob = r.World.Sources.Get<MobSource>(r.World.Sources.Get<HeroSource>(target.HeroID).MobID);
-                    if (mob != null)
-                    {
-                        hero.SkillList = mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 1 }).ToList();
-                    }
-                    g.PvEData.HeroList.Add(hero);
-                    Message add = new Message { Type = (int)GameLogType.HeroAdd };
-                    add.Obj.Add(SerializationHelper.Serialize(hero));
-                    r.Reply(add);
-                }
-                return true;
-            }
-            r.Reply(Gain(g, GameValueType.NULL, 0, Give(r.World, g, target, number)));
+            Give(r.World, r.Gamer, new List<GameValue>(), new List<Item> { new Item(target.ItemID, number) }, 0).ForEach(r.Reply);
             return true;
         }
 
@@ -358,6 +340,73 @@ namespace GameServer
                 changed.Add(Copy(stack, stack.Number));
             }
             return changed;
+        }
+
+        /// <summary>
+        /// Gives values, items and exp: the one way a reward, a purchase or a drop reaches the gamer. Returns the
+        /// messages that tell the client: DepositGain with gems, money and the bag's changed stacks (their new
+        /// totals), a DepositGain for each other value, GamerChangeEnergy for energy, HeroAdd for each hero an
+        /// item stands for, the exp pushes and what a level-up renews.
+        /// </summary>
+        public static List<Message> Give(GameWorld world, Gamer g, IEnumerable<GameValue> values, IEnumerable<Item> items, int exp)
+        {
+            List<Message> msgs = new List<Message>();
+            int rmb = 0, money = 0;
+            foreach (GameValue value in values.Where(v => v.Value != 0))
+            {
+                switch (value.Type)
+                {
+                    case GameValueType.Energy:
+                        g.PvEData.Energy += value.Value;
+                        msgs.Add(PlayerService.ChangeEnergy(g, value.Value));
+                        break;
+                    case GameValueType.RMB:
+                        rmb += value.Value;
+                        break;
+                    case GameValueType.Money:
+                        money += value.Value;
+                        break;
+                    default:
+                        msgs.Add(Gain(g, value.Type, value.Value, new List<Item>()));
+                        break;
+                }
+            }
+            List<Item> bag = new List<Item>();
+            foreach (Item item in items)
+            {
+                ItemSource source = world.Sources.Get<ItemSource>(item.ItemID);
+                if (IsHeroMaterial(world, item.ItemID))
+                {
+                    for (int i = 0; i < item.Number; i++)
+                    {
+                        Message add = new Message { Type = (int)GameLogType.HeroAdd };
+                        add.Obj.Add(SerializationHelper.Serialize(HeroService.NewHero(world, g, source.HeroID)));
+                        msgs.Add(add);
+                    }
+                    continue;
+                }
+                foreach (Item stack in Give(world, g, source, item.Number))
+                {
+                    bag.RemoveAll(i => i.SlotKey == stack.SlotKey);
+                    bag.Add(stack);
+                }
+            }
+            g.ValueList.Change(GameValueType.RMB, rmb);
+            g.ValueList.Change(GameValueType.Money, money);
+            if (rmb != 0 || money != 0 || bag.Count > 0)
+            {
+                msgs.Insert(0, Deposit(GameLogType.DepositGain, rmb, money, GameValueType.NULL, 0, bag));
+            }
+            if (exp > 0)
+            {
+                int level = g.CoreData.Level;
+                msgs.AddRange(PlayerService.GainExp(g, exp));
+                if (g.CoreData.Level != level)
+                {
+                    msgs.AddRange(QuestService.LevelUp(world, g));
+                }
+            }
+            return msgs;
         }
 
         private static Item NewItem(ItemSource source, int number, int slotKey)

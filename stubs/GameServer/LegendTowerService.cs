@@ -115,7 +115,8 @@ namespace GameServer
                 return;
             }
             cleared.HasRewarded = true;
-            List<Item> items = Gain(r, campaign.RewardList, RollGroup(r.World, campaign.ItemDropGroupID));
+            List<Item> items = RollGroup(r.World, campaign.ItemDropGroupID);
+            ItemService.Give(r.World, r.Gamer, campaign.RewardList, items, 0).ForEach(r.Reply);
             Message msg = new Message { Type = (int)GameLogType.LegendCampaignChestOpen };
             msg.Int.Add(campaign.LegendCampaignID);
             msg.Obj.Add(SerializationHelper.Serialize(items));
@@ -187,10 +188,10 @@ namespace GameServer
                 drops.AddRange(RollGroup(r.World, campaign.ItemDropGroupID));
             }
             history.HasRewarded = true;
-            List<Item> items = Gain(r, values, drops);
+            ItemService.Give(r.World, r.Gamer, values, drops, 0).ForEach(r.Reply);
             Message msg = new Message { Type = (int)GameLogType.LegendAuto };
             msg.Int.Add(legendID);
-            msg.Obj.Add(SerializationHelper.Serialize(items));
+            msg.Obj.Add(SerializationHelper.Serialize(drops));
             msg.Obj.Add(SerializationHelper.Serialize(values));
             r.Reply(msg);
         }
@@ -278,7 +279,8 @@ namespace GameServer
                 new GameValue { Type = GameValueType.Money, Value = At(floor.MoneyList, f) },
                 new GameValue { Type = GameValueType.TowerToken, Value = At(floor.TokenList, f) }
             };
-            List<Item> items = Gain(r, values, RollGroup(r.World, At(floor.ItemDropGroupList, f)));
+            List<Item> items = RollGroup(r.World, At(floor.ItemDropGroupList, f));
+            ItemService.Give(r.World, r.Gamer, values, items, 0).ForEach(r.Reply);
             data.CurrentRewardFloor++;
             Message msg = new Message { Type = (int)GameLogType.TowerChestOpen };
             msg.Int.Add(data.CurrentRewardFloor);
@@ -329,7 +331,7 @@ namespace GameServer
                     {
                         history.FinishedCount++;
                     }
-                    Gain(r, new List<GameValue>(), info.DropList);
+                    ItemService.Give(r.World, r.Gamer, new List<GameValue>(), info.DropList, 0).ForEach(r.Reply);
                 }
                 msg = new Message { Type = (int)GameLogType.LegendCampaignFinish };
                 msg.Int.Add(campaignID);
@@ -448,43 +450,6 @@ namespace GameServer
             r.Gamer.ValueList.Change(cost.Type, -cost.Value);
             Deposit(r, GameLogType.DepositPay, cost.Type, cost.Value, new List<Item>());
             return true;
-        }
-
-        /// <summary>Gives game values and items (stacked onto the gamer's own by item ID) and tells the client; returns the items.</summary>
-        private static List<Item> Gain(Request r, List<GameValue> values, List<Item> items)
-        {
-            foreach (GameValue value in values.Where(v => v.Value != 0))
-            {
-                if (value.Type == GameValueType.Energy)
-                {
-                    r.Gamer.PvEData.Energy += value.Value;
-                    Message msg = new Message { Type = (int)GameLogType.GamerChangeEnergy };
-                    msg.Int.Add(r.Gamer.PvEData.Energy);
-                    msg.Int.Add(value.Value);
-                    r.Reply(msg);
-                    continue;
-                }
-                r.Gamer.ValueList.Change(value.Type, value.Value);
-                Deposit(r, GameLogType.DepositGain, value.Type, value.Value, new List<Item>());
-            }
-            List<Item> changed = new List<Item>();
-            foreach (Item item in items)
-            {
-                Item own = r.Gamer.ItemData.ItemList.Find(i => i.ItemID == item.ItemID);
-                if (own == null)
-                {
-                    own = new Item(item.ItemID, 0) { SlotKey = r.Gamer.ItemData.ItemList.Select(i => i.SlotKey).DefaultIfEmpty(0).Max() + 1 };
-                    r.Gamer.ItemData.ItemList.Add(own);
-                }
-                own.Number += item.Number;
-                changed.RemoveAll(i => i.SlotKey == own.SlotKey);
-                changed.Add(new Item(own.ItemID, own.Number) { SlotKey = own.SlotKey });
-            }
-            if (changed.Count > 0)
-            {
-                Deposit(r, GameLogType.DepositGain, GameValueType.NULL, 0, changed);
-            }
-            return items;
         }
 
         /// <summary>DepositGain/DepositPay: I0 gems, I1 money, I2 another value's type and I3 its amount, O0 items.</summary>

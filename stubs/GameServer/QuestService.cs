@@ -80,10 +80,7 @@ namespace GameServer
             activity.DailyOnlineRewardTimes++;
             int wait = OnlineWait(r.World, activity.DailyOnlineRewardTimes + 1);
             activity.NextOnlineRewardTime = wait == int.MaxValue ? int.MaxValue : online + wait;
-            foreach (Message msg in Give(r.World, g, source.RewardValueList, source.RewardItemRewardList, 0))
-            {
-                r.Reply(msg);
-            }
+            ItemService.Give(r.World, g, source.RewardValueList, source.RewardItemList, 0).ForEach(r.Reply);
             Message got = new Message { Type = (int)GameLogType.GamerGetOnlineReward };
             got.Int.AddRange(new[] { source.RewardID, activity.DailyOnlineRewardTimes, activity.NextOnlineRewardTime, wait });
             r.Reply(got);
@@ -196,10 +193,7 @@ namespace GameServer
                 return;
             }
             g.ActivityData.RewardList.Remove(reward);
-            foreach (Message msg in Give(r.World, g, reward.RewardValueList, reward.RewardItemList.Select(i => new ItemReward(i)), 0))
-            {
-                r.Reply(msg);
-            }
+            ItemService.Give(r.World, g, reward.RewardValueList, reward.RewardItemList, 0).ForEach(r.Reply);
             foreach (GameLogType type in new[] { GameLogType.RewardGet, GameLogType.RewardRemove })
             {
                 Message msg = new Message { Type = (int)type };
@@ -224,10 +218,7 @@ namespace GameServer
                 r.Fail(GameExceptionType.GamerCDKeyHasUsed);
                 return;
             }
-            foreach (Message msg in Give(r.World, r.Gamer, source.RewardValueList, source.RewardItemRewardList, 0))
-            {
-                r.Reply(msg);
-            }
+            ItemService.Give(r.World, r.Gamer, source.RewardValueList, source.RewardItemList, 0).ForEach(r.Reply);
             Message exchanged = new Message { Type = (int)GameLogType.GamerExchangedCDKey };
             exchanged.Int.Add(source.RewardID);
             exchanged.Obj.Add(SerializationHelper.Serialize(ToReward(source)));
@@ -280,88 +271,6 @@ namespace GameServer
             return renewed;
         }
 
-        /// <summary>
-        /// Gives values, exp and items; returns the messages that tell the client: DepositGain for gems,
-        /// money and each other value, GamerChangeEnergy for energy, HeroAdd for hero items, DepositGain
-        /// with the bag's changed items, the exp pushes and the objectives a level-up renewed.
-        /// </summary>
-        public static List<Message> Give(GameWorld world, Gamer g, IEnumerable<GameValue> values, IEnumerable<ItemReward> items, int exp)
-        {
-            List<Message> msgs = new List<Message>();
-            int rmb = 0, money = 0;
-            foreach (GameValue value in values)
-            {
-                switch (value.Type)
-                {
-                    case GameValueType.Energy:
-                        g.PvEData.Energy += value.Value;
-                        msgs.Add(PlayerService.ChangeEnergy(g, value.Value));
-                        break;
-                    case GameValueType.RMB:
-                        rmb += value.Value;
-                        break;
-                    case GameValueType.Money:
-                        money += value.Value;
-                        break;
-                    default:
-                        g.ValueList.Change(value.Type, value.Value);
-                        Message other = PlayerService.Deposit(false, 0, 0);
-                        other.Int[2] = (int)value.Type;
-                        other.Int[3] = value.Value;
-                        msgs.Add(other);
-                        break;
-                }
-            }
-            g.ValueList.Change(GameValueType.RMB, rmb);
-            g.ValueList.Change(GameValueType.Money, money);
-            if (rmb != 0 || money != 0)
-            {
-                msgs.Insert(0, PlayerService.Deposit(false, rmb, money));
-            }
-            List<Item> bagChanges = new List<Item>();
-            foreach (ItemReward reward in items)
-            {
-                ItemSource source = world.Sources.Get<ItemSource>(reward.ItemID);
-                if (source.IsHero)
-                {
-                    for (int i = 0; i < reward.Number; i++)
-                    {
-                        Hero hero = GachaService.NewHero(world, source.HeroID);
-                        g.PvEData.HeroList.Add(hero);
-                        Message add = new Message { Type = (int)GameLogType.HeroAdd };
-                        add.Obj.Add(SerializationHelper.Serialize(hero));
-                        msgs.Add(add);
-                    }
-                    continue;
-                }
-                Item held = g.ItemData.ItemList.FirstOrDefault(i => i.ItemID == reward.ItemID);
-                if (held == null)
-                {
-                    held = new Item(reward.ItemID, 0) { SlotKey = g.ItemData.ItemList.Select(i => i.SlotKey).DefaultIfEmpty(0).Max() + 1 };
-                    g.ItemData.ItemList.Add(held);
-                }
-                held.Number += reward.Number;
-                bagChanges.RemoveAll(i => i.SlotKey == held.SlotKey);
-                bagChanges.Add(new Item(held.ItemID, held.Number) { SlotKey = held.SlotKey });
-            }
-            if (bagChanges.Count > 0)
-            {
-                Message gain = PlayerService.Deposit(false, 0, 0);
-                gain.Obj[0] = SerializationHelper.Serialize(bagChanges);
-                msgs.Add(gain);
-            }
-            if (exp > 0)
-            {
-                int level = g.CoreData.Level;
-                msgs.AddRange(PlayerService.GainExp(g, exp));
-                if (g.CoreData.Level != level)
-                {
-                    msgs.AddRange(LevelUp(world, g));
-                }
-            }
-            return msgs;
-        }
-
         /// <summary>Args: none. Answers the day's reward, then GamerSign: I0 streak day, I1 last sign day, I2 the reward's multiplier.</summary>
         private static void Sign(Request r)
         {
@@ -385,10 +294,7 @@ namespace GameServer
             extra.ContinueSignDay = day;
             extra.LastSignDay = todayKey;
             extra.DailySignRewardTimes++;
-            foreach (Message msg in Give(r.World, g, source.RewardValueList, source.RewardItemRewardList, 0))
-            {
-                r.Reply(msg);
-            }
+            ItemService.Give(r.World, g, source.RewardValueList, source.RewardItemList, 0).ForEach(r.Reply);
             Message signed = new Message { Type = (int)GameLogType.GamerSign };
             signed.Int.AddRange(new[] { day, todayKey, 1 });
             r.Reply(signed);
@@ -425,10 +331,7 @@ namespace GameServer
             }
             g.QuestData.ProgressList.Remove(quest);
             g.QuestData.QuestHistory.Add(questID);
-            foreach (Message msg in Give(r.World, g, source.RewardList, source.RewardItemList, source.RewardExp))
-            {
-                r.Reply(msg);
-            }
+            ItemService.Give(r.World, g, source.RewardList, source.RewardItemList.Select(i => new Item(i.ItemID, i.Number)), source.RewardExp).ForEach(r.Reply);
             Message done = new Message { Type = (int)GameLogType.QuestComplete };
             done.Int.Add(questID);
             r.Reply(done);

@@ -199,35 +199,7 @@ namespace GameServer
                 ItemDrop drop = Draw(r.World.Sources, source.ItemDropGroupID);
                 return drop == null ? new Item(itemID, 0) : Give(r, drop.ItemID, random.Next(drop.MinNumber, Math.Max(drop.MinNumber, drop.MaxNumber) + 1));
             }
-            if (source.IsHero && source.Type != ItemType.HeroFragment)
-            {
-                for (int i = 0; i < number; i++)
-                {
-                    Message msg = new Message { Type = (int)GameLogType.HeroAdd };
-                    msg.Obj.Add(SerializationHelper.Serialize(NewHero(r, source.HeroID)));
-                    r.Reply(msg);
-                }
-                return new Item(itemID, number);
-            }
-            List<Item> bag = r.Gamer.ItemData.ItemList;
-            List<Item> changed = new List<Item>();
-            for (int left = number; left > 0; )
-            {
-                Item item = bag.Find(i => i.ItemID == itemID && i.Number < source.MaxStackNumber);
-                if (item == null)
-                {
-                    item = new Item(itemID, 0) { SlotKey = bag.Count == 0 ? 1 : bag.Max(i => i.SlotKey) + 1 };
-                    bag.Add(item);
-                }
-                int put = Math.Min(left, Math.Max(1, source.MaxStackNumber) - item.Number);
-                item.Number += put;
-                left -= put;
-                if (!changed.Contains(item))
-                {
-                    changed.Add(item);
-                }
-            }
-            r.Reply(ItemService.Deposit(GameLogType.DepositGain, GameValueType.NULL, 0, changed));
+            ItemService.Give(r.World, r.Gamer, new List<GameValue>(), new List<Item> { new Item(itemID, number) }, 0).ForEach(r.Reply);
             return new Item(itemID, number);
         }
 
@@ -242,21 +214,6 @@ namespace GameServer
             int roll = random.Next(Math.Max(1, group.DropList.Sum(d => d.Chance)));
             ItemDrop drop = group.DropList.FirstOrDefault(d => (roll -= d.Chance) < 0) ?? group.DropList[0];
             return drop.ItemDropGroupID > 0 ? Draw(sources, drop.ItemDropGroupID) : drop;
-        }
-
-        private static Hero NewHero(Request r, int heroID)
-        {
-            HeroSource source = r.World.Sources.Get<HeroSource>(heroID);
-            MobSource mob = source == null ? null : r.World.Sources.Get<MobSource>(source.MobID);
-            Hero hero = new Hero
-            {
-                UniqueID = Guid.NewGuid(),
-                HeroID = heroID,
-                Level = 1,
-                SkillList = mob == null ? new List<MobSkill>() : mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 1 }).ToList()
-            };
-            r.Gamer.PvEData.HeroList.Add(hero);
-            return hero;
         }
 
         private class GamerShops
