@@ -7,12 +7,6 @@
  * draw picks one item of the activity's first reward, once a day, claimed later by the gamer.
  * Announcements: the operator's lines of announcements.txt, sent to each gamer at login.
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using CYMEZO.Game;
-using DrasaNia.Config.Network;
-using DrasaNia.Framework;
 
 namespace GameServer
 {

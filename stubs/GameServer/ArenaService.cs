@@ -11,13 +11,7 @@
  * stand-in's own. A fight's end comes from the battle area: its InformResult hands an arena
  * battle's result to FinishChallenge and sends the message it returns.
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using System.Runtime.CompilerServices;
-using CYMEZO.Game;
-using DrasaNia.Config.Network;
-using DrasaNia.Framework;
 
 namespace GameServer
 {

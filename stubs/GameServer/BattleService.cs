@@ -6,12 +6,6 @@
  * Drops are rolled from the stage's drop lists (Chance out of 10000); a group entry rolls its
  * ItemDropGroup's list.
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using CYMEZO.Game;
-using DrasaNia.Config.Network;
-using DrasaNia.Framework;
 
 namespace GameServer
 {

@@ -7,12 +7,6 @@
  * (World.SendMail, used by the areas that mail rewards, and the global mails every gamer gets at
  * login) are recorded per gamer; claiming an attachment gives its reward as a DepositGain.
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using CYMEZO.Game;
-using DrasaNia.Config.Network;
-using DrasaNia.Framework;
 
 namespace GameServer
 {

@@ -15,11 +15,8 @@
  * A bundle is a ZIP archive (entry name without extension = asset name), as the Unity stand-in reads it.
  * The query string (?t=ticks) is ignored; any other path answers 404.
  */
-using System;
-using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;

@@ -7,12 +7,6 @@
  * Otherwise the client's copy no longer matches: the answer is Fail Unknown (the client's "data
  * unsync" box, which signs out) and the kept group stays as it was.
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using CYMEZO.Game;
-using DrasaNia.Config.Network;
-using DrasaNia.Framework;
 
 namespace GameServer
 {

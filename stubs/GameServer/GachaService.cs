@@ -8,12 +8,6 @@
  * become heroes, other items join the bag. The gacha's reward points are added, and the draw counts for
  * the gamer's quests (GachaAny).
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using CYMEZO.Game;
-using DrasaNia.Config.Network;
-using DrasaNia.Framework;
 
 namespace GameServer
 {

@@ -5,16 +5,10 @@
  * lock, through the handler registered for the request's ServiceID. Areas register their handlers
  * in RegisterAreas; a ServiceID without a handler is answered Fail ServiceNotSupported.
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using CYMEZO.Client;
-using CYMEZO.Game;
-using DrasaNia.Config.Network;
-using DrasaNia.Framework;
 
 namespace GameServer
 {

@@ -9,11 +9,6 @@
  * Its formation group 1 (the current one) is the first formation open at level 1 with the starting
  * heroes on its slots, as many as Calculation.GetFormationHeroMaxNumber allows; the first leads.
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using CYMEZO.Game;
-using DrasaNia.Framework;
 
 namespace GameServer
 {
@@ -79,6 +74,13 @@ namespace GameServer
         public IEnumerable<Gamer> GamersOf(string username)
         {
             return Gamers.Values.Where(g => g.Username == username);
+        }
+
+        /// <summary>Success, or why a gamer may not take the name (its length, or another gamer has it).</summary>
+        public GameExceptionType CheckName(string name)
+        {
+            return name.Length < MinNameLength || name.Length > MaxNameLength ? GameExceptionType.CreateGamerInvalidGamerNameLength
+                : NameTaken(name) ? GameExceptionType.CreateGamerGamerNameExists : GameExceptionType.Success;
         }
 
         public bool NameTaken(string name)

@@ -7,14 +7,8 @@
  * member's worship money. A change to another member is pushed to them when they are online.
  * Guild bosses: see the second half.
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
-using CYMEZO.Game;
-using DrasaNia.Config.Network;
-using DrasaNia.Framework;
 
 namespace GameServer
 {
@@ -347,8 +341,7 @@ namespace GameServer
                 return;
             }
             g.GuildData.TotalMoney = 0;
-            g.ValueList.Change(GameValueType.Money, money);
-            r.Reply(PlayerService.Deposit(false, 0, money));
+            r.Reply(ItemService.Gain(g, GameValueType.Money, money, new List<Item>()));
             Message msg = new Message { Type = (int)GameLogType.GetLikeReward };
             msg.Int.Add(money);
             r.Reply(msg);

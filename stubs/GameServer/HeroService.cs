@@ -11,12 +11,6 @@
  * client shows) with its mob's skills. Fusion gives one picked by Chance from the HeroForgeGroupSource drops;
  * forging a hero item out of its fragments is ItemService's.
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using CYMEZO.Game;
-using DrasaNia.Config.Network;
-using DrasaNia.Framework;
 
 namespace GameServer
 {
@@ -45,7 +39,7 @@ namespace GameServer
                 return;
             }
             Remove(r.Gamer, sold);
-            Deposit(r, GameLogType.DepositGain, sold.Sum(h => global::HeroHelper.GetSellPrice(h)), 0);
+            r.Reply(ItemService.Gain(r.Gamer, GameValueType.Money, sold.Sum(h => global::HeroHelper.GetSellPrice(h)), new List<Item>()));
             Message msg = new Message { Type = (int)GameLogType.HeroSell };
             msg.Obj.Add(SerializationHelper.Serialize(Ids(sold)));
             r.Reply(msg);
@@ -313,19 +307,8 @@ namespace GameServer
             }
             r.Gamer.ValueList.Change(GameValueType.Money, -money);
             r.Gamer.ValueList.Change(GameValueType.RMB, -rmb);
-            Deposit(r, GameLogType.DepositPay, money, rmb);
+            r.Reply(PlayerService.Deposit(true, rmb, money));
             return true;
-        }
-
-        /// <summary>DepositGain/DepositPay: I0 gems, I1 money, I2 no other value, I3 0, O0 no items.</summary>
-        private static void Deposit(Request r, GameLogType type, int money, int rmb)
-        {
-            if (type == GameLogType.DepositGain)
-            {
-                r.Gamer.ValueList.Change(GameValueType.Money, money);
-                r.Gamer.ValueList.Change(GameValueType.RMB, rmb);
-            }
-            r.Reply(BattleService.Deposit(type, rmb, money, new List<Item>()));
         }
     }
 }

@@ -7,12 +7,6 @@
  * Item counts reach the client as DepositPay (a stack's number taken) and DepositGain (a stack's new
  * total), as GamerDispatcher.DepositChange reads them; money and gems live in the gamer's ValueList.
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using CYMEZO.Game;
-using DrasaNia.Config.Network;
-using DrasaNia.Framework;
 
 namespace GameServer
 {

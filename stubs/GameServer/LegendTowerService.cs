@@ -15,12 +15,6 @@
  * over, Calculation.GetMaxTowerResetTimes(VIP) times a day.
  * FinishBattle applies a legend or tower battle's result (for the battle area's InformResult).
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using CYMEZO.Game;
-using DrasaNia.Config.Network;
-using DrasaNia.Framework;
 
 namespace GameServer
 {

@@ -6,12 +6,6 @@
  * vouched for by the SDK: their account is made on first sight and the token is its password. The
  * login proof (RSA validateCode) needs the original private key, so it is accepted unchecked.
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using CYMEZO.Game;
-using DrasaNia.Config.Network;
-using DrasaNia.Framework;
 
 namespace GameServer
 {
@@ -101,14 +95,10 @@ namespace GameServer
                 return;
             }
             string name = r.Arg(2).Trim();
-            if (name.Length < GameWorld.MinNameLength || name.Length > GameWorld.MaxNameLength)
+            GameExceptionType error = r.World.CheckName(name);
+            if (error != GameExceptionType.Success)
             {
-                r.Fail(GameExceptionType.CreateGamerInvalidGamerNameLength);
-                return;
-            }
-            if (r.World.NameTaken(name))
-            {
-                r.Fail(GameExceptionType.CreateGamerGamerNameExists);
+                r.Fail(error);
                 return;
             }
             r.World.CreateGamer(account.Username, name);

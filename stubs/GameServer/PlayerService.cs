@@ -6,12 +6,6 @@
  * back one point every GlobalVar.EnergyRestoreDuration seconds up to the level's maximum.
  * GainExp / GainVIPExp are the pushes for whatever gives a gamer experience or VIP experience.
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using CYMEZO.Game;
-using DrasaNia.Config.Network;
-using DrasaNia.Framework;
 
 namespace GameServer
 {
@@ -168,14 +162,10 @@ namespace GameServer
         {
             Gamer g = r.Gamer;
             string name = r.Arg(0).Trim();
-            if (name.Length < GameWorld.MinNameLength || name.Length > GameWorld.MaxNameLength)
+            GameExceptionType error = r.World.CheckName(name);
+            if (error != GameExceptionType.Success)
             {
-                r.Fail(GameExceptionType.CreateGamerInvalidGamerNameLength);
-                return;
-            }
-            if (r.World.NameTaken(name))
-            {
-                r.Fail(GameExceptionType.CreateGamerGamerNameExists);
+                r.Fail(error);
                 return;
             }
             int cost = g.ExtraData.ModifyNameTimes > 0 ? GlobalVar.CostGamerChangeName : 0;

@@ -5,8 +5,6 @@
  * and 9000, 0 picks a free port; a new gamer's money and gems default to 0, energy to full, heroes to 3;
  * each CD key the operator issued gives the RewardSource named, once). The chosen ports are printed.
  */
-using System;
-using System.Collections.Generic;
 using System.Threading;
 
 namespace GameServer

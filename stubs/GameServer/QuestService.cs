@@ -16,12 +16,6 @@
  * Whatever raises a gamer's level calls LevelUp for the objectives and rewards that follow.
  * A CD key (GameWorld.CDKeys, issued by the server's options) is exchanged once for its RewardSource.
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using CYMEZO.Game;
-using DrasaNia.Config.Network;
-using DrasaNia.Framework;
 
 namespace GameServer
 {

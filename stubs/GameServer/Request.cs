@@ -3,10 +3,7 @@
  * ObjectTable[0] the passport, so Arg(0) is the first argument after the gamer ID; on the others
  * Arg(0) is VarTable[0].
  */
-using System;
 using CYMEZO.Client;
-using CYMEZO.Game;
-using DrasaNia.Framework;
 
 namespace GameServer
 {

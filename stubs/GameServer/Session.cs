@@ -2,13 +2,10 @@
  * One client connection of the game server stand-in: reads RequestData frames on its own thread,
  * hands them to the host, and writes Message frames back. Gamer is the gamer logged in on it.
  */
-using System;
 using System.IO;
 using System.Net.Sockets;
 using System.Threading;
 using CYMEZO.Client;
-using CYMEZO.Game;
-using DrasaNia.Framework;
 using ProtoBuf;
 
 namespace GameServer

@@ -14,13 +14,7 @@
  * Requests that the client's own checks rule out (an unknown shop or sale, a sold-out sale, a cost
  * the gamer cannot pay, no pending reward) are answered Fail Unknown: the client is out of step.
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using System.Runtime.CompilerServices;
-using CYMEZO.Game;
-using DrasaNia.Config.Network;
-using DrasaNia.Framework;
 
 namespace GameServer
 {

@@ -23,16 +23,11 @@
  *   LoadLanguage(language, assets)  the LanguagePack of lang/<language>.json.
  *   PackLanguage(language, assets)  its protobuf bytes: the bundle entry "zh-CN" that LanguageCache.Reload reads.
  */
-using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using CYMEZO.Game;
-using DrasaNia.Framework;
 
 namespace GameServer
 {
