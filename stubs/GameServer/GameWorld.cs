@@ -120,10 +120,7 @@ namespace GameServer
             gamer.PvEData.GroupID = 1;
             foreach (ItemSource source in Sources.List<ItemSource>().Where(i => i.IsConsumable).OrderBy(i => i.ItemID).Take(StarterItemKinds))
             {
-                gamer.ItemData.ItemList.Add(new Item(source.ItemID, Math.Min(StarterItemNumber, Math.Max(1, source.MaxStackNumber)))
-                {
-                    SlotKey = gamer.ItemData.ItemList.Count + 1
-                });
+                ItemService.Give(this, gamer, source, StarterItemNumber);
             }
             foreach (SystemMail mail in Mails.Values.Where(m => m.IsGlobal))
             {
