@@ -43,6 +43,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFightThatLiftsTheGamerALevelShowsTheNoticesBackInTheVillage()
+        {
+            SkipTutorial();
+            EnterTown();
+            ServerGamer.CoreData.Level = 4;
+            ServerGamer.CoreData.Exp = 995;  // 1-1-1 gives 10 exp: level 5 (the Elite stages' unlock) needs 1000
+            FightStage();
+            Pump(() => Host.Find("winDialog(Clone)") != null, "the win", 60);
+            Tap("OKButton");
+            Pump(() => Application.loadedLevel == Scenes.FARM && (Host.Find("PopShopMasterMenu") != null || Host.Find("PopMainLevelUpMenu") != null), "the village's notices", 40);
+            if (Host.Find("PopShopMasterMenu") != null) Tap("PopShopMasterMenu/pos");  // the free shop's notice, queued first, goes first
+            Pump(() => Host.Find("PopMainLevelUpMenu") != null, "the level-up notice");
+            Assert.Equal("4->[00ff00]5[-]", Label("PopMainLevelUpMenu/LabelLv"));
+            Assert.Equal("5", Label("labelPlayerLv"));
+            Settle(60);
+            Tap("PopMainLevelUpMenu/buttonClose");
+            Pump(() => Host.Find("PopMainLevelUpUnlockMenu") != null, "the unlock after the notice");
+            Assert.Equal(DrasaNia.Framework.SourceCache<DeblockSource>.GetSource(2).Name, Label("PopMainLevelUpUnlockMenu/labelDesc"));
+        }
+
+        [Fact]
         public void ALostFightOffersAPaidReviveWhileGemsLastThenCountsTheAttempt()
         {
             EnterTown();
