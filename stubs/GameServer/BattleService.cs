@@ -6,12 +6,6 @@
  * Drops are rolled from the stage's drop lists (Chance out of 10000); a group entry rolls its
  * ItemDropGroup's list.
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using CYMEZO.Game;
-using DrasaNia.Config.Network;
-using DrasaNia.Framework;
 
 namespace GameServer
 {
@@ -132,7 +126,7 @@ namespace GameServer
                     {
                         history.DropHistoryList.Add(drop.ItemID);
                     }
-                    GiveRewards(r, g, GameValueHelper.Get(source.RewardList, GameValueType.Money), GameValueHelper.Get(source.RewardList, GameValueType.Exp), info.DropList);
+                    ItemService.Give(r.World, g, info.ValueList, info.DropList, GameValueHelper.Get(source.RewardList, GameValueType.Exp)).ForEach(r.Reply);
                     QuestService.Progress(r.World, g, ObjectiveTriggerType.CompleteCampaign, source.CampaignID.ToString(), 1).ForEach(r.Reply);
                     QuestService.Progress(r.World, g, ObjectiveTriggerType.CompleteCampaign_Category, source.CategoryID.ToString(), 1).ForEach(r.Reply);
                 }
@@ -190,8 +184,8 @@ namespace GameServer
             }
             history.DailyTimes += times;
             history.TotalTimes += times;
-            GiveRewards(r, g, GameValueHelper.Get(source.RewardList, GameValueType.Money) * times, GameValueHelper.Get(source.RewardList, GameValueType.Exp) * times,
-                battles.SelectMany(b => b.DropList).ToList());
+            ItemService.Give(r.World, g, battles.SelectMany(b => b.ValueList), battles.SelectMany(b => b.DropList),
+                GameValueHelper.Get(source.RewardList, GameValueType.Exp) * times).ForEach(r.Reply);
             QuestService.Progress(r.World, g, ObjectiveTriggerType.CompleteCampaign, source.CampaignID.ToString(), times).ForEach(r.Reply);
             QuestService.Progress(r.World, g, ObjectiveTriggerType.CompleteCampaign_Category, source.CategoryID.ToString(), times).ForEach(r.Reply);
             Message msg = new Message { Type = (int)GameLogType.CampaignAuto };
@@ -357,37 +351,6 @@ namespace GameServer
                 }
             }
             return new List<Item>();
-        }
-
-        /// <summary>Money, exp and items to the gamer, told with DepositGain and PlayerService.GainExp's pushes; a level
-        /// reached brings QuestService.LevelUp's.</summary>
-        public static void GiveRewards(Request r, Gamer g, int money, int exp, List<Item> items)
-        {
-            g.ValueList.Change(GameValueType.Money, money);
-            List<Item> changed = items.Select(i => AddItem(g, i.ItemID, i.Number)).ToList();
-            r.Reply(Deposit(GameLogType.DepositGain, 0, money, changed));
-            if (exp > 0)
-            {
-                int level = g.CoreData.Level;
-                PlayerService.GainExp(g, exp).ForEach(r.Reply);
-                if (g.CoreData.Level != level)
-                {
-                    QuestService.LevelUp(r.World, g).ForEach(r.Reply);
-                }
-            }
-        }
-
-        /// <summary>Adds to the stack of that item (a new slot when there is none); returns the stack with its new total.</summary>
-        public static Item AddItem(Gamer g, int itemID, int number)
-        {
-            Item item = g.ItemData.ItemList.Find(i => i.ItemID == itemID);
-            if (item == null)
-            {
-                item = new Item(itemID, 0) { SlotKey = g.ItemData.ItemList.Select(i => i.SlotKey).DefaultIfEmpty(0).Max() + 1 };
-                g.ItemData.ItemList.Add(item);
-            }
-            item.Number += number;
-            return new Item(item.ItemID, item.Number) { SlotKey = item.SlotKey };
         }
 
         /// <summary>DepositGain/DepositPay: I0 gems, I1 money, I2 no other value, O0 the items (totals on a gain).</summary>

@@ -9,11 +9,6 @@
  * Its formation group 1 (the current one) is the first formation open at level 1 with the starting
  * heroes on its slots, as many as Calculation.GetFormationHeroMaxNumber allows; the first leads.
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using CYMEZO.Game;
-using DrasaNia.Framework;
 
 namespace GameServer
 {
@@ -82,6 +77,13 @@ namespace GameServer
             return Gamers.Values.Where(g => g.Username == username);
         }
 
+        /// <summary>Success, or why a gamer may not take the name (its length, or another gamer has it).</summary>
+        public GameExceptionType CheckName(string name)
+        {
+            return name.Length < MinNameLength || name.Length > MaxNameLength ? GameExceptionType.CreateGamerInvalidGamerNameLength
+                : NameTaken(name) ? GameExceptionType.CreateGamerGamerNameExists : GameExceptionType.Success;
+        }
+
         public bool NameTaken(string name)
         {
             return Gamers.Values.Any(g => string.Equals(g.Name, name, StringComparison.OrdinalIgnoreCase));
@@ -103,15 +105,7 @@ namespace GameServer
                 .OrderBy(h => h.StarLevel).ThenBy(h => h.DexIndex).Take(StartHeroes);
             foreach (HeroSource source in starters)
             {
-                MobSource mob = Sources.Get<MobSource>(source.MobID);
-                gamer.PvEData.HeroList.Add(new Hero
-                {
-                    UniqueID = Guid.NewGuid(),
-                    HeroID = source.HeroID,
-                    Level = 1,
-                    Rank = 1,
-                    SkillList = mob == null ? new List<MobSkill>() : mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 1 }).ToList()
-                });
+                HeroService.NewHero(this, gamer, source.HeroID);
             }
             FormationSource formation = Sources.List<FormationSource>().Where(f => f.RequireLevel <= 1).OrderBy(f => f.FormationID).FirstOrDefault();
             if (formation != null)
@@ -127,10 +121,7 @@ namespace GameServer
             gamer.PvEData.GroupID = 1;
             foreach (ItemSource source in Sources.List<ItemSource>().Where(i => i.IsConsumable).OrderBy(i => i.ItemID).Take(StarterItemKinds))
             {
-                gamer.ItemData.ItemList.Add(new Item(source.ItemID, Math.Min(StarterItemNumber, Math.Max(1, source.MaxStackNumber)))
-                {
-                    SlotKey = gamer.ItemData.ItemList.Count + 1
-                });
+                ItemService.Give(this, gamer, source, StarterItemNumber);
             }
             foreach (SystemMail mail in Mails.Values.Where(m => m.IsGlobal))
             {

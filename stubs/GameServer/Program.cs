@@ -6,8 +6,6 @@
  * energy to full, heroes to 3, level to 1; each CD key the operator issued gives the RewardSource
  * named, once). The chosen ports are printed.
  */
-using System;
-using System.Collections.Generic;
 using System.Threading;
 
 namespace GameServer
