@@ -5,15 +5,9 @@
  * holds it, else the cost in the gacha's currency. It needs room for a hero in the bag and the VIP
  * level the source names. Each of DropLoopNumber loops draws from the item drop group (the
  * first-draw group on the first draw, the VIP group at its VIP level) by chance weight; hero items
- * become heroes, other items join the bag. The gacha's reward points are added, and the draw counts for
- * the gamer's quests (GachaAny).
+ * become heroes, other items join the bag. The gacha's reward points are added, the draw counts for
+ * the gamer's quests (GachaAny, Gacha) and its points for the activities' score (GachaRewardPoint).
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using CYMEZO.Game;
-using DrasaNia.Config.Network;
-using DrasaNia.Framework;
 
 namespace GameServer
 {
@@ -134,45 +128,16 @@ namespace GameServer
             gacha.DailyTimes++;
             gacha.TotalTimes++;
 
-            List<Item> bagChanges = new List<Item>();
-            foreach (Item item in drawn)
-            {
-                ItemSource itemSource = r.World.Sources.Get<ItemSource>(item.ItemID);
-                if (itemSource.IsHero)
-                {
-                    Hero hero = NewHero(r.World, itemSource.HeroID);
-                    gamer.PvEData.HeroList.Add(hero);
-                    Message add = new Message { Type = (int)GameLogType.HeroAdd };
-                    add.Obj.Add(SerializationHelper.Serialize(hero));
-                    r.Reply(add);
-                }
-                else
-                {
-                    Item held = gamer.ItemData.ItemList.FirstOrDefault(i => i.ItemID == item.ItemID);
-                    if (held == null)
-                    {
-                        held = new Item(item.ItemID, 0) { SlotKey = gamer.ItemData.ItemList.Select(i => i.SlotKey).DefaultIfEmpty(0).Max() + 1 };
-                        gamer.ItemData.ItemList.Add(held);
-                    }
-                    held.Number += item.Number;
-                    bagChanges.RemoveAll(i => i.SlotKey == held.SlotKey);
-                    bagChanges.Add(new Item(held.ItemID, held.Number) { SlotKey = held.SlotKey });
-                }
-            }
-            if (source.RewardValue > 0)
-            {
-                gamer.ValueList.Change(source.RewardValueType, source.RewardValue);
-            }
-            if (source.RewardValue > 0 || bagChanges.Count > 0)
-            {
-                r.Reply(ItemService.Deposit(GameLogType.DepositGain, 0, 0, source.RewardValue > 0 ? source.RewardValueType : GameValueType.NULL, source.RewardValue, bagChanges));
-            }
+            List<GameValue> points = new List<GameValue> { new GameValue { Type = source.RewardValueType, Value = source.RewardValue } };
+            ItemService.Give(r.World, gamer, points, drawn, 0).ForEach(r.Reply);
 
             Message buy = new Message { Type = (int)GameLogType.GachaBuy };
             buy.Obj.Add(SerializationHelper.Serialize(gacha));
             buy.Obj.Add(SerializationHelper.Serialize(drawn));
             r.Reply(buy);
             QuestService.Progress(r.World, gamer, ObjectiveTriggerType.GachaAny, source.GachaID.ToString(), 1).ForEach(r.Reply);
+            QuestService.Progress(r.World, gamer, ObjectiveTriggerType.Gacha, source.GachaID.ToString(), 1).ForEach(r.Reply);
+            ActivityService.Progress(r.World, gamer, ObjectiveTriggerType.GachaRewardPoint, source.RewardValueType.ToString(), source.RewardValue).ForEach(r.Reply);
         }
 
         /// <summary>One drop of the group, picked by chance weight; a drop naming a group draws from that group.</summary>
@@ -197,19 +162,6 @@ namespace GameServer
                     return;
                 }
             }
-        }
-
-        /// <summary>A level 1 hero with its mob's skills, as a new gamer's heroes are made.</summary>
-        public static Hero NewHero(GameWorld world, int heroID)
-        {
-            MobSource mob = world.Sources.Get<MobSource>(world.Sources.Get<HeroSource>(heroID).MobID);
-            return new Hero
-            {
-                UniqueID = Guid.NewGuid(),
-                HeroID = heroID,
-                Level = 1,
-                SkillList = mob == null ? new List<MobSkill>() : mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 1 }).ToList()
-            };
         }
     }
 }

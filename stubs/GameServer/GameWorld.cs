@@ -1,7 +1,7 @@
 /*
  * The game server stand-in's state, in memory: accounts (user name -> password) and gamers
  * (CYMEZO.Game.Gamer, the game's own server-side record), and the static data they are made from.
- * A new gamer starts at level 1 with the Start options: StartMoney money, StartGems gems (RMB),
+ * A new gamer starts at level StartLevel with the Start options: StartMoney money, StartGems gems (RMB),
  * StartEnergy energy (-1: full), the StartHeroes visible heroes of the lowest star level (by dex
  * order) at rank 1 with their mob's skills, and StarterItemNumber of each of the first StarterItemKinds
  * consumable items, at tutorial step StartGuideStep (0: the tutorial plays). The sources name no
@@ -9,11 +9,6 @@
  * Its formation group 1 (the current one) is the first formation open at level 1 with the starting
  * heroes on its slots, as many as Calculation.GetFormationHeroMaxNumber allows; the first leads.
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using CYMEZO.Game;
-using DrasaNia.Framework;
 
 namespace GameServer
 {
@@ -74,11 +69,19 @@ namespace GameServer
         public int StartGems;
         public int StartEnergy = -1;
         public int StartHeroes = 3;
+        public int StartLevel = 1;
         public int StartGuideStep;
 
         public IEnumerable<Gamer> GamersOf(string username)
         {
             return Gamers.Values.Where(g => g.Username == username);
+        }
+
+        /// <summary>Success, or why a gamer may not take the name (its length, or another gamer has it).</summary>
+        public GameExceptionType CheckName(string name)
+        {
+            return name.Length < MinNameLength || name.Length > MaxNameLength ? GameExceptionType.CreateGamerInvalidGamerNameLength
+                : NameTaken(name) ? GameExceptionType.CreateGamerGamerNameExists : GameExceptionType.Success;
         }
 
         public bool NameTaken(string name)
@@ -89,11 +92,11 @@ namespace GameServer
         public Gamer CreateGamer(string username, string name)
         {
             Gamer gamer = new Gamer { GamerID = Guid.NewGuid(), Name = name, Username = username };
-            gamer.CoreData.Level = 1;
+            gamer.CoreData.Level = StartLevel;
             gamer.ExtraData.LastGuideStep = StartGuideStep;
             gamer.CoreData.CreatedTime = DateTime.Now;
             gamer.CoreData.UniqueCode = (100000 + Gamers.Count + 1).ToString();
-            gamer.PvEData.Energy = StartEnergy < 0 ? Calculation.Instance().GetMaxEnergy(1) : StartEnergy;
+            gamer.PvEData.Energy = StartEnergy < 0 ? Calculation.Instance().GetMaxEnergy(StartLevel) : StartEnergy;
             gamer.ValueList.Change(GameValueType.Money, StartMoney);
             gamer.ValueList.Change(GameValueType.RMB, StartGems);  // the stand-in keeps money and gems in ValueList only, as the client reads them
             gamer.PvEData.NextEnergyRestoreTime = DateTime.Now.AddSeconds(GlobalVar.EnergyRestoreDuration);
@@ -102,15 +105,7 @@ namespace GameServer
                 .OrderBy(h => h.StarLevel).ThenBy(h => h.DexIndex).Take(StartHeroes);
             foreach (HeroSource source in starters)
             {
-                MobSource mob = Sources.Get<MobSource>(source.MobID);
-                gamer.PvEData.HeroList.Add(new Hero
-                {
-                    UniqueID = Guid.NewGuid(),
-                    HeroID = source.HeroID,
-                    Level = 1,
-                    Rank = 1,
-                    SkillList = mob == null ? new List<MobSkill>() : mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 1 }).ToList()
-                });
+                HeroService.NewHero(this, gamer, source.HeroID);
             }
             FormationSource formation = Sources.List<FormationSource>().Where(f => f.RequireLevel <= 1).OrderBy(f => f.FormationID).FirstOrDefault();
             if (formation != null)
@@ -126,10 +121,7 @@ namespace GameServer
             gamer.PvEData.GroupID = 1;
             foreach (ItemSource source in Sources.List<ItemSource>().Where(i => i.IsConsumable).OrderBy(i => i.ItemID).Take(StarterItemKinds))
             {
-                gamer.ItemData.ItemList.Add(new Item(source.ItemID, Math.Min(StarterItemNumber, Math.Max(1, source.MaxStackNumber)))
-                {
-                    SlotKey = gamer.ItemData.ItemList.Count + 1
-                });
+                ItemService.Give(this, gamer, source, StarterItemNumber);
             }
             foreach (SystemMail mail in Mails.Values.Where(m => m.IsGlobal))
             {
