@@ -57,9 +57,12 @@ namespace Game.Tests
         {
             EnterTown();
             FightStage();
+            Pump(() => Fight != null, "the fight");
             // The first hero's head sits in the middle slot of three; it lights when the fury covers the skill's cost (5).
             const string head = "oddpoints1/skillHeroHead(Clone)";
-            Pump(() => Host.Find(head + "/frame") != null, "the head lit", 60);
+            Assert.Null(Host.Find(head + "/frame"));
+            Fight.GetFuryRecorder(model.GameSide.attacker).addFury(5);   // the fury of five seconds at once, before the fight is won
+            Pump(() => Host.Find(head + "/frame") != null, "the head lit");
             int fury = Fight.GetFuryRecorder(model.GameSide.attacker).getCurrentFury();
             Assert.Equal(0, Heroes[0].GetRestCDTime());   // auto is off: no hero casts by himself
             Tap(head + "/atlasPrefab0(Clone)");
@@ -79,6 +82,7 @@ namespace Game.Tests
             LocalCache.Gamer.CampaignHistoryList.Add(new CampaignHistory { CampaignID = 1, TotalTimes = 1, WinTimes = 1, StarLevel = 3 });
             FightStage();
             Pump(() => Fight != null, "the fight");
+            Fight.GetFuryRecorder(model.GameSide.attacker).addFury(5);
             Tap("auto");
             Pump(() => Heroes.Any(h => h.GetRestCDTime() > 0), "a skill cast", 60);
             Assert.Equal(Heroes.First(h => h.GetRestCDTime() > 0).getMainSkill().mobSkill.Name, Label("UIArena/skillname"));
