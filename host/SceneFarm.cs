@@ -13,6 +13,7 @@ public static partial class Scenes
         GameObject villageGo = Child(anchor, "Village");
         Component village = Script(villageGo, "UIVillage");
         Fill(village, "UIVillage.sliders=5,UIVillage.menuList=6");
+        Fill(Script(villageGo.transform.Find("AnnouncementBar").gameObject, "UIAnnouncementManager"));
         // The town's buttons, each a UIButtonMessage to UIVillage's handler, named after it: onChatClick -> ChatButton.
         foreach (string handler in (
             "onGuildClick onItemFusionClick onChatClick onActiveGachaClick onTowerClick onActiveSPOpenClick " +

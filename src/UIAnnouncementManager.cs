@@ -107,6 +107,7 @@ public class UIAnnouncementManager : MonoBehaviour {
 			DateTime now = LocalCache.Server.ServerTime.AddSeconds(0);
 			AnnouncementData announcementData = new AnnouncementData(announcement,now);
 			waitList.Add(announcementData);
+			gameObject.SetActive(true);   // a hidden bar runs no Update: shown, it picks the entry up on its next tick
 		}
 	}
 	
@@ -120,6 +121,7 @@ public class UIAnnouncementManager : MonoBehaviour {
 				AnnouncementData announcementData = new AnnouncementData(announcement,now);
 				waitList.Add(announcementData);
 			}
+			gameObject.SetActive(true);
 		}
 	}
 }

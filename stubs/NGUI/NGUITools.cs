@@ -53,8 +53,8 @@ public static class NGUITools
     public static bool GetActive(Behaviour mb) { return mb != null && mb.enabled && mb.gameObject.activeInHierarchy; }
 
     /// <summary>
-    /// The T already on the object, or null. (GetComponent on a blank placeholder adds what is
-    /// asked; the lookups NGUI makes for optional components must not.)
+    /// The T already on the object, or null. (GetComponent on a blank placeholder adds an engine or
+    /// NGUI part; the lookups NGUI makes for optional components must not.)
     /// </summary>
     internal static T Own<T>(GameObject go) where T : Component
     {

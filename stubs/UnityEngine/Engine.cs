@@ -103,7 +103,8 @@ namespace UnityEngine
             return comp;
         }
 
-        // Blank placeholders: GetComponent<T> adds T; Transform.Find adds a blank child.
+        // Blank placeholders: GetComponent<T> adds an engine or NGUI T (a game script only where its line or builder puts it,
+        // as in Unity); Transform.Find adds a blank child.
         internal static Component AddBlankComponent(GameObject go, Type type)
         {
             if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type == typeof(Transform)) return null;

@@ -1,5 +1,6 @@
 // Stand-in for Unity 4's GameObject: components (looked up by type, interfaces and base classes included),
-// activation, tag/layer, Find/FindWithTag and SendMessage/BroadcastMessage by method name.
+// activation, tag/layer, Find/FindWithTag and SendMessage/BroadcastMessage by method name. On a blank placeholder,
+// GetComponent adds an engine or NGUI part that is asked for; a game script is there only if its line or builder put it.
 using System;
 using System.Collections.Generic;
 
@@ -12,7 +13,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeFlag = true;
         internal bool isAsset;           // a prefab asset: not in the scene, runs no lifecycle
-        internal int blankDepth = -1;    // >= 0: a blank placeholder (GetComponent/Find add what is asked)
+        internal int blankDepth = -1;    // >= 0: a blank placeholder (GetComponent adds an engine or NGUI part, Find a child)
         internal string blankLengths;    // the prefab line's third column, for scripts added later to blanks under it
         internal bool keepOnLoad;        // DontDestroyOnLoad
 
@@ -70,7 +71,7 @@ namespace UnityEngine
         {
             foreach (Component c in components)
                 if (type.IsInstanceOfType(c) && !c.isDestroyed) return c;
-            return isBlank ? Engine.AddBlankComponent(this, type) : null;
+            return isBlank && Placeholders.IsStandIn(type.Assembly) ? Engine.AddBlankComponent(this, type) : null;
         }
 
         public T[] GetComponents<T>()
@@ -84,7 +85,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>()
         {
             var found = FindInChildren(typeof(T), false);
-            if (found == null && isBlank && activeInHierarchy) found = Engine.AddBlankComponent(this, typeof(T));
+            if (found == null && isBlank && activeInHierarchy && Placeholders.IsStandIn(typeof(T).Assembly)) found = Engine.AddBlankComponent(this, typeof(T));
             return (T)(object)found;
         }
 

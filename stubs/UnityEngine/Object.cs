@@ -42,7 +42,7 @@ namespace UnityEngine
         {
             var found = new System.Collections.Generic.List<T>();
             foreach (GameObject go in Engine.SceneObjects())
-                if (go.activeInHierarchy && go.GetComponent<T>() != null) found.Add(go.GetComponent<T>());
+                if (go.activeInHierarchy) found.AddRange(go.GetComponents<T>());
             return found.ToArray();
         }
     }

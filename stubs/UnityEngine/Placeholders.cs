@@ -3,7 +3,8 @@
 // blank children; also the field copy that Instantiate uses (Unity's serialization rules, references remapped).
 // VALUE is an array length or a number field's value (N), a row template built from another line and placed as the field's child (@path: its own
 // scripts, values and templates, so nested at any depth; for an array, @a @b gives one item each), the top object of the
-// prefab (^), an object at a path under the top object (>path, made as a blank where missing), an enum field's value by name,
+// prefab (^), an object at a path under the top object (>path, made as a blank where missing; >path@line gives it that line's
+// scripts and values), an enum field's value by name,
 // or a text for a string field.
 using System;
 using System.Collections;
@@ -36,7 +37,7 @@ namespace UnityEngine
 
         internal static void ClearCache() => prefabCache.Clear();
 
-        static bool IsStandIn(Assembly a) => a.GetName().Name is "UnityEngine" or "NGUI" or "Sdk";
+        internal static bool IsStandIn(Assembly a) => a.GetName().Name is "UnityEngine" or "NGUI" or "Sdk";
 
         // ---------- script types by name ----------
         internal static Type FindType(string name)
@@ -168,7 +169,7 @@ namespace UnityEngine
                     if (given != null && (ft == typeof(string) || !int.TryParse(given, out _)))
                     {
                         if (given == "^") f.SetValue(c, Ref(c.transform.root.gameObject, ft));
-                        else if (given.StartsWith(">")) later.Add(() => f.SetValue(c, Ref(c.transform.root.Find(given.Substring(1)).gameObject, ft)));
+                        else if (given.StartsWith(">")) later.Add(() => f.SetValue(c, Ref(At(c.transform.root, given.Substring(1)), ft)));
                         else if (given.StartsWith("@") && IsSceneRef(ft)) f.SetValue(c, Template(c.go, f.Name, given.Substring(1), ft));
                         else if (given.StartsWith("@") && ft.IsArray && IsSceneRef(ft.GetElementType()))
                         {
@@ -207,7 +208,16 @@ namespace UnityEngine
             return Ref(child, type);
         }
 
-        static object Ref(GameObject go, Type type)
+        // >path or >path@line: the object at path under the top object, given the scripts and values of that line.
+        static GameObject At(Transform root, string path)
+        {
+            string[] parts = path.Split('@');
+            GameObject go = root.Find(parts[0]).gameObject;
+            if (parts.Length > 1) Build(go, FindLine(parts[1]));
+            return go;
+        }
+
+                static object Ref(GameObject go, Type type)
         {
             if (type == typeof(GameObject)) return go;
             if (type == typeof(Transform)) return go.transform;

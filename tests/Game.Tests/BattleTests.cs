@@ -135,6 +135,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AfterASweepTheNextStagesDropsShowOnlyItsOwnDrops()
+        {
+            EnterTown();
+            // Stages 1-1-1 and 1-1-2 won with three stars, three rush coupons.
+            foreach (int id in new[] { 1, 2 })
+            {
+                ServerGamer.PvEData.CampaignHistoryList.Add(new CampaignHistory { CampaignID = id, TotalTimes = 1, WinTimes = 1, StarLevel = 3 });
+                LocalCache.Gamer.CampaignHistoryList.Add(new CampaignHistory { CampaignID = id, TotalTimes = 1, WinTimes = 1, StarLevel = 3 });
+            }
+            ServerGamer.ItemData.ItemList.Add(new Item(551, 3) { SlotKey = 90 });
+            LocalCache.Gamer.ItemList.Add(new Item(551, 3) { SlotKey = 90 });
+            Tap("BattleButton");
+            Pump(() => Host.Find("chapter1-1") != null, "the chapter map");
+            Tap("chapter1-1");
+            Pump(() => Host.Find("1-1-1/objs5") != null, "the sweep button");
+            Tap("1-1-1/objs5");
+            Pump(() => Host.Find("PopBattleRushMenu") != null, "the sweep panel");
+            Tap("RushOnce");
+            Pump(() => Label("PopBattleRushResultMenu/expLabel") == "10", "the sweep result");
+            Tap("PopBattleRushResultMenu/buttonCenter");
+            Settle();
+            Tap("1-1-2/objs6");
+            Pump(() => Host.Find("PopBattleDropMenu") != null, "the drops");
+            var menu = Host.Find("PopBattleDropMenu").GetComponent<PopBattleDropMenu>();
+            Pump(() => menu.heroUIList.heroComs.Any(), "the drops' heroes");
+            // 1-1-2 drops Hero 3 and a Hero 1 fragment: two hero heads, and none of them an item cell of the sweep's result.
+            Assert.Equal(new[] { "Hero 3", "Hero 1" }, menu.heroUIList.heroComs.Select(h => h.getHero().Hero.Data.Name));
+            Assert.All(menu.heroUIList.heroComs, h => Assert.Null(h.GetComponent<EquipItemComponent>()));
+        }
+
+        [Fact]
         public void AnEliteStageUsedUpIsResetForGemsWhileTheVipLevelAllows()
         {
             EnterTown();

@@ -45,6 +45,7 @@ namespace Game.Tests
         public virtual void Dispose()
         {
             GameClient.Instance().Disconnect();
+            MainUIManager.getInstence().clear();   // as the program does before it leaves a scene
             Host.Reset();
             Game.World.StartGuideStep = 0;
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
