@@ -11,13 +11,7 @@
  * stand-in's own. A fight's end comes from the battle area: its InformResult hands an arena
  * battle's result to FinishChallenge and sends the message it returns.
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using System.Runtime.CompilerServices;
-using CYMEZO.Game;
-using DrasaNia.Config.Network;
-using DrasaNia.Framework;
 
 namespace GameServer
 {
@@ -312,11 +306,7 @@ namespace GameServer
                 r.Fail(GameExceptionType.None, "arena reward");
                 return;
             }
-            foreach (GameValue value in reward.RewardValueList)
-            {
-                r.Gamer.ValueList.Change(value.Type, value.Value);
-                r.Reply(ItemService.Deposit(GameLogType.DepositGain, value.Type, value.Value, new List<Item>()));
-            }
+            ItemService.Give(r.World, r.Gamer, reward.RewardValueList, reward.RewardItemList, 0).ForEach(r.Reply);
             arena.Win = 0;
             arena.Lose = 0;
             arena.OpponentList.Clear();

@@ -7,16 +7,10 @@
  * server's copy is out of step), a cost the gamer cannot pay Fail NotEnoughValue. Costs go out as DepositPay, money gained
  * as DepositGain, before the area's own reply. (The hero dex, QueryHeroWikiList, is answered in
  * LegendTowerService.) A hero gained is entered in the dex as Normal.
- * A new hero starts at level 1 and rank 1 (the first rank the client shows) with its mob's skills, while the gamer has hero room (else Fail
- * HeroIsFull): from fusion (a pick by Chance from the HeroForgeGroupSource drops) and from forging
- * a hero item out of its ForgeReagentList items (hero fragments).
+ * A new hero (NewHero, which every area's hero gain goes through) starts at level 1 and rank 1 (the first rank the
+ * client shows) with its mob's skills. Fusion gives one picked by Chance from the HeroForgeGroupSource drops;
+ * forging a hero item out of its fragments is ItemService's.
  */
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using CYMEZO.Game;
-using DrasaNia.Config.Network;
-using DrasaNia.Framework;
 
 namespace GameServer
 {
@@ -33,7 +27,6 @@ namespace GameServer
             host.Register(ServiceID.UpgradeSkill, UpgradeSkill);
             host.Register(ServiceID.HeroRankLevelUp, UpgradeRank);
             host.Register(ServiceID.FusionHero, Fusion);
-            host.Register(ServiceID.ForgeItem, r => ForgeHero(r, r.World.Sources.Get<ItemSource>(r.IntArg(0))));
         }
 
         /// <summary>Args: sold UniqueIDs. Gains each hero's sell price (price x level); HeroSell: O0 [Guid].</summary>
@@ -46,7 +39,7 @@ namespace GameServer
                 return;
             }
             Remove(r.Gamer, sold);
-            Deposit(r, GameLogType.DepositGain, sold.Sum(h => global::HeroHelper.GetSellPrice(h)), 0);
+            r.Reply(ItemService.Gain(r.Gamer, GameValueType.Money, sold.Sum(h => global::HeroHelper.GetSellPrice(h)), new List<Item>()));
             Message msg = new Message { Type = (int)GameLogType.HeroSell };
             msg.Obj.Add(SerializationHelper.Serialize(Ids(sold)));
             r.Reply(msg);
@@ -67,6 +60,7 @@ namespace GameServer
                 return;
             }
             Remove(r.Gamer, materials);
+            int level = hero.Level;
             hero.GainExp(Calculation.Instance().GetHeroMergeExp(materials), ExpType.Curve, hero.Data.ExpCurve);
             Message msg = new Message { Type = (int)GameLogType.HeroMerge };
             msg.Int.Add(hero.Level);
@@ -74,6 +68,7 @@ namespace GameServer
             msg.Obj.Add(SerializationHelper.Serialize(hero));
             msg.Dbl.Add(1d);
             r.Reply(msg);
+            QuestService.Progress(r.World, r.Gamer, ObjectiveTriggerType.HeroLevelUp, hero.HeroID.ToString(), hero.Level - level).ForEach(r.Reply);
         }
 
         /// <summary>
@@ -137,6 +132,7 @@ namespace GameServer
             msg.Obj.Add(SerializationHelper.Serialize(Ids(materials)));
             msg.Obj.Add(SerializationHelper.Serialize(evolved));
             r.Reply(msg);
+            QuestService.Progress(r.World, r.Gamer, ObjectiveTriggerType.HeroEvolve, hero.HeroID.ToString(), 1).ForEach(r.Reply);
         }
 
         /// <summary>
@@ -168,6 +164,7 @@ namespace GameServer
             msg.Obj.Add(SerializationHelper.Serialize(Ids(materials)));
             msg.Obj.Add(SerializationHelper.Serialize(hero));
             r.Reply(msg);
+            QuestService.Progress(r.World, r.Gamer, ObjectiveTriggerType.HeroPowerUp, hero.HeroID.ToString(), 1).ForEach(r.Reply);
         }
 
         /// <summary>
@@ -198,6 +195,7 @@ namespace GameServer
             msg.Int.AddRange(new[] { skillID, exp, 0 });
             msg.Obj.Add(SerializationHelper.Serialize(Ids(materials)));
             r.Reply(msg);
+            QuestService.Progress(r.World, r.Gamer, ObjectiveTriggerType.HeroUpgradeSkill, skillID.ToString(), 1).ForEach(r.Reply);
         }
 
         /// <summary>
@@ -225,7 +223,7 @@ namespace GameServer
         /// Args: material UniqueIDs, star level, advanced. Same-name fusion takes 3 heroes, advanced
         /// fusion 5, all of that star level; the HeroForgeGroupSource of that star level and kind
         /// sets the cost and the drops, one picked by Chance. HeroForge: B0 advanced, B1 success
-        /// (false: the plain effect), I0 star level, I1 item won, I2 heroes won, O0 [Guid] materials;
+        /// (the heroes were made), I0 star level, I1 item won, I2 heroes won, O0 [Guid] materials;
         /// then HeroAdd for each hero won.
         /// </summary>
         private static void Fusion(Request r)
@@ -248,61 +246,17 @@ namespace GameServer
             ItemDrop drop = forge.DropList.SkipWhile(d => (roll -= d.Chance) >= 0).First();
             int number = Random.Next(drop.MinNumber, Math.Max(drop.MinNumber, drop.MaxNumber) + 1);
             Message msg = new Message { Type = (int)GameLogType.HeroForge };
-            msg.Bool.AddRange(new[] { advance, false });
+            msg.Bool.AddRange(new[] { advance, true });
             msg.Int.AddRange(new[] { starLevel, drop.ItemID, number });
             msg.Obj.Add(SerializationHelper.Serialize(Ids(materials)));
             r.Reply(msg);
-            for (int i = 0; i < number; i++)
-            {
-                AddHero(r, r.World.Sources.Get<ItemSource>(drop.ItemID).HeroID);
-            }
+            ItemService.Give(r.World, r.Gamer, new List<GameValue>(), new List<Item> { new Item(drop.ItemID, number) }, 0).ForEach(r.Reply);
         }
 
-        /// <summary>
-        /// Args: item ID. A hero item is forged from its ForgeReagentList items for ForgeCost money:
-        /// DepositPay with the stacks used, then HeroAdd.
-        /// </summary>
-        public static void ForgeHero(Request r, ItemSource source)
+        /// <summary>A new hero of that ID at level 1, rank 1, with its mob's skills, added to the gamer's heroes and entered in the dex.</summary>
+        public static Hero NewHero(GameWorld world, Gamer g, int heroID)
         {
-            List<Item> bag = r.Gamer.ItemData.ItemList;
-            if (source == null || !source.IsHero || source.ForgeReagentList.Count == 0
-                || source.ForgeReagentList.Any(g => bag.Where(i => i.ItemID == g.ItemID).Sum(i => i.Number) < g.Number))
-            {
-                r.Fail(GameExceptionType.Unknown, "not enough fragments");
-                return;
-            }
-            if (r.Gamer.PvEData.HeroList.Count >= r.Gamer.PvEData.MaxHeroSlotNumber)
-            {
-                r.Fail(GameExceptionType.HeroIsFull);
-                return;
-            }
-            if (GameValueHelper.Get(r.Gamer.ValueList, GameValueType.Money) < source.ForgeCost)
-            {
-                r.Fail(GameExceptionType.NotEnoughValue, GameValueType.Money.ToString());
-                return;
-            }
-            List<Item> used = new List<Item>();
-            foreach (Reagent reagent in source.ForgeReagentList)
-            {
-                int left = reagent.Number;
-                foreach (Item stack in bag.Where(i => i.ItemID == reagent.ItemID && left > 0))
-                {
-                    int take = Math.Min(left, stack.Number);
-                    stack.Number -= take;
-                    left -= take;
-                    used.Add(new Item(stack.ItemID, take) { SlotKey = stack.SlotKey });
-                }
-            }
-            bag.RemoveAll(i => i.Number <= 0);
-            r.Gamer.ValueList.Change(GameValueType.Money, -source.ForgeCost);
-            r.Reply(BattleService.Deposit(GameLogType.DepositPay, 0, source.ForgeCost, used));
-            AddHero(r, source.HeroID);
-        }
-
-        /// <summary>A new hero of that ID at level 1, rank 1, with its mob's skills; HeroAdd: O0 Hero.</summary>
-        private static void AddHero(Request r, int heroID)
-        {
-            MobSource mob = r.World.Sources.Get<MobSource>(r.World.Sources.Get<HeroSource>(heroID).MobID);
+            MobSource mob = world.Sources.Get<MobSource>(world.Sources.Get<HeroSource>(heroID).MobID);
             Hero hero = new Hero
             {
                 UniqueID = Guid.NewGuid(),
@@ -311,11 +265,9 @@ namespace GameServer
                 Rank = 1,
                 SkillList = mob == null ? new List<MobSkill>() : mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 1 }).ToList()
             };
-            r.Gamer.PvEData.HeroList.Add(hero);
-            CYMEZO.Game.HeroHelper.RenewWiki(r.Gamer.PvEData.WikiList, heroID, WikiStatus.Normal);
-            Message msg = new Message { Type = (int)GameLogType.HeroAdd };
-            msg.Obj.Add(SerializationHelper.Serialize(hero));
-            r.Reply(msg);
+            g.PvEData.HeroList.Add(hero);
+            CYMEZO.Game.HeroHelper.RenewWiki(g.PvEData.WikiList, heroID, WikiStatus.Normal);
+            return hero;
         }
 
         private static Hero Owned(Request r, Guid id)
@@ -360,19 +312,8 @@ namespace GameServer
             }
             r.Gamer.ValueList.Change(GameValueType.Money, -money);
             r.Gamer.ValueList.Change(GameValueType.RMB, -rmb);
-            Deposit(r, GameLogType.DepositPay, money, rmb);
+            r.Reply(PlayerService.Deposit(true, rmb, money));
             return true;
-        }
-
-        /// <summary>DepositGain/DepositPay: I0 gems, I1 money, I2 no other value, I3 0, O0 no items.</summary>
-        private static void Deposit(Request r, GameLogType type, int money, int rmb)
-        {
-            if (type == GameLogType.DepositGain)
-            {
-                r.Gamer.ValueList.Change(GameValueType.Money, money);
-                r.Gamer.ValueList.Change(GameValueType.RMB, rmb);
-            }
-            r.Reply(BattleService.Deposit(type, rmb, money, new List<Item>()));
         }
     }
 }

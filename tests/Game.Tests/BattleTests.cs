@@ -43,6 +43,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFightThatLiftsTheGamerALevelShowsTheNoticesBackInTheVillage()
+        {
+            SkipTutorial();
+            EnterTown();
+            ServerGamer.CoreData.Level = 4;
+            ServerGamer.CoreData.Exp = 995;  // 1-1-1 gives 10 exp: level 5 (the Elite stages' unlock) needs 1000
+            FightStage();
+            Pump(() => Host.Find("winDialog(Clone)") != null, "the win", 60);
+            Tap("OKButton");
+            Pump(() => Application.loadedLevel == Scenes.FARM && (Host.Find("PopShopMasterMenu") != null || Host.Find("PopMainLevelUpMenu") != null), "the village's notices", 40);
+            if (Host.Find("PopShopMasterMenu") != null) Tap("PopShopMasterMenu/pos");  // the free shop's notice, queued first, goes first
+            Pump(() => Host.Find("PopMainLevelUpMenu") != null, "the level-up notice");
+            Assert.Equal("4->[00ff00]5[-]", Label("PopMainLevelUpMenu/LabelLv"));
+            Assert.Equal("5", Label("labelPlayerLv"));
+            Settle(60);
+            Tap("PopMainLevelUpMenu/buttonClose");
+            Pump(() => Host.Find("PopMainLevelUpUnlockMenu") != null, "the unlock after the notice");
+            Assert.Equal(DrasaNia.Framework.SourceCache<DeblockSource>.GetSource(2).Name, Label("PopMainLevelUpUnlockMenu/labelDesc"));
+        }
+
+        [Fact]
         public void ALostFightOffersAPaidReviveWhileGemsLastThenCountsTheAttempt()
         {
             EnterTown();
@@ -78,6 +99,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWonStageCountsForTheQuestsOfThatStageAndOfAnyFight()
+        {
+            EnterTown();
+            WinFirstStage();
+            Pump(() => ObjectiveHelper.HasCompleted(LocalCache.Gamer.QuestList.Single(q => q.SourceID == 1)), "the stage quest reached");
+            Assert.Equal(1, LocalCache.Gamer.QuestList.Single(q => q.SourceID == 101).ObjectiveList[0].Status);
+        }
+
+        [Fact]
         public void TheDropListShowsWhatAStageCanDrop()
         {
             EnterTown();
@@ -100,12 +130,12 @@ namespace Game.Tests
             Pump(() => Host.Find("btnBox") != null, "the stage list");
             Tap("btnBox");  // nothing won yet: the box's contents are shown
             Pump(() => Host.Find("rewardBoxControl(Clone)") != null, "the box preview");
-            Assert.Empty(LocalCache.Gamer.RewardList);
+            Assert.DoesNotContain(LocalCache.Gamer.RewardList, r => r.RewardID == 61);
             WinFirstStage();
             Pump(() => LocalCache.Gamer.RewardList.Any(r => r.RewardID == 61), "the star box reward");
             int money = GameValueHelper.Get(LocalCache.Gamer.ValueList, GameValueType.Money);
             Tap("btnBox");
-            Pump(() => !LocalCache.Gamer.RewardList.Any(), "the box opened");
+            Pump(() => !LocalCache.Gamer.RewardList.Any(r => r.RewardID == 61), "the box opened");
             Assert.Equal(money + 500, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money));
             Assert.Contains(ServerGamer.ActivityData.RewardHistoryList, h => h.RewardID == 61);
         }

@@ -193,5 +193,37 @@ namespace Game.Tests
             Assert.Equal("10", Label("UIActivityGachaMenu/labelRewardHint"));
             Assert.Equal("300", Label("UIActivityGachaMenu/labelGemOnce"));
         }
+
+        [Fact]
+        public void LimitedDrawsScoreInTheActivityWhoseRankingListsTheGamersByScore()
+        {
+            Gamer top;
+            lock (Game.World)
+            {
+                SpecialActivityProgress progress = new SpecialActivityProgress { SourceID = GamerHelper.getSPLimitGachaID(), Group = 1 };
+                progress.ObjectiveList.Add(new ProgressObjective { Status = 1000000 });
+                top = Game.World.CreateGamer("top26", "Top26");
+                top.SpecialActivityData.ProgressList.Add(progress);
+            }
+            try
+            {
+                EnterTown();
+                Tap("ActiveGachaButton");
+                Pump(() => Label("UIActivityGachaMenu/labelGemOnce") != string.Empty, "the limited recruit screen");
+                Draw("btnLimitGem", 1);
+                Tap("btnOKRoot");
+                Tap("btnLimitRank");
+                Pump(() => Label("labelSelfLevel") == "10" && Label("grid/0/objs1") == "Top26", "the gamer's score and the first row");
+                Assert.NotEqual(TxtConstants.TXT_RANK_NOTINCLUDE, Label("labelSelfRank"));
+                Assert.Equal("1000000", Label("grid/0/objs0"));
+            }
+            finally
+            {
+                lock (Game.World)
+                {
+                    Game.World.Gamers.Remove(top.GamerID);
+                }
+            }
+        }
     }
 }

@@ -48,6 +48,7 @@ namespace Game.Tests
             MainUIManager.getInstence().clear();   // as the program does before it leaves a scene
             Host.Reset();
             Game.World.StartGuideStep = 0;
+            Game.World.StartLevel = 1;
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
             if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
         }
