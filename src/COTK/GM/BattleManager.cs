@@ -50,6 +50,8 @@ namespace COTK.GM
             IconUtil.getInstance().clearCache();
             IconUtil.getInstance().PrepareAssets(() =>
             {
+                if (this == null)
+                    return;  // the scene went before the icons came
                 manager = new BattleManager(LocalCache.battleData, this);
                 GameManager.getInstance().battleManager = manager;
                 manager.Begin(transform, prefabs, center);
