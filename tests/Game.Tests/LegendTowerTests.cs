@@ -310,11 +310,12 @@ namespace Game.Tests
         }
 
         /// <summary>Fights the current floor (the first) from its brief; back at the floors through the end dialog.</summary>
-        static void FightFloor(string dialog)
+        static void FightFloor(string dialog, System.Action during = null)
         {
             UICamera.Tap(Floor(0).GetComponent<UIRefrence>().objs[1]);
             Pump(() => Label("PopTowerBriefMenu/LabelName") != string.Empty, "the floor brief");
             Tap("goButton");
+            if (during != null) during();
             Pump(() => Host.Find(dialog + "(Clone)") != null, "the " + dialog, 60);
             Tap("OKButton");
             Pump(() => Application.loadedLevel == Scenes.FARM && Host.Find("Village") != null, "the village");
@@ -325,19 +326,46 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWonFloorsChestShowsItsBoxOnceTheFreeShopNoticeAndItsShopAreClosed()
+        {
+            EnterTown();
+            StartTowerRun();
+            OpenFloors();
+            ServerGamer.TowerData.BattleGamerList[0].HeroInfoList.Clear();
+            FightFloor("legendWinDialog");
+            Settle(60);
+            UICamera.Tap(Floor(0).GetComponent<UIRefrence>().objs[0]);
+            Settle(60);
+            if (Host.Find("PopShopMasterMenu") != null)
+            {
+                // The free-shop notice of the return holds the pop-up queue; its tap opens the shop.
+                Assert.Null(Host.Find("UIRewardBox"));
+                Tap("PopShopMasterMenu/pos");
+                Pump(() => Host.Find("PopShopMenu") != null, "the free shop");
+                Tap("PopShopMenu/closeButton");
+                Settle();
+                Assert.Null(Host.Find("PopShopMenu"));
+            }
+            Pump(() => Host.Find("UIRewardBox") != null, "the chest's reward box");
+            Assert.NotNull(Host.Find("UITowerLevelMenu"));
+        }
+
+        [Fact]
         public void TowerFightLostEndsInTheLossDialogAndAWonOneInTheWinDialog()
         {
             EnterTown();
             StartTowerRun();
             OpenFloors();
-            // Heroes that cannot fight (as in the campaign's loss): the fight is lost at once.
-            int[] heroIDs = ServerGamer.PvEData.HeroList.Select(h => h.HeroID).ToArray();
-            ServerGamer.PvEData.HeroList.ForEach(h => h.HeroID = 201);
-            FightFloor("finalLoseDialog");
+            // Given up once the fight runs: lost.
+            FightFloor("finalLoseDialog", () =>
+            {
+                Pump(() => model.GameManager.getInstance().battleManager != null, "the fight");
+                Settle();
+                Tap("yieldUI");
+            });
             Assert.Equal(0, ServerGamer.TowerData.CurrentFloor);
 
             // The floor's rival without heroes: won at once, the floor climbed.
-            for (int i = 0; i < heroIDs.Length; i++) ServerGamer.PvEData.HeroList[i].HeroID = heroIDs[i];
             ServerGamer.TowerData.BattleGamerList[0].HeroInfoList.Clear();
             FightFloor("legendWinDialog");
             Assert.Null(Host.Find("winDialog(Clone)"));
