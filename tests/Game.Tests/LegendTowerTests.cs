@@ -287,6 +287,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TowerFloorAndItsBriefNameTheRivalsOwnHeroes()
+        {
+            EnterTown();
+            StartTowerRun();
+            OpenFloors();
+            BattleGamer rival = ServerGamer.TowerData.BattleGamerList[0];
+            string[] heroes = Game.World.Gamers[rival.GamerID].PvEData.HeroList.Select(h => Game.World.Sources.Get<HeroSource>(h.HeroID).Name).ToArray();
+            Assert.Contains(Floor(0).GetComponentInChildren<HeroHeadComponent>().nameInfo.GetComponent<UILabel>().text, heroes);
+
+            UICamera.Tap(Floor(0).GetComponent<UIRefrence>().objs[1]);
+            Pump(() => Label("PopTowerBriefMenu/LabelName") != string.Empty, "the floor brief");
+            string[] shown = Host.Find("PopTowerBriefMenu").GetComponent<PopTowerBriefMenu>().RivalFormationGrid.GetComponentsInChildren<HeroHeadComponent>()
+                .Select(h => h.nameInfo.GetComponent<UILabel>().text).ToArray();
+            Assert.Equal(rival.HeroInfoList.Count, shown.Length);
+            Assert.All(shown, name => Assert.Contains(name, heroes));
+        }
+
+        [Fact]
         public void TowerFightEntersTheCurrentFloorsBattleOnceItsChestBelowIsOpen()
         {
             EnterTown();
