@@ -1,6 +1,7 @@
 // The start example: does Unity's part and nothing else. Registers the scenes, loads scene 0, ticks about
 // 30 frames a second on the main thread, and runs commands read from standard input (background thread):
-//   tap NAME-OR-PATH | type NAME-OR-PATH TEXT | key KEYCODE | show | wait N | quit
+//   tap NAME-OR-PATH | press NAME-OR-PATH | release NAME-OR-PATH | center NAME-OR-PATH
+//   | type NAME-OR-PATH TEXT | key KEYCODE | show | wait N | quit
 // A name holding spaces is written in double quotes. End of input = quit.
 using System;
 using System.Collections.Concurrent;
@@ -60,6 +61,34 @@ public static class Program
                     if (go != null) UICamera.Tap(go);
                     return 0;
                 }
+                case "press":
+                {
+                    GameObject go = FindOrSay(Unquote(rest.Trim()));
+                    if (go != null) UICamera.Press(go);
+                    return 0;
+                }
+                case "release":
+                    UICamera.Release(Host.Find(Unquote(rest.Trim())));
+                    return 0;
+                case "center":
+                {
+                    // A centred list's row: its list centres it. The list itself: steps to its next row,
+                    // as the end of a drag does (the list's one-shot step request, then Recenter).
+                    GameObject go = FindOrSay(Unquote(rest.Trim()));
+                    if (go == null) return 0;
+                    UICenterOnChildNext list = go.GetComponents<UICenterOnChildNext>() is { Length: > 0 } lists ? lists[0] : null;
+                    if (list != null)
+                    {
+                        list.isCenterNext = true;
+                        list.dir = 1;
+                        list.Recenter();
+                    }
+                    else if (go.transform.parent != null && go.transform.parent.gameObject.GetComponents<UICenterOnChildNext>() is { Length: > 0 } owners)
+                        (list = owners[0]).CenterOn(go.transform);
+                    if (list == null) Console.WriteLine("no UICenterOnChildNext on " + go.name + " or its parent");
+                    else Console.WriteLine("centred row " + list.getCenterIndex() + " of " + list.name);
+                    return 0;
+                }
                 case "type":
                 {
                     GameObject go = FindOrSay(Split(rest, out string text));
@@ -83,7 +112,7 @@ public static class Program
                     Application.Quit();
                     return 0;
                 default:
-                    Console.WriteLine("commands: tap NAME-OR-PATH | type NAME-OR-PATH TEXT | key KEYCODE | show | wait N | quit");
+                    Console.WriteLine("commands: tap NAME-OR-PATH | press NAME-OR-PATH | release NAME-OR-PATH | center NAME-OR-PATH | type NAME-OR-PATH TEXT | key KEYCODE | show | wait N | quit");
                     return 0;
             }
         }
@@ -101,12 +130,14 @@ public static class Program
         return go;
     }
 
-    // Active objects as an indented tree, each with its label text.
+    // Active objects as an indented tree, each with its label text or sprite name.
     static void Show(Transform t, int depth)
     {
         if (!t.gameObject.activeSelf) return;
         UILabel label = t.gameObject.GetComponents<UILabel>() is { Length: > 0 } labels ? labels[0] : null;
-        Console.WriteLine(new string(' ', depth * 2) + t.name + (label != null ? "  \"" + label.text + "\"" : ""));
+        UISprite sprite = t.gameObject.GetComponents<UISprite>() is { Length: > 0 } sprites ? sprites[0] : null;
+        Console.WriteLine(new string(' ', depth * 2) + t.name + (label != null ? "  \"" + label.text + "\"" : "")
+            + (sprite != null && !string.IsNullOrEmpty(sprite.spriteName) ? "  [" + sprite.spriteName + "]" : ""));
         for (int i = 0; i < t.childCount; i++) Show(t.GetChild(i), depth + 1);
     }
 

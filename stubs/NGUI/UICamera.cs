@@ -1,6 +1,7 @@
 // NGUI replacement (stand-in for the NGUI 3.7 asset-store plugin): UICamera, the event source.
 // There is no screen to ray-cast; UICamera.Tap(go) is the touch that lands on go, delivered as
-// NGUI delivers one: OnPress(true), OnPress(false), then OnClick, sent to the object.
+// NGUI delivers one: OnPress(true), OnPress(false), then OnClick, sent to the object. Press and
+// Release are its two halves, for a touch held down in between.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -35,29 +36,53 @@ public class UICamera : MonoBehaviour
     protected virtual void OnDestroy() { list.Remove(this); }
 
     /// <summary>
-    /// A tap on go. Nothing arrives when go is inactive, when its collider is disabled (NGUI's
-    /// ray misses it), or when every enabled UICamera has both mouse and touch input off. With no
-    /// UICamera in the scene the tap stands in for one. Each event is sent only while go is still
-    /// active; OnClick is skipped if a handler cleared the touch's clickNotification.
+    /// A tap on go: Press then Release. Nothing arrives when go is inactive, when its collider is
+    /// disabled (NGUI's ray misses it), or when every enabled UICamera has both mouse and touch input
+    /// off. With no UICamera in the scene the tap stands in for one.
     /// </summary>
     public static void Tap(GameObject go)
     {
-        if (!NGUITools.GetActive(go)) return;
-        Collider col = NGUITools.Own<Collider>(go);
-        if (col != null && !col.enabled) return;
-        list.RemoveAll(c => c == null);
-        if (list.Count > 0 && !list.Exists(c => c.useMouse || c.useTouch)) return;
+        if (Press(go)) Release(go);
+    }
 
+    // The touch held down between Press and Release.
+    static MouseOrTouch mHeld;
+
+    /// <summary>The first half of a tap: sends OnPress(true) to go; false when the touch misses it.</summary>
+    public static bool Press(GameObject go)
+    {
+        if (!NGUITools.GetActive(go)) return false;
+        Collider col = NGUITools.Own<Collider>(go);
+        if (col != null && !col.enabled) return false;
+        list.RemoveAll(c => c == null);
+        if (list.Count > 0 && !list.Exists(c => c.useMouse || c.useTouch)) return false;
+        mHeld = new MouseOrTouch { current = go, pressed = go };
+        Deliver(mHeld, go, "OnPress", true);
+        return true;
+    }
+
+    /// <summary>
+    /// The second half: OnPress(false) to the pressed object, then OnClick if the touch is released
+    /// over it (go) and no handler cleared its clickNotification. Each event is sent only while the
+    /// object is still active.
+    /// </summary>
+    public static void Release(GameObject go)
+    {
+        MouseOrTouch touch = mHeld;
+        mHeld = null;
+        if (touch == null || touch.pressed == null) return;
+        touch.current = go;
+        Deliver(touch, touch.pressed, "OnPress", false);
+        if (go == touch.pressed && touch.clickNotification != ClickNotification.None) Deliver(touch, go, "OnClick", null);
+    }
+
+    static void Deliver(MouseOrTouch touch, GameObject go, string funcName, object obj)
+    {
         MouseOrTouch before = currentTouch;
-        MouseOrTouch touch = new MouseOrTouch { current = go, pressed = go };
         try
         {
             currentTouch = touch;
-            Notify(go, "OnPress", true);
-            currentTouch = touch;
-            Notify(go, "OnPress", false);
-            currentTouch = touch;
-            if (touch.clickNotification != ClickNotification.None) Notify(go, "OnClick", null);
+            Notify(go, funcName, obj);
         }
         finally { currentTouch = before; }
     }
