@@ -42,7 +42,8 @@ public class UICamera : MonoBehaviour
     /// </summary>
     public static void Tap(GameObject go)
     {
-        if (Press(go)) Release(go);
+        MouseOrTouch touch = Down(go);
+        if (touch != null) Up(touch, go);
     }
 
     // The touch held down between Press and Release.
@@ -51,14 +52,20 @@ public class UICamera : MonoBehaviour
     /// <summary>The first half of a tap: sends OnPress(true) to go; false when the touch misses it.</summary>
     public static bool Press(GameObject go)
     {
-        if (!NGUITools.GetActive(go)) return false;
+        mHeld = Down(go);
+        return mHeld != null;
+    }
+
+    static MouseOrTouch Down(GameObject go)
+    {
+        if (!NGUITools.GetActive(go)) return null;
         Collider col = NGUITools.Own<Collider>(go);
-        if (col != null && !col.enabled) return false;
+        if (col != null && !col.enabled) return null;
         list.RemoveAll(c => c == null);
-        if (list.Count > 0 && !list.Exists(c => c.useMouse || c.useTouch)) return false;
-        mHeld = new MouseOrTouch { current = go, pressed = go };
-        Deliver(mHeld, go, "OnPress", true);
-        return true;
+        if (list.Count > 0 && !list.Exists(c => c.useMouse || c.useTouch)) return null;
+        MouseOrTouch touch = new MouseOrTouch { current = go, pressed = go };
+        Deliver(touch, go, "OnPress", true);
+        return touch;
     }
 
     /// <summary>
@@ -70,7 +77,11 @@ public class UICamera : MonoBehaviour
     {
         MouseOrTouch touch = mHeld;
         mHeld = null;
-        if (touch == null || touch.pressed == null) return;
+        if (touch != null) Up(touch, go);
+    }
+
+    static void Up(MouseOrTouch touch, GameObject go)
+    {
         touch.current = go;
         Deliver(touch, touch.pressed, "OnPress", false);
         if (go == touch.pressed && touch.clickNotification != ClickNotification.None) Deliver(touch, go, "OnClick", null);
