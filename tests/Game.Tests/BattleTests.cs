@@ -216,19 +216,27 @@ namespace Game.Tests
             Assert.Contains(ServerGamer.ActivityData.RewardHistoryList, h => h.RewardID == 61);
         }
 
-        [Fact]
-        public void ASweepOfAThreeStarStageUsesCouponsAndGivesTheRewards()
+        /// <summary>The stages won with three stars and three rush coupons, on both sides; the chapter's stages shown.</summary>
+        static void WonWithThreeStarsAndThreeCoupons(params int[] campaigns)
         {
-            EnterTown();
-            // Stage 1-1-1 won with three stars, three rush coupons; on both sides.
-            ServerGamer.PvEData.CampaignHistoryList.Add(new CampaignHistory { CampaignID = 1, TotalTimes = 1, WinTimes = 1, StarLevel = 3 });
-            LocalCache.Gamer.CampaignHistoryList.Add(new CampaignHistory { CampaignID = 1, TotalTimes = 1, WinTimes = 1, StarLevel = 3 });
+            foreach (int id in campaigns)
+            {
+                ServerGamer.PvEData.CampaignHistoryList.Add(new CampaignHistory { CampaignID = id, TotalTimes = 1, WinTimes = 1, StarLevel = 3 });
+                LocalCache.Gamer.CampaignHistoryList.Add(new CampaignHistory { CampaignID = id, TotalTimes = 1, WinTimes = 1, StarLevel = 3 });
+            }
             ServerGamer.ItemData.ItemList.Add(new Item(551, 3) { SlotKey = 90 });
             LocalCache.Gamer.ItemList.Add(new Item(551, 3) { SlotKey = 90 });
             Tap("BattleButton");
             Pump(() => Host.Find("chapter1-1") != null, "the chapter map");
             Tap("chapter1-1");
             Pump(() => Host.Find("1-1-1/objs5") != null, "the sweep button");
+        }
+
+        [Fact]
+        public void ASweepOfAThreeStarStageUsesCouponsAndGivesTheRewards()
+        {
+            EnterTown();
+            WonWithThreeStarsAndThreeCoupons(1);
             int energy = LocalCache.Gamer.Energy;
             Tap("1-1-1/objs5");
             Pump(() => Host.Find("PopBattleRushMenu") != null, "the sweep panel");
@@ -244,18 +252,7 @@ namespace Game.Tests
         public void AfterASweepTheNextStagesDropsShowOnlyItsOwnDrops()
         {
             EnterTown();
-            // Stages 1-1-1 and 1-1-2 won with three stars, three rush coupons.
-            foreach (int id in new[] { 1, 2 })
-            {
-                ServerGamer.PvEData.CampaignHistoryList.Add(new CampaignHistory { CampaignID = id, TotalTimes = 1, WinTimes = 1, StarLevel = 3 });
-                LocalCache.Gamer.CampaignHistoryList.Add(new CampaignHistory { CampaignID = id, TotalTimes = 1, WinTimes = 1, StarLevel = 3 });
-            }
-            ServerGamer.ItemData.ItemList.Add(new Item(551, 3) { SlotKey = 90 });
-            LocalCache.Gamer.ItemList.Add(new Item(551, 3) { SlotKey = 90 });
-            Tap("BattleButton");
-            Pump(() => Host.Find("chapter1-1") != null, "the chapter map");
-            Tap("chapter1-1");
-            Pump(() => Host.Find("1-1-1/objs5") != null, "the sweep button");
+            WonWithThreeStarsAndThreeCoupons(1, 2);
             Tap("1-1-1/objs5");
             Pump(() => Host.Find("PopBattleRushMenu") != null, "the sweep panel");
             Tap("RushOnce");
