@@ -2,7 +2,8 @@
 // assets/prefabs.txt ("path | Script1,child/Script2 | Class.field=VALUE,... | child=Method[:arg],..."), its still-null scene-reference fields filled with
 // blank children; also the field copy that Instantiate uses (Unity's serialization rules, references remapped).
 // VALUE is an array length or a number field's value (N), a row template built from another line and placed as the field's child (@path: its own
-// scripts, values and templates, so nested at any depth; for an array, @a @b gives one item each), the top object of the
+// scripts, values and templates, so nested at any depth; for an array, @a @b gives one item each) or as a prefab asset that the field
+// references (*path: another prefab, which destroying a copy leaves), the top object of the
 // prefab (^), an object at a path under the top object (>path, made as a blank where missing; >path@line gives it that line's
 // scripts and values), an enum field's value by name,
 // or a text for a string field.
@@ -174,12 +175,12 @@ namespace UnityEngine
                     {
                         if (given == "^") f.SetValue(c, Ref(c.transform.root.gameObject, ft));
                         else if (given.StartsWith(">")) later.Add(() => f.SetValue(c, Ref(At(c.transform.root, given.Substring(1)), ft)));
-                        else if (given.StartsWith("@") && IsSceneRef(ft)) f.SetValue(c, Template(c.go, f.Name, given.Substring(1), ft));
-                        else if (given.StartsWith("@") && ft.IsArray && IsSceneRef(ft.GetElementType()))
+                        else if ((given.StartsWith("@") || given.StartsWith("*")) && IsSceneRef(ft)) f.SetValue(c, Template(c.go, f.Name, given, ft));
+                        else if ((given.StartsWith("@") || given.StartsWith("*")) && ft.IsArray && IsSceneRef(ft.GetElementType()))
                         {
                             string[] paths = given.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                             Array arr = Array.CreateInstance(ft.GetElementType(), paths.Length);
-                            for (int i = 0; i < paths.Length; i++) arr.SetValue(Template(c.go, f.Name + i, paths[i].Substring(1), ft.GetElementType()), i);
+                            for (int i = 0; i < paths.Length; i++) arr.SetValue(Template(c.go, f.Name + i, paths[i], ft.GetElementType()), i);
                             f.SetValue(c, arr);
                         }
                         else if (ft == typeof(string[])) f.SetValue(c, given.Split(' ', StringSplitOptions.RemoveEmptyEntries));
@@ -201,11 +202,13 @@ namespace UnityEngine
             foreach (Action set in later) set();
         }
 
-        // A row template: a blank child named after the field, built from the line of path as a prefab of its own.
-        static object Template(GameObject parent, string name, string path, Type type)
+        // A row template (@path): a blank child named after the field, built from the line of path as a prefab of its own;
+        // *path builds it as a prefab asset instead (not a child), which the copies share and which outlives them.
+        static object Template(GameObject parent, string name, string given, Type type)
         {
+            string path = given.Substring(1);
             string line = FindLine(path);
-            GameObject child = Engine.AddBlankChild(parent, name);
+            GameObject child = given.StartsWith("*") ? new GameObject(name, true) : Engine.AddBlankChild(parent, name);
             child.blankDepth = 0;
             if (line == null) Debug.LogWarning("prefab template " + path + ": no line");
             else Build(child, line);
