@@ -8,7 +8,7 @@
  * as DepositGain, before the area's own reply. (The hero dex, QueryHeroWikiList, is answered in
  * LegendTowerService.) A hero gained is entered in the dex as Normal.
  * A new hero (NewHero, which every area's hero gain goes through) starts at level 1 and rank 1 (the first rank the
- * client shows) with its mob's skills. Fusion gives one picked by Chance from the HeroForgeGroupSource drops;
+ * client shows) with its mob's skills at Level 0 (the client reads a skill's Level as zero-based: Lv.1). Fusion gives one picked by Chance from the HeroForgeGroupSource drops;
  * forging a hero item out of its fragments is ItemService's.
  */
 
@@ -123,7 +123,7 @@ namespace GameServer
             if (mob != null)
             {
                 evolved.SkillList.AddRange(mob.SkillList.Where(s => !evolved.SkillList.Exists(o => o.SkillID == s.SkillID))
-                    .Select(s => new MobSkill { SkillID = s.SkillID, Level = 1 }));
+                    .Select(s => new MobSkill { SkillID = s.SkillID, Level = 0 }));
             }
             r.Gamer.PvEData.HeroList.Add(evolved);
             CYMEZO.Game.HeroHelper.RenewWiki(r.Gamer.PvEData.WikiList, evolved.HeroID, WikiStatus.Normal);
@@ -253,7 +253,7 @@ namespace GameServer
             ItemService.Give(r.World, r.Gamer, new List<GameValue>(), new List<Item> { new Item(drop.ItemID, number) }, 0).ForEach(r.Reply);
         }
 
-        /// <summary>A new hero of that ID at level 1, rank 1, with its mob's skills, added to the gamer's heroes and entered in the dex.</summary>
+        /// <summary>A new hero of that ID at level 1, rank 1, with its mob's skills at Level 0, added to the gamer's heroes and entered in the dex.</summary>
         public static Hero NewHero(GameWorld world, Gamer g, int heroID)
         {
             MobSource mob = world.Sources.Get<MobSource>(world.Sources.Get<HeroSource>(heroID).MobID);
@@ -263,7 +263,7 @@ namespace GameServer
                 HeroID = heroID,
                 Level = 1,
                 Rank = 1,
-                SkillList = mob == null ? new List<MobSkill>() : mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 1 }).ToList()
+                SkillList = mob == null ? new List<MobSkill>() : mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 0 }).ToList()
             };
             g.PvEData.HeroList.Add(hero);
             CYMEZO.Game.HeroHelper.RenewWiki(g.PvEData.WikiList, heroID, WikiStatus.Normal);

@@ -185,9 +185,12 @@ namespace CYMEZO.Game
             return 10000 * hero.Data.StarLevel * (hero.PowerLevel + 1);
         }
 
+        /// <summary>
+        /// 500 per material and level shown (a skill's Level is zero-based: Level 0 is Lv.1).
+        /// </summary>
         public int GetHeroUpgradeSkillCost(MobSkill skill, int materialCount)
         {
-            return 500 * skill.Level * materialCount;
+            return 500 * (skill.Level + 1) * materialCount;
         }
 
         /// <summary>
