@@ -14,11 +14,11 @@ namespace Game.Tests
     [Collection("Engine")]
     public class HeroTests : Play
     {
-        /// <summary>The gamer gets a hero on the server and in the client's cache, as a HeroAdd gives it.</summary>
+        /// <summary>The gamer gets a hero on the server and in the client's cache, as a HeroAdd gives it (skills at Level 0, Lv.1).</summary>
         private static HeroContainer Give(int heroID, int level = 1)
         {
             Hero hero = new Hero { UniqueID = Guid.NewGuid(), HeroID = heroID, Level = level, Rank = 1 };
-            hero.SkillList = hero.Mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 1 }).ToList();
+            hero.SkillList = hero.Mob.SkillList.Select(s => new MobSkill { SkillID = s.SkillID, Level = 0 }).ToList();
             lock (Game.World)
             {
                 ServerGamer.PvEData.HeroList.Add(DrasaNia.Framework.SerializationHelper.DeepClone(hero));
@@ -151,6 +151,7 @@ namespace Game.Tests
             Assert.Equal(2, Owned(101).Hero.Level);
             Assert.Equal(money - 200, Money());
             Assert.Equal(3, ServerGamer.PvEData.HeroList.Count);
+            Pump(() => Label("UIHeroMergePanel/labelHeroLv") == "2/60", "the level-up animation to end at level 2");
             Tap("UIHeroMergePanel/btnBack");
             Pump(() => Host.Find("UIHeroMergePanel") == null && Label("heroDetail(Clone)/level") == "2", "the detail again, at level 2");
         }
@@ -180,7 +181,7 @@ namespace Game.Tests
         public void DetailsBreakThroughButtonTakesThePickedMaterialAndRaisesThePowerLevel()
         {
             EnterTown();
-            HeroContainer hero = Give(104, 40);
+            HeroContainer hero = Give(101, 60);  // at its cap, NormalMaxLevel 60
             Give(202);
             int money = Money();
             int cost = Calculation.Instance().GetHeroPowerUpCost(hero.Hero);
@@ -199,6 +200,7 @@ namespace Game.Tests
             Pump(() => hero.Hero.PowerLevel == 1 || Owned(202) == null, "the break through");
 
             Assert.Equal(1, LocalCache.Gamer.GetHero(hero.Hero.UniqueID).Hero.PowerLevel);
+            Assert.Equal(70, LocalCache.Gamer.GetHero(hero.Hero.UniqueID).Hero.MaxLevel);
             Assert.Null(LocalCache.Gamer.HeroList.Find(h => h.Hero.HeroID == 202));
             Assert.Equal(money - cost, Money());
         }
@@ -402,19 +404,23 @@ namespace Game.Tests
             Tap("heroInfoControl(Clone)/btnSkill" + (int)SkillType.Normal);
             Pump(() => Host.Find("UIHeroMergePanel/matPositions0") != null, "the skill screen");
             Settle();
+            string name = hero.Hero.SkillList.Find(k => k.SkillID == 1).Data.Name;
+            Assert.Equal(name + "(Lv.1)", Label("UIHeroMergePanel/labelTechName"));  // a new hero's skill is at Level 0
 
             Tap("UIHeroMergePanel/matPositions0");
             Pump(() => Row(material) != null, "the material picker");
             TapRow(material);
             Tap("UIMatHeroList/confirmBtn");
-            Pump(() => Host.Find("UIHeroMergePanel/btnConfirm") != null, "the skill screen again");
-            Settle();
+            Pump(() => Label("UIHeroMergePanel/matPositions0/atlasPrefab0(Clone)/nameInfo") == material.Hero.Data.Name, "the pick on the skill screen");
+            Assert.Equal("500", Label("UIHeroMergePanel/labelCost"));
+            Assert.Equal(material.Hero.Data.SkillExp.ToString(), Label("UIHeroMergePanel/labelGainExp"));
             Tap("UIHeroMergePanel/btnConfirm");
             Pump(() => LocalCache.Gamer.GetHero(material.Hero.UniqueID) == null, "the skill upgrade");
 
             Assert.Equal(material.Hero.Data.SkillExp, hero.Hero.SkillList.Find(k => k.SkillID == 1).Exp);
             Assert.Equal(money - 500, Money());
             Assert.Equal(material.Hero.Data.SkillExp, ServerGamer.PvEData.HeroList.Find(h => h.UniqueID == hero.Hero.UniqueID).SkillList.Find(k => k.SkillID == 1).Exp);
+            Pump(() => Label("UIHeroMergePanel/labelTechName") == name + "(Lv.2)", "the skill shown at its next level");
         }
     
         [Fact]
