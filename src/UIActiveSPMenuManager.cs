@@ -1229,6 +1229,9 @@ public class UIActiveSPMenuManager : NUIManager
 			if(menu.getBagIcon() != null){
 				this.bagIcon = menu.getBagIcon().GetComponent<RewardBagIconPrefab>();
 			}
+			// The title follows the tab, as initRank's does: the tab's own activity (9 in the ID group).
+			var tabSrc=SourceCache<SpecialActivitySource>.GetSource(GamerHelper.getSPActivityID(currentTabIndex));
+			menu.setTitle(tabSrc!=null?tabSrc.Name:string.Empty);
 			
 			// Lists every special activity not assigned to a tab, ordered by Priority through
 			// SortComparator, and skips those whose config has IsDisplay false. Each one gets a

@@ -57,7 +57,7 @@ namespace utils
 
         /// <summary>
         /// Takes the first child of cacheRoot, or a new copy of prefab when the cache is empty. The
-        /// object comes back active and without a parent; the caller places it.
+        /// object comes back active with all its parts and without a parent; the caller places it.
         /// </summary>
         public static GameObject getCacheChild(GameObject cacheRoot, GameObject prefab)
         {
@@ -71,7 +71,11 @@ namespace utils
             {
                 obj = Object.Instantiate(prefab) as GameObject;
             }
-            obj.SetActive(true);
+            // A reused object comes back as a new copy does: the parts its last use hid are shown again.
+            foreach (Transform part in obj.GetComponentsInChildren<Transform>(true))
+            {
+                part.gameObject.SetActive(true);
+            }
             return obj;
         }
 

@@ -6,7 +6,7 @@
  * level the source names. Each of DropLoopNumber loops draws from the item drop group (the
  * first-draw group on the first draw, the VIP group at its VIP level) by chance weight; hero items
  * become heroes, other items join the bag. The gacha's reward points are added, the draw counts for
- * the gamer's quests (GachaAny, Gacha) and its points for the activities' score (GachaRewardPoint).
+ * the gamer's quests (GachaAny, Gacha) and activities (GachaAny), its points for the activities' score (GachaRewardPoint).
  */
 
 namespace GameServer
@@ -137,6 +137,7 @@ namespace GameServer
             r.Reply(buy);
             QuestService.Progress(r.World, gamer, ObjectiveTriggerType.GachaAny, source.GachaID.ToString(), 1).ForEach(r.Reply);
             QuestService.Progress(r.World, gamer, ObjectiveTriggerType.Gacha, source.GachaID.ToString(), 1).ForEach(r.Reply);
+            ActivityService.Progress(r.World, gamer, ObjectiveTriggerType.GachaAny, source.GachaID.ToString(), 1).ForEach(r.Reply);
             ActivityService.Progress(r.World, gamer, ObjectiveTriggerType.GachaRewardPoint, source.RewardValueType.ToString(), source.RewardValue).ForEach(r.Reply);
         }
 

@@ -20,6 +20,7 @@ namespace Game.Tests
         private const int DrawActivity = 8;
         private const int ChargeActivity = 10;
         private const int LaunchLoginActivity = 16;
+        private const int DailyDrawActivity = 2;
 
         private void OpenEvents()
         {
@@ -101,6 +102,26 @@ namespace Game.Tests
             Assert.Equal(money + 5000, ServerMoney);
             Tap("closeButton");
             Pump(() => Host.Find("UIActiveSPMenu") == null, "the events screen closed");
+        }
+
+        [Fact]
+        public void EventRewardsListTheOtherActivitiesAndADrawsRewardIsClaimedOnce()
+        {
+            OpenEvents();
+            DataSender.Gacha(2);  // what the free gem draw sends: the daily draw activity's objective
+            Pump(() => LocalCache.Gamer.RewardList.Any(r => r.RewardID == 201), "the draw's reward waiting");
+            Tap("tabButton4");
+            Pump(() => Label("LabelTitle") == "Event Rewards" && Label("rewardGrid/1/objs0/label") == TxtConstants.TXT_REWARDGET, "the event rewards");
+            Assert.NotNull(Host.Find("rewardGrid/0/objs1"));
+            Assert.Null(Host.Find("rewardGrid/0/objs0"));  // the top-up gift is not reached
+            int money = ServerMoney;
+
+            Tap("rewardGrid/1/objs0");
+            Pump(() => Label("rewardGrid/1/objs0/label") == TxtConstants.TXT_REWARDALREADYGET, "the reward taken");
+            Assert.Equal(money + 1000, ServerMoney);
+            DataSender.GetSpecialActivityReward(DailyDrawActivity, 1);
+            Settle(60);
+            Assert.Equal(money + 1000, ServerMoney);
         }
 
         [Fact]
