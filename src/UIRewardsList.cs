@@ -1,8 +1,8 @@
 /*
- * A grid of reward icons: ShowRewards adds one pooled cell per item (a hero head for heroes and
- * hero fragments, an item slot otherwise) through HeroUtils.ShowItemIconByCache, ClearRewards
- * gives every cell back to ComponentCache, and SlideShow reveals the cells one by one, every
- * SLIDE_INTERVAL seconds, before calling its callback.
+ * A grid of reward icons: ShowRewards puts one pooled cell per item (a hero head for heroes and
+ * hero fragments, an item slot otherwise) through HeroUtils.ShowItemIconByCache in place of the
+ * earlier ones, ClearRewards gives every cell back to ComponentCache, and SlideShow reveals the
+ * cells one by one, every SLIDE_INTERVAL seconds, before calling its callback.
  */
 using System;
 using System.Collections;
@@ -31,6 +31,7 @@ public class UIRewardsList : MonoBehaviour
 
     public void ShowRewards(List<Item> items)
     {
+        ClearRewards();
         foreach (Item item in items)
         {
             GameObject cell = utils.HeroUtils.ShowItemIconByCache(grid.gameObject, item);
