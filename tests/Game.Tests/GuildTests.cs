@@ -372,6 +372,8 @@ namespace Game.Tests
             GuildBoss boss = StartedBoss();
             GuildBossSource source = SourceCache<GuildBossSource>.GetSource(boss.BossID);
             Assert.Equal(source.HPCurve.GetCurveValue(1, source.MaxLevel), boss.CurrentHP);
+            // The drop list, shown again for the started boss, has each item once.
+            Assert.Equal(source.DisplayDropList.Count, Host.Find("UIGuildBossMainMenu/rewardList").GetComponent<UIRewardsList>().itemComs.Count());
             Assert.Equal(1, LocalCache.Gamer.GuildData.DailyStartBossTimes);
             COTK.Controllers.DataSender.GuildBossStart(boss.BossID);
             Pump(() => Shown(LanguageCache.Get("TXT_GUILDBOSS_ERROR_NOTDEAD")), "a live boss is not started twice");
@@ -404,10 +406,10 @@ namespace Game.Tests
             Assert.False(ServerGamer.GuildData.DisableCheer);
             lock (Game.World)
             {
-                Assert.True(GuildService.FinishBattle(Game.World, ServerGamer, new BattleResult { BattleID = battle.UniqueID, GuildBossRestHP = boss.CurrentHP - 1234 }));
+                Assert.True(GuildService.FinishBattle(Game.World, ServerGamer, new BattleResult { BattleID = battle.UniqueID, GuildBossRestHP = boss.CurrentHP - 123 }));
             }
             GuildBossChallenger me = boss.ChallengeList.Single();
-            Assert.Equal(1234, me.TotalDamage);
+            Assert.Equal(123, me.TotalDamage);
             Assert.True(me.NextChallengeTime > DateTime.Now);
             Assert.Equal(ServerGamer.GamerID, boss.LastChallengerID);
         }
@@ -433,7 +435,7 @@ namespace Game.Tests
         {
             Gamer m = GuildWith(1)[0];
             Guild guild = GuildService.GuildOf(Game.World, ServerGamer);
-            GuildBoss boss = new GuildBoss { UniqueID = Guid.NewGuid(), BossID = 1, StartGamerID = m.GamerID, Level = 1, CurrentHP = 50000, CreateTime = DateTime.Now, UnlockTime = DateTime.Now };
+            GuildBoss boss = new GuildBoss { UniqueID = Guid.NewGuid(), BossID = 1, StartGamerID = m.GamerID, Level = 1, CurrentHP = 300, CreateTime = DateTime.Now, UnlockTime = DateTime.Now };
             lock (Game.World)
             {
                 guild.BossList.Add(boss);
@@ -445,7 +447,7 @@ namespace Game.Tests
             Settle(30);
             Assert.Null(Host.Find("PopGuildBossJoinMenu/grid/0"));
             Tap("PopGuildBossJoinMenu/CloseButton");
-            Fight(m, boss, 40000);
+            Fight(m, boss, 200);
             Tap("UIGuildBossMainMenu/AssistButton");
             Pump(() => Host.Find("PopGuildBossJoinMenu/grid/0/objs4") != null, "the boss to assist");
             Tap("PopGuildBossJoinMenu/grid/0/objs4");
@@ -459,6 +461,8 @@ namespace Game.Tests
             Tap("UIGuildBossMainMenu/LookButton");
             Pump(() => Host.Find("PopGuildBossRivalMenu") != null, "the rival heroes");
             Pump(() => Label("sellHeroList/grid/0/nameInfo") == SourceCache<GuildBossSource>.GetSource(1).CounterHeroList[0], "a counter hero's row");
+            Tap("PopGuildBossRivalMenu/CloseButton");
+            Pump(() => Host.Find("PopGuildBossRivalMenu") == null && Host.Find("UIGuildBossMainMenu/LookButton") != null, "the rivals closed, the boss screen");
         }
 
         [Fact]
@@ -477,6 +481,22 @@ namespace Game.Tests
             Pump(() => Host.Find("UIGuildBossMainMenu/rootCD") != null, "the boss screen, waiting for the next fight", 40);
         }
 
+        /// <summary>From the boss screen, a fight as the player has it (the wait paid off first), to its result box and back.</summary>
+        private static void FightInPlay()
+        {
+            if (Host.Find("UIGuildBossMainMenu/rootCD") != null)
+            {
+                Tap("UIGuildBossMainMenu/btnCD");
+                Pump(() => Host.Find("UIGuildBossMainMenu/rootAttack") != null, "the attack again");
+            }
+            Tap("UIGuildBossMainMenu/btnAttack");
+            Pump(() => Host.Find("PopGuildBossMenu/goButton") != null, "the fight popup");
+            Tap("PopGuildBossMenu/goButton");
+            Pump(() => Host.Find("BOSSDialog(Clone)") != null, "the boss result box", 60);
+            Tap("BOSSDialog(Clone)/OKButton");
+            Pump(() => Host.Find("UIGuildBossMainMenu/rootCD") != null, "the boss screen again", 40);
+        }
+
         [Fact]
         public void AKilledBossLeavesRewardsAndADamageRank()
         {
@@ -487,14 +507,19 @@ namespace Game.Tests
             Tap("UIGuildBossMainMenu/btnGo");
             Pump(() => Label("UIGuildBossMainMenu/labelHP") == "100%", "the boss started");
             GuildBoss boss = GuildService.GuildOf(Game.World, ServerGamer).BossList.Single();
-            Fight(ServerGamer, boss, boss.CurrentHP - 100);
-            Fight(m, boss, 0);
+            Fight(m, boss, boss.CurrentHP - 10);
+            // The player's own fights (each a battle of the new gamer's heroes) kill the level-1 boss.
+            for (int i = 0; i < 5 && !boss.IsDead; i++)
+            {
+                FightInPlay();
+            }
+            Assert.True(boss.IsDead);
             Assert.NotEmpty(boss.ChallengeList.Single(c => c.GamerID == m.GamerID).RewardList);
             Tap("UIGuildBossMainMenu/tabButton0");
             Pump(() => Host.Find("PopGuildRewardMenu/grid/0/objs3") != null, "the rewards");
             Tap("PopGuildRewardMenu/grid/0/objs3");
-            Pump(() => Label("PopGuildBossRankMenu/grid/1/objs0") == LocalCache.Gamer.Name, "the damage rank");
-            Assert.Equal(m.Name, Label("PopGuildBossRankMenu/grid/0/objs0"));
+            Pump(() => Label("PopGuildBossRankMenu/grid/0/objs0") == LocalCache.Gamer.Name, "the damage rank");
+            Assert.Equal(m.Name, Label("PopGuildBossRankMenu/grid/1/objs0"));
             Tap("PopGuildBossRankMenu/CloseButton");
             List<Item> reward = boss.ChallengeList.Single(c => c.GamerID == ServerGamer.GamerID).RewardList.ToList();
             int held = ServerGamer.ItemData.ItemList.Where(i => i.ItemID == reward[0].ItemID).Sum(i => i.Number);
