@@ -435,7 +435,7 @@ namespace Game.Tests
         {
             Gamer m = GuildWith(1)[0];
             Guild guild = GuildService.GuildOf(Game.World, ServerGamer);
-            GuildBoss boss = new GuildBoss { UniqueID = Guid.NewGuid(), BossID = 1, StartGamerID = m.GamerID, Level = 1, CurrentHP = 300, CreateTime = DateTime.Now, UnlockTime = DateTime.Now };
+            GuildBoss boss = new GuildBoss { UniqueID = Guid.NewGuid(), BossID = 1, StartGamerID = m.GamerID, Level = 1, CurrentHP = 350, CreateTime = DateTime.Now, UnlockTime = DateTime.Now };
             lock (Game.World)
             {
                 guild.BossList.Add(boss);
@@ -447,7 +447,7 @@ namespace Game.Tests
             Settle(30);
             Assert.Null(Host.Find("PopGuildBossJoinMenu/grid/0"));
             Tap("PopGuildBossJoinMenu/CloseButton");
-            Fight(m, boss, 200);
+            Fight(m, boss, 250);
             Tap("UIGuildBossMainMenu/AssistButton");
             Pump(() => Host.Find("PopGuildBossJoinMenu/grid/0/objs4") != null, "the boss to assist");
             Tap("PopGuildBossJoinMenu/grid/0/objs4");
