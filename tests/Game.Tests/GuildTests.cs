@@ -341,7 +341,7 @@ namespace Game.Tests
             Tap("UIGuildMainMenu/tabButton0");
             Pump(() => Label("UIGuildBossMainMenu/labelRemain") == GlobalVar.GuildBossDailyFreeTimes + "/" + GlobalVar.GuildBossDailyFreeTimes, "the boss to start");
             Tap("UIGuildBossMainMenu/btnGo");
-            Pump(() => Label("UIGuildBossMainMenu/labelHP") == "100%", "the boss started");
+            Pump(() => Label("UIGuildBossMainMenu/labelHP") == "100%" && Host.Find("rootAttack/btnAttack") != null, "the boss started");
             return GuildService.GuildOf(Game.World, ServerGamer).BossList.Single();
         }
 
@@ -393,7 +393,7 @@ namespace Game.Tests
         public void AFightIsCheeredEnteredAndItsResultKept()
         {
             GuildBoss boss = StartedBoss();
-            Tap("UIGuildBossMainMenu/btnAttack");
+            Tap("rootAttack/btnAttack");
             Pump(() => Host.Find("PopGuildBossMenu/btnBuy") != null, "the fight popup");
             Tap("PopGuildBossMenu/btnBuy");
             int cheer = SourceCache<GuildBossSource>.GetSource(boss.BossID).CheerCostValue * boss.Level;
@@ -420,9 +420,9 @@ namespace Game.Tests
             GuildBoss boss = StartedBoss();
             Fight(ServerGamer, boss, boss.CurrentHP - 100);
             ReopenBoss();
-            Pump(() => Host.Find("UIGuildBossMainMenu/btnCD") != null && Host.Find("UIGuildBossMainMenu/rootAttack") == null, "the wait shown");
-            Tap("UIGuildBossMainMenu/btnCD");
-            Pump(() => Host.Find("UIGuildBossMainMenu/rootAttack") != null, "the attack again");
+            Pump(() => Host.Find("rootCD/btnCD") != null && Host.Find("rootBattle/rootAttack") == null, "the wait shown");
+            Tap("rootCD/btnCD");
+            Pump(() => Host.Find("rootBattle/rootAttack") != null, "the attack again");
             Assert.Equal(Play.StartGems - GlobalVar.CreateGuildRMBValue - GlobalVar.GuildBossCleanCooldownCostSelf, LocalCache.Gamer.GetGameValue(GameValueType.RMB));
             Assert.True(boss.ChallengeList.Single().NextChallengeTime <= DateTime.Now);
             COTK.Controllers.DataSender.GuildBossCleanCooldown(boss.UniqueID);
@@ -470,7 +470,7 @@ namespace Game.Tests
         {
             GuildBoss boss = StartedBoss();
             int whole = boss.CurrentHP;
-            Tap("UIGuildBossMainMenu/btnAttack");
+            Tap("rootAttack/btnAttack");
             Pump(() => Host.Find("PopGuildBossMenu/goButton") != null, "the fight popup");
             Tap("PopGuildBossMenu/goButton");
             Pump(() => Host.Find("BOSSDialog(Clone)") != null, "the boss result box", 60);
@@ -478,23 +478,23 @@ namespace Game.Tests
             Assert.Equal(((float)boss.CurrentHP / whole * 100).ToString("0.00") + "%", Label("BOSSDialog(Clone)/bosshp"));
             Assert.StartsWith(whole - boss.CurrentHP + "(", Label("BOSSDialog(Clone)/damage"));
             Tap("BOSSDialog(Clone)/OKButton");
-            Pump(() => Host.Find("UIGuildBossMainMenu/rootCD") != null, "the boss screen, waiting for the next fight", 40);
+            Pump(() => Host.Find("rootBattle/rootCD") != null, "the boss screen, waiting for the next fight", 40);
         }
 
         /// <summary>From the boss screen, a fight as the player has it (the wait paid off first), to its result box and back.</summary>
         private static void FightInPlay()
         {
-            if (Host.Find("UIGuildBossMainMenu/rootCD") != null)
+            if (Host.Find("rootBattle/rootCD") != null)
             {
-                Tap("UIGuildBossMainMenu/btnCD");
-                Pump(() => Host.Find("UIGuildBossMainMenu/rootAttack") != null, "the attack again");
+                Tap("rootCD/btnCD");
+                Pump(() => Host.Find("rootBattle/rootAttack") != null, "the attack again");
             }
-            Tap("UIGuildBossMainMenu/btnAttack");
+            Tap("rootAttack/btnAttack");
             Pump(() => Host.Find("PopGuildBossMenu/goButton") != null, "the fight popup");
             Tap("PopGuildBossMenu/goButton");
             Pump(() => Host.Find("BOSSDialog(Clone)") != null, "the boss result box", 60);
             Tap("BOSSDialog(Clone)/OKButton");
-            Pump(() => Host.Find("UIGuildBossMainMenu/rootCD") != null, "the boss screen again", 40);
+            Pump(() => Host.Find("rootBattle/rootCD") != null || Host.Find("UIGuildBossMainMenu/rootSelect") != null, "the boss screen again", 40);
         }
 
         [Fact]
@@ -514,6 +514,8 @@ namespace Game.Tests
                 FightInPlay();
             }
             Assert.True(boss.IsDead);
+            Pump(() => Host.Find("UIGuildBossMainMenu/rootBattle") == null, "the killed boss's view closed");
+            Assert.Null(Host.Find("rootAttack/btnAttack") ?? Host.Find("rootCD/btnCD"));  // its fight buttons went with it
             Assert.NotEmpty(boss.ChallengeList.Single(c => c.GamerID == m.GamerID).RewardList);
             Tap("UIGuildBossMainMenu/tabButton0");
             Pump(() => Host.Find("PopGuildRewardMenu/grid/0/objs3") != null, "the rewards");
