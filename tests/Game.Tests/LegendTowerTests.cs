@@ -336,11 +336,7 @@ namespace Game.Tests
             if (during != null) during();
             Pump(() => Host.Find(dialog + "(Clone)") != null, "the " + dialog, 60);
             Tap("OKButton");
-            Pump(() => Application.loadedLevel == Scenes.FARM && Host.Find("Village") != null, "the village");
-            Settle();
-            if (Host.Find("UITowerLevelMenu") == null)
-                OpenFloors();  // a fight over before its scene had settled may come back to the bare village
-            Pump(() => Host.Find("UITowerLevelMenu") != null && Floors().childCount == 3, "the floors again", 40);
+            Pump(() => Application.loadedLevel == Scenes.FARM && Host.Find("UITowerLevelMenu") != null && Floors().childCount == 3, "the floors again", 40);
         }
 
         [Fact]

@@ -65,6 +65,7 @@ namespace Game.Tests
             Host.Reset();
             MainUIManager.getInstence().clear();
             CYMEZO.UIData.UIDataManager.getInstance().setFreeShopComing(false);  // as in a new program, no earlier run's free-shop notice waits
+            CYMEZO.UIData.UIDataManager.getInstance().setLastPos(null);  // nor the screen an earlier run's battle was entered from
             GameIniter.SDKInited = false;
             VarHolder.Logined = false;
             VarHolder.UserToken = null;

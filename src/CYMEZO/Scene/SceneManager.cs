@@ -24,11 +24,22 @@ namespace CYMEZO.Scene
             return instance;
         }
 
+        private UISceneSwitcher switcher;
+
+        /// <summary>
+        /// A switch that has not settled yet (its overlay still up) gives way to this one: its
+        /// level is being left, so it neither waits for it nor runs its entry sequence there.
+        /// </summary>
         public void loadScene(SceneType scene, System.Action entered = null)
         {
             MainUIManager.getInstence().clear();
+            if (switcher != null)
+            {
+                switcher.enabled = false;
+                switcher.destory(null);
+            }
             GameObject go = new GameObject("UISceneSwitcher");
-            UISceneSwitcher switcher = go.AddComponent<UISceneSwitcher>();
+            switcher = go.AddComponent<UISceneSwitcher>();
             switcher.addProgress(new LevelLoader((int)scene));
             if (scene == SceneType.FARM)
                 switcher.AddSwitchComplete(() =>
