@@ -301,7 +301,8 @@ namespace GameServer
         /// <summary>
         /// The result of the gamer's current legend or tower battle (false for another kind):
         /// a legend win clears the campaign (a full clear counts in FinishedCount) and gives its
-        /// drops; a tower win climbs a floor and keeps the heroes' HP and the energy.
+        /// drops; a tower win climbs a floor and keeps the energy and the HP of the heroes that fought
+        /// (a hero that sat out keeps what he had).
         /// </summary>
         public static bool FinishBattle(Request r, BattleResult result)
         {
@@ -339,7 +340,8 @@ namespace GameServer
                 if (result.HasWin)
                 {
                     data.CurrentFloor++;
-                    data.BattleHeroList = result.TowerHeroList;
+                    data.BattleHeroList.RemoveAll(h => result.TowerHeroList.Exists(t => t.HeroID == h.HeroID));
+                    data.BattleHeroList.AddRange(result.TowerHeroList);
                     data.Energy = result.Energy;
                 }
                 QuestService.Progress(r.World, r.Gamer, ObjectiveTriggerType.FinishTowerBattle, string.Empty, 1).ForEach(r.Reply);

@@ -386,6 +386,11 @@ namespace Game.Tests
             Assert.Equal(1, ServerGamer.TowerData.CurrentFloor);
         }
 
+        static COTK.GM.BattleManager Fight
+        {
+            get { return model.GameManager.getInstance().battleManager; }
+        }
+
         [Fact]
         public void AFloorBossWithoutAHeroRowShowsItsBarAndTheWavesClockRuns()
         {
@@ -406,6 +411,40 @@ namespace Game.Tests
             Pump(() => Label("UIArena/time") == "89", "the wave's time running");
             Assert.Equal("Bandit", Host.Find("bossBar").GetComponentInChildren<HeroHeadComponent>().nameInfo.GetComponent<UILabel>().text);
             Assert.Equal(150, Host.Find("bossBar").GetComponent<UIBOSSBar>().heroBar.bossBars[0].width);  // the boss's whole HP in one bar
+        }
+
+        [Fact]
+        public void AHerosHpAndTheFuryLeftOnAFloorAreWhatTheNextFloorStartsWith()
+        {
+            EnterTown();
+            StartTowerRun();
+            OpenFloors();
+            // Floor 1's rival: one hero with 1 HP left, beaten by the first blow.
+            System.Collections.Generic.List<BattleHeroInfo> rival = ServerGamer.TowerData.BattleGamerList[0].HeroInfoList;
+            rival.RemoveRange(1, rival.Count - 1);
+            rival[0].HP = 1;
+            COTK.Models.HeroUnitModel hurt = null;
+            FightFloor("legendWinDialog", () =>
+            {
+                Pump(() => Fight != null, "the fight");
+                hurt = Fight.battleUnits.First(u => u.getGameSide() == model.GameSide.attacker);
+                hurt.setHP(hurt.getTotalHP() / 2);
+                Fight.GetFuryRecorder(model.GameSide.attacker).addFury(5);
+            });
+            int hp = hurt.getHP();
+            Assert.Equal(hp, ServerGamer.TowerData.BattleHeroList.Single(t => LocalCache.Gamer.GetHero(t.HeroID).Hero.Data.MobID == hurt.getID()).HP);
+            int fury = ServerGamer.TowerData.Energy;
+            Assert.True(fury >= 5);
+
+            UICamera.Tap(Floor(0).GetComponent<UIRefrence>().objs[0]);
+            Pump(() => LocalCache.Gamer.TowerData.CurrentRewardFloor == 1, "floor 1's chest");
+            Settle();
+            UICamera.Tap(Floor(1).GetComponent<UIRefrence>().objs[1]);
+            Pump(() => Label("PopTowerBriefMenu/LabelName") != string.Empty, "floor 2's brief");
+            Assert.Equal(fury.ToString(), Label("PopTowerBriefMenu/LabelRage"));
+            Tap("goButton");
+            Pump(() => Fight != null, "floor 2's fight");
+            Assert.Equal(hp, Fight.battleUnits.First(u => u.getGameSide() == model.GameSide.attacker && u.getID() == hurt.getID()).getHP());
         }
 
         [Fact]

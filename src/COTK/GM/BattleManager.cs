@@ -457,7 +457,9 @@ namespace COTK.GM
 
         /// <summary>
         /// A guild boss fight reports the boss's HP left: the fight began at the server's CurrentHP
-        /// (finalBoss.initHP), so it is on the server's scale.
+        /// (finalBoss.initHP), so it is on the server's scale. A tower fight reports the HP left of
+        /// each hero of the line-up, by the unit of his mob (as TowerHeroHelper hands it back on the
+        /// next floor), and the fury left.
         /// </summary>
         private void Report(bool win)
         {
@@ -469,6 +471,21 @@ namespace COTK.GM
             HeroUnitModel boss = battleUnits.FirstOrDefault(u => u.Data.unitType == Enumerations.BattleUnitType.BOSS);
             if (data.battleType == BattleMode.BATTLE_BOSS && boss != null)
                 result.GuildBossRestHP = boss.getHP();
+            if (data.battleType == BattleMode.BATTLE_TOWER)
+            {
+                List<HeroUnitModel> units = heroes.ToList();
+                result.TowerHeroList = new List<TowerHero>();
+                foreach (FormationHero slot in LocalCache.Gamer.GetFormationHeroList(LocalCache.Gamer.CurrentFormationID))
+                {
+                    var hero = LocalCache.Gamer.GetHero(slot.HeroUniqueID);
+                    HeroUnitModel unit = hero == null || hero.Hero.Data == null ? null : units.Find(u => u.getID() == hero.Hero.Data.MobID);
+                    if (unit == null)
+                        continue;
+                    units.Remove(unit);
+                    result.TowerHeroList.Add(new TowerHero { HeroID = hero.Hero.UniqueID, HP = unit.getHP() });
+                }
+                result.Energy = GetFuryRecorder(GameSide.attacker).getCurrentFury();
+            }
             arenaRankBefore = LocalCache.Gamer.ArenaRank;
             WaitingManager.getInstance().StartConnecting();
             DataSender.InformResult(result);
