@@ -152,6 +152,7 @@ namespace Game.Tests
             LocalCache.Gamer.ValueList.Change(GameValueType.RMB, 10 - gems);
             Tap("rmbButton");
             Pump(() => Host.Find("loseDialog(Clone)/rmbButton") != null, "the revive choice again");  // not enough gems
+            Assert.True(Shown("元宝不足"));
             LocalCache.Gamer.ValueList.Change(GameValueType.RMB, gems - 10);
             Tap("rmbButton");
             // Revived, lost again; the day's paid revive is used: no more choice.

@@ -432,7 +432,7 @@ namespace COTK.GM
         {
             if (paid && LocalCache.Gamer.RMB < BattleConstants.REVIVE_COST * (data.rmbReviveTimes + 1))
             {
-                TipsManager.GetInstance().ShowTips(LanguageCache.Get("TXT_NOTENOUGHRMB"));
+                TipsManager.GetInstance().ShowTips(LanguageCache.Get(GameValueType.RMB.ToString()) + TxtConstants.TXT_NOT_ENGOUGH_RESOURCE);
                 Finish(false);
                 return;
             }
