@@ -130,14 +130,16 @@ public static class Program
         return go;
     }
 
-    // Active objects as an indented tree, each with its label text or sprite name.
+    // Active objects as an indented tree, each with its label text, sprite name or slider value.
     static void Show(Transform t, int depth)
     {
         if (!t.gameObject.activeSelf) return;
         UILabel label = t.gameObject.GetComponents<UILabel>() is { Length: > 0 } labels ? labels[0] : null;
         UISprite sprite = t.gameObject.GetComponents<UISprite>() is { Length: > 0 } sprites ? sprites[0] : null;
+        UIProgressBar bar = t.gameObject.GetComponents<UIProgressBar>() is { Length: > 0 } bars ? bars[0] : null;
         Console.WriteLine(new string(' ', depth * 2) + t.name + (label != null ? "  \"" + label.text + "\"" : "")
-            + (sprite != null && !string.IsNullOrEmpty(sprite.spriteName) ? "  [" + sprite.spriteName + "]" : ""));
+            + (sprite != null && !string.IsNullOrEmpty(sprite.spriteName) ? "  [" + sprite.spriteName + "]" : "")
+            + (bar != null ? "  (" + bar.value.ToString("0.00") + ")" : ""));
         for (int i = 0; i < t.childCount; i++) Show(t.GetChild(i), depth + 1);
     }
 
