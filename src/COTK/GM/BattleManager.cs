@@ -477,7 +477,7 @@ namespace COTK.GM
                 result.TowerHeroList = new List<TowerHero>();
                 foreach (FormationHero slot in LocalCache.Gamer.GetFormationHeroList(LocalCache.Gamer.CurrentFormationID))
                 {
-                    var hero = LocalCache.Gamer.GetHero(slot.HeroUniqueID);
+                    model.hero.HeroContainer hero = LocalCache.Gamer.GetHero(slot.HeroUniqueID);
                     HeroUnitModel unit = hero == null || hero.Hero.Data == null ? null : units.Find(u => u.getID() == hero.Hero.Data.MobID);
                     if (unit == null)
                         continue;
