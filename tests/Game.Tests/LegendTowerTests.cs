@@ -397,20 +397,21 @@ namespace Game.Tests
             EnterTown();
             StartTowerRun();
             // Tower 1, its first floor won and its chest opened (in the cache, a copy as a reply brings it): floor 2's boss is
-            // the Bandit (mob 2001), alone on the server's side.
+            // the Bandit (mob 2001).
             GamerTowerData data = ServerGamer.TowerData;
             data.TowerID = 1;
             data.CurrentFloor = data.CurrentRewardFloor = 1;
             LocalCache.Gamer.TowerData = DrasaNia.Framework.SerializationHelper.Deserialize<GamerTowerData>(DrasaNia.Framework.SerializationHelper.Serialize(data));
-            data.BattleGamerList[1].HeroInfoList.Clear();
             OpenFloors();
             UICamera.Tap(Floor(1).GetComponent<UIRefrence>().objs[1]);
             Pump(() => Label("PopTowerBriefMenu/LabelName") != string.Empty, "the floor brief");
             Tap("goButton");
 
-            Pump(() => Label("UIArena/time") == "89", "the wave's time running");
+            Pump(() => Fight != null, "the fight");
+            Settle(2);  // before the first blow (a unit strikes after its CastDuration, a second)
             Assert.Equal("Bandit", Host.Find("bossBar").GetComponentInChildren<HeroHeadComponent>().nameInfo.GetComponent<UILabel>().text);
             Assert.Equal(150, Host.Find("bossBar").GetComponent<UIBOSSBar>().heroBar.bossBars[0].width);  // the boss's whole HP in one bar
+            Pump(() => Label("UIArena/time") == "89", "the wave's time running");
         }
 
         [Fact]
