@@ -336,11 +336,7 @@ namespace Game.Tests
             if (during != null) during();
             Pump(() => Host.Find(dialog + "(Clone)") != null, "the " + dialog, 60);
             Tap("OKButton");
-            Pump(() => Application.loadedLevel == Scenes.FARM && Host.Find("Village") != null, "the village");
-            Settle();
-            if (Host.Find("UITowerLevelMenu") == null)
-                OpenFloors();  // a fight over before its scene had settled may come back to the bare village
-            Pump(() => Host.Find("UITowerLevelMenu") != null && Floors().childCount == 3, "the floors again", 40);
+            Pump(() => Application.loadedLevel == Scenes.FARM && Host.Find("UITowerLevelMenu") != null && Floors().childCount == 3, "the floors again", 40);
         }
 
         [Fact]
@@ -388,6 +384,68 @@ namespace Game.Tests
             FightFloor("legendWinDialog");
             Assert.Null(Host.Find("winDialog(Clone)"));
             Assert.Equal(1, ServerGamer.TowerData.CurrentFloor);
+        }
+
+        static COTK.GM.BattleManager Fight
+        {
+            get { return model.GameManager.getInstance().battleManager; }
+        }
+
+        [Fact]
+        public void AFloorBossWithoutAHeroRowShowsItsBarAndTheWavesClockRuns()
+        {
+            EnterTown();
+            StartTowerRun();
+            // Tower 1, its first floor won and its chest opened (in the cache, a copy as a reply brings it): floor 2's boss is
+            // the Bandit (mob 2001).
+            GamerTowerData data = ServerGamer.TowerData;
+            data.TowerID = 1;
+            data.CurrentFloor = data.CurrentRewardFloor = 1;
+            LocalCache.Gamer.TowerData = DrasaNia.Framework.SerializationHelper.Deserialize<GamerTowerData>(DrasaNia.Framework.SerializationHelper.Serialize(data));
+            OpenFloors();
+            UICamera.Tap(Floor(1).GetComponent<UIRefrence>().objs[1]);
+            Pump(() => Label("PopTowerBriefMenu/LabelName") != string.Empty, "the floor brief");
+            Tap("goButton");
+
+            Pump(() => Fight != null, "the fight");
+            Settle(2);  // before the first blow (a unit strikes after its CastDuration, a second)
+            Assert.Equal("Bandit", Host.Find("bossBar").GetComponentInChildren<HeroHeadComponent>().nameInfo.GetComponent<UILabel>().text);
+            Assert.Equal(150, Host.Find("bossBar").GetComponent<UIBOSSBar>().heroBar.bossBars[0].width);  // the boss's whole HP in one bar
+            Pump(() => Label("UIArena/time") == "89", "the wave's time running");
+        }
+
+        [Fact]
+        public void AHerosHpAndTheFuryLeftOnAFloorAreWhatTheNextFloorStartsWith()
+        {
+            EnterTown();
+            StartTowerRun();
+            OpenFloors();
+            // Floor 1's rival: one hero with 1 HP left, beaten by the first blow.
+            System.Collections.Generic.List<BattleHeroInfo> rival = ServerGamer.TowerData.BattleGamerList[0].HeroInfoList;
+            rival.RemoveRange(1, rival.Count - 1);
+            rival[0].HP = 1;
+            COTK.Models.HeroUnitModel hurt = null;
+            FightFloor("legendWinDialog", () =>
+            {
+                Pump(() => Fight != null, "the fight");
+                hurt = Fight.battleUnits.First(u => u.getGameSide() == model.GameSide.attacker);
+                hurt.setHP(hurt.getTotalHP() / 2);
+                Fight.GetFuryRecorder(model.GameSide.attacker).addFury(5);
+            });
+            int hp = hurt.getHP();
+            Assert.Equal(hp, ServerGamer.TowerData.BattleHeroList.Single(t => LocalCache.Gamer.GetHero(t.HeroID).Hero.Data.MobID == hurt.getID()).HP);
+            int fury = ServerGamer.TowerData.Energy;
+            Assert.True(fury >= 5);
+
+            UICamera.Tap(Floor(0).GetComponent<UIRefrence>().objs[0]);
+            Pump(() => LocalCache.Gamer.TowerData.CurrentRewardFloor == 1, "floor 1's chest");
+            Settle();
+            UICamera.Tap(Floor(1).GetComponent<UIRefrence>().objs[1]);
+            Pump(() => Label("PopTowerBriefMenu/LabelName") != string.Empty, "floor 2's brief");
+            Assert.Equal(fury.ToString(), Label("PopTowerBriefMenu/LabelRage"));
+            Tap("goButton");
+            Pump(() => Fight != null, "floor 2's fight");
+            Assert.Equal(hp, Fight.battleUnits.First(u => u.getGameSide() == model.GameSide.attacker && u.getID() == hurt.getID()).getHP());
         }
 
         [Fact]
