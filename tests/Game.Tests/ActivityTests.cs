@@ -33,6 +33,18 @@ namespace Game.Tests
 
         private static int ServerItems { get { return ServerGamer.ItemData.ItemList.Sum(i => i.Number); } }
 
+        /// <summary>A tapped claim shows its reward taken and gives its money; the same claim sent again gives nothing.</summary>
+        private static void ClaimOnce(string claim, string label, int activityID, int money)
+        {
+            int before = ServerMoney;
+            Tap(claim);
+            Pump(() => Label(label) == TxtConstants.TXT_REWARDALREADYGET, "the reward taken");
+            Assert.Equal(before + money, ServerMoney);
+            DataSender.GetSpecialActivityReward(activityID, 1);
+            Settle(60);
+            Assert.Equal(before + money, ServerMoney);
+        }
+
         [Fact]
         public void LoginRewardOfTheDayIsClaimedOnceAndShown()
         {
@@ -114,14 +126,7 @@ namespace Game.Tests
             Pump(() => Label("LabelTitle") == "Event Rewards" && Label("rewardGrid/1/objs0/label") == TxtConstants.TXT_REWARDGET, "the event rewards");
             Assert.NotNull(Host.Find("rewardGrid/0/objs1"));
             Assert.Null(Host.Find("rewardGrid/0/objs0"));  // the top-up gift is not reached
-            int money = ServerMoney;
-
-            Tap("rewardGrid/1/objs0");
-            Pump(() => Label("rewardGrid/1/objs0/label") == TxtConstants.TXT_REWARDALREADYGET, "the reward taken");
-            Assert.Equal(money + 1000, ServerMoney);
-            DataSender.GetSpecialActivityReward(DailyDrawActivity, 1);
-            Settle(60);
-            Assert.Equal(money + 1000, ServerMoney);
+            ClaimOnce("rewardGrid/1/objs0", "rewardGrid/1/objs0/label", DailyDrawActivity, 1000);
         }
 
         [Fact]
@@ -156,13 +161,7 @@ namespace Game.Tests
             Pump(() => Label("LabelTitle") == "Top-up Return", "the launch events");
             Tap("tabButton2");
             Pump(() => Label("loginItem(Clone)/objs2/objs0") == TxtConstants.TXT_REWARDGET, "today's reward waiting");
-            int money = ServerMoney;
-            Tap("loginItem(Clone)/objs2");
-            Pump(() => Label("loginItem(Clone)/objs2/objs0") == TxtConstants.TXT_REWARDALREADYGET, "the day taken");
-            Assert.Equal(money + 2000, ServerMoney);
-            DataSender.GetSpecialActivityReward(LaunchLoginActivity, 1);
-            Settle(60);
-            Assert.Equal(money + 2000, ServerMoney);
+            ClaimOnce("loginItem(Clone)/objs2", "loginItem(Clone)/objs2/objs0", LaunchLoginActivity, 2000);
         }
 
         [Fact]

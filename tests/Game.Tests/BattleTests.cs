@@ -42,11 +42,6 @@ namespace Game.Tests
             Assert.Equal(1, ServerGamer.PvEData.CampaignHistoryList.Single(h => h.CampaignID == 1).WinTimes);
         }
 
-        static COTK.GM.BattleManager Fight
-        {
-            get { return model.GameManager.getInstance().battleManager; }
-        }
-
         static COTK.Models.HeroUnitModel[] Heroes
         {
             get { return Fight.battleUnits.Where(u => u.getGameSide() == model.GameSide.attacker).ToArray(); }
@@ -334,7 +329,7 @@ namespace Game.Tests
         {
             EnterTown();
             FightStage();
-            Pump(() => model.GameManager.getInstance().battleManager != null, "the fight");
+            Pump(() => Fight != null, "the fight");
             // The program ends mid-fight; the next start on this device goes back into the battle.
             CYMEZO.Client.GameClient.Instance().Disconnect();
             StartProgram();

@@ -373,7 +373,7 @@ namespace Game.Tests
             // Given up once the fight runs: lost.
             FightFloor("finalLoseDialog", () =>
             {
-                Pump(() => model.GameManager.getInstance().battleManager != null, "the fight");
+                Pump(() => Fight != null, "the fight");
                 Settle();
                 Tap("yieldUI");
             });
@@ -384,11 +384,6 @@ namespace Game.Tests
             FightFloor("legendWinDialog");
             Assert.Null(Host.Find("winDialog(Clone)"));
             Assert.Equal(1, ServerGamer.TowerData.CurrentFloor);
-        }
-
-        static COTK.GM.BattleManager Fight
-        {
-            get { return model.GameManager.getInstance().battleManager; }
         }
 
         [Fact]

@@ -149,6 +149,12 @@ namespace Game.Tests
             Game.World.StartGuideStep = 1;
         }
 
+        /// <summary>The fight running in the battle scene (null until it has begun).</summary>
+        public static COTK.GM.BattleManager Fight
+        {
+            get { return model.GameManager.getInstance().battleManager; }
+        }
+
         /// <summary>A fresh program start and a new account in the village; returns the account name.</summary>
         public string EnterTown()
         {
