@@ -481,6 +481,22 @@ namespace Game.Tests
             Pump(() => Host.Find("rootBattle/rootCD") != null, "the boss screen, waiting for the next fight", 40);
         }
 
+        [Fact]
+        public void TheBossBarStartsAtTheShareLeft()
+        {
+            GuildBoss boss = StartedBoss(1);
+            int whole = boss.CurrentHP;
+            Fight(Game.World.Gamers[GuildService.GuildOf(Game.World, ServerGamer).GamerList.Last().GamerID], boss, whole * 3 / 5);  // another member took 40%
+            Tap("rootAttack/btnAttack");
+            Pump(() => Host.Find("PopGuildBossMenu/goButton") != null, "the fight popup");
+            Tap("PopGuildBossMenu/goButton");
+            Pump(() => Play.Fight != null, "the fight");
+            Settle(2);  // before the first blow
+            UIBOSSBar bar = Host.Find("bossBar").GetComponent<UIBOSSBar>();
+            Assert.Equal(90, bar.heroBar.bossBars[0].width);  // 60% of the bar's 150
+            Assert.False(bar.lowBlood.activeSelf);
+        }
+
         /// <summary>From the boss screen, a fight as the player has it (the wait paid off first), to its result box and back.</summary>
         private static void FightInPlay()
         {

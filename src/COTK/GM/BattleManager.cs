@@ -267,6 +267,7 @@ namespace COTK.GM
 
         /// <summary>
         /// A unit of the unit data's mob at its level: full HP (or its initHP), its skills and loot.
+        /// A guild boss's whole HP is the boss's own (bossTotalHP, its HP curve), the scale of its initHP.
         /// </summary>
         private void AddUnit(UnitData unit, GameSide side, Transform root)
         {
@@ -281,7 +282,7 @@ namespace COTK.GM
             model.Data.isHero = unit.isHero;
             model.Data.unitType = unit.unitType;
             model.setGameSide(side);
-            model.setTotalHP(mob.GetHP(unit.level));
+            model.setTotalHP(unit.unitType == Enumerations.BattleUnitType.BOSS && data.bossTotalHP > 0 ? data.bossTotalHP : mob.GetHP(unit.level));
             model.setHP(unit.initHP > 0 ? unit.initHP : model.getTotalHP());
             model.setMainSkill();
             new StaticUnitController(model);
