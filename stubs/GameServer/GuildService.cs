@@ -623,7 +623,7 @@ namespace GameServer
             return boss;
         }
 
-        /// <summary>GuildBossDamageListQuery: O0 the fighters, most damage first.</summary>
+        /// <summary>GuildBossDamageListQuery: O0 the fighters, most damage first, each with the boss's level (the rank's level and its HP scale).</summary>
         private static void DamageRank(Request r)
         {
             GuildBoss boss = Boss(r);
@@ -633,8 +633,7 @@ namespace GameServer
             }
             List<GuildBossChallengerDisplay> list = boss.ChallengeList.OrderByDescending(c => c.TotalDamage).Select(c => new GuildBossChallengerDisplay
             {
-                GamerID = c.GamerID, GamerName = NameOf(r.World, c.GamerID), TotalDamage = c.TotalDamage,
-                Level = r.World.Gamers.ContainsKey(c.GamerID) ? r.World.Gamers[c.GamerID].Level : 0
+                GamerID = c.GamerID, GamerName = NameOf(r.World, c.GamerID), TotalDamage = c.TotalDamage, Level = boss.Level
             }).ToList();
             Message msg = new Message { Type = (int)GameLogType.GuildBossDamageListQuery };
             msg.Obj.Add(SerializationHelper.Serialize(list));

@@ -516,13 +516,15 @@ namespace Game.Tests
         [Fact]
         public void AKilledBossLeavesRewardsAndADamageRank()
         {
-            Gamer m = GuildWith(1)[0];
+            Game.World.StartLevel = 10;
+            Gamer m = GuildWith(10)[0];
             Tap("UIGuildMainMenu/tabButton0");
             Pump(() => Host.Find("UIGuildBossMainMenu/btnGo") != null, "the boss screen");
             Settle(20);
             Tap("UIGuildBossMainMenu/btnGo");
             Pump(() => Label("UIGuildBossMainMenu/labelHP") == "100%", "the boss started");
             GuildBoss boss = GuildService.GuildOf(Game.World, ServerGamer).BossList.Single();
+            int whole = boss.CurrentHP;
             Fight(m, boss, boss.CurrentHP - 10);
             // The player's own fights (each a battle of the new gamer's heroes) kill the level-1 boss.
             for (int i = 0; i < 5 && !boss.IsDead; i++)
@@ -538,6 +540,10 @@ namespace Game.Tests
             Tap("PopGuildRewardMenu/grid/0/objs3");
             Pump(() => Label("PopGuildBossRankMenu/grid/0/objs0") == LocalCache.Gamer.Name, "the damage rank");
             Assert.Equal(m.Name, Label("PopGuildBossRankMenu/grid/1/objs0"));
+            // Each row's share of the boss's whole HP at the boss's level, whatever the gamers' level.
+            Assert.Equal("LV." + boss.Level, Label("PopGuildBossRankMenu/grid/1/objs1"));
+            Assert.Equal((whole - 10) * 100.0 / whole, float.Parse(Label("PopGuildBossRankMenu/grid/0/objs4").TrimEnd('%')), 0.1);
+            Assert.Equal(10 * 100.0 / whole, float.Parse(Label("PopGuildBossRankMenu/grid/1/objs4").TrimEnd('%')), 0.1);
             Tap("PopGuildBossRankMenu/CloseButton");
             List<Item> reward = boss.ChallengeList.Single(c => c.GamerID == ServerGamer.GamerID).RewardList.ToList();
             int held = ServerGamer.ItemData.ItemList.Where(i => i.ItemID == reward[0].ItemID).Sum(i => i.Number);
