@@ -186,7 +186,7 @@ namespace GameServer
             GiveReward(r, group == null ? 0 : group.RewardID, source);
         }
 
-        /// <summary>Args: activity ID, group (-1: every reached group). Gives each reached group's reward (the pending one once).</summary>
+        /// <summary>Args: activity ID, group (-1: every reached group). Gives each reached group's reward (the pending one once, with RewardRemove alone: one reward box).</summary>
         private static void GetSpecialActivityReward(Request r)
         {
             SpecialActivitySource source = Source(r);
@@ -205,7 +205,7 @@ namespace GameServer
             {
                 if (r.Gamer.ActivityData.RewardList.Any(x => x.RewardID == group.RewardID))
                 {
-                    QuestService.GetReward(r, group.RewardID);
+                    QuestService.GetReward(r, group.RewardID, false);
                     r.Reply(ActivityUpdate(r.World, source));
                     continue;
                 }

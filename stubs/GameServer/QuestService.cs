@@ -190,8 +190,11 @@ namespace GameServer
             GetReward(r, r.IntArg(0));
         }
 
-        /// <summary>Gives a reward the gamer holds and removes it: the reward given, RewardGet (I0 reward ID), then RewardRemove (I0 reward ID).</summary>
-        public static void GetReward(Request r, int rewardID)
+        /// <summary>
+        /// Gives a reward the gamer holds and removes it: the reward given, RewardGet (I0 reward ID; not for an activity's
+        /// claim, whose screens open the reward box at RewardRemove), then RewardRemove (I0 reward ID).
+        /// </summary>
+        public static void GetReward(Request r, int rewardID, bool got = true)
         {
             Gamer g = r.Gamer;
             Reward reward = g.ActivityData.RewardList.FirstOrDefault(x => x.RewardID == rewardID);
@@ -202,7 +205,7 @@ namespace GameServer
             }
             g.ActivityData.RewardList.Remove(reward);
             ItemService.Give(r.World, g, reward.RewardValueList, reward.RewardItemList, 0).ForEach(r.Reply);
-            foreach (GameLogType type in new[] { GameLogType.RewardGet, GameLogType.RewardRemove })
+            foreach (GameLogType type in got ? new[] { GameLogType.RewardGet, GameLogType.RewardRemove } : new[] { GameLogType.RewardRemove })
             {
                 Message msg = new Message { Type = (int)type };
                 msg.Int.Add(rewardID);

@@ -33,12 +33,16 @@ namespace Game.Tests
 
         private static int ServerItems { get { return ServerGamer.ItemData.ItemList.Sum(i => i.Number); } }
 
-        /// <summary>A tapped claim shows its reward taken and gives its money; the same claim sent again gives nothing.</summary>
+        /// <summary>A tapped claim shows its reward taken in one reward box and gives its money; the same claim sent again gives nothing.</summary>
         private static void ClaimOnce(string claim, string label, int activityID, int money)
         {
             int before = ServerMoney;
             Tap(claim);
             Pump(() => Label(label) == TxtConstants.TXT_REWARDALREADYGET, "the reward taken");
+            Pump(() => Host.Find("UIRewardBox") != null, "the reward box");
+            Tap("UIRewardBox/buttonCenter");
+            Settle(30);
+            Assert.Null(Host.Find("UIRewardBox"));
             Assert.Equal(before + money, ServerMoney);
             DataSender.GetSpecialActivityReward(activityID, 1);
             Settle(60);
