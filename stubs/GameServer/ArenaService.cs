@@ -8,7 +8,8 @@
  * Prices and limits are Calculation's and the arena screen's (HeroArenaPanel: 50 gems to refresh
  * the rivals or clear the cooldown, the clearing from VIP 3). The sources name no cooldown after a
  * challenge nor how many others the server keeps: ChallengeCooldown and RivalGamers are the
- * stand-in's own. A fight's end comes from the battle area: its InformResult hands an arena
+ * stand-in's own (a 30 s cooldown: the 15 challenges of the day's free runs, then the offer to buy
+ * more, fit a short session). A fight's end comes from the battle area: its InformResult hands an arena
  * battle's result to FinishChallenge and sends the message it returns.
  */
 using System.Runtime.CompilerServices;
@@ -24,7 +25,7 @@ namespace GameServer
         public const int CleanCooldownVIPLevel = 3;
         public const int DefenceGroup = -1;
         public const int LadderLength = 50;
-        public static readonly TimeSpan ChallengeCooldown = TimeSpan.FromMinutes(10);
+        public static readonly TimeSpan ChallengeCooldown = TimeSpan.FromSeconds(30);
 
         private static readonly ConditionalWeakTable<GameWorld, List<ArenaGamerData>> ladders = new ConditionalWeakTable<GameWorld, List<ArenaGamerData>>();
         private static readonly Random random = new Random();
