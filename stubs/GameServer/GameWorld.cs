@@ -1,7 +1,8 @@
 /*
  * The game server stand-in's state, in memory: accounts (user name -> password) and gamers
  * (CYMEZO.Game.Gamer, the game's own server-side record), and the static data they are made from.
- * A new gamer starts at level StartLevel with the Start options: StartMoney money, StartGems gems (RMB),
+ * A new gamer starts at level StartLevel (with that level's exp) with the Start options: StartMoney money,
+ * StartGems gems (RMB),
  * StartEnergy energy (-1: full), the StartHeroes visible heroes of the lowest star level (by dex
  * order) at rank 1 with their mob's skills, and StarterItemNumber of each of the first StarterItemKinds
  * consumable items, at tutorial step StartGuideStep (0: the tutorial plays). The sources name no
@@ -93,6 +94,7 @@ namespace GameServer
         {
             Gamer gamer = new Gamer { GamerID = Guid.NewGuid(), Name = name, Username = username };
             gamer.CoreData.Level = StartLevel;
+            gamer.CoreData.Exp = Calculation.Instance().GetLevelExp(StartLevel, ExpType.Gamer);
             gamer.ExtraData.LastGuideStep = StartGuideStep;
             gamer.CoreData.CreatedTime = DateTime.Now;
             gamer.CoreData.UniqueCode = (100000 + Gamers.Count + 1).ToString();

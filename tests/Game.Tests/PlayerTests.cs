@@ -77,6 +77,7 @@ namespace Game.Tests
             EnterTown();
             Assert.Equal("5", Label("labelPlayerLv"));
             Assert.Equal(Calculation.Instance().GetMaxEnergy(5), LocalCache.Gamer.Energy);
+            Assert.Equal(Calculation.Instance().GetLevelExp(5, ExpType.Gamer), LocalCache.Gamer.Exp);  // the player screen's "0/500"
         }
 
         [Fact]
