@@ -121,7 +121,9 @@ namespace GameServer
                 {
                     foreach (var entry in entries)
                     {
-                        using (Stream s = zip.CreateEntry(entry.Key).Open())
+                        ZipArchiveEntry e = zip.CreateEntry(entry.Key);
+                        e.LastWriteTime = new DateTimeOffset(1980, 1, 1, 0, 0, 0, TimeSpan.Zero);  // one stamp: the same content packs to the same bytes (and MD5) at each start
+                        using (Stream s = e.Open())
                             s.Write(entry.Value, 0, entry.Value.Length);
                     }
                 }
