@@ -481,6 +481,22 @@ namespace Game.Tests
             Pump(() => Host.Find("rootBattle/rootCD") != null, "the boss screen, waiting for the next fight", 40);
         }
 
+        [Fact]
+        public void TheBossBarStartsAtTheShareLeft()
+        {
+            GuildBoss boss = StartedBoss(1);
+            int whole = boss.CurrentHP;
+            Fight(Game.World.Gamers[GuildService.GuildOf(Game.World, ServerGamer).GamerList.Last().GamerID], boss, whole * 3 / 5);  // another member took 40%
+            Tap("rootAttack/btnAttack");
+            Pump(() => Host.Find("PopGuildBossMenu/goButton") != null, "the fight popup");
+            Tap("PopGuildBossMenu/goButton");
+            Pump(() => Play.Fight != null, "the fight");
+            Settle(2);  // before the first blow
+            UIBOSSBar bar = Host.Find("bossBar").GetComponent<UIBOSSBar>();
+            Assert.Equal(90, bar.heroBar.bossBars[0].width);  // 60% of the bar's 150
+            Assert.False(bar.lowBlood.activeSelf);
+        }
+
         /// <summary>From the boss screen, a fight as the player has it (the wait paid off first), to its result box and back.</summary>
         private static void FightInPlay()
         {
@@ -500,13 +516,15 @@ namespace Game.Tests
         [Fact]
         public void AKilledBossLeavesRewardsAndADamageRank()
         {
-            Gamer m = GuildWith(1)[0];
+            Game.World.StartLevel = 10;
+            Gamer m = GuildWith(10)[0];
             Tap("UIGuildMainMenu/tabButton0");
             Pump(() => Host.Find("UIGuildBossMainMenu/btnGo") != null, "the boss screen");
             Settle(20);
             Tap("UIGuildBossMainMenu/btnGo");
             Pump(() => Label("UIGuildBossMainMenu/labelHP") == "100%", "the boss started");
             GuildBoss boss = GuildService.GuildOf(Game.World, ServerGamer).BossList.Single();
+            int whole = boss.CurrentHP;
             Fight(m, boss, boss.CurrentHP - 10);
             // The player's own fights (each a battle of the new gamer's heroes) kill the level-1 boss.
             for (int i = 0; i < 5 && !boss.IsDead; i++)
@@ -522,6 +540,10 @@ namespace Game.Tests
             Tap("PopGuildRewardMenu/grid/0/objs3");
             Pump(() => Label("PopGuildBossRankMenu/grid/0/objs0") == LocalCache.Gamer.Name, "the damage rank");
             Assert.Equal(m.Name, Label("PopGuildBossRankMenu/grid/1/objs0"));
+            // Each row's share of the boss's whole HP at the boss's level, whatever the gamers' level.
+            Assert.Equal("LV." + boss.Level, Label("PopGuildBossRankMenu/grid/1/objs1"));
+            Assert.Equal((whole - 10) * 100.0 / whole, float.Parse(Label("PopGuildBossRankMenu/grid/0/objs4").TrimEnd('%')), 0.1);
+            Assert.Equal(10 * 100.0 / whole, float.Parse(Label("PopGuildBossRankMenu/grid/1/objs4").TrimEnd('%')), 0.1);
             Tap("PopGuildBossRankMenu/CloseButton");
             List<Item> reward = boss.ChallengeList.Single(c => c.GamerID == ServerGamer.GamerID).RewardList.ToList();
             int held = ServerGamer.ItemData.ItemList.Where(i => i.ItemID == reward[0].ItemID).Sum(i => i.Number);
