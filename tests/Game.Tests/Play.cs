@@ -140,7 +140,8 @@ namespace Game.Tests
             Tap("LoginButton");
             Pump(() => Host.Find("listItem(Clone)") != null, "role list");
             Tap("listItem(Clone)");
-            Pump(() => Application.loadedLevel == Scenes.FARM && Label("labelUserName") != string.Empty, "the town");
+            // The loading overlay (UISceneSwitcher) keeps taps off the town until the switch has run its entry.
+            Pump(() => Application.loadedLevel == Scenes.FARM && Label("labelUserName") != string.Empty && Host.Find("UISceneSwitcher") == null, "the town");
         }
 
         /// <summary>New gamers of this test start past the tutorial (its one step).</summary>
