@@ -161,6 +161,30 @@ namespace Game.Tests
             Assert.Equal(1, ServerGamer.PvEData.DailyReviveTimes);
         }
 
+        [Fact]
+        public void ALostFightRevivesByARevivalCouponWhileTheCouponsLast()
+        {
+            EnterTown();
+            foreach (Hero hero in ServerGamer.PvEData.HeroList) hero.HeroID = 201;  // an empty line-up: lost at once
+            ServerGamer.ItemData.ItemList.Add(new Item(GameServer.BattleService.RevivalCouponID, 1) { SlotKey = 91 });
+            LocalCache.Gamer.ItemList.Add(new Item(GameServer.BattleService.RevivalCouponID, 1) { SlotKey = 91 });
+            int gems = LocalCache.Gamer.RMB;
+            FightStage();
+            Pump(() => Host.Find("loseDialog(Clone)/couponButton") != null, "the coupon revive", 60);
+            Tap("couponButton");
+            // Revived, lost again: the one coupon is used, the paid revive is left.
+            Pump(() => Host.Find("loseDialog(Clone)/rmbButton") != null, "the revive choice again", 60);
+            Assert.Null(Host.Find("loseDialog(Clone)/couponButton"));
+            Tap("GiveUpButton");
+            Pump(() => Host.Find("finalLoseDialog(Clone)") != null, "the final loss");
+            Tap("OKButton");
+            Pump(() => Application.loadedLevel == Scenes.FARM && Host.Find("1-1-1") != null, "back at the stages");
+            Assert.DoesNotContain(ServerGamer.ItemData.ItemList, i => i.ItemID == GameServer.BattleService.RevivalCouponID);
+            Assert.Null(ItemHelper.getRevivalCoupon(LocalCache.Gamer));
+            Assert.Equal(gems, LocalCache.Gamer.RMB);
+            Assert.Equal(0, ServerGamer.PvEData.DailyReviveTimes);
+        }
+
         /// <summary>Wins stage 1-1-1 (three stars) and waits for the stage list again.</summary>
         void WinFirstStage()
         {

@@ -179,12 +179,17 @@ namespace Game.Tests
             Assert.True(ServerGamer.PvEData.LegendHistoryList.Single().CampaignHistoryList.Exists(c => c.LegendCampaignID == 12 && c.HasRewarded));
         }
             [Fact]
-        public void AutoClearWithCouponsPaysACouponAndTheCostOfEachCampaignLeft()
+        public void AutoClearWithCouponsBoughtInTheShopPaysACouponAndTheCostOfEachCampaignLeft()
         {
             EnterTown();
             Cleared(1, true, 11);
-            ServerGamer.ItemData.ItemList.Add(new Item(LegendTowerService.RushCouponID, 2) { SlotKey = 99 });
-            LocalCache.Gamer.ItemList.Add(new Item(LegendTowerService.RushCouponID, 2) { SlotKey = 99 });
+            Tap("ShopButton");  // shop 1 sells 5 rush coupons
+            Pump(() => Shown("Rush Coupon"), "the shop's rows");
+            System.Func<ShopSale> sale = () => LocalCache.Gamer.ShopList.Find(s => s.ShopID == 1).SaleList.Find(s => s.ItemID == LegendTowerService.RushCouponID);
+            Tap("shopItem0(Clone)#" + sale().Index);  // the rows count from 1, as the sales' Index
+            Tap("confirmButton");
+            Pump(() => sale().HasBought, "the sale sold out");  // the purchase's last reply, after the coupons
+            Tap("PopShopMenu/closeButton");
             int energy = ServerGamer.PvEData.Energy, gems = Money(ServerGamer.ValueList, GameValueType.RMB);
             OpenLegendMap();
             Tap(Map + "/Bottom/RushBtn");
@@ -195,8 +200,8 @@ namespace Game.Tests
             Pump(() => LocalCache.Gamer.LegendHistoryList.Single().CampaignHistoryList.Count == 2, "the auto-clear");
 
             Assert.Equal(energy - 10, ServerGamer.PvEData.Energy);
-            Assert.Equal(1, ServerGamer.ItemData.ItemList.Single(i => i.SlotKey == 99).Number);
-            Assert.Equal(1, LocalCache.Gamer.ItemList.Find(i => i.SlotKey == 99).Number);
+            Assert.Equal(4, ServerGamer.ItemData.ItemList.Single(i => i.ItemID == LegendTowerService.RushCouponID).Number);
+            Assert.Equal(4, ItemHelper.getRushCoupon(LocalCache.Gamer).Number);
             Assert.Equal(gems, Money(ServerGamer.ValueList, GameValueType.RMB));
         }
 
