@@ -1,7 +1,8 @@
 /*
  * Jumps to the screen a Redirection names (quest "go" buttons, unlock notices, where-to-get
  * lists), opening it the way the village's buttons do. Campaign jumps hand the Redirection itself
- * to the campaign screen, which finds the chapter and stage from its ID; screens that can borrow
+ * to the campaign screen, which finds the chapter and stage from its ID; a legend jump hands its ID
+ * (empty for none) to the legend list, which then opens that legend's map; screens that can borrow
  * a full-screen background get windowBG. A jump of type None does nothing.
  */
 using System.Collections.Generic;
@@ -61,7 +62,7 @@ namespace ui
                     mgr.pushWindows("prefabs/menuControl/questMenuControl", questArgs);
                     break;
                 case RedirectionType.Legend:
-                    mgr.pushWindows("prefabs/menuControl/UIBattleLegendControl", null);
+                    mgr.pushWindows("prefabs/menuControl/UIBattleLegendControl", new List<object> { redirection.ID, null });
                     break;
                 case RedirectionType.Reward:
                     mgr.pushWindows("prefabs/menuControl/signinMenuControl", null);

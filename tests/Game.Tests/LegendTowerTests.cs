@@ -91,6 +91,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWonLegendFightsOkReturnsToThatLegendsMap()
+        {
+            EnterTown();
+            OpenLegendMap();
+            Tap(Map + "/objs0");
+            Pump(() => Label("LabelName") == "Legend 1-1", "the stage rules");
+            Tap("goButton");
+            Pump(() => Host.Find("legendWinDialog(Clone)") != null, "the win", 60);
+            Tap("OKButton");
+            Pump(() => Application.loadedLevel == Scenes.FARM && Label(Map + "/legendTitle/Label") == "Legend 1", "the legend's map again", 40);
+        }
+
+        [Fact]
         public void ChallengeWithoutEnoughEnergyOrItsRequiredCampaignIsRefused()
         {
             EnterTown();
