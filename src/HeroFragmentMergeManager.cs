@@ -3,7 +3,8 @@
  * the fragment's container (then the background, two unused values and the list mode): the
  * hero's name, stars and collected/needed fragments on its UIHeroPieceMenu. Merge forges the
  * hero's item (the Type None item of that hero, whose reagents are the fragments); the new hero
- * arrives as HeroAdd and the screen closes back to the fragment list. Back closes it.
+ * arrives as HeroAdd and the screen closes back to the fragment list. Back closes it. The menu
+ * passes btnMerge on to merge (named apart from the menu's onMergeClick: one tap, one request).
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -27,11 +28,11 @@ public class HeroFragmentMergeManager : NUIManager
 		menu.setHeroStarLv(fragment.Hero.Data.StarLevel, HeroHelper.GetHeroTotalStar(fragment.Hero.Data));
 		menu.setHeroPieceNum(fragment.FragmentCount, fragment.FragmentTotal);
 		menu.setHeroPiecesSlide(fragment.FragmentCount, fragment.FragmentTotal);
-		menu.registMergeClick(onMergeClick);
+		menu.registMergeClick(merge);
 		menu.registBackClick(close);
 	}
 
-	private void onMergeClick(object arg)
+	private void merge(object arg)
 	{
 		ItemSource itemSource = SourceCache<ItemSource>.GetSourceList().ToList()
 			.Find(it => it.Type == ItemType.None && it.HeroID == fragment.Hero.HeroID);

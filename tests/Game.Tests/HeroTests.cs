@@ -323,6 +323,10 @@ namespace Game.Tests
             Assert.DoesNotContain(LocalCache.Gamer.ItemList, i => i.ItemID == 421);
             Assert.Equal(money - Game.World.Sources.Get<ItemSource>(1101).ForgeCost, Money());
             Pump(() => Host.Find("heroFragmentMerge(Clone)") == null && Host.Find("UIHeroFormationList") != null, "the fragment list again");
+            Sync();
+            Assert.False(Shown(model.TxtConstants.TXT_DATAUNSYNC));  // one tap, one request: no second, refused forge
+            Tap("UIHeroFormationList/btnBack");
+            Pump(() => Host.Find("UIHeroFormationList") == null, "the fragment list closed");
         }
     
         [Fact]
