@@ -1,9 +1,10 @@
 /*
- * The hero sell screen (heroSellMenuControl): HeroListManager's list of the gamer's heroes beside the
- * sell panel (UISellHeroList) instead of the gallery panel. Tapping a head marks it for sale (the head
- * turns grey) or unmarks it, and the panel shows what the marked heroes sell for. Confirm opens the
- * sell confirmation pop-up with the marked heroes; its confirm sends them, joined by ';' like the
- * other hero lists sent to the server, and the HeroSell reply redraws the list from LocalCache.
+ * The hero sell screen (heroSellMenuControl): HeroListManager's list, of the gamer's heroes that no
+ * line-up holds (GetRestHeroList, as the material lists), beside the sell panel (UISellHeroList)
+ * instead of the gallery panel. Tapping a head marks it for sale (the head turns grey) or unmarks it,
+ * and the panel shows what the marked heroes sell for. Confirm opens the sell confirmation pop-up
+ * with the marked heroes; its confirm sends them, joined by ';' like the other hero lists sent to the
+ * server, and the HeroSell reply redraws the list from LocalCache.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -80,6 +81,7 @@ public class HeroSellListManager : HeroListManager
 	protected override void initData()
 	{
 		sellList.Clear();
+		heroList.setContent(LocalCache.Gamer.GetRestHeroList());
 		sellMenu.setRes(0);
 	}
 
@@ -136,7 +138,7 @@ public class HeroSellListManager : HeroListManager
 		ClientNotifier.Instance().Unbind<HeroSellListManager>(this);
 		WaitingManager.getInstance().StopConnecting();
 		sellList.Clear();
-		heroList.setContent(LocalCache.Gamer.HeroList);
+		heroList.setContent(LocalCache.Gamer.GetRestHeroList());
 		sellMenu.setRes(0);
 	}
 

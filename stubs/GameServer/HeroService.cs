@@ -29,13 +29,14 @@ namespace GameServer
             host.Register(ServiceID.FusionHero, Fusion);
         }
 
-        /// <summary>Args: sold UniqueIDs. Gains each hero's sell price (price x level); HeroSell: O0 [Guid].</summary>
+        /// <summary>Args: sold UniqueIDs, none in a line-up (the client's GetRestHeroList). Gains each hero's sell price (price x level); HeroSell: O0 [Guid].</summary>
         private static void Sell(Request r)
         {
             List<Hero> sold = Heroes(r, r.Arg(0), null);
-            if (sold == null || sold.Count == 0)
+            if (sold == null || sold.Count == 0
+                || sold.Any(h => r.Gamer.PvEData.FormationGroupList.Any(f => f.HeroList.Any(fh => fh.HeroUniqueID == h.UniqueID))))
             {
-                r.Fail(GameExceptionType.Unknown, "no such hero");
+                r.Fail(GameExceptionType.Unknown, "no such hero or a line-up hero");
                 return;
             }
             Remove(r.Gamer, sold);

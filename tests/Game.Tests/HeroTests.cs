@@ -242,6 +242,7 @@ namespace Game.Tests
             Pump(() => Label("LabelNum") != string.Empty, "the hero list");
             Tap("UIHeroInfoListPanel/btnSell");
             Pump(() => Label("UISellHeroList/labelRes") == "0" && Row(hero) != null, "the sell list");
+            Assert.Null(Row(Owned(101)));  // a line-up hero is not offered
             TapRow(hero);
             Assert.Equal((3 * hero.Hero.Data.Price).ToString(), Label("UISellHeroList/labelRes"));
             Tap("UISellHeroList/confirmBtn");
@@ -379,12 +380,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FusionForgeAndSaleRefuseWhatTheGamerDoesNotHave()
+        public void FusionForgeAndSaleRefuseWhatTheGamerDoesNotHaveOrALineUpHolds()
         {
             EnterTown();
             string twoOfThree = string.Join(";", new[] { Owned(103), Give(103) }.Select(h => h.Hero.UniqueID));
             AssertRefused(() => COTK.Controllers.DataSender.FusionHero(false, 2, twoOfThree));
             AssertRefused(() => COTK.Controllers.DataSender.SellHero(Guid.NewGuid().ToString()));
+            AssertRefused(() => COTK.Controllers.DataSender.SellHero(Owned(101).Hero.UniqueID.ToString()));
             GiveItems(421, 29);
             AssertRefused(() => COTK.Controllers.DataSender.ForgeItem(ItemHelper.createItem(1101, 1)));
 
