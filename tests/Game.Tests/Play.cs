@@ -140,7 +140,9 @@ namespace Game.Tests
             Tap("LoginButton");
             Pump(() => Host.Find("listItem(Clone)") != null, "role list");
             Tap("listItem(Clone)");
-            Pump(() => Application.loadedLevel == Scenes.FARM && Label("labelUserName") != string.Empty, "the town");
+            // The town is entered once its loading overlay has closed: its entry sequence (the jump back to the last
+            // position) has run, so it will not run on a later screen.
+            Pump(() => Application.loadedLevel == Scenes.FARM && Label("labelUserName") != string.Empty && Host.Find("UISceneSwitcher") == null, "the town");
         }
 
         /// <summary>New gamers of this test start past the tutorial (its one step).</summary>
