@@ -140,8 +140,10 @@ namespace Game.Tests
             Tap("LoginButton");
             Pump(() => Host.Find("listItem(Clone)") != null, "role list");
             Tap("listItem(Clone)");
-            // The loading overlay (UISceneSwitcher) keeps taps off the town until the switch has run its entry.
-            Pump(() => Application.loadedLevel == Scenes.FARM && Label("labelUserName") != string.Empty && Host.Find("UISceneSwitcher") == null, "the town");
+            // The loading overlay (UISceneSwitcher) keeps taps off the town until the switch has run its entry, whose
+            // kick shop query is answered before a player's first tap (its ShopUpdate opens the free shop on a chapter list).
+            Pump(() => Application.loadedLevel == Scenes.FARM && Label("labelUserName") != string.Empty && Host.Find("UISceneSwitcher") == null
+                && LocalCache.Gamer.ShopList.Any(s => s.ShopID == MenuData.KICK_SHOP), "the town");
         }
 
         /// <summary>New gamers of this test start past the tutorial (its one step).</summary>
