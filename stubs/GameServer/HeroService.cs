@@ -34,7 +34,7 @@ namespace GameServer
         {
             List<Hero> sold = Heroes(r, r.Arg(0), null);
             if (sold == null || sold.Count == 0
-                || sold.Any(h => r.Gamer.PvEData.FormationGroupList.Any(f => f.HeroList.Any(fh => fh.HeroUniqueID == h.UniqueID))))
+                || sold.Any(h => InLineUp(r.Gamer, h)))
             {
                 r.Fail(GameExceptionType.Unknown, "no such hero or a line-up hero");
                 return;
@@ -296,6 +296,12 @@ namespace GameServer
         private static List<Guid> Ids(List<Hero> heroes)
         {
             return heroes.Select(h => h.UniqueID).ToList();
+        }
+
+        /// <summary>Whether a formation group (a line-up) holds the hero.</summary>
+        public static bool InLineUp(Gamer gamer, Hero hero)
+        {
+            return gamer.PvEData.FormationGroupList.Any(f => f.HeroList.Any(fh => fh.HeroUniqueID == hero.UniqueID));
         }
 
         private static void Remove(Gamer gamer, List<Hero> heroes)

@@ -220,7 +220,7 @@ namespace GameServer
                 if (IsHeroMaterial(r.World, m.ItemID))
                 {
                     List<Hero> free = g.PvEData.HeroList.Where(h => heroIDs.Contains(h.UniqueID) && h.HeroID == source.HeroID && !heroes.Contains(h)
-                        && !g.PvEData.FormationGroupList.Any(f => f.HeroList.Any(fh => fh.HeroUniqueID == h.UniqueID))).Take(m.Number).ToList();
+                        && !HeroService.InLineUp(g, h)).Take(m.Number).ToList();
                     if (free.Count < m.Number)
                     {
                         r.Fail(GameExceptionType.Unknown, "not enough heroes");
