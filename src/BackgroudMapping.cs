@@ -22,7 +22,11 @@ public class BackgroudMapping : MonoBehaviour
 	// Use this for initialization
 	void Start ()
     {
-        InitAtlas();	
+        UISprite sp = this.GetComponent<UISprite>();
+        if (sp != null && sp.atlas == null)
+        {
+            InitAtlas();
+        }
 	}
 
     void OnEnable()
