@@ -142,8 +142,8 @@ namespace COTK
 
         /// <summary>
         /// Matches only the simple type name recorded at bind time, so classes with the same name
-        /// in different namespaces both receive the call. Exceptions are caught and discarded
-        /// without logging.
+        /// in different namespaces both receive the call. Exceptions are caught and logged, and
+        /// the remaining observers still run.
         /// </summary>
         public void Notify<T>(NotifyType notifyType, aeon.GameEvent e = null) where T : MonoBehaviour
         {
@@ -157,8 +157,9 @@ namespace COTK
                 {
                     observer.Action (e ?? new aeon.GameEvent ());
                 }
-                catch
+                catch(Exception exc)
                 {
+                    Debug.LogException(exc);
                 }
             }
         }
