@@ -14,7 +14,7 @@ namespace COTK.Controllers.Helpers
             CampaignSource cs = SourceCache<CampaignSource>.GetSource(campaignID);
             DateTime serverToday = DateTime.Today;
             TimeSpan timeSpan = LocalCache.Server.ServerTime - serverToday;
-            DateTime serverTodayWithDays = serverToday.AddDays(timeSpan.Days);
+            DateTime serverTodayWithDays = serverToday.AddDays(Math.Floor(timeSpan.TotalDays));
             if (cs.PeriodList.Count == 0 ||
                     PeriodHelper.AllowDate(cs.PeriodList, LocalCache.Server.ServerTime.Date))
             {
@@ -42,7 +42,7 @@ namespace COTK.Controllers.Helpers
             CampaignSource cs = SourceCache<CampaignSource>.GetSource(campaignID);
             DateTime serverToday = DateTime.Today;
             TimeSpan timeSpan = LocalCache.Server.ServerTime - serverToday;
-            DateTime serverTodayWithDays = serverToday.AddDays(timeSpan.Days);
+            DateTime serverTodayWithDays = serverToday.AddDays(Math.Floor(timeSpan.TotalDays));
             if (cs.PeriodList.Count == 0 ||
                     PeriodHelper.AllowDate(cs.PeriodList, LocalCache.Server.ServerTime.Date))
             {
