@@ -358,7 +358,7 @@ namespace COTK
             evt.addArgs(rmb);
             evt.addArgs(reward != null && reward.Number > 0);
 
-            ClientNotifier.Instance().NotifyAll(NotifyType.GamerBuyRMB);
+            ClientNotifier.Instance().NotifyAll(NotifyType.GamerBuyRMB, evt);
         }
 
         /// <summary>
