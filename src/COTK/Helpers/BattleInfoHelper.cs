@@ -154,7 +154,7 @@ namespace COTK.Helpers
                             {
                                 maxIndex--;
                                 int x = BattleConstants.MAP_WIDTH - 1 - UnityEngine.Random.Range(0, 6);
-                                int y = BattleConstants.LINECOUNT * UnityEngine.Random.Range(0, 3);
+                                int y = BattleConstants.LINECOUNT * UnityEngine.Random.Range(0, 3) + 1;
                                 if (map.getUnitData(x, y) == null)
                                 {
                                     map.setUnitData(x, y, d);
