@@ -16,10 +16,10 @@ namespace COTK.Helpers
         public static COTK.Models.BattleLine GetLine(int idx, int totalLen)
         {
             // 总长除以3，得到第一条路的长度
-            int midLen = totalLen / 3;
+            int midLen = Math.Max(1, totalLen / 3);
 
             // 除以第一条路的长度，得到Index
-            int index = idx / midLen;
+            int index = Math.Min(idx / midLen, 2);
 
             // 得到Line
             return (COTK.Models.BattleLine)((COTK.Models.BattleLine[])Enum.GetValues(typeof(COTK.Models.BattleLine))).GetValue(index);
