@@ -31,6 +31,16 @@ namespace COTK.Utils
 			while (!File.Exists (filePath)) {
 				yield return new WaitForSeconds (0.05f);
 			}
+			// Waits until the file size stops changing so a partly written image is not shared.
+			long lastLength = -1;
+			while (true) {
+				long length = new FileInfo (filePath).Length;
+				if (length > 0 && length == lastLength) {
+					break;
+				}
+				lastLength = length;
+				yield return new WaitForSeconds (0.05f);
+			}
 
 			Debug.Log ("save path: " + filePath);
 			Hashtable content = new Hashtable ();
