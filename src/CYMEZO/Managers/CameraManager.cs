@@ -35,7 +35,11 @@ namespace CYMEZO.Managers
             if (uiCamera == null)
             {
                 // The camera is found by tag on first use and then cached.
-                uiCamera = GameObject.FindWithTag(TagConstants.UICAM_TAG).GetComponent<UICamera>();
+                GameObject uiCamObject = GameObject.FindWithTag(TagConstants.UICAM_TAG);
+                if (uiCamObject != null)
+                {
+                    uiCamera = uiCamObject.GetComponent<UICamera>();
+                }
             }
 
             return uiCamera;
