@@ -151,7 +151,7 @@ namespace CYMEZO
 				root = GameObject.Find("UIRoot");
 				needReposition = true;
 			}
-			if (needReposition) {
+			if (needReposition && cam != null && root != null) {
 				Vector3 camSize = cam.transform.localScale;
 
 				window.transform.localScale = new Vector3(1/camSize.x, 1/camSize.y, 1/camSize.z);
