@@ -171,6 +171,8 @@ namespace CYMEZO.Utils
                 yield return 0;
             }
             serverStatusList.Clear();
+            if (serverList != null)
+                serverList.items.Clear();
             for (int i = 0; i < model.GameManager.getInstance().getConfig().GetServerList().Count; i++)
             {
                 if (serverList != null)
