@@ -17,7 +17,7 @@ namespace CYMEZO.Utils
                {
                    int size = 2048;
                    byte[] bytesCache = new byte[2048];
-                   byte[] zipByte = new byte[1];
+                   byte[] zipByte = new byte[0];
                    int currentTotal = 0;
                    while (true)
                    {
@@ -53,16 +53,18 @@ namespace CYMEZO.Utils
                {
                    int size = 2048;
                    byte[] data = new byte[2048];
+                   MemoryStream content = new MemoryStream();
                    while (true)
                    {
                        size = s.Read(data, 0, data.Length);
                        if (size > 0)
                        {
+                           content.Write(data, 0, size);
                        }
                        else
                            break;
                    }
-                   Debug.Log(Encoding.Default.GetString(data));
+                   Debug.Log(Encoding.Default.GetString(content.ToArray()));
                }
            }
        }
