@@ -160,8 +160,8 @@ public static class ClientHelper
 	public static void LoadSource<T>(Action onLoadOver) where T : ISource, new()
 	{
 		string typeName = typeof(T).Name;
-		// The callback runs only when the bundle loads and the table deserializes. If the bundle
-		// is null or an exception is thrown, onLoadOver is never called.
+		// The callback runs once the bundle loads, whether or not the table deserializes. If the
+		// bundle is null, onLoadOver is never called.
 		AssetBundleLoader.getInstance().loadAssetBundle("Source", delegate(AssetBundle bundle)
 		{
 			if (bundle != null)
@@ -181,10 +181,6 @@ public static class ClientHelper
 						dictionary.Add(item);
 					}
 					SourceCache<T>.InitializeSourceTable(dictionary, sourceVersion);
-					if (onLoadOver != null)
-					{
-						onLoadOver();
-					}
 				}
 				catch (Exception ex)
 				{
@@ -194,7 +190,11 @@ public static class ClientHelper
 				finally
 				{
 					// Runs whether the table parsed or not.
-					AssetBundleLoader.getInstance().unloadAssetBundle(typeName);
+					AssetBundleLoader.getInstance().unloadAssetBundle("Source");
+				}
+				if (onLoadOver != null)
+				{
+					onLoadOver();
 				}
 			}
 		});
