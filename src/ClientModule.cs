@@ -94,18 +94,20 @@ public class ClientModule : MonoBehaviour {
     /// <summary>
     /// Pausing reports onPause to DCAgent and restores the signal state through AppDelegate.
     /// </summary>
-    void OnApplicationPause()
+    void OnApplicationPause(bool pauseStatus)
     {
-        DCAgent.onPause();
+        if (pauseStatus)
+            DCAgent.onPause();
         AppDelegate.RestoreSignal();
     }
 
     /// <summary>
     /// Gaining focus reports onResume to DCAgent and also restores the signal state.
     /// </summary>
-    void OnApplicationFocus()
+    void OnApplicationFocus(bool hasFocus)
     {
-        DCAgent.onResume();
+        if (hasFocus)
+            DCAgent.onResume();
         AppDelegate.RestoreSignal();
     }
 
