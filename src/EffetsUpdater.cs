@@ -19,8 +19,13 @@ internal class EffetsUpdater : MonoBehaviour
     {
         efxManager = GameManager.getInstance().getEfxManager();
 		skillManager = GameManager.getInstance ().getSkillManager ();
-		efxManager.clear();
-		skillManager.clear (true);
+		if (efxManager != null)
+		{
+			efxManager.clear();
+		}
+		if (skillManager != null) {
+			skillManager.clear (true);
+		}
     }
 
     void Update()
