@@ -288,11 +288,13 @@ public class EquipItemGaleryListManager : NUIManager
     /// </summary>
     protected virtual void closeMenu ()
     {
-        foreach (GameObject go in this.listEquipBtn) {
-            go.GetComponent<EquipItemComponent> ().setClickListener (null);
-            go.GetComponent<EquipItemComponent> ().setEquipItem (null, 0);
+        if (this.listEquipBtn != null) {
+            foreach (GameObject go in this.listEquipBtn) {
+                go.GetComponent<EquipItemComponent> ().setClickListener (null);
+                go.GetComponent<EquipItemComponent> ().setEquipItem (null, 0);
+            }
+            this.listEquipBtn.Clear ();
         }
-        this.listEquipBtn.Clear ();
         if (popEquipMergeMgr != null) {
             popEquipMergeMgr.close (null);
         }
