@@ -690,13 +690,18 @@ public class EquipItemListManager :NUIManager {
 	
 	/// <summary>
 	/// Every tab handler passes "0", so switching tabs also resets classIndex to the all-slots
-	/// filter.
+	/// filter; a refresh keeps the current filter and its tab.
 	/// </summary>
 	private void onItemClick( object arg )
 	{
 		if(arg == null) return;
 
 		int sel = int.Parse((string)arg);
+
+		if(needRefresh)
+		{
+			sel = classIndex;
+		}
 
 		panelMenu.switchTab(sel);
 
