@@ -432,9 +432,9 @@ public class FarmUIManager : NUIManager
         int levelgap = (int)evt.getArgs()[0];
         if (levelgap > 0)
         {
-            // Reaching exactly level 10 sends a sign request with isForce true and clears the
+            // Reaching or passing level 10 sends a sign request with isForce true and clears the
             // pending report flag.
-            if (LocalCache.Gamer.Level == 10)
+            if (LocalCache.Gamer.Level >= 10 && LocalCache.Gamer.Level - levelgap < 10)
             {
                 GamerQuerySign(false, true);
 
@@ -1002,10 +1002,10 @@ public class FarmUIManager : NUIManager
             MessageBoxManager.getInstance().Choose(TxtConstants.TXT_ATTENTION, LanguageCache.Get("TXT_FULLTIMES"), TxtConstants.TXT_YES, TxtConstants.TXT_NO, null, null, null, (int)MessageBoxType.MB_OK, null, null);
             return;
         }
-        // The spend is logged with the predicted remaining RMB before the balance check.
-        StatisticTools.CostVirtualCurrency("buyEnergy", cost, LocalCache.Gamer.RMB - cost, GameValueType.RMB);
+        // The spend is logged with the predicted remaining RMB once the balance check passes.
         if (checkHaveEnoughResource(cost, GameValueType.RMB))
         {
+            StatisticTools.CostVirtualCurrency("buyEnergy", cost, LocalCache.Gamer.RMB - cost, GameValueType.RMB);
             DataSender.BuyEnergy();
         }
     }
@@ -1172,9 +1172,9 @@ public class FarmUIManager : NUIManager
             return;
         }
 
-        StatisticTools.CostVirtualCurrency("buyMoney", cost, LocalCache.Gamer.RMB - cost, GameValueType.RMB);
         if (checkHaveEnoughResource(cost, GameValueType.RMB))
         {
+            StatisticTools.CostVirtualCurrency("buyMoney", cost, LocalCache.Gamer.RMB - cost, GameValueType.RMB);
             WaitingManager.getInstance().StartConnecting();
             DataSender.BuyMoneySerial();
         }
@@ -1196,9 +1196,9 @@ public class FarmUIManager : NUIManager
             return;
         }
 
-        StatisticTools.CostVirtualCurrency("buyMoney", cost, LocalCache.Gamer.RMB - cost, GameValueType.RMB);
         if (checkHaveEnoughResource(cost, GameValueType.RMB))
         {
+            StatisticTools.CostVirtualCurrency("buyMoney", cost, LocalCache.Gamer.RMB - cost, GameValueType.RMB);
             WaitingManager.getInstance().StartConnecting();
             DataSender.BuyMoney();
         }
