@@ -229,7 +229,7 @@ public static class GamerHelper
 	{
 		DateTime daliyGachaTime = UIDataManager.getInstance().getDaliyGachaTime();
 		int result = 0;
-		if ((daliyGachaTime - LocalCache.Server.ServerTime).Seconds < 0)
+		if ((daliyGachaTime - LocalCache.Server.ServerTime).TotalSeconds < 0)
 		{
 			result = 1;
 		}
