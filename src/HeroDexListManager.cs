@@ -315,6 +315,7 @@ public class HeroDexListManager : ui.NUIManager
         foreach (GameObject go in listHeroBtn)
         {
             go.GetComponent<HeroHeadComponent>().setClickListener(null);
+            go.GetComponent<HeroHeadComponent>().setLongPressListener(null);
             go.GetComponent<HeroHeadComponent>().setHero(null);
         }
         listHeroBtn.Clear();
