@@ -255,7 +255,9 @@ public class HeroFormationListManager:NUIManager
             if (fHero.LineIndex == wayType && fHero.Column == idx)
             {
                 selectHeroID = fHero.HeroUniqueID;
-                selectHeroName = HeroHelper.GetHero(LocalCache.Gamer, selectHeroID).Hero.Data.Name;
+                var selectHc = HeroHelper.GetHero(LocalCache.Gamer, selectHeroID);
+                if (selectHc != null)
+                    selectHeroName = selectHc.Hero.Data.Name;
                 break;
             }
         }
@@ -321,6 +323,10 @@ public class HeroFormationListManager:NUIManager
                     if (hc.Hero.UniqueID == selectHeroID)
                     {
                         head.GetComponent<HeroHeadComponent>().setDesc(TxtConstants.TXT_HEROWORKING, Color.green);
+                    }
+                    else
+                    {
+                        head.GetComponent<HeroHeadComponent>().setDesc(string.Empty, Color.green);
                     }
                 }
                 // The nation icon is shown only when the stored sort is COUNTRY.
