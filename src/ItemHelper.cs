@@ -377,13 +377,18 @@ public static class ItemHelper
                 }
 
                 // For example, with 3 of reagent 10 held, a first need of 2 records 2. A second
-                // need of 2 then fails because 3 < 2 + 2, and reagent 10 is queued so its own
-                // recipe is checked.
+                // need of 2 then fails because 3 < 2 + 2, so the remaining 1 is claimed and one
+                // unit of reagent 10 is queued so its own recipe is checked.
                 if (hasReagent < usedReagent + reagent.Number)
                 {
-                    // The queued probe checks the reagent's recipe once and does not claim any
-                    // inventory for it.
-                    myQueue.Enqueue(createItem(reagentID));
+                    // One probe is queued per missing unit, and each probe checks the reagent's
+                    // recipe once; the remaining stock is claimed.
+                    for (var missing = usedReagent + reagent.Number - hasReagent; missing > 0; missing--)
+                    {
+                        myQueue.Enqueue(createItem(reagentID));
+                    }
+
+                    usingRecord[reagentID] = hasReagent;
                 }
                 else
                 {
@@ -392,7 +397,7 @@ public static class ItemHelper
                         usingRecord.Add(reagentID, 0);
                     }
 
-                    // Claims the amount only when the inventory covers it, so later recipe lines
+                    // Claims the amount when the inventory covers it, so later recipe lines
                     // see the reduced stock.
                     usingRecord[reagentID] = usedReagent + reagent.Number;
                 }
