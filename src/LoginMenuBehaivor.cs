@@ -357,9 +357,9 @@ public class LoginMenuBehavior: MonoBehaviour
             if (userList != null && !userList.Equals(string.Empty))
             {
                 string[] list = userList.Split(',');
-                // Passes the list length as a one-based key, selecting the last entry; that is the
-                // saved account when it was new and appended.
-                onUserNameSelected((list.Length.ToString()) + string.Empty);
+                // Passes the saved account's index as a one-based key, selecting the entry that
+                // saveUserInfo just stored or updated.
+                onUserNameSelected(((userNameID + 1).ToString()) + string.Empty);
             }
 			MessageBoxManager.getInstance().Choose(TxtConstants.TXT_CONFIRM, TxtConstants.TXT_REG_SUCCESS, TxtConstants.TXT_CONFIRM, string.Empty,null, null, null, 1, null, null);
 		}
