@@ -206,6 +206,7 @@ namespace OBRONEX.BundleManager
 				AssetBundle assetBundle = www.assetBundle;
                 TextAsset asset = assetBundle.Load(VERTION_LIST) as TextAsset;
                 string MD5String = asset.text;
+                assetBundle.Unload(false);
                 Dictionary<string, string> latestFileMD5 = new Dictionary<string, string>();
                 loadDownloadList(MD5String, latestFileMD5);
 
