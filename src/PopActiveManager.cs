@@ -192,6 +192,9 @@ public class PopActiveManager : NUIManager
 	{
 		// Moves every grid item back into the cacheRoot pool, inactive; the loop ends because each
 		// reparenting lowers the grid's child count.
+		if (rootView == null) {
+			return;
+		}
 		UIGrid grid = rootView.GetComponentInChildren<UIGrid>();
 		if (grid.transform.childCount > 0) {
 			while (grid.transform.childCount > 0) {
