@@ -210,7 +210,7 @@ public class PopArenaFreePanel : PopManager
             RewardSource rewardSource = null;
             foreach (RewardSource source in currentReward)
             {
-                if (LocalCache.Gamer.ArenaRank <= source.CompareValue)
+                if (LocalCache.Gamer.ArenaRank > 0 && LocalCache.Gamer.ArenaRank <= source.CompareValue)
                 {
                     rewardSource = source;
                     break;
