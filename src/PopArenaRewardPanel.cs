@@ -94,6 +94,7 @@ public class PopArenaRewardPanel : PopManager
 		if (this.menu != null) {
 			this.menu.pos.collider.enabled = true;
 			this.efx = (GameObject)GameObject.Instantiate (Resources.Load (BaoXiangShakeEfx [EfxIndex]));
+			this.efx.transform.parent = this.menu.pos.transform;
 			this.efx.transform.position = this.menu.pos.transform.position;
 			this.efx.transform.localPosition = Vector3.zero;
 			this.efx.transform.localScale = new Vector3 (1, 1, 1);
@@ -107,6 +108,7 @@ public class PopArenaRewardPanel : PopManager
 		}
 
 		this.efx = (GameObject)GameObject.Instantiate (Resources.Load (BaoXiangOpenEfx [EfxIndex]));
+		this.efx.transform.parent = this.menu.pos.transform;
 		this.efx.transform.position = this.menu.pos.transform.position;
 		this.efx.transform.localPosition = Vector3.zero;
 		this.efx.transform.localScale = new Vector3 (1, 1, 1);
