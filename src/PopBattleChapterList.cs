@@ -110,6 +110,7 @@ public class PopBattleChapterList : UIComponent
 					ComponentCache.GetInstance().Pool<HeroHeadComponent>(obj);
 				}
 			}
+			HeroHeadCache.Clear();
 		}
 		base.onCloseComplete();
 	}
@@ -295,6 +296,10 @@ public class PopBattleChapterList : UIComponent
 	/// </summary>
 	public void updateChapterList(int total)
 	{
+		foreach(Transform oldRow in listGrid.transform)
+		{
+			GameObject.Destroy(oldRow.gameObject);
+		}
 		listGrid.transform.DetachChildren();
 		for(int i=0;i<total;i++)
 		{
