@@ -197,7 +197,8 @@ public class PopBattleChapterListManager : PopManager
                     menu.updateChapterItemTime(i, timerStr, isRush, count);
                 }
             }
-            refreshData();
+            if (menu != null && campaignList != null)
+                refreshData();
         }
     }
 
