@@ -309,7 +309,7 @@ public class PopBattleConditionManager : PopManager
 
             // Enables Go only when the counts match. For example, 2 rules with 2 failRules enables
             // it; 2 rules with 1 disables it.
-            if (rules.Count == failRules.Count)
+            if (rules != null && rules.Count == failRules.Count)
             {
                 menu.SetGoButtonEnable(true);
             }
