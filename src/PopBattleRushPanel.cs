@@ -123,7 +123,7 @@ public class PopBattleRushPanel : PopManager
         if (arg != null)
         {
             // arg must be a numeric string, or int.Parse throws. The callback receives the
-            // original string arg, and a null arg does nothing.
+            // resulting count as a string, and a null arg does nothing.
             int times = int.Parse((string)arg);
             if(times>1)
             {
@@ -131,7 +131,7 @@ public class PopBattleRushPanel : PopManager
             }
             if (buttonRushClick != null)
             {
-                buttonRushClick(arg);
+                buttonRushClick(times + string.Empty);
             }
         }
     }
