@@ -137,12 +137,18 @@ public class PopBattleRushResultPanel : PopManager
         if (menu == null) return;
 
 		if (ResRewards.Count > 0) {
-				// setMoney is called for each Money entry, so with two Money entries, say 100 then
-				// 50, the menu ends up showing 50.
+				// Money entries are summed, so with two Money entries, say 100 then
+				// 50, the menu ends up showing 150.
+				bool hasMoney = false;
+				var totalMoney = ResRewards[0].Value;
 				foreach(GameValue value in ResRewards){
 						if(value.Type == GameValueType.Money){
-								menu.setMoney(value.Value);
+								if(hasMoney) totalMoney += value.Value; else totalMoney = value.Value;
+								hasMoney = true;
 						}
+				}
+				if(hasMoney){
+						menu.setMoney(totalMoney);
 				}
 		}
 
