@@ -102,19 +102,23 @@ public class PopEquipMergeMenu : ui.UIWithDynamicComponent
             subMergeGrid[i].transform.localPosition = new Vector3(0, 3000, 0);
         }
         removeAllButton();
-        // In each of the three item slots, the first child is destroyed and all children are
+        // In each of the three item slots, the children are destroyed and all children are
         // detached.
         if (equipItemPos.transform.childCount > 0)
         {
-            Transform oldChild = equipItemPos.transform.GetChild(0);
-            UnityEngine.Object.Destroy(oldChild.gameObject);
+            for (int i = 0; i < equipItemPos.transform.childCount; i++)
+            {
+                UnityEngine.Object.Destroy(equipItemPos.transform.GetChild(i).gameObject);
+            }
             equipItemPos.transform.DetachChildren();
         }
 
         if (equipItemBasePos.transform.childCount > 0)
         {
-            Transform oldChild = equipItemBasePos.transform.GetChild(0);
-            UnityEngine.Object.Destroy(oldChild.gameObject);
+            for (int i = 0; i < equipItemBasePos.transform.childCount; i++)
+            {
+                UnityEngine.Object.Destroy(equipItemBasePos.transform.GetChild(i).gameObject);
+            }
             equipItemBasePos.transform.DetachChildren();
         }
 
