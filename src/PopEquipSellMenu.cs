@@ -65,7 +65,7 @@ public class PopEquipSellMenu : UIWithDynamicComponent
 	public UITweener tweenerSell;
 	/// <summary>
 	/// Slots that take an item icon through the set...EquipItem methods. onCloseComplete destroys
-	/// the icons in equipItemPos, equipItemSellPos and equipItemHeroPos.
+	/// the icons in equipItemPos, equipItemSellPos, equipItemHeroPos and equipItemUsePos.
 	/// </summary>
 	public GameObject equipItemPos;
 	public GameObject equipItemSellPos;
@@ -126,6 +126,11 @@ public class PopEquipSellMenu : UIWithDynamicComponent
 			Transform effectTrans = equipItemHeroPos.transform.GetChild(0);
 			GameObject.Destroy(effectTrans.gameObject);
 			equipItemHeroPos.transform.DetachChildren();
+		}
+		if (equipItemUsePos.transform.childCount > 0) {
+			Transform effectTrans = equipItemUsePos.transform.GetChild(0);
+			GameObject.Destroy(effectTrans.gameObject);
+			equipItemUsePos.transform.DetachChildren();
 		}
 		base.onCloseComplete();
 	}
