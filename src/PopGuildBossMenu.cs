@@ -116,6 +116,7 @@ public class PopGuildBossMenu : UIComponent
 			NGUItools.SpriteChangeToColor (tp, Color.white, true);
 			tp.transform.localScale = Vector3.one;
 			tp.SetActive (false);
+			tp.GetComponent<HeroHeadComponent> ().setGrey(false);
 			ui.ComponentCache.GetInstance ().Pool<HeroHeadComponent> (tp);
 		}
 
