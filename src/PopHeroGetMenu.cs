@@ -194,7 +194,7 @@ public class PopHeroGetMenu : UIComponent
         if(!ItemHelper.IsHeroType(item)){
 	        tmp.nameInfo.GetComponent<UILabel>().text = item.ItemID + string.Empty;	
 		}
-        if(item.Data.Type == ItemType.HeroFragment){
+        if(item.Data != null && item.Data.Type == ItemType.HeroFragment){
 	        tmp.levelInfo.GetComponent<UILabel>().text = "x"+item.Number;
 	        tmp.levelInfo.localScale = Vector3.one*1.5f;
 		}
@@ -221,7 +221,7 @@ public class PopHeroGetMenu : UIComponent
     /// </summary>
     private bool CheckShowHero(Item item)
     {
-        if (item.Data.Type == ItemType.Hero00)
+        if (item.Data != null && item.Data.Type == ItemType.Hero00)
         {
             var heroContainer = HeroUtils.convertToHeroContainer(item.Data.HeroID, 0, 0, null, item.ItemID);
             if (heroContainer.Hero.Data.Type == HeroType.Heroes)
