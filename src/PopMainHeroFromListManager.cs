@@ -267,6 +267,7 @@ using DrasaNia.Framework;
 			if (menu != null) {
 				menu.close();	
 			}
+			COTK.ClientNotifier.Instance().Unbind<PopMainHeroFromListManager>(this);
 			Destroy(gameObject);
 		}
 		
