@@ -97,7 +97,7 @@ public class PopMainPhyManager : PopManager
 	{
 		// lastTime starts at zero, so the clock label is rewritten whenever more than one second
 		// of game time has passed since the last write.
-		if(Time.time - lastTime > 1)
+		if(menu != null && Time.time - lastTime > 1)
 		{
 			lastTime = Time.time;
 			menu.setNow(LocalCache.Server.ServerTime.ToShortTimeString());
@@ -130,9 +130,9 @@ public class PopMainPhyManager : PopManager
             }
             else
             {			
-                // The full time is counted from the next scheduled restore, not from now, by
-                // adding fullTime seconds to it.
-                DateTime toFullTimeDate = LocalCache.Gamer.NextEnergyRestoreTime.AddSeconds(fullTime);
+                // The full time is counted from the next scheduled restore, not from now. That
+                // restore brings one point itself, so one interval less than fullTime is added to it.
+                DateTime toFullTimeDate = LocalCache.Gamer.NextEnergyRestoreTime.AddSeconds(fullTime - GlobalVar.EnergyRestoreDuration);
                 menu.setNext(LocalCache.Gamer.NextEnergyRestoreTime.ToShortTimeString());
                 menu.setFull(toFullTimeDate.ToShortTimeString());
             }
