@@ -243,16 +243,19 @@ public class PopShopMenuManager : PopManager {
                                 this.initList();
                                 isBlackShopOpened = false;
                             }
-                            // Counts down to today's opening; once today's window has ended it
+                            // Counts down to today's opening; once today's opening has passed it
                             // counts to tomorrow's, e.g. start 20:00, now 23:00 after closing,
                             // gives 21 hours.
                             TimeSpan openSpan = startTime - LocalCache.Server.ServerTime;
-                            if (LocalCache.Server.ServerTime.CompareTo(endTime) > 0) {
+                            if (LocalCache.Server.ServerTime.CompareTo(startTime) > 0) {
                                 startTime = startTime.AddDays(1);
                                 openSpan = startTime - LocalCache.Server.ServerTime;
                             }
                             panelmenu.setBlackOpenTime(TimeSpanHelpers.FormatHHDDSS(openSpan));
                         } else {
+                            if (!isBlackShopOpened) {
+                                this.needRefresh = true;
+                            }
                             isBlackShopOpened = true;
                             TimeSpan lastSpan;
                             // While inside today's window the countdown runs to the window's end.
