@@ -109,9 +109,9 @@ public class PopTowerBriefManager : PopManager
         if (menu != null)
         {
             menu.gameObject.SetActive(false);
+            // Hero views are recycled on hide; reopen rebuilds them through InitFormation.
+            menu.RecycleHeroes();
         }
-        // Hero views are recycled on hide; reopen rebuilds them through InitFormation.
-        menu.RecycleHeroes();
     }
 
     void Update()
@@ -363,7 +363,7 @@ public class PopTowerBriefManager : PopManager
             menu.setRage(LocalCache.Gamer.TowerData.Energy + string.Empty);
 
             // The go button is enabled under the same rule test that onChallengeClick checks.
-            if (rules.Count == reason.Count)
+            if (rules != null && rules.Count == reason.Count)
             {
                 menu.SetGoButtonEnable(true);
             }
