@@ -218,7 +218,7 @@ public class QuestComponent : UIComponent
 			}
 			
 			// Hides every slot from the first unused index onward.
-			for (int i=validRewardID; i!= ImgRewardIcon.Length; i++)
+			for (int i=validRewardID; i < ImgRewardIcon.Length; i++)
 			{
 				NGUItools.ShowGameObject(ImgRewardIcon[i].gameObject,false,0);
 				LabelReward[i].GetComponent<UILabel>().text = "";
