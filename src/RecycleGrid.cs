@@ -7,7 +7,7 @@ public class RecycleGrid : UIGrid {
 	public int delta = 0;
 
 	public static int SortByID(Transform a , Transform b){
-		return int.Parse(a.name) < int.Parse(b.name) ? -1 : 1;
+		return int.Parse(a.name).CompareTo(int.Parse(b.name));
 	}
 
 	protected override void Sort (List<Transform> list)
