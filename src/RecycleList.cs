@@ -214,6 +214,7 @@ public class RecycleList : MonoBehaviour
                     item.AddComponent<GridWithIdx>();
 
                 }
+                item.GetComponent<GridWithIdx>().cacheIdx = i;
                 // Pooled objects live under the grid while inactive, so Reset can find and
                 // re-queue them by walking the grid's children.
                 item.transform.parent = grid.transform;
@@ -273,7 +274,7 @@ public class RecycleList : MonoBehaviour
 
         if (dataInfo == null)
         {
-            lastHeight = orgClipped.y;
+            lastHeight = orgPosition.y;
             draggablePanel.clipRange = orgClipped;
             grid.delta = 0;
         } 
