@@ -386,15 +386,15 @@ public class SkillBar : UIComponent {
     }
 
     /// <summary>
-    /// Showing frames lights every portrait up to five, whatever its ready state. The next polling
-    /// pass then corrects each one through SetCDEnable, because _frameVisible is now true. Hiding
+    /// Showing frames lights each portrait, up to five, from its stored ready flag. Later polling
+    /// passes keep each one current through SetCDEnable, because _frameVisible is now true. Hiding
     /// frames unlights all of them.
     /// </summary>
     public void SetBrightVisible(bool frameVisible) {
         _frameVisible = frameVisible;
         if (_frameVisible) {
             for (int i = Mathf.Min(heroUIs.Length, cdEnable.Length), j = 0; j < i; j++) {
-                heroUIs[j].BrightFrame(true);
+                heroUIs[j].BrightFrame(cdEnable[j]);
             }
         }
         else {
