@@ -126,6 +126,8 @@ public class UIActiveSPMenuManager : NUIManager
 			ui.ComponentCache.GetInstance().Pool<HeroHeadComponent>(obj);
 			
 		}
+		equipmentCache.Clear();
+		heroCache.Clear();
 		
 		// Only the reward slots inside each top-up row are freed; the rows themselves stay under
 		// chargeGrid.
@@ -165,11 +167,11 @@ public class UIActiveSPMenuManager : NUIManager
 				if(currentTabIndex==1&&UIDataManager.getInstance().getDaliyGachaTime()!=DateTime.MaxValue)
 				{
 					// Example: a claim time of 12:00:30 against a server time of 12:00:00 gives
-					// 00:00:30, which is shown formatted with the hint visible. Once the span's
-					// Seconds component drops below zero, the text is cleared, the hint hidden and
+					// 00:00:30, which is shown formatted with the hint visible. Once the span
+					// drops below zero, the text is cleared, the hint hidden and
 					// the claim button enabled.
 					var leftTime=UIDataManager.getInstance().getDaliyGachaTime()-LocalCache.Server.ServerTime;
-					if(leftTime.Seconds<0)
+					if(leftTime<TimeSpan.Zero)
 					{
 						menu.setGachaGetTimeTxt(string.Empty);
 						NGUItools.ShowGameObject(menu.labelGachaNextHint,false);
