@@ -108,6 +108,8 @@ public class UIActiveSPOpenMenuManager : NUIManager
             go.transform.localScale = Vector3.one;
             ComponentCache.GetInstance().Pool<HeroHeadComponent>(go);
         }
+        equipmentCache.Clear();
+        heroCache.Clear();
         for (int i = 0; i < menu.chargeGrid.transform.childCount; ++i)
         {
             Transform child = menu.chargeGrid.transform.GetChild(i);
@@ -361,8 +363,8 @@ public class UIActiveSPOpenMenuManager : NUIManager
                     continueDay = cnt - 1;
                 }
                 // Sums the heights of the rows above the current day. Each row counts 150, plus
-                // 100 for every further five rewards. With rows of 3 and 7 rewards before day 2
-                // this gives 150 + 250 = 400, and the scroll view is moved by that amount after
+                // 110 for every further five rewards. With rows of 3 and 7 rewards before day 2
+                // this gives 150 + 260 = 410, and the scroll view is moved by that amount after
                 // being reset.
                 int tempHeight = 0;
                 for (int i = 0; i < cnt; ++i)
@@ -376,7 +378,7 @@ public class UIActiveSPOpenMenuManager : NUIManager
                     int rewardCnt = src.RewardValueList.Count + src.RewardItemRewardList.Count;
                     if (rewardCnt > 0 && i < continueDay)
                     {
-                        tempHeight += (rewardCnt - 1) / 5 * 100 + 150;
+                        tempHeight += (rewardCnt - 1) / 5 * 110 + 150;
                     }
                 }
                 // Reposition is called directly rather than flagged, so the rows are laid out
