@@ -27,7 +27,7 @@ public class UIArenaPowerBar : UIComponent
 	public void setNameSelfTxt(string name)
 	{
 		UIRefrence refrence = this.GetComponent<UIRefrence>();
-		UILabel label =refrence.objs[MENU_LABELENEMYNAME].GetComponent<UILabel>();
+		UILabel label =refrence.objs[MENU_LABELSELFNAME].GetComponent<UILabel>();
 		label.text = name;
 	}
 	
