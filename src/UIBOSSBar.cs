@@ -79,6 +79,9 @@ public class UIBOSSBar : MonoBehaviour {
     /// gives 0.15 and shows it if enabled, while 0 at death hides it.
     /// </summary>
     void BloodUpdate(float bloodSize) {
+        if (lowBlood == null) {
+            return;
+        }
         if (bloodSize > 0 && bloodSize < 0.2f) {
             lowBlood.SetActive(isLowBloodEnable);
         } else {
