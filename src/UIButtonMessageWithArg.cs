@@ -30,7 +30,7 @@ public class UIButtonMessageWithArg : UIButtonMessage
             for (int intLoop = 0, intMax = ts.Length; intLoop < intMax; ++intLoop)
             {
                 Transform t = ts[intLoop];
-                t.gameObject.SendMessage(this.functionName, args);
+                t.gameObject.SendMessage(this.functionName, args, SendMessageOptions.DontRequireReceiver);
             }
         }
         else target.SendMessage(this.functionName, args);
