@@ -399,7 +399,7 @@ public class UIGachaMenu : UIComponent
 	
 	void RestoreWaiting()
 	{	
-		Quaternion rot = new Quaternion(0, 0, 0, 0);	
+		Quaternion rot = Quaternion.identity;	
 		cardRoot.transform.localRotation = rot;
         WaitingManager.getInstance().StopUIWaiting();
 	}
@@ -411,7 +411,7 @@ public class UIGachaMenu : UIComponent
 		if(rotating)
 		{
 			rotating = false;
-			Quaternion rot = new Quaternion(0, 0, 0, 0);	
+			Quaternion rot = Quaternion.identity;	
 			cardRoot.gameObject.transform.localRotation = rot;
 			cardRoot.onFinished = new System.Collections.Generic.List<EventDelegate>();			
 		}
