@@ -309,7 +309,8 @@ public class UIHeroDetail : MonoBehaviour
         // Rank must be at least 1 here and no more than BGName's length.
         colorLevelBack.spriteName = lvName + BGName[hero.Rank - 1];
         level.text = "" + hero.Level;
-        primeSprite.spriteName = hero.Mob.PrimeType.ToString();
+        if (hero.Mob != null)
+            primeSprite.spriteName = hero.Mob.PrimeType.ToString();
         int total;
         
         if (showEmptyStar)
