@@ -90,6 +90,7 @@ public class UIHeroStars : MonoBehaviour
                 obj.transform.localScale = Vector3.zero;
             }
             showOverCallBack = callBack;
+            CancelInvoke("Next");
             windex = 0;
             isPlaying = true;
             // Invoke looks the method up by its name, so renaming Next breaks the sequence.
