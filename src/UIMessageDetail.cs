@@ -96,7 +96,7 @@ public class UIMessageDetail : MonoBehaviour
 			((reward.RewardValueList != null && reward.RewardValueList.Count > 0)
 			|| (reward.RewardItemList != null && reward.RewardItemList.Count > 0)))
 		{
-			getButtonSprite.gameObject.SetActive(true);
+			getButtonSprite.gameObject.SetActive(!mailContent.GetMail().HasRewarded);
 			if (reward.RewardValueList != null)
 			{
 				// Example: with a content height of 100 the resource grid is placed at (-200,
