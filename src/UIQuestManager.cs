@@ -268,6 +268,10 @@ public class UIQuestManager : NUIManager
 	/// </summary>
 	private void clearData()
 	{
+		if(rootView == null)
+		{
+			return;
+		}
 		UIGrid grid = rootView.GetComponentInChildren<UIGrid>();
 		if(grid != null && grid.transform.childCount > 0)
 		{
