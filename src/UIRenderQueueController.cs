@@ -19,7 +19,10 @@ public class UIRenderQueueController : MonoBehaviour {
         if(renderer != null
             && renderer.sharedMaterial != null) {
                 //Set its render queue priority:
-                renderer.material.renderQueue = renderQueue;
+                if(Application.isPlaying)
+                    renderer.material.renderQueue = renderQueue;
+                else
+                    renderer.sharedMaterial.renderQueue = renderQueue;
                  
         }
  
