@@ -423,7 +423,7 @@ public class UISigninManager : NUIManager {
         // For a chest, the shop reward pop-up gets the item, its rarity and onBuyAgain for a
         // repeat purchase. It also gets the sale's remaining stack and the black-market stack for
         // the gamer's VIP level.
-        if (src.IsChest)
+        if (src.IsChest && shop.ShopID == MenuData.KICK_SHOP)
         {
             var args = new List<object>();
             args.Add(item);
@@ -943,6 +943,7 @@ public class UISigninManager : NUIManager {
             // days 527 gives 26 / 5 - 2 = 3, so the list moves by 3 * 103. Days 512 gives 0 and
             // leaves the list in place.
             var pageIndex = Mathf.Max((days % 100 - 1) / 5 - 2, 0);
+            menu.signinList.GetComponent<UIScrollView>().ResetPosition();
             menu.signinList.GetComponent<UIScrollView>().MoveRelative(
                         new Vector3(0, pageIndex * 103, 0));
 
@@ -1452,6 +1453,7 @@ public class UISigninManager : NUIManager {
             args.Add(null);
             args.Add(0);
             MainUIManager.getInstence().createPopWindows(@"prefabs/menucontrol/rewardBoxControl", args, true, false);
+            rewardCurrent = null;
         }
         ClientNotifier.Instance().NotifyAll(NotifyType.CheckOnlineReward);
     }
