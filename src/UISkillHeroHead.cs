@@ -63,6 +63,7 @@ public class UISkillHeroHead : MonoBehaviour {
 
     public void ShowAngerNum(bool isVisible) {
         if (isVisible == true) {
+            CancelInvoke("AngerNumBack");
             if (nuqiValue != null && nuqiValue.transform.parent != null) {
                 nuqiValue.transform.parent.gameObject.SetActive(true);
             }
