@@ -167,6 +167,7 @@ public class UITowerLevelManager : NUIManager
 			UIFullBGMenu windowBGUI = windowBG.GetComponent<UIFullBGMenu>();
 			windowBGUI.close();
 			windowBG = null;
+			isHasBG = false;
 		}
 		if (towerBriefMenu != null)
 			towerBriefMenu.hide(null);
