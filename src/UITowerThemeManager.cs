@@ -62,6 +62,7 @@ public class UITowerThemeManager : NUIManager
 	private int totalTower = 0;
 	public int totalTime = 3;
 	private bool forceStop = false;
+	private float baseMoveStep = 0.0f;
 	
 	private UIFullBGMenu bgmenu;
 	/// <summary>
@@ -74,6 +75,7 @@ public class UITowerThemeManager : NUIManager
 	{
 		// A non-null arg is a background owned by the caller; isHasBG then keeps destory from
 		// closing it and makes enterNext pass it on.
+		baseMoveStep = moveStep;
 		if (arg != null)
 		{
 			windowBG = (GameObject)arg;
@@ -311,6 +313,9 @@ public class UITowerThemeManager : NUIManager
 			panelmenu.gridRoot.repositionNow = true;
 			
 			// Update starts the spin only on a frame after this one.
+			isLoaded = false;
+			forceStop = false;
+			moveStep = baseMoveStep;
 			frameCount = Time.frameCount;
 			lastStartTime = Time.time;
 			
