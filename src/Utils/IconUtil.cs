@@ -79,6 +79,22 @@ namespace utils {
 					UnityEngine.Object.Destroy(equipList.gameObject);
 				}
 
+				foreach(LinkedList<GameObject> l in heroPool.Values) {
+					foreach(GameObject g in l) {
+						if(g != null) {
+							UnityEngine.Object.Destroy(g);
+						}
+					}
+				}
+
+				foreach(LinkedList<GameObject> l in itemPool.Values) {
+					foreach(GameObject g in l) {
+						if(g != null) {
+							UnityEngine.Object.Destroy(g);
+						}
+					}
+				}
+
 				heroPool.Clear();
 				itemPool.Clear();
 				// Resetting the flags lets a later PrepareAssets rebuild the pools and fire its
