@@ -61,6 +61,11 @@ namespace utils
 			else
 			{
 				UnityEngine.Object original = Resources.Load(prefabName);
+				if (original == null)
+				{
+					Debug.LogError(prefabName + " is null");
+					return;
+				}
 				cache.Add(prefabName, original);
 				
 				trans = (UnityEngine.Object.Instantiate(original, new Vector3(-999, 999, -999), Quaternion.identity) as GameObject).transform;
