@@ -233,7 +233,9 @@ namespace view.ui
 		public override void destory( object arg )
 		{
 			isAnimOn = false;
-			ccb.showSkip( false );
+			if( ccb != null ){
+				ccb.showSkip( false );
+			}
 			if( successEfx != null ){
 				GameObject.Destroy( successEfx );
 			}
@@ -271,7 +273,9 @@ namespace view.ui
 		public override void hide( object arg )
 		{
 			isAnimOn = false;
-			ccb.showSkip( false );
+			if( ccb != null ){
+				ccb.showSkip( false );
+			}
 			if( successEfx != null ){
 				GameObject.Destroy( successEfx );
 			}
@@ -295,11 +299,13 @@ namespace view.ui
 		}
 
 		/// <summary>
-		/// Replaces the whole selection with the helper's pick for the current hero; it reads
-		/// heroContainer.Hero without a null check.
+		/// Replaces the whole selection with the helper's pick for the current hero; it does
+		/// nothing when no hero is chosen.
 		/// </summary>
 		protected virtual void onAutoSelectClick( object arg )
 		{
+			if( heroContainer == null )
+				return;
 			matList.Clear();
 			matList = HeroHelper.GetAutoHeroFeedList( heroContainer.Hero );
 			needRefrsh = true;
