@@ -41,6 +41,7 @@ namespace view.ui{
 		/// that campaign's reward list.
 		/// </summary>
 		private int legendCampaignIDToClaim;
+		private bool chestClaimPending;
 		private BackgroudMapping background;
 
 		public LegendMapManager ()
@@ -121,6 +122,7 @@ namespace view.ui{
 				// Unbinds after one reply. CheckClaimReward is not called again, so any further
 				// unrewarded chests wait for the next open.
 				COTK.ClientNotifier.Instance().Unbind<LegendMapManager>(this);
+				chestClaimPending = false;
 				if(map != null){
 					var holder = map.GetComponent<LegendMapHolder>();
 					if(holder != null){
@@ -195,16 +197,17 @@ namespace view.ui{
 					// Only the first campaign not yet rewarded is claimed on each open.
 					var campaignHistory = legendHistory.CampaignHistoryList.FirstOrDefault(u=>!u.HasRewarded);
 					if(campaignHistory != null){
-						// The connecting indicator is stopped in OnChestOpen. Binding happens
-						// before the request goes out so the reply reaches this manager.
-						WaitingManager.getInstance().StartConnecting();
-						COTK.ClientNotifier.Instance().Bind<LegendMapManager>(this);
 						legendCampaignIDToClaim = campaignHistory.LegendCampaignID;
 						if(map != null){
 							LegendMapHolder holder = map.GetComponent<LegendMapHolder>();
 							if(holder != null){
 								var entrance = holder.GetEntrance(campaignHistory.LegendCampaignID);
 								if(entrance != null){
+									// The connecting indicator is stopped in OnChestOpen. Binding happens
+									// before the request goes out so the reply reaches this manager.
+									WaitingManager.getInstance().StartConnecting();
+									COTK.ClientNotifier.Instance().Bind<LegendMapManager>(this);
+									chestClaimPending = true;
 									// The open request is sent only after the chest animation
 									// finishes.
 									entrance.PlayBoxOpenAnime(()=>{
@@ -255,6 +258,11 @@ namespace view.ui{
 		/// </summary>
 		public override void destory (object arg)
 		{
+			if(chestClaimPending){
+				chestClaimPending = false;
+				WaitingManager.getInstance().StopConnecting();
+				COTK.ClientNotifier.Instance().Unbind<LegendMapManager>(this);
+			}
 			DestroyImmediate(map);
 		}
 	}
