@@ -211,13 +211,13 @@ namespace view.ui
                 else if (currentTabIndex == TAB_CHARGE)
                 {
                     // The filtered charge entries go into levelList for onItemClick's lookup,
-                    // while the rows shown are taken from chargeList.
+                    // and the rows shown are taken from that filtered list.
                     levelList = chargeList.FindAll(h => h.Rank > 0).ToList();
                     itemList.gameObject.SetActive(true);
 
                     itemList.setTransformFunction(new CacheSelector(transToLevelGameobject));
                     string rank = model.TxtConstants.TXT_RANK_NOTINCLUDE;
-                    List<LevelLadder> toOut = chargeList;
+                    List<LevelLadder> toOut = levelList;
                     if (chargeList.Count > 0)
                     {
                         LevelLadder selfData = chargeList.Find(s => s.Key == LocalCache.Gamer.GamerID);
@@ -233,13 +233,13 @@ namespace view.ui
                 else if (currentTabIndex == TAB_CONSUME)
                 {
                     // As with the charge tab, levelList receives the filtered consume entries for
-                    // onItemClick, and the rows come from consumeList.
+                    // onItemClick, and the rows come from that filtered list.
                     levelList = consumeList.FindAll(h => h.Rank > 0).ToList();
                     itemList.gameObject.SetActive(true);
 
                     itemList.setTransformFunction(new CacheSelector(transToLevelGameobject));
                     string rank = model.TxtConstants.TXT_RANK_NOTINCLUDE;
-                    List<LevelLadder> toOut = consumeList;
+                    List<LevelLadder> toOut = levelList;
                     if (consumeList.Count > 0)
                     {
                         LevelLadder selfData = consumeList.Find(s => s.Key == LocalCache.Gamer.GamerID);
