@@ -124,7 +124,7 @@ namespace view.ui
                 // The hero list panel is drawn 20 depth steps above the menu root so the heads
                 // appear over the window.
                 panel.depth = menu.root.depth + 20;
-                if (guildBoss.CounterBuffList.Count > 0)
+                if (guildBoss != null && guildBoss.CounterBuffList.Count > 0)
                 {
                     string nameStr = string.Empty;
                     // Each buff id is resolved through the SkillSource cache, and only the text
