@@ -95,5 +95,18 @@ namespace Game.Tests
             Assert.Equal(0, Tap());
             manager.PopTouchDisable();
         }
+
+        [Fact]
+        public void APushInASceneWithoutTheTaggedCameraOnlyCounts()
+        {
+            CameraManager manager = Scene();
+            Host.Reset();
+            Host.Frame();
+
+            manager.PushTouchDisable();
+            Assert.Equal(1, manager.GetCameraPauseCount());
+            manager.PopTouchDisable();
+            Assert.Equal(0, manager.GetCameraPauseCount());
+        }
     }
 }
