@@ -239,6 +239,7 @@ public class HeroMergeMatListManager : NUIManager
 		{
 			foreach (GameObject hbtn in listHeroBtn) {
 				hbtn.GetComponent<HeroHeadComponent>().setClickListener(null);
+				hbtn.GetComponent<HeroHeadComponent>().setLongPressListener(null);
 				hbtn.GetComponent<HeroHeadComponent>().setHero(null);
 			}
 			listHeroBtn.Clear();
