@@ -100,6 +100,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GalleryKeepsItsClassFilterWhenTheBagChanges()
+        {
+            EnterTown();
+            OpenInventory();
+            Tap("tabMenu5");
+            Tap("buttonClass");
+            Pump(() => Host.Find("class2") != null, "the class picker");
+            Tap("class2");
+            Settle(5);
+            Assert.Equal(new[] { Helmet }, RowIDs());
+
+            Give(Reagent, 1);
+            Settle(5);
+            Assert.Equal(new[] { Helmet }, RowIDs());
+            Assert.Equal("biaoqian1", Host.Find("tabButton2").GetComponent<UISprite>().spriteName);
+        }
+
+        [Fact]
         public void EquipmentGalleryFiltersByClassAndOpensTheMergePopup()
         {
             EnterTown();
