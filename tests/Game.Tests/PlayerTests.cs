@@ -98,7 +98,8 @@ namespace Game.Tests
             Assert.True(next > DateTime.Now);
             Assert.Equal("0/2", Label("PopMainPhyMenu/LabelBuyTimes"));
             Assert.Equal(next.ToShortTimeString(), Label("PopMainPhyMenu/LabelNext"));
-            Assert.Equal(next.AddSeconds(50 * GlobalVar.EnergyRestoreDuration).ToShortTimeString(), Label("PopMainPhyMenu/LabelFull"));
+            // 50 points missing: the first comes back at next, the last 49 intervals later.
+            Assert.Equal(next.AddSeconds(49 * GlobalVar.EnergyRestoreDuration).ToShortTimeString(), Label("PopMainPhyMenu/LabelFull"));
         }
 
         [Fact]
