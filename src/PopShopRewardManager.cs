@@ -208,6 +208,7 @@ public class PopShopRewardManager : PopManager
         int efxIndex = Mathf.Min(level - 2, 3);
         efx = GameObject.Instantiate(Resources.Load(menu.EfxStep[step] + efxIndex)) as GameObject;
 
+        efx.transform.parent = menu.pos.transform;
         efx.transform.position = menu.pos.transform.position;
         efx.transform.localPosition = Vector3.zero;
         efx.transform.localScale = new Vector3(1, 1, 1);
