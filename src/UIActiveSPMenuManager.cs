@@ -398,12 +398,12 @@ public class UIActiveSPMenuManager : NUIManager
 							transToLoginItem(i,t,reward,loginDay);
 						    var rewardNum=reward.RewardValueList.Count+reward.RewardItemRewardList.Count;
 							// Sums the heights of the rows before the current day so the list can
-							// scroll to it. Each such row adds 150, plus 100 per full extra line
-							// of five rewards; for example, 7 rewards give 100*((7-1)/5)+150 =
-							// 250.
+							// scroll to it. Each such row adds 150, plus 110 per full extra line
+							// of five rewards (as transToLoginItem grows the row); for example, 7
+							// rewards give 110*((7-1)/5)+150 = 260.
 							if(rewardNum>0&&i<loginDay)
 							{
-								heightAdd+=100*((rewardNum-1)/5)+150;
+								heightAdd+=110*((rewardNum-1)/5)+150;
 							}
 						}
 						// The table is repositioned first, then the scroll view is reset and moved
