@@ -120,6 +120,7 @@ public class UITowerDifficultManager : NUIManager
 		{
 			windowBG.GetComponent<UIFullBGMenu>().close();
 			windowBG = null;
+			isHasBG = false;
 		}
 	}
 
