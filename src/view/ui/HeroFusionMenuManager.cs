@@ -172,9 +172,9 @@ namespace view.ui
 			// this object.
 			if (successEfx != null) GameObject.Destroy(successEfx);
 			
-			menu.destory();
 			if(menu != null)
 			{
+				menu.destory();
 				menu.close();
 			}
 			
