@@ -193,6 +193,29 @@ namespace Game.Tests
             Assert.Equal(2, ServerGamer.ExtraData.DailySignRewardTimes);
             Assert.Equal(money + 2 * 2000, GameValueHelper.Get(ServerGamer.ValueList, GameValueType.Money));
         }
+
+        [Fact]
+        public void TheCalendarKeepsItsPlaceWhenItsTabIsShownAgain()
+        {
+            EnterTown();
+            int days = System.DateTime.Now.Month * 100 + 20;   // twenty days signed: the list opens a row of days further down
+            lock (Game.World)
+            {
+                ServerGamer.ExtraData.ContinueSignDay = days;
+            }
+            LocalCache.Gamer.ContinueSignDay = days;
+            Tap("ActiveButton");
+            Pump(() => Host.Find("item0") != null, "the sign-in calendar");
+            Settle();
+            Transform list = Host.Find("UISigninMenu").GetComponent<UISigninMenu>().signinList.transform;
+            float y = list.localPosition.y;
+
+            Tap("tabButton1");
+            Settle();
+            Tap("tabButton0");
+            Settle();
+            Assert.Equal(y, list.localPosition.y);
+        }
     
         [Fact]
         public void TheOnlineRewardCountsDownIsRefusedEarlyAndIsTakenWhenDue()
