@@ -192,6 +192,9 @@ public class UISkillHeroHead : MonoBehaviour {
 
     void BloodUpdate( float bloodSize)
     {
+        if (lowBlood == null) {
+            return;
+        }
         // Same window as the boss bar: a fraction strictly between 0 and 0.2, such as 0.15, shows
         // the warning if it is enabled.
         if (bloodSize > 0 && bloodSize < 0.2f) {
