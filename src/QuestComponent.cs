@@ -91,11 +91,11 @@ public class QuestComponent : UIComponent
 			QuesDesc.GetComponent<UILabel>().text = QuestItem.Data.Brief + "";
 			
 			// Moves local midnight forward by the whole days between it and server time; for
-			// example, server time 1 day 3 hours ahead gives Days = 1, so now becomes tomorrow
-			// 00:00. StartTime and EndTime are minutes from that midnight, so StartTime 720 means
-			// 12:00.
+			// example, server time 1 day 3 hours ahead gives 1, so now becomes tomorrow 00:00, and
+			// a server still on the previous day gives -1. StartTime and EndTime are minutes from
+			// that midnight, so StartTime 720 means 12:00.
 			DateTime now = DateTime.Today;
-			now = now.AddDays(LocalCache.Server.ServerTime.Subtract(now).Days);
+			now = now.AddDays(Math.Floor(LocalCache.Server.ServerTime.Subtract(now).TotalDays));
 			DateTime startTime = now.AddMinutes(QuestItem.Data.StartTime);
 			DateTime endTime = now.AddMinutes(QuestItem.Data.EndTime);
 			
