@@ -126,6 +126,8 @@ public class UIActiveSPMenuManager : NUIManager
 			ui.ComponentCache.GetInstance().Pool<HeroHeadComponent>(obj);
 			
 		}
+		equipmentCache.Clear();
+		heroCache.Clear();
 		
 		// Only the reward slots inside each top-up row are freed; the rows themselves stay under
 		// chargeGrid.
@@ -165,11 +167,11 @@ public class UIActiveSPMenuManager : NUIManager
 				if(currentTabIndex==1&&UIDataManager.getInstance().getDaliyGachaTime()!=DateTime.MaxValue)
 				{
 					// Example: a claim time of 12:00:30 against a server time of 12:00:00 gives
-					// 00:00:30, which is shown formatted with the hint visible. Once the span's
-					// Seconds component drops below zero, the text is cleared, the hint hidden and
+					// 00:00:30, which is shown formatted with the hint visible. Once the span
+					// drops below zero, the text is cleared, the hint hidden and
 					// the claim button enabled.
 					var leftTime=UIDataManager.getInstance().getDaliyGachaTime()-LocalCache.Server.ServerTime;
-					if(leftTime.Seconds<0)
+					if(leftTime<TimeSpan.Zero)
 					{
 						menu.setGachaGetTimeTxt(string.Empty);
 						NGUItools.ShowGameObject(menu.labelGachaNextHint,false);
@@ -396,12 +398,12 @@ public class UIActiveSPMenuManager : NUIManager
 							transToLoginItem(i,t,reward,loginDay);
 						    var rewardNum=reward.RewardValueList.Count+reward.RewardItemRewardList.Count;
 							// Sums the heights of the rows before the current day so the list can
-							// scroll to it. Each such row adds 150, plus 100 per full extra line
-							// of five rewards; for example, 7 rewards give 100*((7-1)/5)+150 =
-							// 250.
+							// scroll to it. Each such row adds 150, plus 110 per full extra line
+							// of five rewards (as transToLoginItem grows the row); for example, 7
+							// rewards give 110*((7-1)/5)+150 = 260.
 							if(rewardNum>0&&i<loginDay)
 							{
-								heightAdd+=100*((rewardNum-1)/5)+150;
+								heightAdd+=110*((rewardNum-1)/5)+150;
 							}
 						}
 						// The table is repositioned first, then the scroll view is reset and moved

@@ -63,6 +63,7 @@ public class UISkillHeroHead : MonoBehaviour {
 
     public void ShowAngerNum(bool isVisible) {
         if (isVisible == true) {
+            CancelInvoke("AngerNumBack");
             if (nuqiValue != null && nuqiValue.transform.parent != null) {
                 nuqiValue.transform.parent.gameObject.SetActive(true);
             }
@@ -191,6 +192,9 @@ public class UISkillHeroHead : MonoBehaviour {
 
     void BloodUpdate( float bloodSize)
     {
+        if (lowBlood == null) {
+            return;
+        }
         // Same window as the boss bar: a fraction strictly between 0 and 0.2, such as 0.15, shows
         // the warning if it is enabled.
         if (bloodSize > 0 && bloodSize < 0.2f) {
