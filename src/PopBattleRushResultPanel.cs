@@ -140,10 +140,10 @@ public class PopBattleRushResultPanel : PopManager
 				// Money entries are summed, so with two Money entries, say 100 then
 				// 50, the menu ends up showing 150.
 				bool hasMoney = false;
-				var totalMoney = ResRewards[0].Value;
+				int totalMoney = 0;
 				foreach(GameValue value in ResRewards){
 						if(value.Type == GameValueType.Money){
-								if(hasMoney) totalMoney += value.Value; else totalMoney = value.Value;
+								totalMoney += value.Value;
 								hasMoney = true;
 						}
 				}
