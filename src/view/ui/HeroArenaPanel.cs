@@ -501,7 +501,7 @@ namespace view.ui
             WaitingManager.getInstance().StartConnecting();
             ClientNotifier.Instance().Bind<HeroArenaPanel>(this);
             DataSender.GetArenaReward();
-            int winTimes = Mathf.Min(5, LocalCache.Gamer.ArenaWin);
+            int winTimes = Mathf.Min(GlobalVar.MaxArenaWinTimes, LocalCache.Gamer.ArenaWin);
             menu.ImgRewardBox.spriteName = BaoXiangOpenName[winTimes];
         }
 
