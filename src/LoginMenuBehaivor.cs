@@ -356,10 +356,9 @@ public class LoginMenuBehavior: MonoBehaviour
 			string userList = utils.PersistFileUtils.loadFile("userList");
             if (userList != null && !userList.Equals(string.Empty))
             {
-                string[] list = userList.Split(',');
                 // Passes the saved account's index as a one-based key, selecting the entry that
                 // saveUserInfo just stored or updated.
-                onUserNameSelected(((userNameID + 1).ToString()) + string.Empty);
+                onUserNameSelected((userNameID + 1).ToString());
             }
 			MessageBoxManager.getInstance().Choose(TxtConstants.TXT_CONFIRM, TxtConstants.TXT_REG_SUCCESS, TxtConstants.TXT_CONFIRM, string.Empty,null, null, null, 1, null, null);
 		}
