@@ -11,7 +11,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Guild and guild boss (issue 19): from the village's guild button to the server stand-in and
+    /// Guild and guild boss: from the village's guild button to the server stand-in and
     /// back to the screen. Other members are gamers the server keeps (GameWorld.CreateGamer).
     /// </summary>
     [Collection("Engine")]

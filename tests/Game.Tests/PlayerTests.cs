@@ -11,7 +11,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Village resources and player screens (issue 10): energy timing and purchase, money purchase,
+    /// Village resources and player screens: energy timing and purchase, money purchase,
     /// hero slots, the level-up, unlock and VIP pop-ups, the profile, rename, settings and log out,
     /// from the village's buttons to the server stand-in and back to the screen.
     /// </summary>
