@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The event screen from the village: the login reward (AC1) and the daily lucky draw (AC2),
+    /// The event screen from the village: the login reward and the daily lucky draw,
     /// and the claims the server refuses (a day claimed twice, another day, a second draw the same
     /// day, a claim with no draw).
     /// </summary>

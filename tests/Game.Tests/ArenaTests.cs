@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The arena (A1-A10): from the village's arena buttons through HeroArenaPanel and its pop-ups to the server's ladder.</summary>
+    /// <summary>The arena: from the village's arena buttons through HeroArenaPanel and its pop-ups to the server's ladder.</summary>
     [Collection("Engine")]
     public class ArenaTests : Play
     {

@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The top-up hint (N2): the village's top-up button shows the claim sprite while the first
+    /// The top-up hint: the village's top-up button shows the claim sprite while the first
     /// top-up reward waits.
     /// </summary>
     [Collection("Engine")]

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Chat (CH1-CH5) and mail (M1-M3) from the town's chat and mail buttons.</summary>
+    /// <summary>Chat and mail from the town's chat and mail buttons.</summary>
     [Collection("Engine")]
     public class ChatMailTests : Play
     {

@@ -8,8 +8,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Recruiting heroes from the village: the draw screen (G1), the gacha-point box (G2), the draw
-    /// result with its reveal (G3), the limited recruit screen (G4), and the draws refused for a cost the gamer cannot pay or a full
+    /// Recruiting heroes from the village: the draw screen, the gacha-point box, the draw
+    /// result with its reveal, the limited recruit screen, and the draws refused for a cost the gamer cannot pay or a full
     /// hero bag.
     /// </summary>
     [Collection("Engine")]

@@ -549,7 +549,7 @@ namespace Game.Tests
             int held = ServerGamer.ItemData.ItemList.Where(i => i.ItemID == reward[0].ItemID).Sum(i => i.Number);
             Tap("PopGuildRewardMenu/grid/0/objs2");
             Pump(() => Host.Find("PopGuildRewardMenu/grid/0") == null, "the reward collected");
-            // The reward list window (R2) shows a cell for each item given, then its button closes it.
+            // The reward list window shows a cell for each item given, then its button closes it.
             Pump(() => Host.Find("PopMainRewardShowMenu") != null, "the reward list");
             PopBattleRushResultMenu shown = Host.Find("PopMainRewardShowMenu").GetComponent<PopBattleRushResultMenu>();
             Pump(() => shown.heroUIList.heroComs.Count() + shown.equipUIList.itemComs.Count() == reward.Select(i => i.ItemID).Distinct().Count(), "a cell per reward");

@@ -11,8 +11,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Equipment and items: the inventory (E1) with its tabs and class filter (E5), the item popup's
-    /// sell (E2) and use (E3), merging equipment (E4), equipping a hero (EquipItem), and the server's
+    /// Equipment and items: the inventory with its tabs and class filter, the item popup's
+    /// sell and use, merging equipment, equipping a hero (EquipItem), and the server's
     /// rules behind them. A new gamer holds 5 Gold Tokens (451) and 5 Energy Tokens (452).
     /// </summary>
     [Collection("Engine")]

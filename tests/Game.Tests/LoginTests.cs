@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The login screen's saved accounts (L5) and password recovery (L6), through LoginMenuBehavior.</summary>
+    /// <summary>The login screen's saved accounts and password recovery, through LoginMenuBehavior.</summary>
     [Collection("Engine")]
     public class LoginTests : Play
     {

@@ -9,8 +9,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Quests from the village (Q1-Q3), sign-in and the reward centre (SI1-SI7), and the reward
-    /// displays (R1-R3), with the requests refused for a quest not held or done before.
+    /// Quests from the village, sign-in and the reward centre, and the reward
+    /// displays, with the requests refused for a quest not held or done before.
     /// </summary>
     [Collection("Engine")]
     public class QuestTests : Play

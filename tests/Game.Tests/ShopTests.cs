@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Shop, charge and VIP (S1-S7): from the village's shop and gem buttons through the shop and charge screens.</summary>
+    /// <summary>Shop, charge and VIP: from the village's shop and gem buttons through the shop and charge screens.</summary>
     [Collection("Engine")]
     public class ShopTests : Play
     {

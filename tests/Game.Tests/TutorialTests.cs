@@ -10,9 +10,9 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The tutorial (X1): a new gamer's first village shows the guide over the tavern button, the
+    /// The tutorial: a new gamer's first village shows the guide over the tavern button, the
     /// step is sent to the server and the tap ends it; a step whose condition fails does not open.
-    /// The tooltip (X2): the tower's buff hint shows its skill while pressed.
+    /// The tooltip: the tower's buff hint shows its skill while pressed.
     /// </summary>
     [Collection("Engine")]
     public class TutorialTests : Play
