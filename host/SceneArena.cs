@@ -59,8 +59,7 @@ public static partial class Scenes
         Set(prefabs, "BOSSDialog", Dialog(templates, "BOSSDialog", "UIBOSSEnd", "OKButton=MakeSure"));
         Set(prefabs, "finalLoseDialog", Dialog(templates, "finalLoseDialog", "UIBattleFinalLose", "OKButton=MakeSure"));
         Set(prefabs, "loseConfirmDialog", Dialog(templates, "loseConfirmDialog", "UIBattleLoseConfirmDialog", "confirmBtn=MakeSure,cancleBtn=Cancel"));
-        Component lose = Dialog(templates, "loseDialog", "UIBattleLoseDialog", "couponButton=OnCouponRevive,rmbButton=OnRmbRevive,GiveUpButton=OnGiveUp");
-        Set(prefabs, "loseDialog", lose);
+        Set(prefabs, "loseDialog", Dialog(templates, "loseDialog", "UIBattleLoseDialog", "couponButton=OnCouponRevive,rmbButton=OnRmbRevive,GiveUpButton=OnGiveUp"));
 
         GameObject battle = new GameObject("Battle");
         Component environment = Script(battle, "COTK.GM.BattleEnvironment");
