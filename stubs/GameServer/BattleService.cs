@@ -12,9 +12,9 @@ namespace GameServer
     public static class BattleService
     {
         public const int ChanceBase = 10000;
-        public const int ReviveCost = 50;
+        public const int ReviveCost = 50;  // COTK.Models.BattleConstants.REVIVE_COST, gems a paid revive costs
         public const int RevivalCouponID = 561;  // ItemHelper.getRevivalCoupon
-        public const int RushCouponID = 551;  // ItemHelper.getRushCoupon  // COTK.Models.BattleConstants.REVIVE_COST, gems a paid revive costs
+        public const int RushCouponID = 551;  // ItemHelper.getRushCoupon
         private static readonly Random random = new Random();
 
         public static void Register(GameServerHost host)
