@@ -32,7 +32,6 @@ namespace GameServer
                     options[args[i]] = int.Parse(args[++i]);
                 }
             }
-            int contentPort = options["--content-port"];
             SourcePacker.InstallSourceCache();   // the game's own getters that the rules use (Hero.Data, Hero.Mob) read SourceCache
             GameServerHost game = GameServerHost.Start(options["--game-port"]);
             game.World.StartMoney = options["--start-money"];
@@ -45,7 +44,7 @@ namespace GameServer
                 game.World.CDKeys[key.Key] = key.Value;
             }
             Console.WriteLine("game server 127.0.0.1:" + game.Port);
-            ContentServer content = new ContentServer(SourcePacker.AssetsPath, contentPort) { GamePort = game.Port };
+            ContentServer content = new ContentServer(SourcePacker.AssetsPath, options["--content-port"]) { GamePort = game.Port };
             content.Start();
             Console.WriteLine("content server http://127.0.0.1:" + content.Port + "/");
             Thread.Sleep(Timeout.Infinite);
