@@ -11,7 +11,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Guild and guild boss (issue 19): from the village's guild button to the server stand-in and
+    /// Guild and guild boss: from the village's guild button to the server stand-in and
     /// back to the screen. Other members are gamers the server keeps (GameWorld.CreateGamer).
     /// </summary>
     [Collection("Engine")]
@@ -549,7 +549,7 @@ namespace Game.Tests
             int held = ServerGamer.ItemData.ItemList.Where(i => i.ItemID == reward[0].ItemID).Sum(i => i.Number);
             Tap("PopGuildRewardMenu/grid/0/objs2");
             Pump(() => Host.Find("PopGuildRewardMenu/grid/0") == null, "the reward collected");
-            // The reward list window (R2) shows a cell for each item given, then its button closes it.
+            // The reward list window shows a cell for each item given, then its button closes it.
             Pump(() => Host.Find("PopMainRewardShowMenu") != null, "the reward list");
             PopBattleRushResultMenu shown = Host.Find("PopMainRewardShowMenu").GetComponent<PopBattleRushResultMenu>();
             Pump(() => shown.heroUIList.heroComs.Count() + shown.equipUIList.itemComs.Count() == reward.Select(i => i.ItemID).Distinct().Count(), "a cell per reward");
