@@ -102,8 +102,8 @@ public class PopEquipMergeMenu : ui.UIWithDynamicComponent
             subMergeGrid[i].transform.localPosition = new Vector3(0, 3000, 0);
         }
         removeAllButton();
-        // In each of the three item slots, the children are destroyed and all children are
-        // detached.
+        // In the item and base slots every child is destroyed, in the current slot the first
+        // child; all three slots are then detached from their children.
         if (equipItemPos.transform.childCount > 0)
         {
             for (int i = 0; i < equipItemPos.transform.childCount; i++)
