@@ -74,14 +74,15 @@ namespace Game.Tests
             Pump(() => Fight != null, "the fight");
             const string head = "oddpoints1/skillHeroHead(Clone)";
             Transform cost = Host.Find(head).GetComponent<UISkillHeroHead>().nuqiValue.transform.parent;
-            UICamera.Press(Host.Find(head + "/atlasPrefab0(Clone)"));
+            GameObject portrait = Host.Find(head + "/atlasPrefab0(Clone)");
+            UICamera.Press(portrait);
             Settle(3);
-            UICamera.Release(Host.Find(head + "/atlasPrefab0(Clone)"));
+            UICamera.Release(portrait);
             Settle(6);   // 0.2 s: the shrink after the release is due at 0.5 s
-            UICamera.Press(Host.Find(head + "/atlasPrefab0(Clone)"));
+            UICamera.Press(portrait);
             Settle(30);   // held for a second
             Assert.Equal(Vector3.one, cost.localScale);
-            UICamera.Release(Host.Find(head + "/atlasPrefab0(Clone)"));
+            UICamera.Release(portrait);
         }
 
         [Fact]
