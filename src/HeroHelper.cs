@@ -448,7 +448,7 @@ public static class HeroHelper
 
 
     /// <summary>
-    /// Orders containers by an int key, then breaks ties by level, star level and HeroID;
+    /// Orders containers by an int key, then breaks ties by star level, level and HeroID;
     /// descending negates the whole result, tie-breaks included.
     /// </summary>
     private class HeroContainerComp : IComparer<HeroContainer>
@@ -468,12 +468,12 @@ public static class HeroHelper
         public int Compare(HeroContainer x, HeroContainer y)
         {
             int result = 0;
-            // Tie on the key: equal levels fall to HeroID; unequal levels with equal star levels
-            // compare by level; otherwise star level decides. For keys 5/5, levels 10/12, stars
-            // 3/4, star level decides: ascending puts the 3-star first.
+            // Tie on the key: equal star levels and levels fall to HeroID; unequal levels with
+            // equal star levels compare by level; otherwise star level decides. For keys 5/5,
+            // levels 10/12, stars 3/4, star level decides: ascending puts the 3-star first.
             if (filter(x).CompareTo(filter(y)) == 0)
             {
-                if (x.Hero.Level.CompareTo(y.Hero.Level) == 0)
+                if (x.Hero.Level.CompareTo(y.Hero.Level) == 0 && x.Hero.Data.StarLevel.CompareTo(y.Hero.Data.StarLevel) == 0)
                 {
                     result = x.Hero.Data.HeroID.CompareTo(y.Hero.Data.HeroID);
                 }
