@@ -312,8 +312,7 @@ public class PopMainChatManager : PopManager
         {
             return;
         }
-        currentTabIndex = index;
-        showList(currentTabIndex);
+        showList(index);
     }
 
     private void showList(int index)
@@ -321,8 +320,7 @@ public class PopMainChatManager : PopManager
         //需要先加入公会才能查看公会聊天
         if (index == TAB_GUILD && !LocalCache.Gamer.GuildData.HasGuild)
         {
-            // Without a guild the tip appears and the previous tab stays visible, though
-            // currentTabIndex has already changed in onTabClick.
+            // Without a guild the tip appears and the previous tab stays visible and current.
             TipsManager.GetInstance().ShowTips(LanguageCache.Get("TXT_GUILD_ERROR_NEEDGUILD"));
             return;
         }
@@ -330,6 +328,7 @@ public class PopMainChatManager : PopManager
         {
             // The tab switches at once, while the rows are rebuilt only when the reply event
             // arrives in QueryMessageDone or QueryWhisperDone.
+            currentTabIndex = index;
             menu.showTab(index);
             // 请求列表数据时同时显示箭头窗口
             if (index == TAB_ALL)
@@ -346,7 +345,7 @@ public class PopMainChatManager : PopManager
                     return;
                 }
                 WaitingManager.getInstance().StartConnecting();
-                DataSender.QueryMessageList(GlobalVar.ChannelGuild);
+                DataSender.QueryMessageList(string.Format(GlobalVar.ChannelGuild, LocalCache.Gamer.GuildData.GuildID.ToString()));
             }
             else if (index == TAB_PRIVATE)
             {
@@ -489,7 +488,7 @@ public class PopMainChatManager : PopManager
             WaitingManager.getInstance().StartConnecting();
             // Guild messages skip the daily quota and price check; only guild membership and the
             // text checks apply.
-            DataSender.SendMessage(GlobalVar.ChannelGuild, menu.inputGuild.value);
+            DataSender.SendMessage(string.Format(GlobalVar.ChannelGuild, LocalCache.Gamer.GuildData.GuildID.ToString()), menu.inputGuild.value);
             menu.inputGuild.value = string.Empty;
             lastSendTime = Time.time;
         }

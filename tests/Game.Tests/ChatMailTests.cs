@@ -69,6 +69,8 @@ namespace Game.Tests
             Game.World.ChatChannels.Clear();
             ChatMailService.Say(Game, other, GlobalVar.ChannelWorld, "hello town");
             OpenChat();
+            Tap("rootTab2");  // no guild: the world tab stays the one shown
+            Settle();
 
             SendWorld("greetings");
 
