@@ -333,6 +333,11 @@ namespace Game.Tests
             Settle();
             Assert.Null(ServerGamer.CurrentBattleInfo);
             Climbed(0);
+            foreach (BattleHeroInfo h in ServerGamer.TowerData.BattleGamerList[0].HeroInfoList)
+            {
+                h.LineIndex = h.Column;  // the rival's line-up in one column: a wave of several units
+                h.Column = 0;
+            }
 
             UICamera.Tap(Floor(0).GetComponent<UIRefrence>().objs[1]);
             Pump(() => Label("PopTowerBriefMenu/LabelName") != string.Empty, "the floor brief");
@@ -343,6 +348,8 @@ namespace Game.Tests
             Assert.Equal(BattleType.Tower, battle.Type);
             Assert.Equal(ServerGamer.TowerData.BattleGamerList[0].Name, battle.GroupList.Single(g => g.Group == 2).GamerName);
             Assert.Equal(battle.UniqueID, LocalCache.battleData.battleResult.BattleID);
+            System.Collections.Generic.List<BattleHeroInfo> rivals = battle.GroupList.Single(g => g.Group == 2).HeroInfoList;
+            Assert.Equal(rivals.Sum(h => h.Level) / rivals.Count, LocalCache.battleData.finalBoss.level);  // the floor boss: the rivals' average level
         }
 
         /// <summary>Fights the current floor (the first) from its brief; back at the floors through the end dialog.</summary>

@@ -349,6 +349,7 @@ namespace COTK.Helpers
         {
             int count = defencerWaveList.getWaveCount();
             int totalLevel = 0;
+            int unitCount = 0;
             for (int i = count - 1; i >= 0; i--)
             {
                 UnitData[] wave = defencerWaveList.getWave(i);
@@ -366,17 +367,18 @@ namespace COTK.Helpers
                             // 0, 1 and 2 use rows 1, 4 and 7.
                             map.setUnitData(curCol, j * 3 + 1, wave[j]);
                             totalLevel += wave[j].level;
+                            unitCount++;
                         }
                     }
                 }
             }
             // 最终boss
             int averageLevel = totalLevel;
-            // The sum is divided by the wave count, not the unit count: 3 waves whose units total
-            // 54 give 18. With no waves the level stays 0.
-            if (count > 0)
+            // The sum is divided by the unit count: 6 units whose levels total 54 give 9. With no
+            // units the level stays 0.
+            if (unitCount > 0)
             {
-                averageLevel = totalLevel / count;
+                averageLevel = totalLevel / unitCount;
             }
             // The boss spawn is the first whose Group equals the stored CurrentFloor; without a
             // match the boss is a new UnitData(1).
