@@ -340,6 +340,11 @@ namespace CYMEZO.Utils
             else if (result == CheckResult.FAILURE)
             {
                 Debug.Log("CHECK FAIL");
+                // A download that fails after the update panel opened closes it; a retry opens a new one.
+                if (menu != null)
+                {
+                    menu.close();
+                }
                 MessageBoxManager.getInstance().Choose(TxtConstants.TXT_ERROR, TxtConstants.TXT_CHECKNETWORK, TxtConstants.TXT_RETRY, string.Empty
                     , (objs) =>
                     {

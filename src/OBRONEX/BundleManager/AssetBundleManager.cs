@@ -142,7 +142,7 @@ namespace OBRONEX.BundleManager
 	                    StartCoroutine(downLoadAssetList(progress, url, () =>
 						{
 							BundleFileUtils.writeFile(BundleFileUtils.UPDATEMD5_FILE, MD5String);
-						}));
+						}, updateResult));
 	                }
 	            }
 
@@ -194,14 +194,17 @@ namespace OBRONEX.BundleManager
             return fileComplete;
         }
 
-        IEnumerator downLoadAssetList(UpdatePrograss progress, string url, Action saveMD5)
+        IEnumerator downLoadAssetList(UpdatePrograss progress, string url, Action saveMD5, CheckUpdateResult updateResult)
         {
             string listUrl = url + ASSETLISTFILE_PATH + "?t=" + System.DateTime.Now.Ticks;
             using (WWW www = new WWW(listUrl))
             {
                 yield return www;
                 if (www.error != null)
-                    throw new Exception("WWW download:" + www.error);
+                {
+                    updateResult(CheckResult.FAILURE);
+                    yield break;
+                }
 
 				AssetBundle assetBundle = www.assetBundle;
                 TextAsset asset = assetBundle.Load(VERTION_LIST) as TextAsset;
@@ -231,7 +234,7 @@ namespace OBRONEX.BundleManager
                 }
                 else
                 {
-                    StartCoroutine(downloadAssetBundle(url, fileToUpdate, currentTotalToFinish, progress));
+                    StartCoroutine(downloadAssetBundle(url, fileToUpdate, currentTotalToFinish, progress, updateResult));
                 }
             }
         }
@@ -282,7 +285,7 @@ namespace OBRONEX.BundleManager
             doc = null;
         }
 
-        IEnumerator downloadAssetBundle(string url, List<string> datalist, int currentTotalToFinish, UpdatePrograss progress)
+        IEnumerator downloadAssetBundle(string url, List<string> datalist, int currentTotalToFinish, UpdatePrograss progress, CheckUpdateResult updateResult)
         {
             int currentFinished = 0;
             float currentPercent = 0;
@@ -301,7 +304,10 @@ namespace OBRONEX.BundleManager
                         yield return new WaitForSeconds(0.1f);
                     }
                     if (www.error != null)
-                        throw new Exception("WWW download:" + www.error + " filepath:" + dataurl);
+                    {
+                        updateResult(CheckResult.FAILURE);
+                        yield break;
+                    }
                     currentPercent = www.progress;
                     if (progress != null)
                     {
