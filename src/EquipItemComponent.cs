@@ -88,11 +88,11 @@ public class EquipItemComponent : UIComponent
 			// fragment.
 			bool isFragment = false;
 			bool isBluprintReg = false;
-			if (ItemHelper.IsEquipFragment(equipItem.Data))
+			if (equipItem.Data != null && ItemHelper.IsEquipFragment(equipItem.Data))
 			{
 				isFragment = true;
 			}
-			else if (equipItem.Data.Type == ItemType.Reagent || equipItem.Data.Type == ItemType.Token)
+			else if (equipItem.Data != null && (equipItem.Data.Type == ItemType.Reagent || equipItem.Data.Type == ItemType.Token))
 			{
 				isBluprintReg = true;
 			}
