@@ -142,8 +142,8 @@ public class UIMessageDetail : MonoBehaviour
 
 	/// <summary>
 	/// Updates only the claim button, without rebuilding texts or icons; it is called after a
-	/// MailUpdate. It expects a system mail with this MailID in LocalCache.MailList, because sm is
-	/// read without a null check. The button stays hidden once HasRewarded is set.
+	/// MailUpdate. A mail with no system mail in LocalCache.MailList goes by its own reward, as in
+	/// ApplyMessage. The button stays hidden once HasRewarded is set.
 	/// </summary>
 	public void ApplyMessageWithoutContent(UIMessageContent mailContent)
 	{
@@ -151,7 +151,7 @@ public class UIMessageDetail : MonoBehaviour
 		MailRecord mail = mailContent.GetMail();
 
 		SystemMail sm = LocalCache.MailList.Find(h => h.MailID == mail.MailID);
-		if (sm.Reward != null)
+		if ((sm != null ? sm.Reward : mail.Reward) != null)
 		{
 			if (mail.HasRewarded)
 			{
