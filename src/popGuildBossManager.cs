@@ -275,10 +275,10 @@ public class PopGuildBossManager : PopManager
         }
       }
       model.hero.HeroContainer containner = HeroUtils.convertToHeroContainer(heroID, 0);
-      containner.mobID = heroID;
 
       if (containner != null)
       {
+        containner.mobID = heroID;
         menu.setIcon(containner);
       }
 
