@@ -102,9 +102,9 @@ public class UIHeroBrkMenu : UIHeroMergeMenu
                 Destroy(child.gameObject);
             }
             matPositions[index].transform.DetachChildren();
-            matObj.transform.parent = matPositions[index].transform.transform;
-            matObj.transform.localPosition = Vector3.zero;
-            matObj.transform.localScale = new Vector3(1f, 1f, 1f);
         }
+        matObj.transform.parent = matPositions[index].transform.transform;
+        matObj.transform.localPosition = Vector3.zero;
+        matObj.transform.localScale = new Vector3(1f, 1f, 1f);
     }
 }
