@@ -270,10 +270,10 @@ namespace Game.Tests
             Assert.NotEqual(byStars, LocalCache.Gamer.HeroList.Select(h => h.Hero).OrderBy(h => h.Data.StarLevel).Select(h => h.Data.Name));
 
             // On equal keys star level, then level, then HeroID decide, whatever order the list had.
-            LocalCache.Gamer.HeroList.Single(h => h.Hero.HeroID == 103).Hero.Level = 2;
+            Owned(103).Hero.Level = 2;
             foreach (int[] order in new[] { new[] { 101, 104, 103 }, new[] { 104, 103, 101 }, new[] { 103, 101, 104 } })
             {
-                LocalCache.Gamer.HeroList = order.Select(id => LocalCache.Gamer.HeroList.Single(h => h.Hero.HeroID == id)).ToList();
+                LocalCache.Gamer.HeroList = order.Select(Owned).ToList();
                 LocalCache.Gamer.SortHeroList(HeroSortType.RANK);
                 Assert.Equal(new[] { 101, 103, 104 }, LocalCache.Gamer.HeroList.Select(h => h.Hero.HeroID));
             }

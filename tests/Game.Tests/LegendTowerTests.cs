@@ -346,10 +346,10 @@ namespace Game.Tests
 
             BattleInfo battle = ServerGamer.CurrentBattleInfo;
             Assert.Equal(BattleType.Tower, battle.Type);
-            Assert.Equal(ServerGamer.TowerData.BattleGamerList[0].Name, battle.GroupList.Single(g => g.Group == 2).GamerName);
+            BattleGroupInfo rival = battle.GroupList.Single(g => g.Group == 2);
+            Assert.Equal(ServerGamer.TowerData.BattleGamerList[0].Name, rival.GamerName);
             Assert.Equal(battle.UniqueID, LocalCache.battleData.battleResult.BattleID);
-            System.Collections.Generic.List<BattleHeroInfo> rivals = battle.GroupList.Single(g => g.Group == 2).HeroInfoList;
-            Assert.Equal(rivals.Sum(h => h.Level) / rivals.Count, LocalCache.battleData.finalBoss.level);  // the floor boss: the rivals' average level
+            Assert.Equal(rival.HeroInfoList.Sum(h => h.Level) / rival.HeroInfoList.Count, LocalCache.battleData.finalBoss.level);  // the floor boss: the rivals' average level
         }
 
         /// <summary>Fights the current floor (the first) from its brief; back at the floors through the end dialog.</summary>
